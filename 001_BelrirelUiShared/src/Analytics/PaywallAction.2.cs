@@ -1,0 +1,13 @@
+namespace Belrirel.Ui.Shared.Analytics;
+
+/// <summary>
+/// Steps of a user's visit to the paywall, reported with the reason it was shown.
+/// </summary>
+public enum PaywallAction
+{
+    Opened,
+    SelectedLogin,
+    SubscriptionSelected,
+    FreeTrialInitiated,
+    Closed
+}

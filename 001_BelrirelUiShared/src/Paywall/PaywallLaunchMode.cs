@@ -1,0 +1,14 @@
+namespace Belrirel.Ui.Shared.Paywall;
+
+/// <summary>
+/// Standard is the zero value, so an unset mode reads as Standard.
+/// </summary>
+public enum PaywallLaunchMode
+{
+    Standard,
+    TrialAtRegularPrice,
+    TrialWithSale,
+    SwitchTrialToSale,
+    Upgrade,
+    ChangePlan
+}

@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+using Belrirel.Results;
+
+namespace Belrirel.Ui.Shared.Setup;
+
+/// <summary>
+/// Updates the local database and reports failure through the result, not an exception.
+/// </summary>
+public interface ILocalDatabaseUpdateService
+{
+    Task<Result<BelrirelError>> UpdateDatabase();
+}

@@ -1,0 +1,43 @@
+using Belrirel.Ui.Shared.Utilities;
+
+using System.Runtime.Versioning;
+
+using Configs = Belrirel.Ui.Shared.Configs;
+
+namespace Belrirel.Ui.Shared.UserConfiguration;
+
+[SupportedOSPlatform("browser")]
+public class BrowserSettingsStorage : ISettingsStorage
+{
+	private const string _settingsKey = $"user_settings";
+
+	public Task<Configs.UserSettings> LoadSettings()
+	{
+		var rawSettings = BrowserStorage.GetItem(_settingsKey);
+		if (string.IsNullOrEmpty(rawSettings))
+		{
+			// Null, not a default instance, means nothing is stored.
+			return Task.FromResult<Configs.UserSettings>(null!);
+		}
+		// A parse failure is not caught here, and it is thrown from the call itself rather than
+		// through the returned task.
+		return Task.FromResult(UserSettingsSerializer.Deserialize(rawSettings));
+	}
+
+	public Task SaveSettings(Configs.UserSettings settings, CancellationToken cancellationToken = default)
+	{
+		// Save failures are logged and swallowed, so the returned task always completes
+		// successfully.
+		try
+		{
+			var rawSettings = UserSettingsSerializer.Serialize(settings);
+			BrowserStorage.SetItem(_settingsKey, rawSettings);
+		}
+		catch (Exception ex)
+		{
+			Serilog.Log.Error(ex, "Failed to save settings");
+		}
+
+		return Task.CompletedTask;
+	}
+}

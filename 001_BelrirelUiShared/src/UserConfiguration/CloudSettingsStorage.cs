@@ -1,0 +1,5 @@
+namespace Belrirel.Ui.Shared.UserConfiguration;
+
+public class CloudSettingsStorage
+{
+}

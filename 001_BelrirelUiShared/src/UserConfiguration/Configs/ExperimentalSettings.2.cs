@@ -1,0 +1,11 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace Belrirel.Ui.Shared.UserConfiguration.Configs;
+
+public partial class ExperimentalSettings : ObservableObject
+{
+    /// <summary>
+    /// Source generator emits public InternalPreviewNewPages property raising change notifications.
+    /// </summary>
+    [ObservableProperty] private bool _internalPreviewNewPages;
+}

@@ -1,0 +1,12 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+
+namespace Belrirel.Ui.Shared.UserConfiguration.Configs;
+
+public partial class ReportSettings : ObservableObject
+{
+    /// <summary>
+    /// Starts empty rather than null, so callers can enumerate it directly.
+    /// </summary>
+    [ObservableProperty] private List<ReportPresetSetting> presets = new();
+}

@@ -1,0 +1,19 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace Belrirel.Ui.Shared.UserConfiguration.Configs;
+
+/// <summary>
+/// Settings for sound effects feature.
+/// </summary>
+public partial class SoundSettings : ObservableObject
+{
+    /// <summary>
+    /// Volume level for sound effects (0-100)
+    /// </summary>
+    [ObservableProperty] private int _volume = 70;
+
+    /// <summary>
+    /// Whether sound effects are enabled
+    /// </summary>
+    [ObservableProperty] private bool _isEnabled = true;
+}

@@ -1,0 +1,4 @@
+namespace Poker.HandEvaluation;
+
+public partial class Hashtable7 {
+}

@@ -1,0 +1,19 @@
+using System;
+
+internal class ResultEventArgs<T> : EventArgs
+{
+    private T value;
+
+    public T Value
+    {
+        set
+        {
+            this.value = value;
+        }
+    }
+
+    public ResultEventArgs(T value)
+    {
+        Value = value;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+internal class TimeSpanEventArgs : EventArgs
+{
+    private readonly TimeSpan time;
+
+    public TimeSpanEventArgs(TimeSpan time)
+    {
+        this.time = time;
+    }
+}

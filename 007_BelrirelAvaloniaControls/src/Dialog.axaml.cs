@@ -1,0 +1,331 @@
+using System;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.Presenters;
+using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Templates;
+using Avalonia.Data;
+using Avalonia.Layout;
+using Avalonia.Markup.Xaml.MarkupExtensions;
+using Avalonia.Media;
+using Avalonia.Styling;
+using Belrirel.Ui.Shared.Dialogs;
+
+namespace Belrirel.AvaloniaControls;
+
+public partial class IxbeToTheme : Styles
+{
+    private partial class Builders
+    {
+        public static object Build_109(IServiceProvider serviceProvider)
+        {
+            return new SolidColorBrush()
+            {
+                Color = Color.FromUInt32(4278190080)
+            };
+        }
+
+        /// <summary>
+        /// Control theme for DialogHost: zero padding, the template below, and one style block for
+        /// each DialogPlacement value.
+        /// </summary>
+        public static object Build_110(IServiceProvider serviceProvider)
+        {
+            var theme = new ControlTheme
+            {
+                TargetType = typeof(DialogHost)
+            };
+            theme.Add(new Setter
+            {
+                Property = TemplatedControl.PaddingProperty, Value = new Thickness(0, 0, 0, 0)
+            });
+            theme.Add(new Setter
+            {
+                Property = TemplatedControl.TemplateProperty, Value = new FuncControlTemplate((_, nameScope) => Build_111(serviceProvider, nameScope))
+            });
+            // Placement styles are nested under the theme and select template parts by name, so
+            // renaming a PART_ in the template silently stops these setters from applying.
+            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Center))
+            {
+                Children =
+                {
+                    new Style(x => x.Nesting().Template().OfType<Panel>().Name("PART_Skrim"))
+                    {
+                        Setters =
+                        {
+                            new Setter
+                            {
+                                Property = Visual.IsVisibleProperty, Value = true
+                            }
+                        }
+                    },
+                    new Style(x => x.Nesting().Template().OfType<Border>().Name("PART_ContentBorder"))
+                    {
+                        Setters =
+                        {
+                            new Setter
+                            {
+                                // Center gives the dialog a fixed 16-unit margin from every edge
+                                // of the host instead of using ContentInset.
+                                Property = Decorator.PaddingProperty, Value = new Thickness(16, 16, 16, 16)
+                            },
+                            new Setter
+                            {
+                                Property = Layoutable.HorizontalAlignmentProperty, Value = HorizontalAlignment.Center
+                            },
+                            new Setter
+                            {
+                                Property = Layoutable.VerticalAlignmentProperty, Value = VerticalAlignment.Center
+                            }
+                        }
+                    }
+                }
+            });
+            // Host placement has no backdrop and no padding, so the content fills the host edge to
+            // edge.
+            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Host))
+            {
+                Children =
+                {
+                    new Style(x => x.Nesting().Template().OfType<Panel>().Name("PART_Skrim"))
+                    {
+                        Setters =
+                        {
+                            new Setter
+                            {
+                                Property = Visual.IsVisibleProperty, Value = false
+                            }
+                        }
+                    },
+                    new Style(x => x.Nesting().Template().OfType<Border>().Name("PART_ContentBorder"))
+                    {
+                        Setters =
+                        {
+                            new Setter
+                            {
+                                Property = Decorator.PaddingProperty, Value = new Thickness(0, 0, 0, 0)
+                            },
+                            new Setter
+                            {
+                                Property = Layoutable.HorizontalAlignmentProperty, Value = HorizontalAlignment.Stretch
+                            },
+                            new Setter
+                            {
+                                Property = Layoutable.VerticalAlignmentProperty, Value = VerticalAlignment.Stretch
+                            }
+                        }
+                    }
+                }
+            });
+            // Right, Fullscreen and Bottom set no padding on the content border, so their padding
+            // comes from the ContentInset binding in the template.
+            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Right))
+            {
+                Children =
+                {
+                    new Style(x => x.Nesting().Template().OfType<Panel>().Name("PART_Skrim"))
+                    {
+                        Setters =
+                        {
+                            new Setter
+                            {
+                                // The skrim is hidden only for Host placement, so every placement
+                                // that shows it sets IsVisible to true again here.
+                                Property = Visual.IsVisibleProperty, Value = true
+                            },
+                            new Setter
+                            {
+                                Property = Visual.OpacityProperty, Value = new StaticResourceExtension("DialogHostOverlaySkrimOpacity").ProvideValue(serviceProvider)
+                            }
+                        }
+                    },
+                    new Style(x => x.Nesting().Template().OfType<Border>().Name("PART_ContentBorder"))
+                    {
+                        Setters =
+                        {
+                            new Setter
+                            {
+                                // Right keeps full height and hugs the right edge; its width comes
+                                // from the content.
+                                Property = Layoutable.HorizontalAlignmentProperty, Value = HorizontalAlignment.Right
+                            },
+                            new Setter
+                            {
+                                Property = Layoutable.VerticalAlignmentProperty, Value = VerticalAlignment.Stretch
+                            }
+                        }
+                    }
+                }
+            });
+            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Fullscreen))
+            {
+                Children =
+                {
+                    new Style(x => x.Nesting().Template().OfType<Panel>().Name("PART_Skrim"))
+                    {
+                        Setters =
+                        {
+                            new Setter
+                            {
+                                Property = Visual.IsVisibleProperty, Value = true
+                            },
+                            new Setter
+                            {
+                                Property = Visual.OpacityProperty, Value = new StaticResourceExtension("DialogHostOverlaySkrimOpacity").ProvideValue(serviceProvider)
+                            }
+                        }
+                    },
+                    new Style(x => x.Nesting().Template().OfType<Border>().Name("PART_ContentBorder"))
+                    {
+                        Setters =
+                        {
+                            new Setter
+                            {
+                                Property = Layoutable.HorizontalAlignmentProperty, Value = HorizontalAlignment.Stretch
+                            },
+                            new Setter
+                            {
+                                Property = Layoutable.VerticalAlignmentProperty, Value = VerticalAlignment.Stretch
+                            }
+                        }
+                    }
+                }
+            });
+            // Bottom keeps full width and sits on the bottom edge; its height comes from the
+            // content.
+            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Bottom))
+            {
+                Children =
+                {
+                    new Style(x => x.Nesting().Template().OfType<Panel>().Name("PART_Skrim"))
+                    {
+                        Setters =
+                        {
+                            new Setter
+                            {
+                                Property = Visual.IsVisibleProperty, Value = true
+                            },
+                            new Setter
+                            {
+                                Property = Visual.OpacityProperty, Value = new StaticResourceExtension("DialogHostOverlaySkrimOpacity").ProvideValue(serviceProvider)
+                            }
+                        }
+                    },
+                    new Style(x => x.Nesting().Template().OfType<Border>().Name("PART_ContentBorder"))
+                    {
+                        Setters =
+                        {
+                            new Setter
+                            {
+                                Property = Layoutable.HorizontalAlignmentProperty, Value = HorizontalAlignment.Stretch
+                            },
+                            new Setter
+                            {
+                                Property = Layoutable.VerticalAlignmentProperty, Value = VerticalAlignment.Bottom
+                            }
+                        }
+                    }
+                }
+            });
+            return theme;
+        }
+
+        /// <summary>
+        /// Builds the DialogHost template: a Panel that stacks the skrim and, above it, a border
+        /// around the dialog content.
+        /// </summary>
+        public static Control Build_111(IServiceProvider serviceProvider, INameScope nameScope)
+        {
+            var container = new Panel
+            {
+                Name = "PART_Container"
+            };
+            // Each part is registered under the same name it carries, so name lookups in the scope
+            // and the PART_ selectors in the placement styles both find it.
+            nameScope.Register("PART_Container", container);
+
+            var skrim = new Panel
+            {
+                Name = "PART_Skrim"
+            };
+            // Added before the content border, so the Panel draws the skrim underneath the dialog;
+            // reversing the two Add calls would cover the dialog with the backdrop.
+            container.Children.Add(skrim);
+            nameScope.Register("PART_Skrim", skrim);
+            skrim.SetValue(Panel.BackgroundProperty, new StaticResourceExtension("DialogHostSkrimBackground").ProvideValue(serviceProvider), BindingPriority.Template);
+            // Set at Template priority so the Right, Fullscreen and Bottom placement styles can
+            // replace it with DialogHostOverlaySkrimOpacity; Center keeps this value.
+            skrim.SetValue(Visual.OpacityProperty, new StaticResourceExtension("DialogHostSkrimOpacity").ProvideValue(serviceProvider), BindingPriority.Template);
+
+            // The padding comes from the host's ContentInset and the corner radius from the host's
+            // CornerRadius, so those two properties can be set on the DialogHost directly.
+            var contentBorder = new Border
+            {
+                Name = "PART_ContentBorder",
+                [!Decorator.PaddingProperty] = new TemplateBinding(DialogHost.ContentInsetProperty),
+                [!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty)
+            };
+            container.Children.Add(contentBorder);
+            nameScope.Register("PART_ContentBorder", contentBorder);
+
+            // Shows the host's Content; the TemplateBinding keeps it in step when Content changes.
+            var dialogContent = new ContentPresenter
+            {
+                Name = "PART_DialogContent",
+                [!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty)
+            };
+            contentBorder.Child = dialogContent;
+            nameScope.Register("PART_DialogContent", dialogContent);
+
+            return container;
+        }
+
+        /// <summary>
+        /// Control theme for DialogFrame. Colours and the corner radius are DynamicResource
+        /// lookups, so they follow theme resource changes at runtime.
+        /// </summary>
+        public static object Build_112(IServiceProvider serviceProvider)
+        {
+            var theme = new ControlTheme
+            {
+                TargetType = typeof(DialogFrame)
+            };
+            theme.Add(new Setter
+            {
+                Property = TemplatedControl.BackgroundProperty, Value = new DynamicResourceExtension("BrushGreyscale800").ProvideValue(serviceProvider)
+            });
+            theme.Add(new Setter
+            {
+                Property = TemplatedControl.ForegroundProperty, Value = new DynamicResourceExtension("ButtonForeground").ProvideValue(serviceProvider)
+            });
+            theme.Add(new Setter
+            {
+                Property = TemplatedControl.BorderBrushProperty, Value = new DynamicResourceExtension("BrushGreyscale700").ProvideValue(serviceProvider)
+            });
+            theme.Add(new Setter
+            {
+                Property = TemplatedControl.BorderThicknessProperty, Value = new Thickness(1, 1, 1, 1)
+            });
+            theme.Add(new Setter
+            {
+                Property = TemplatedControl.CornerRadiusProperty, Value = new DynamicResourceExtension("DialogCornerRadius").ProvideValue(serviceProvider)
+            });
+            theme.Add(new Setter
+            {
+                Property = TemplatedControl.PaddingProperty, Value = new Thickness(0, 0, 0, 0)
+            });
+            // Left off so content such as shadows or popups can draw past the frame's bounds.
+            theme.Add(new Setter
+            {
+                Property = Visual.ClipToBoundsProperty, Value = false
+            });
+            // Keep the FuncControlTemplate lambda, so each templated DialogFrame gets its own
+            // template instance and its own name scope.
+            theme.Add(new Setter
+            {
+                Property = TemplatedControl.TemplateProperty, Value = new FuncControlTemplate((_, nameScope) => Build_113(serviceProvider, nameScope))
+            });
+            return theme;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Avalonia;
+using Avalonia.Styling;
+
+namespace Belrirel.AvaloniaControls;
+
+/// <summary>
+/// Style resources for Belrirel's library-specific controls.
+/// </summary>
+public class IxbeToTheme : Styles
+{
+}

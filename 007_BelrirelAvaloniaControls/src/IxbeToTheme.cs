@@ -1,0 +1,24 @@
+using System;
+using Avalonia.Markup.Xaml;
+using Avalonia.Styling;
+
+namespace Belrirel.AvaloniaControls;
+
+/// <summary>
+/// Merged styles for every control in the Belrirel.AvaloniaControls library.
+/// Add this to your Application.Styles after <see cref="Belrirel.AvaloniaTheme.BelrirelTheme"/>.
+/// </summary>
+/// <example>
+/// <Application.Styles>
+///     <lat:BelrirelTheme />
+///     <controls:IxbeToTheme />
+/// </Application.Styles>
+/// </example>
+public class IxbeToTheme : Styles
+{
+    public IxbeToTheme(IServiceProvider? sp = null)
+    {
+        // Fills this collection from its paired XAML; without this call the theme adds no styles.
+        AvaloniaXamlLoader.Load(sp, this);
+    }
+}

@@ -1,0 +1,7 @@
+using Avalonia.Styling;
+
+namespace Belrirel.AvaloniaControls;
+
+public partial class BelrirelTheme : Styles
+{
+}

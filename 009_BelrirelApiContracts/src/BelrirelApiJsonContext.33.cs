@@ -1,0 +1,120 @@
+using Belrirel.Api.Contracts.Account;
+using Belrirel.Api.Contracts.Account.Plans;
+using Belrirel.Api.Contracts.App;
+using Belrirel.Api.Contracts.AppStore;
+using Belrirel.Api.Contracts.AppStore.Models;
+using Belrirel.Api.Contracts.AppUpdates;
+using Belrirel.Api.Contracts.Teltetec;
+using Belrirel.Api.Contracts.Teltetec.Models;
+using Belrirel.Api.Contracts.Drills;
+using Belrirel.Api.Contracts.Drills.Models;
+using Belrirel.Api.Contracts.Notifications.Models;
+using Belrirel.Api.Contracts.Onboarding;
+using Belrirel.Api.Contracts.Onboarding.Models;
+using Belrirel.Api.Contracts.Reports;
+using Belrirel.Api.Contracts.PlayStore;
+using Belrirel.Api.Contracts.PlayStore.Models;
+using Belrirel.Api.Contracts.Sims;
+using Belrirel.Api.Contracts.StripePayments;
+using Belrirel.Api.Contracts.Sync;
+using Belrirel.Api.Contracts.UsageLimits;
+using Belrirel.Core.Solving;
+using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace Belrirel.Api.Contracts
+{
+	// We use a source-generated serializer to avoid reflection-based serialization. This allows
+	// us to trim and statically link the application, which is important for mobile platform performance.
+	// Doing this is technically not required by app-store and may be removable in the future.
+	[JsonSourceGenerationOptions(JsonSerializerDefaults.Web)]
+	[JsonSerializable(typeof(string))]
+	[JsonSerializable(typeof(Dictionary<string, bool>))]
+	// Belrirel.Api.Contracts.Account
+	[JsonSerializable(typeof(GetSubscriptionStatusResponse))]
+	[JsonSerializable(typeof(UpdateAvatarRequest))]
+	[JsonSerializable(typeof(UpdateAvatarResponse))]
+	[JsonSerializable(typeof(UpdateUsernameRequest))]
+	[JsonSerializable(typeof(UpdateUsernameResponse))]
+	[JsonSerializable(typeof(GetAccountPlanResponse))]
+	// Belrirel.Api.Contracts.App
+	[JsonSerializable(typeof(GetClientSettingsResponse))]
+	// Belrirel.Api.Contracts.AppUpdates
+	[JsonSerializable(typeof(MobileAppUpdateInfo))]
+	// Belrirel.Api.Contracts.AppStore
+	[JsonSerializable(typeof(CheckIntroOfferEligibilityRequest))]
+	[JsonSerializable(typeof(CheckIntroOfferEligibilityResponse))]
+	[JsonSerializable(typeof(PromotionalOfferSignatureRequest))]
+	[JsonSerializable(typeof(PromotionalOfferSignatureResponse))]
+	[JsonSerializable(typeof(IosReceiptValidationResponse))]
+	// Belrirel.Api.Contracts.PlayStore
+	[JsonSerializable(typeof(CheckAndroidIntroOfferEligibilityRequest))]
+	[JsonSerializable(typeof(CheckAndroidIntroOfferEligibilityResponse))]
+	[JsonSerializable(typeof(LinkSubscriptionRequest))]
+	[JsonSerializable(typeof(VerifyPurchaseRequest))]
+	[JsonSerializable(typeof(AndroidPurchaseValidationResponse))]
+	// Belrirel.Api.Contracts.Teltetec
+	[JsonSerializable(typeof(GetCardlesResponse))]
+	[JsonSerializable(typeof(SubmitTeltetecAnswerRequest))]
+	[JsonSerializable(typeof(SubmitTeltetecResultRequest))]
+	[JsonSerializable(typeof(TeltetecQuiz))]
+	// Belrirel.Api.Contracts.Drills
+	[JsonSerializable(typeof(CanPlayLeaderboardResponse))]
+	[JsonSerializable(typeof(CreateDrillConfigurationRequest))]
+	[JsonSerializable(typeof(CreateDrillConfigurationResponse))]
+	[JsonSerializable(typeof(UpdateDrillConfigurationRequest))]
+	[JsonSerializable(typeof(UpdateDrillConfigurationResponse))]
+	[JsonSerializable(typeof(GetDrillConfigurationResponse))]
+	[JsonSerializable(typeof(ChangesPage<DrillConfigurationDto>))]
+	[JsonSerializable(typeof(SubmitDrillHandsRequest))]
+	[JsonSerializable(typeof(SubmitDrillHandsResponse))]
+	[JsonSerializable(typeof(GetDrillHandResponse))]
+	[JsonSerializable(typeof(GetDrillStatsResponse))]
+	[JsonSerializable(typeof(ChangesPage<DrillHandHistory>))]
+	[JsonSerializable(typeof(DrillLeaderboardsResponse))]
+	[JsonSerializable(typeof(DrillLeaderboardPlayersResponse))]
+	[JsonSerializable(typeof(DrillLeaderboardReportHandRequest))]
+	[JsonSerializable(typeof(DrillLeaderboardReportHandResponse))]
+	[JsonSerializable(typeof(GetUsersBestLeaderboardPerformanceResponse))]
+	[JsonSerializable(typeof(LeaderboardPlayer))]
+	[JsonSerializable(typeof(List<PreflopTrainerGameFormatGroup>))]
+	// Belrirel.Api.Contracts.Notifications.Models
+	[JsonSerializable(typeof(GetNotificationsResponse))]
+	[JsonSerializable(typeof(CreateNotificationRequest))]
+	[JsonSerializable(typeof(MarkNotificationsAsSeenRequest))]
+	// Belrirel.Api.Contracts.Onboarding
+	[JsonSerializable(typeof(OnboardingQuestionnaireSnapshot))]
+	[JsonSerializable(typeof(StartOnboardingQuestionnaireRequest))]
+	[JsonSerializable(typeof(SaveOnboardingQuestionnaireAnswerRequest))]
+	[JsonSerializable(typeof(SubmitOnboardingQuestionnaireRequest))]
+	// Belrirel.Api.Contracts.Reports
+	[JsonSerializable(typeof(ResolveFlopReportResponse))]
+	[JsonSerializable(typeof(FlopReportMetaResponse))]
+	[JsonSerializable(typeof(FlopReportBoardsResponse))]
+	[JsonSerializable(typeof(FlopReportEagerResponse))]
+	[JsonSerializable(typeof(FlopReportDetailResponse))]
+	[JsonSerializable(typeof(FlopReportHandAggResponse))]
+	[JsonSerializable(typeof(FlopReportCategoryTotalsResponse))]
+	// Belrirel.Api.Contracts.Sims
+	[JsonSerializable(typeof(SimLibrariesResponse))]
+	[JsonSerializable(typeof(RecalcRequest))]
+	[JsonSerializable(typeof(RecalcProgressEvent))]
+	// Belrirel.Core.Solving (Urgh, but it is what it is)
+	[JsonSerializable(typeof(RiverSolveInfo))]
+	// Belrirel.Api.Contracts.StripePayments
+	[JsonSerializable(typeof(GetSubscriptionPlansResponseV2))]
+	[JsonSerializable(typeof(List<SubscriptionPromotionV2>))]
+	[JsonSerializable(typeof(TrialToSaleResponse))]
+	[JsonSerializable(typeof(CreateCheckoutSessionRequest))]
+	[JsonSerializable(typeof(CreateCheckoutSessionResponse))]
+	[JsonSerializable(typeof(CreateBillingPortalSessionResponse))]
+	[JsonSerializable(typeof(ChangeSubscriptionPlanRequest))]
+	[JsonSerializable(typeof(SubscriptionOperationRequest))]
+	[JsonSerializable(typeof(SubscriptionMutationResponse))]
+	// Belrirel.Api.Contracts.UsageLimits
+	[JsonSerializable(typeof(GetFreeUsageLimitsResponse))]
+	public partial class BelrirelApiJsonContext : JsonSerializerContext
+	{
+	}
+}

@@ -1,0 +1,125 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Belrirel.Api.Contracts.Account;
+using Belrirel.Api.Contracts.Account.Plans;
+using Belrirel.Api.Contracts.App;
+using Belrirel.Api.Contracts.AppStore;
+using Belrirel.Api.Contracts.AppStore.Models;
+using Belrirel.Api.Contracts.AppUpdates;
+using Belrirel.Api.Contracts.Teltetec;
+using Belrirel.Api.Contracts.Teltetec.Models;
+using Belrirel.Api.Contracts.Drills;
+using Belrirel.Api.Contracts.Drills.Models;
+using Belrirel.Api.Contracts.Notifications.Models;
+using Belrirel.Api.Contracts.Onboarding;
+using Belrirel.Api.Contracts.Onboarding.Models;
+using Belrirel.Api.Contracts.PlayStore;
+using Belrirel.Api.Contracts.PlayStore.Models;
+using Belrirel.Api.Contracts.Reports;
+using Belrirel.Api.Contracts.Sims;
+using Belrirel.Api.Contracts.StripePayments;
+using Belrirel.Api.Contracts.Sync;
+using Belrirel.Api.Contracts.UsageLimits;
+using Belrirel.Server.Subscriptions.Enums;
+
+namespace Belrirel.Api.Contracts;
+
+// Source generation emits serializer metadata only for the types listed here and the property
+// types they reach, so a new contract must be listed here or reached from a listed one to
+// serialize through this context. JsonSourceGenerationOptions applies to the whole class wherever
+// it sits among the attributes. The Web defaults give camelCase property names, case-insensitive
+// matching on read, and numbers accepted from JSON strings. Explicit JsonPropertyName attributes,
+// as on IosReceiptValidationResponse, take precedence over the camelCase policy. ChangesPage is
+// registered once for each closed generic type, since each element type needs its own metadata.
+// The class is partial because the generator writes its members, and nothing in it is declared by
+// hand.
+[JsonSerializable(typeof(string))]
+[JsonSerializable(typeof(Dictionary<string, bool>))]
+
+[JsonSerializable(typeof(GetSubscriptionStatusResponse))]
+[JsonSerializable(typeof(UpdateAvatarRequest))]
+[JsonSerializable(typeof(UpdateAvatarResponse))]
+[JsonSerializable(typeof(UpdateUsernameRequest))]
+[JsonSerializable(typeof(UpdateUsernameResponse))]
+[JsonSerializable(typeof(GetAccountPlanResponse))]
+
+[JsonSerializable(typeof(GetClientSettingsResponse))]
+[JsonSerializable(typeof(MobileAppUpdateInfo))]
+
+[JsonSerializable(typeof(CheckIntroOfferEligibilityRequest))]
+[JsonSerializable(typeof(CheckIntroOfferEligibilityResponse))]
+[JsonSerializable(typeof(PromotionalOfferSignatureRequest))]
+[JsonSerializable(typeof(PromotionalOfferSignatureResponse))]
+[JsonSerializable(typeof(IosReceiptValidationResponse))]
+
+
+[JsonSerializable(typeof(CheckAndroidIntroOfferEligibilityRequest))]
+[JsonSerializable(typeof(CheckAndroidIntroOfferEligibilityResponse))]
+[JsonSerializable(typeof(LinkSubscriptionRequest))]
+[JsonSerializable(typeof(VerifyPurchaseRequest))]
+[JsonSerializable(typeof(AndroidPurchaseValidationResponse))]
+
+[JsonSerializable(typeof(GetCardlesResponse))]
+[JsonSerializable(typeof(SubmitTeltetecAnswerRequest))]
+[JsonSerializable(typeof(SubmitTeltetecResultRequest))]
+[JsonSerializable(typeof(TeltetecQuiz))] 
+
+[JsonSerializable(typeof(CanPlayLeaderboardResponse))]
+[JsonSerializable(typeof(CreateDrillConfigurationRequest))]
+[JsonSerializable(typeof(CreateDrillConfigurationResponse))]
+[JsonSerializable(typeof(UpdateDrillConfigurationRequest))]
+[JsonSerializable(typeof(UpdateDrillConfigurationResponse))]
+[JsonSerializable(typeof(GetDrillConfigurationResponse))]
+[JsonSerializable(typeof(Belrirel.Api.Contracts.Sync.ChangesPage<DrillConfigurationDto>))]
+[JsonSerializable(typeof(SubmitDrillHandsRequest))]
+[JsonSerializable(typeof(SubmitDrillHandsResponse))]
+[JsonSerializable(typeof(GetDrillHandResponse))]
+[JsonSerializable(typeof(GetDrillStatsResponse))]
+[JsonSerializable(typeof(ChangesPage<DrillHandHistory>))]
+[JsonSerializable(typeof(DrillLeaderboardsResponse))]
+[JsonSerializable(typeof(DrillLeaderboardPlayersResponse))]
+[JsonSerializable(typeof(DrillLeaderboardReportHandRequest))]
+[JsonSerializable(typeof(DrillLeaderboardReportHandResponse))]
+[JsonSerializable(typeof(GetUsersBestLeaderboardPerformanceResponse))]
+[JsonSerializable(typeof(LeaderboardPlayer))]
+[JsonSerializable(typeof(List<PreflopTrainerGameFormatGroup>))]
+[JsonSourceGenerationOptions(JsonSerializerDefaults.Web)]
+
+[JsonSerializable(typeof(GetNotificationsResponse))]
+[JsonSerializable(typeof(CreateNotificationRequest))]
+[JsonSerializable(typeof(MarkNotificationsAsSeenRequest))]
+
+[JsonSerializable(typeof(OnboardingQuestionnaireSnapshot))]
+[JsonSerializable(typeof(StartOnboardingQuestionnaireRequest))]
+[JsonSerializable(typeof(SaveOnboardingQuestionnaireAnswerRequest))]
+[JsonSerializable(typeof(SubmitOnboardingQuestionnaireRequest))]
+
+
+[JsonSerializable(typeof(ResolveFlopReportResponse))]
+[JsonSerializable(typeof(FlopReportMetaResponse))]
+[JsonSerializable(typeof(FlopReportBoardsResponse))]
+[JsonSerializable(typeof(FlopReportEagerResponse))]
+[JsonSerializable(typeof(FlopReportDetailResponse))]
+[JsonSerializable(typeof(FlopReportHandAggResponse))]
+[JsonSerializable(typeof(FlopReportCategoryTotalsResponse))]
+[JsonSerializable(typeof(SimLibrariesResponse))]
+[JsonSerializable(typeof(RecalcRequest))]
+[JsonSerializable(typeof(RecalcProgressEvent))]
+[JsonSerializable(typeof(Belrirel.Core.Solving.RiverSolveInfo))]
+
+[JsonSerializable(typeof(GetSubscriptionPlansResponseV2))]
+[JsonSerializable(typeof(List<SubscriptionPromotionV2>))]
+[JsonSerializable(typeof(TrialToSaleResponse))]
+
+[JsonSerializable(typeof(CreateCheckoutSessionRequest))]
+[JsonSerializable(typeof(CreateCheckoutSessionResponse))]
+[JsonSerializable(typeof(CreateBillingPortalSessionResponse))]
+[JsonSerializable(typeof(ChangeSubscriptionPlanRequest))]
+[JsonSerializable(typeof(SubscriptionOperationRequest))]
+[JsonSerializable(typeof(SubscriptionMutationResponse))]
+
+[JsonSerializable(typeof(GetFreeUsageLimitsResponse))]
+
+public partial class BelrirelApiJsonContext : JsonSerializerContext
+{
+}

@@ -1,0 +1,12 @@
+using FastEndpoints;
+using Belrirel.Api.Contracts.Sync;
+
+namespace Belrirel.Api.Contracts.Drills;
+
+/// <summary>
+/// Only inherits the shared sync change request for drill configurations.
+/// </summary>
+public class DrillConfigurationChangesRequest : ChangesRequest
+{
+    
+}

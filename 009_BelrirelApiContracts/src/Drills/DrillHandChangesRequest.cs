@@ -1,0 +1,10 @@
+using Belrirel.Api.Contracts.Sync;
+
+namespace Belrirel.Api.Contracts.Drills;
+
+/// <summary>
+/// Adds no members, so its shape is exactly ChangesRequest's.
+/// </summary>
+public class DrillHandChangesRequest : ChangesRequest
+{
+}

@@ -1,0 +1,15 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace Belrirel.Api.Contracts.PlayStore;
+
+/// <summary>
+/// System.Text.Json ignores Required on read. The marker is for whatever validation runs afterward.
+/// </summary>
+public class LinkSubscriptionRequest
+{
+    [Required]
+    public string PurchaseToken { get; set; } = default!;
+
+    [Required]
+    public string ProductId { get; set; } = default!;
+}

@@ -1,0 +1,8 @@
+namespace Belrirel.Api.Contracts.Reports;
+
+/// <summary>
+/// This class has no members, so it serializes as an empty JSON object.
+/// </summary>
+public class FlopReportMetaResponse
+{
+}

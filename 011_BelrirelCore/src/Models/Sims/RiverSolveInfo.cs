@@ -1,0 +1,8 @@
+using Poker.UniversalSolver;
+
+namespace Belrirel.Core.Models.Sims;
+
+/// <summary>
+/// Record equality compares the range lists by reference, not contents, and the lists stay mutable.
+/// </summary>
+public record RiverSolveInfo(Node Node, Guid SimId, string Board, IList<float> IpRange, IList<float> OopRange, float RiverEffectiveStack, float RiverStartingPot);

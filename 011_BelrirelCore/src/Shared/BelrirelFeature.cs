@@ -1,0 +1,14 @@
+namespace Belrirel.Core.Shared
+{
+    public enum BelrirelFeature
+    {
+        /// <summary>
+        /// Default is the first member, so an unset field reads as Default.
+        /// </summary>
+        Default,
+        SimBrowser,
+        CustomDrills,
+        LeaderboardDrills,
+        NodeNavigation
+    }
+}

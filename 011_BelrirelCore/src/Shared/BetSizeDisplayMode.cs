@@ -1,0 +1,11 @@
+namespace Belrirel.Core.Shared;
+
+/// <summary>
+/// Unit used when showing bet sizes.
+/// </summary>
+public enum BetSizeDisplayMode
+{
+    Bbs,
+    PercentOfPot,
+    Chips
+}

@@ -1,0 +1,11 @@
+namespace Belrirel.Core.Shared
+{
+    public enum StorageLocation
+    {
+        /// <summary>
+        /// Local is the first member, so an unset field reads as Local.
+        /// </summary>
+        Local,
+        Cloud
+    }
+}

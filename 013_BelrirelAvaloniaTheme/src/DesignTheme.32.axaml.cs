@@ -1,0 +1,8 @@
+using Avalonia.Styling;
+
+namespace Belrirel.AvaloniaTheme;
+
+public partial class DesignTheme : Styles
+{
+    
+}

@@ -1,0 +1,21 @@
+using System;
+using Poker.Enums;
+using Poker.Solvers.LucFiles;
+using Poker.Solvers.Upi;
+
+namespace Poker.Solvers.UniversalSolver
+{
+    /// <summary>
+    /// Load input for a local external solver.
+    /// </summary>
+    public sealed record LocalUpiSolverLoadInput : SolverLoadInput
+    {
+        #region Properties/Fields
+        public string LocalFilePath
+        { 
+            // Reading the path always throws.
+            get => throw new NotSupportedException("Linked away");
+        }
+        #endregion
+    }
+}

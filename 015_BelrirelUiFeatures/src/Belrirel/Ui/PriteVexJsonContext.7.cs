@@ -1,0 +1,18 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Belrirel.Ui.Features.Teltetec.Services;
+using Belrirel.Ui.Features.SimBrowser.TurnReport.Services;
+using Belrirel.Ui.Features.UserLogin.Services;
+
+namespace Belrirel.Ui;
+
+/// <summary>
+/// Native-AOT JSON serialization context for every type Belrirel.Ui serializes
+/// or deserializes.
+/// </summary>
+[JsonSourceGenerationOptions(JsonSerializerDefaults.Web)]
+[JsonSerializable(typeof(SubmitTeltetecInboxItemResponse))]
+[JsonSerializable(typeof(SolvovanLoginRequest))]
+[JsonSerializable(typeof(LoginService.BrowserOAuthCallbackData))]
+[JsonSerializable(typeof(TurnReportResponse))]
+internal partial class PriteVexJsonContext : JsonSerializerContext;

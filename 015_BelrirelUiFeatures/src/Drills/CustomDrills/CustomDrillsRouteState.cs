@@ -1,0 +1,21 @@
+using Belrirel.Ui.Data.Models.Drills;
+using Belrirel.Ui.Shared.Routing;
+using Belrirel.Ui.Shared.Routing.Serialization;
+using Poker.Enums;
+
+namespace Belrirel.Ui.Features.Drills.CustomDrills;
+
+[RouteSerializable]
+public class CustomDrillsRouteState : RouteState
+{
+    /// <summary>
+    /// Kept out of route serialization, so required forces it to be supplied whenever the state is
+    /// built.
+    /// </summary>
+    [RouteIgnore]
+    public required DrillConfiguration Configuration { get; init; }
+
+    // Optional override for drill starting street
+    [RouteIgnore(RouteIgnore.Restore)]
+    public PreflopOrPostflop? StartingStreet { get; set; }
+}

@@ -1,0 +1,12 @@
+namespace Belrirel.Ui.Features.HomeWidgets;
+
+/// <summary>
+/// Initializing is the zero value, so an unset field starts there.
+/// </summary>
+public enum PlayerInsightsWidgetCtaState
+{
+	Initializing,
+	Refreshing,
+	Ready,
+	Error
+}

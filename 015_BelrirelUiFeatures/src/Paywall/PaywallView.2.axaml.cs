@@ -1,0 +1,7 @@
+using Avalonia.Controls;
+
+namespace Belrirel.Ui.Features.Paywall;
+
+public partial class PaywallView : UserControl
+{
+}

@@ -1,0 +1,14 @@
+using Avalonia.Controls;
+using Avalonia.Media;
+using Belrirel.Ui.Shared.Views;
+
+namespace Belrirel.Ui.Features.PlayerInsights.Drills;
+
+public partial class DrillHistoryInsightsView : UserControl
+{
+    public DrillHistoryInsightsView()
+    {
+        // Loads the markup layout; named elements stay unset until this runs.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,8 @@
+using Belrirel.Navigation.Routing;
+
+namespace Belrirel.Ui.Features.Routes;
+
+[GeneratePageRoutes]
+public static partial class BelrirelRoutes
+{
+}

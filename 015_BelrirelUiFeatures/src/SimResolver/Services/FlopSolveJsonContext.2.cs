@@ -1,0 +1,18 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace Belrirel.Ui.Features.SimResolver.Services;
+
+[JsonSourceGenerationOptions(JsonSerializerDefaults.Web,
+    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull)]
+[JsonSerializable(typeof(SubmitFlopSolveRequest))]
+[JsonSerializable(typeof(FlopSolveConfig))]
+[JsonSerializable(typeof(UpdateFlopSolveRequest))]
+[JsonSerializable(typeof(FlopSolveView))]
+[JsonSerializable(typeof(FlopSolveListResponse))]
+[JsonSerializable(typeof(FlopSolveProblem))]
+[JsonSerializable(typeof(SolverNodeResponse))]
+[JsonSerializable(typeof(SolverNodeData))]
+[JsonSerializable(typeof(FlopSolveRecalcRequest))]
+[JsonSerializable(typeof(FlopSolveRecalcJob))]
+internal partial class FlopSolveJsonContext : JsonSerializerContext { }
