@@ -29,6 +29,7 @@ namespace Poker
 		/// Equals HandOrder.Count, just as the group count below equals ComboGroupOrder.Count.
 		/// </summary>
 		public const int TWO_CARD_HANDS_COUNT = 1326;
+		public const int NumberOfCombos = TWO_CARD_HANDS_COUNT;
 		public const int TWO_CARD_COMBO_GROUP_COUNT = 169;
 		public const int RIVER_BOARD_CARD_COUNT = 5;
 
@@ -873,7 +874,7 @@ namespace Poker
 			return (int)Enum.Parse(typeof(PreflopPositionOrder), position.ToString());
 		}
 
-		public static List<AbsolutePosition> GetAbsolutePositions(int playersCount, StraddleType straddleType)
+		public static List<AbsolutePosition> GetAbsolutePositions(int playersCount, StraddleType straddleType = StraddleType.None)
 		{
 			if (playersCount < 2 || playersCount > 10)
 				throw new ArgumentException($"{playersCount} must be between {2} and {10}");

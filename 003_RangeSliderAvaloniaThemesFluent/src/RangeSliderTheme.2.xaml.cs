@@ -13,10 +13,6 @@ using RangeSliderControl = RangeSlider.Avalonia.Controls.RangeSlider;
 namespace RangeSlider.Avalonia.Themes.Fluent {
     public partial class RangeSliderTheme : Styles, IResourceNode {
 
-        public RangeSliderTheme() {
-            AvaloniaXamlLoader.Load(this);
-        }
-
         /// <summary>
         /// Builds the horizontal layout: a bordered container holding a three-row grid with tick
         /// bars above and below a two-thumb track, wrapped in DataValidationErrors so validation
@@ -112,9 +108,10 @@ namespace RangeSlider.Avalonia.Themes.Fluent {
                 Name = name,
                 Margin = margin,
                 VerticalAlignment = verticalAlignment,
-                Placement = placement,
-                IsVisible = false
+                Placement = placement
             }.RegisterInNameScope(scope);
+            // Hidden at template priority, so the slider's tick placement styles can show it.
+            tickBar.SetValue(Visual.IsVisibleProperty, false, BindingPriority.Template);
             tickBar[!TickBar.TicksProperty] = new TemplateBinding(RangeSliderControl.TicksProperty);
             tickBar[!TickBar.TickFrequencyProperty] = new TemplateBinding(RangeSliderControl.TickFrequencyProperty);
             tickBar[!TickBar.OrientationProperty] = new TemplateBinding(RangeSliderControl.OrientationProperty);
@@ -184,14 +181,6 @@ namespace RangeSlider.Avalonia.Themes.Fluent {
             FlyoutBase.SetAttachedFlyout(thumb, flyout);
 
             return thumb;
-        }
-
-        /// <summary>
-        /// Returns null when the key is not in this style set's resources or is not a ControlTheme;
-        /// the button or thumb then keeps its default look.
-        /// </summary>
-        private ControlTheme FindControlTheme(string key) {
-            return ((IResourceNode)this).TryGetResource(key, null, out var value) ? value as ControlTheme : null;
         }
     }
 }

@@ -30,9 +30,9 @@ public partial class RangeSliderTheme : Styles
 
         var border = new Border();
         root.Content = border;
-        border.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-        border.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-        border.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
+        border[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+        border[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+        border[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
 
         var sliderContainer = new Grid();
         border.Child = sliderContainer;
@@ -40,7 +40,7 @@ public partial class RangeSliderTheme : Styles
         sliderContainer.SetValue(Grid.RowProperty, 1, BindingPriority.Template);
         BindResource(sliderContainer, Panel.BackgroundProperty, sliderContainer, "SliderContainerBackground");
         // The control's Padding is applied as the container's margin, inside the border.
-        sliderContainer.Bind(Layoutable.MarginProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
+        sliderContainer[!Layoutable.MarginProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
 
         var tickBarStyle = new Style(x => x.OfType<TickBar>());
         // The tick bars find the RangeSlider ancestor and reserve the space in its
@@ -89,21 +89,21 @@ public partial class RangeSliderTheme : Styles
         track.SetValue(Grid.RowSpanProperty, 3, BindingPriority.Template);
         track.SetValue(Grid.ColumnProperty, 1, BindingPriority.Template);
         track.SetValue(Grid.ColumnSpanProperty, 1, BindingPriority.Template);
-        track.Bind(RangeTrack.MinimumProperty, new TemplateBinding(Controls.Primitives.RangeBase.MinimumProperty));
-        track.Bind(RangeTrack.MaximumProperty, new TemplateBinding(Controls.Primitives.RangeBase.MaximumProperty));
+        track[!RangeTrack.MinimumProperty] = new TemplateBinding(Controls.Primitives.RangeBase.MinimumProperty);
+        track[!RangeTrack.MaximumProperty] = new TemplateBinding(Controls.Primitives.RangeBase.MaximumProperty);
         // TwoWay is needed so that dragging a thumb writes the new value back to the control.
         // Without it the track would only follow the control's value.
-        track.Bind(RangeTrack.LowerSelectedValueProperty, new TemplateBinding(Controls.Primitives.RangeBase.LowerSelectedValueProperty) { Mode = BindingMode.TwoWay });
-        track.Bind(RangeTrack.UpperSelectedValueProperty, new TemplateBinding(Controls.Primitives.RangeBase.UpperSelectedValueProperty) { Mode = BindingMode.TwoWay });
-        track.Bind(RangeTrack.IsDirectionReversedProperty, new TemplateBinding(Controls.RangeSlider.IsDirectionReversedProperty));
+        track[!RangeTrack.LowerSelectedValueProperty] = new TemplateBinding(Controls.Primitives.RangeBase.LowerSelectedValueProperty) { Mode = BindingMode.TwoWay };
+        track[!RangeTrack.UpperSelectedValueProperty] = new TemplateBinding(Controls.Primitives.RangeBase.UpperSelectedValueProperty) { Mode = BindingMode.TwoWay };
+        track[!RangeTrack.IsDirectionReversedProperty] = new TemplateBinding(Controls.RangeSlider.IsDirectionReversedProperty);
         track.SetValue(RangeTrack.OrientationProperty, Orientation.Vertical, BindingPriority.Template);
-        track.Bind(RangeTrack.IsThumbOverlapProperty, new TemplateBinding(Controls.RangeSlider.IsThumbOverlapProperty));
+        track[!RangeTrack.IsThumbOverlapProperty] = new TemplateBinding(Controls.RangeSlider.IsThumbOverlapProperty);
 
         var backgroundButton = new RepeatButton();
         track.SetValue(RangeTrack.BackgroundButtonProperty, backgroundButton, BindingPriority.Template);
         Register(nameScope, backgroundButton, "PART_BackgroundButton");
         backgroundButton.SetValue(StyledElement.ThemeProperty, FindControlTheme("FluentRangeSliderVerticalRepeatButton"), BindingPriority.Template);
-        backgroundButton.Bind(TemplatedControl.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+        backgroundButton[!TemplatedControl.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
         // The repeat buttons never take keyboard focus, so focus stays with the control and its
         // thumbs.
         backgroundButton.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
@@ -113,7 +113,7 @@ public partial class RangeSliderTheme : Styles
         Register(nameScope, foregroundButton, "PART_ForegroundButton");
         // The foreground button takes the control's Foreground as its background, so the shaded
         // fill uses the foreground colour.
-        foregroundButton.Bind(TemplatedControl.BackgroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+        foregroundButton[!TemplatedControl.BackgroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
         foregroundButton.SetValue(StyledElement.ThemeProperty, FindControlTheme("FluentRangeSliderVerticalRepeatButton"), BindingPriority.Template);
         foregroundButton.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
 
@@ -137,11 +137,11 @@ public partial class RangeSliderTheme : Styles
         {
             tickBar.SetValue(Grid.ColumnProperty, column.Value, BindingPriority.Template);
         }
-        tickBar.Bind(TickBar.TicksProperty, new TemplateBinding(Controls.RangeSlider.TicksProperty));
-        tickBar.Bind(TickBar.TickFrequencyProperty, new TemplateBinding(Controls.RangeSlider.TickFrequencyProperty));
-        tickBar.Bind(TickBar.OrientationProperty, new TemplateBinding(Controls.RangeSlider.OrientationProperty));
-        tickBar.Bind(TickBar.MinimumProperty, new TemplateBinding(Controls.Primitives.RangeBase.MinimumProperty));
-        tickBar.Bind(TickBar.MaximumProperty, new TemplateBinding(Controls.Primitives.RangeBase.MaximumProperty));
+        tickBar[!TickBar.TicksProperty] = new TemplateBinding(Controls.RangeSlider.TicksProperty);
+        tickBar[!TickBar.TickFrequencyProperty] = new TemplateBinding(Controls.RangeSlider.TickFrequencyProperty);
+        tickBar[!TickBar.OrientationProperty] = new TemplateBinding(Controls.RangeSlider.OrientationProperty);
+        tickBar[!TickBar.MinimumProperty] = new TemplateBinding(Controls.Primitives.RangeBase.MinimumProperty);
+        tickBar[!TickBar.MaximumProperty] = new TemplateBinding(Controls.Primitives.RangeBase.MaximumProperty);
         BindResource(tickBar, Layoutable.WidthProperty, tickBar, "SliderOutsideTickBarThemeHeight");
         tickBar.SetValue(Layoutable.MarginProperty, margin, BindingPriority.Template);
         tickBar.SetValue(Layoutable.HorizontalAlignmentProperty, horizontalAlignment, BindingPriority.Template);
@@ -165,7 +165,7 @@ public partial class RangeSliderTheme : Styles
         thumb.SetValue(StyledElement.ThemeProperty, FindControlTheme("FluentRangeSliderThumbTheme"), BindingPriority.Template);
         // The tooltip shows the unformatted selected value, while the flyout text below is
         // rounded.
-        thumb.Bind(ToolTip.TipProperty, new TemplateBinding(selectedValueProperty));
+        thumb[!ToolTip.TipProperty] = new TemplateBinding(selectedValueProperty);
         thumb.Classes.Add(styleClass);
 
         var flyout = new Flyout();

@@ -32,7 +32,7 @@ namespace RangeSlider.Avalonia.Themes.Fluent {
             resources.AddDeferred("FluentRangeSliderThumbTheme", _ => CreateThumbTheme());
             // Keyed by the control type rather than a string, so it is picked up as the default
             // theme for every RangeSlider in scope.
-            resources.AddDeferred(typeof(global::RangeSlider.Avalonia.Controls.RangeSlider), XamlClosure_18.Build);
+            resources.AddDeferred(typeof(global::RangeSlider.Avalonia.Controls.RangeSlider), _ => CreateRangeSliderControlTheme());
             Resources = resources;
         }
 

@@ -11,7 +11,7 @@ namespace RangeSlider.Avalonia.Themes.Fluent
 {
     public partial class RangeSliderTheme : Styles, IResourceNode
     {
-        private static ControlTheme CreateRangeSliderControlTheme()
+        private ControlTheme CreateRangeSliderControlTheme()
         {
             var theme = new ControlTheme
             {
@@ -29,8 +29,7 @@ namespace RangeSlider.Avalonia.Themes.Fluent
             {
                 Selector = Selectors.Class(Selectors.Nesting(null), ":horizontal")
             };
-            horizontal.Add(new Setter(TemplatedControl.TemplateProperty,
-                new FuncControlTemplate<RangeSliderControl>(CreateHorizontalTemplate)));
+            horizontal.Add(new Setter(TemplatedControl.TemplateProperty, CreateHorizontalTemplate()));
             theme.Add(horizontal);
 
             var vertical = new Style
@@ -38,7 +37,7 @@ namespace RangeSlider.Avalonia.Themes.Fluent
                 Selector = Selectors.Class(Selectors.Nesting(null), ":vertical")
             };
             vertical.Add(new Setter(TemplatedControl.TemplateProperty,
-                new FuncControlTemplate<RangeSliderControl>(CreateVerticalTemplate)));
+                new FuncControlTemplate<RangeSliderControl>((_, scope) => BuildVerticalTemplate(scope))));
             theme.Add(vertical);
 
             // Each tick bar is shown for its own placement and also for TickPlacement.Outside, so

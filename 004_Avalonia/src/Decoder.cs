@@ -278,6 +278,15 @@ internal static partial class LicenseDecoder
 		}
 	}
 
+	/// <summary>
+	/// A timestamp is stored as int64 seconds after TimestampOrigin; zero stands for none.
+	/// </summary>
+	private static DateTimeOffset? ReadTimestamp(BinaryReader reader)
+	{
+		long seconds = reader.ReadInt64();
+		return seconds == 0 ? null : TimestampOrigin.AddSeconds(seconds);
+	}
+
 	private static RSAParameters DecodeKey(string key)
 	{
 		// Key layout: length-prefixed exponent, then length-prefixed modulus.

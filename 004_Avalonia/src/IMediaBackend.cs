@@ -12,6 +12,8 @@ internal interface IMediaBackend : INotifyPropertyChanged
 	event EventHandler<MediaPlayerDurationChangedEventArgs> DurationChanged;
 	event EventHandler<MediaPlayerErrorEventArgs> MediaFailed;
 	event EventHandler<NaturalSizeChangedEventArgs> NaturalSizeChanged;
+	event EventHandler<StateChangedEventArgs>? PlaybackStateChanged;
+	event EventHandler<MediaPlayerErrorEventArgs>? ErrorRaised;
 	BackendState PlaybackState { get; }
 	/// <summary>
 	/// Write-only, so callers set the behaviour before load and cannot read it back.
@@ -21,6 +23,7 @@ internal interface IMediaBackend : INotifyPropertyChanged
 	Task InitializeAsync();
 	Task UninitializeAsync();
 	Task ResumeAsync();
+	Task PrepareAsync();
 	void SetMediaSource(MediaSource mediaSource);
 	Task ParseMediaAsync();
 	Task ReleaseAsync();

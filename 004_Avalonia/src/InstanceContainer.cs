@@ -98,12 +98,12 @@ internal class InstanceContainer : INativeInstance, INativeHandle, IDisposable
         {
             options = Array.Empty<string>();
         }
-        NativeInstance = LibVlc.f(options.Length, options);
+        NativeInstance = LibVlc.New(options.Length, options);
         // A zero native instance means creation failed. The native error text is carried in the
         // thrown exception, and nothing is registered.
         if ((nint)NativeInstance == 0)
         {
-            throw new fg(LibVlc.ErrorMessage());
+            throw new InvalidOperationException(LibVlc.ErrorMessage());
         }
         // Stored in a field so the delegate stays reachable for the garbage collector while native
         // code holds the exit callback.
@@ -138,12 +138,12 @@ internal class InstanceContainer : INativeInstance, INativeHandle, IDisposable
 
     public Media2 CreateMediaFromPath(string path)
     {
-        return Media2.h(this, path);
+        return Media2.FromLocation(this, path);
     }
 
     public Media2 CreateMediaFromStream(Stream stream)
     {
-        return Media2.i(this, stream);
+        return Media2.FromStream(this, stream);
     }
 
     public MediaPlayer CreatePlayer()

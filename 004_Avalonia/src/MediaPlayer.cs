@@ -62,6 +62,8 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
 
     private EventHandler? Muted;
 
+    public event EventHandler? Playing;
+
     private EventHandler? Unmuted;
 
     public unsafe Media2 Media
@@ -89,13 +91,13 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
             else
             {
                 Media2 val = value;
-                value2 = (nuint)(nint)val.aa;
+                value2 = (nuint)(nint)val.NativePointer;
             }
             LibVlc.LibvlcMediaPlayerSetMedia(NativePointer, (Media3*)value2);
         }
     }
 
-    public unsafe float Volume
+    public unsafe float Position
     {
         get
         {
@@ -109,7 +111,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
 
     public unsafe Phase State => (Phase)LibVlc.LibvlcMediaPlayerGetState(NativePointer);
 
-    public unsafe int SelectedTitle
+    public unsafe int Volume
     {
         set
         {
@@ -408,42 +410,42 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
         events = new EventManager2(this, LibVlc.LibvlcMediaPlayerEventManager(NativePointer));
         // Keep this list in step with the switch in HandleNativeEvent. The switch throws
         // ArgumentOutOfRangeException for any kind it has no case for.
-        Events.a(EventKind.Kind11);
-        Events.a(EventKind.Kind12);
-        Events.a(EventKind.Kind9);
-        Events.a(EventKind.Kind10);
-        Events.a(EventKind.Kind13);
-        Events.a(EventKind.Kind14);
-        Events.a(EventKind.Kind15);
-        Events.a(EventKind.Kind16);
-        Events.a(EventKind.Kind7);
-        Events.a(EventKind.Kind8);
-        Events.a(EventKind.Kind21);
-        Events.a(EventKind.Kind19);
-        Events.a(EventKind.Kind20);
-        Events.a(EventKind.Kind23);
-        Events.a(EventKind.Kind18);
-        Events.a(EventKind.Kind22);
-        Events.a(EventKind.Kind24);
-        Events.a(EventKind.Kind17);
-        Events.a(EventKind.Kind25);
-        Events.a(EventKind.Kind26);
-        Events.a(EventKind.Kind27);
-        Events.a(EventKind.Kind28);
-        Events.a(EventKind.Kind29);
-        Events.a(EventKind.Kind30);
-        Events.a(EventKind.Kind31);
-        Events.a(EventKind.Kind32);
-        Events.a(EventKind.Kind33);
-        Events.a(EventKind.Kind34);
-        Events.a(EventKind.Kind35);
-        Events.a(EventKind.Kind36);
+        Events.Attach(EventKind.Kind11);
+        Events.Attach(EventKind.Kind12);
+        Events.Attach(EventKind.Kind9);
+        Events.Attach(EventKind.Kind10);
+        Events.Attach(EventKind.Kind13);
+        Events.Attach(EventKind.Kind14);
+        Events.Attach(EventKind.Kind15);
+        Events.Attach(EventKind.Kind16);
+        Events.Attach(EventKind.Kind7);
+        Events.Attach(EventKind.Kind8);
+        Events.Attach(EventKind.Kind21);
+        Events.Attach(EventKind.Kind19);
+        Events.Attach(EventKind.Kind20);
+        Events.Attach(EventKind.Kind23);
+        Events.Attach(EventKind.Kind18);
+        Events.Attach(EventKind.Kind22);
+        Events.Attach(EventKind.Kind24);
+        Events.Attach(EventKind.Kind17);
+        Events.Attach(EventKind.Kind25);
+        Events.Attach(EventKind.Kind26);
+        Events.Attach(EventKind.Kind27);
+        Events.Attach(EventKind.Kind28);
+        Events.Attach(EventKind.Kind29);
+        Events.Attach(EventKind.Kind30);
+        Events.Attach(EventKind.Kind31);
+        Events.Attach(EventKind.Kind32);
+        Events.Attach(EventKind.Kind33);
+        Events.Attach(EventKind.Kind34);
+        Events.Attach(EventKind.Kind35);
+        Events.Attach(EventKind.Kind36);
         // The managed handler is attached only after every kind is listed. DisposeCore detaches it
         // before disposing Events.
-        Events.a += new EventHandler<NativeEventData>(HandleNativeEvent);
+        Events.Raised += new EventHandler<NativeEventData>(HandleNativeEvent);
     }
 
-    public unsafe void Pause()
+    public unsafe void Play()
     {
         LibVlc.LibvlcMediaPlayerPlay(NativePointer);
     }
@@ -453,12 +455,12 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
         LibVlc.SetVideoCallbacks(NativePointer, lockCallback, unlockCallback, frameCallback, (void*)userData);
     }
 
-    public unsafe void ConfigureAudio(FormatCallback formatCallback, CleanupCallback cleanupCallback)
+    public unsafe void SetVideoFormatCallbacks(FormatCallback formatCallback, CleanupCallback cleanupCallback)
     {
         LibVlc.SetVideoFormatCallbacks(NativePointer, formatCallback, cleanupCallback);
     }
 
-    public unsafe void Play()
+    public unsafe void Stop()
     {
         LibVlc.LibvlcMediaPlayerStop(NativePointer);
     }
@@ -474,10 +476,11 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
     /// </summary>
     private unsafe void HandleNativeEvent(object sender, NativeEventData data)
     {
-        switch (data.b)
+        switch (data.Kind)
         {
             case EventKind.Kind11:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step3));
+                Playing?.Invoke(this, EventArgs.Empty);
                 break;
             case EventKind.Kind12:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step4));
@@ -489,7 +492,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
             // with the percentage from the payload.
             case EventKind.Kind10:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step2));
-                MediaPlayerBuffering?.Invoke(this, new ProgressEventArgs(data.a->c.pt.a));
+                MediaPlayerBuffering?.Invoke(this, new ProgressEventArgs(data.Event->Payload.AsScale.Scale));
                 break;
             case EventKind.Kind13:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step5));
@@ -506,7 +509,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
             case EventKind.Kind7:
                 // The media pointer is passed on as a raw nint. Subscribers can resolve it through
                 // ObjectRegistry.FindByPointer.
-                MediaChanged?.Invoke(this, new ValueEventArgs<nint>((nint)data.a->c.qk.a));
+                MediaChanged?.Invoke(this, new ValueEventArgs<nint>((nint)data.Event->Payload.AsContext.Context));
                 break;
             case EventKind.Kind8:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step0));
@@ -514,41 +517,41 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
             case EventKind.Kind21:
                 // Payload integers map to bool as "greater than zero", so zero and negative values
                 // both become false. The Kind20 and Kind26 cases follow the same rule.
-                PausableChanged?.Invoke(this, new ValueEventArgs<bool>(data.a->c.pz.a > 0));
+                PausableChanged?.Invoke(this, new ValueEventArgs<bool>(data.Event->Payload.AsTime.Time > 0));
                 break;
             case EventKind.Kind19:
-                PositionChanged?.Invoke(this, new ValueEventArgs<float>(data.a->c.pv.a));
+                PositionChanged?.Invoke(this, new ValueEventArgs<float>(data.Event->Payload.AsRatio.Ratio));
                 // Position is raised before statistics. A StatisticsChanged handler therefore runs
                 // after PositionUpdated handlers for the same event.
                 StatsChanged?.Invoke(this, EventArgs.Empty);
                 break;
             case EventKind.Kind20:
-                SeekableChanged?.Invoke(this, new ValueEventArgs<bool>(data.a->c.py.a > 0));
+                SeekableChanged?.Invoke(this, new ValueEventArgs<bool>(data.Event->Payload.AsFlag.Flag > 0));
                 break;
             case EventKind.Kind23:
                 // A null native string pointer becomes an empty string, so subscribers never get
                 // null. The same applies to the audio device name below.
-                SnapshotTaken?.Invoke(this, new ResultEventArgs<string>(Marshal.PtrToStringUTF8((nint)data.a->c.qh.a) ?? string.Empty));
+                SnapshotTaken?.Invoke(this, new ResultEventArgs<string>(Marshal.PtrToStringUTF8((nint)data.Event->Payload.AsPath.Path) ?? string.Empty));
                 break;
             case EventKind.Kind18:
                 // Millisecond payloads become TimeSpan through TimeSpanConverter; 2500 gives 2.5
                 // seconds. The length case below converts the same way.
-                TimeChanged?.Invoke(this, new ValueEventArgs<TimeSpan>(TimeSpanConverter.FromMilliseconds(data.a->c.pw.a)));
+                TimeChanged?.Invoke(this, new ValueEventArgs<TimeSpan>(TimeSpanConverter.FromMilliseconds(data.Event->Payload.AsOffset.Offset)));
                 break;
             case EventKind.Kind22:
-                TitleChanged?.Invoke(this, new ValueEventArgs<int>(data.a->c.px.a));
+                TitleChanged?.Invoke(this, new ValueEventArgs<int>(data.Event->Payload.AsLength.Length));
                 break;
             case EventKind.Kind24:
-                LengthChanged?.Invoke(this, new ValueEventArgs<TimeSpan>(TimeSpanConverter.FromMilliseconds(data.a->c.qi.a)));
+                LengthChanged?.Invoke(this, new ValueEventArgs<TimeSpan>(TimeSpanConverter.FromMilliseconds(data.Event->Payload.AsDuration.Duration)));
                 break;
             case EventKind.Kind17:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step7));
                 break;
             case EventKind.Kind25:
-                VideoOutChanged?.Invoke(this, new ValueEventArgs<int>(data.a->c.qb.a));
+                VideoOutChanged?.Invoke(this, new ValueEventArgs<int>(data.Event->Payload.AsTrack.Track));
                 break;
             case EventKind.Kind26:
-                ScrambledChanged?.Invoke(this, new ValueEventArgs<bool>(data.a->c.qa.a > 0));
+                ScrambledChanged?.Invoke(this, new ValueEventArgs<bool>(data.Event->Payload.AsDepth.Depth > 0));
                 break;
             // These kinds are accepted and raise nothing. Removing these cases would make them
             // reach the throwing default branch.
@@ -569,13 +572,13 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
                 Unmuted?.Invoke(this, EventArgs.Empty);
                 break;
             case EventKind.Kind34:
-                AudioVolumeChanged?.Invoke(this, new ValueEventArgs<float>(data.a->c.qm.a));
+                AudioVolumeChanged?.Invoke(this, new ValueEventArgs<float>(data.Event->Payload.AsValue.Value));
                 break;
             case EventKind.Kind35:
-                AudioDeviceChanged?.Invoke(this, new ValueEventArgs<string>(Marshal.PtrToStringUTF8((nint)data.a->c.qn.a) ?? string.Empty));
+                AudioDeviceChanged?.Invoke(this, new ValueEventArgs<string>(Marshal.PtrToStringUTF8((nint)data.Event->Payload.AsText.Text) ?? string.Empty));
                 break;
             case EventKind.Kind36:
-                ChapterChanged?.Invoke(this, new ValueEventArgs<int>(data.a->c.pu.a));
+                ChapterChanged?.Invoke(this, new ValueEventArgs<int>(data.Event->Payload.AsSize.Size));
                 break;
             default:
                 // Any kind outside the cases above throws from inside the native event dispatch.
@@ -595,7 +598,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
             ObjectRegistry.Unregister(this);
             // The handler is detached before Events is disposed, so no native event is relayed
             // through a half-released player.
-            Events.a -= new EventHandler<NativeEventData>(HandleNativeEvent);
+            Events.Raised -= new EventHandler<NativeEventData>(HandleNativeEvent);
             Events.Dispose();
             // The native player is released last, after nothing managed refers to it any more.
             LibVlc.LibvlcMediaPlayerRelease(NativePointer);

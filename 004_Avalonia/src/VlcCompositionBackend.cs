@@ -44,10 +44,17 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     private GCHandle cleanupCallbackHandle;
     private MediaSource? _source;
     public event EventHandler<NaturalSizeChangedEventArgs>? NaturalSizeChanged;
+    public event EventHandler<MediaPlayerDurationChangedEventArgs>? DurationChanged;
+    public event EventHandler<MediaPlayerErrorEventArgs>? MediaFailed;
+    public BackendState PlaybackState => State;
+    public MediaPlayerLoadedBehavior TargetLoadedBehavior
+    {
+        set => LoadedBehavior = value;
+    }
     public MediaSource? Source
     {
         get => _source;
-        private set => SetField(ref _source, value);
+        private set => SetProperty(ref _source, value, nameof(Source));
     }
 
     public TimeSpan? Duration => _duration;
@@ -66,7 +73,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             {
                 if (_vlcMediaPlayer is null)
                 {
-                    WriteError("Backend _vlcMediaPlayer is already null.");
+                    RaiseError("Backend _vlcMediaPlayer is already null.");
                     return;
                 }
 
@@ -83,7 +90,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             NativeLibraryLoader.Load();
         }
 
-        _vlcOptions = InstanceContainer.GetDefaultOptions();
+        _vlcOptions = InstanceContainer.CreateDefaultOptions();
         _vlcLib = new InstanceContainer(_vlcOptions);
     }
 
@@ -91,13 +98,13 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     {
         if (State is BackendState.Initializing or BackendState.Initialized)
         {
-            WriteError("Backend is already initializing or initialized.");
+            RaiseError("Backend is already initializing or initialized.");
             return Task.CompletedTask;
         }
 
         if (_vlcLib is null)
         {
-            WriteError("VLC is not initialized.");
+            RaiseError("VLC is not initialized.");
             return Task.CompletedTask;
         }
 
@@ -106,7 +113,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             State = BackendState.Initializing;
             try
             {
-                _vlcMediaPlayer = _vlcLib.CreateMediaPlayer();
+                _vlcMediaPlayer = _vlcLib.CreatePlayer();
 
                 _lockCallback = new DisplayCallback(OnVideoOutputLock);
                 _unlockCallback = new DisplayCallback2(OnVideoOutputUnlock);
@@ -123,13 +130,13 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                 cleanupCallbackHandle = GCHandle.Alloc(_cleanupCallback);
 
                 _vlcMediaPlayer.StateChanged += OnStateChanged;
-                _vlcMediaPlayer.PositionChanged += OnPositionChanged;
+                _vlcMediaPlayer.PositionUpdated += OnPositionChanged;
                 _vlcMediaPlayer.Playing += OnPlaying;
-                _vlcMediaPlayer.TimeChanged += OnTimeChanged;
-                _vlcMediaPlayer.SeekableChanged += OnSeekableChanged;
-                _vlcMediaPlayer.LengthChanged += OnDurationChanged;
-                _vlcMediaPlayer.PausableChanged += OnPausableChanged;
-                _vlcMediaPlayer.MediaChanged += OnMediaChanged;
+                _vlcMediaPlayer.TimeUpdated += OnTimeChanged;
+                _vlcMediaPlayer.SeekableUpdated += OnSeekableChanged;
+                _vlcMediaPlayer.LengthUpdated += OnDurationChanged;
+                _vlcMediaPlayer.PauseAvailabilityChanged += OnPausableChanged;
+                _vlcMediaPlayer.MediaHandleChanged += OnMediaChanged;
                 _vlcMediaPlayer.Buffering += OnBuffering;
 
                 // Callbacks must be registered before any media plays, otherwise the native
@@ -140,7 +147,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             }
             catch (Exception ex)
             {
-                WriteError(ex.Message);
+                RaiseError(ex.Message);
             }
 
             // State becomes Initialized even when setup throws, so callers that check State cannot
@@ -149,7 +156,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         }
         else
         {
-            WriteError($"Backend is in an invalid state {State} to call InitializeAsync with.");
+            RaiseError($"Backend is in an invalid state {State} to call InitializeAsync with.");
         }
 
         return Task.CompletedTask;
@@ -173,7 +180,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     {
         if (State is BackendState.Uninitializing or BackendState.Uninitialized)
         {
-            WriteError("Backend is already uninitializing or uninitialized.");
+            RaiseError("Backend is already uninitializing or uninitialized.");
             return;
         }
 
@@ -185,12 +192,12 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         }
 
         _vlcMediaPlayer.StateChanged -= OnStateChanged;
-        _vlcMediaPlayer.PositionChanged -= OnPositionChanged;
-        _vlcMediaPlayer.TimeChanged -= OnTimeChanged;
-        _vlcMediaPlayer.SeekableChanged -= OnSeekableChanged;
-        _vlcMediaPlayer.LengthChanged -= OnDurationChanged;
-        _vlcMediaPlayer.PausableChanged -= OnPausableChanged;
-        _vlcMediaPlayer.MediaChanged -= OnMediaChanged;
+        _vlcMediaPlayer.PositionUpdated -= OnPositionChanged;
+        _vlcMediaPlayer.TimeUpdated -= OnTimeChanged;
+        _vlcMediaPlayer.SeekableUpdated -= OnSeekableChanged;
+        _vlcMediaPlayer.LengthUpdated -= OnDurationChanged;
+        _vlcMediaPlayer.PauseAvailabilityChanged -= OnPausableChanged;
+        _vlcMediaPlayer.MediaHandleChanged -= OnMediaChanged;
         _vlcMediaPlayer.Buffering -= OnBuffering;
 
         // Stops playback and waits before disposing the visual and queueing native cleanup, so no
@@ -205,13 +212,13 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     {
         if (source == null)
         {
-            WriteError("Source cannot be null.");
+            RaiseError("Source cannot be null.");
             return;
         }
 
         if (source is not (UriSource or StreamSource or StorageFileSource))
         {
-            WriteError("VLC Backend only supports UriSource, StreamSource and StorageFileSource media sources at the moment.");
+            RaiseError("VLC Backend only supports UriSource, StreamSource and StorageFileSource media sources at the moment.");
             return;
         }
 
@@ -219,7 +226,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         {
             if (_vlcMediaPlayer == null || _vlcLib == null)
             {
-                WriteError("Backend _vlcMediaPlayer is null.");
+                RaiseError("Backend _vlcMediaPlayer is null.");
                 return;
             }
 
@@ -247,31 +254,31 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                 switch (source)
                 {
                     case UriSource uriSource:
-                        newMedia = _vlcMediaPlayer.Instance.CreateMediaFromLocation(uriSource.Source.ToString());
+                        newMedia = _vlcMediaPlayer.Owner.CreateMediaFromPath(uriSource.Source.ToString());
                         break;
                     case StreamSource streamSource:
-                        newMedia = _vlcMediaPlayer.Instance.CreateMediaFromStream(streamSource.TargetStream);
+                        newMedia = _vlcMediaPlayer.Owner.CreateMediaFromStream(streamSource.TargetStream);
                         break;
                     case StorageFileSource storageFileSource:
                         // A default priority opens the file as a stream; otherwise its location
                         // string is passed to the native library.
                         if (storageFileSource.Priority == default)
                         {
-                            newMedia = _vlcMediaPlayer.Instance.CreateMediaFromStream(storageFileSource.Source.OpenReadAsync().GetAwaiter().GetResult());
+                            newMedia = _vlcMediaPlayer.Owner.CreateMediaFromStream(storageFileSource.Source.OpenReadAsync().GetAwaiter().GetResult());
                             break;
                         }
 
                         var location = storageFileSource.Source.ToString();
                         if (location == null)
                         {
-                            WriteError("StorageFileSource URI is empty.");
+                            RaiseError("StorageFileSource URI is empty.");
                             return;
                         }
 
-                        newMedia = _vlcMediaPlayer.Instance.CreateMediaFromLocation(location);
+                        newMedia = _vlcMediaPlayer.Owner.CreateMediaFromPath(location);
                         break;
                     default:
-                        WriteError("Unsupported source type.");
+                        RaiseError("Unsupported source type.");
                         return;
                 }
 
@@ -306,12 +313,12 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             }
             catch (Exception ex)
             {
-                WriteError(ex.Message);
+                RaiseError(ex.Message);
             }
         }
         else
         {
-            WriteError("The backend is in an invalid state to set a media source.");
+            RaiseError("The backend is in an invalid state to set a media source.");
         }
     }
 
@@ -332,20 +339,20 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                     State = BackendState.Prepared;
                     switch (State)
                     {
-                        case BackendState.Prepared when AutoPlay:
-                            await Play();
+                        case BackendState.Prepared when LoadedBehavior == MediaPlayerLoadedBehavior.AutoPlay:
+                            await OpenAsync();
                             break;
                     }
 
                     break;
                 }
             default:
-                WriteError("Cannot prepare in current state.");
+                RaiseError("Cannot prepare in current state.");
                 break;
         }
     }
 
-    public override Task Play()
+    public override Task OpenAsync()
     {
         switch (State)
         {
@@ -366,16 +373,21 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                 }
                 catch (Exception ex)
                 {
-                    WriteError(ex.Message);
+                    RaiseError(ex.Message);
                 }
                 break;
             default:
-                WriteError($"Cannot play in current state {State}");
+                RaiseError($"Cannot play in current state {State}");
                 break;
         }
 
         return Task.CompletedTask;
     }
+
+    /// <summary>
+    /// Resuming is playing again from where playback paused or stopped.
+    /// </summary>
+    public Task ResumeAsync() => OpenAsync();
 
     public async Task ParseMediaAsync()
     {
@@ -402,7 +414,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                     }
                     catch (Exception ex)
                     {
-                        WriteError(ex.Message);
+                        RaiseError(ex.Message);
                     }
                     finally
                     {
@@ -416,7 +428,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         }
         catch (Exception ex)
         {
-            WriteError(ex.Message);
+            RaiseError(ex.Message);
         }
     }
 
@@ -431,7 +443,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                     {
                         if (_vlcMediaPlayer is null)
                         {
-                            WriteError("Backend _vlcMediaPlayer is null.");
+                            RaiseError("Backend _vlcMediaPlayer is null.");
                             return;
                         }
 
@@ -446,13 +458,13 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                     }
                     catch (Exception ex)
                     {
-                        WriteError(ex.Message);
+                        RaiseError(ex.Message);
                     }
 
                     break;
                 }
             default:
-                WriteError($"Cannot release in current state {State}");
+                RaiseError($"Cannot release in current state {State}");
                 break;
         }
     }
@@ -465,12 +477,12 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     {
         if (_videoPicture is not null)
         {
-            if (_videoPicture.BufferHandle.AddrOfPinnedObject() == IntPtr.Zero)
+            if (_videoPicture.PixelHandle.AddrOfPinnedObject() == IntPtr.Zero)
             {
                 return null;
             }
 
-            return *planes = _videoPicture.BufferHandle.AddrOfPinnedObject().ToPointer();
+            return *planes = _videoPicture.PixelHandle.AddrOfPinnedObject().ToPointer();
         }
 
         // Throwing here means a frame arrived before the format callback built the video context.
@@ -520,12 +532,12 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                 return;
             }
 
-            using var lockStream = _videoBitmap.Lock(_videoPicture.FrameInfo, out WriteableBitmap bitmap);
+            using var lockStream = _videoBitmap.Lock(_videoPicture.PixelSize, out WriteableBitmap bitmap);
             using var buffer = bitmap.Lock();
             // The copy length is BufferSize for both source and destination, so the bitmap must
             // have been created from the same VideoContext as the frame buffer.
-            Buffer.MemoryCopy(picture, buffer.Address.ToPointer(), _videoPicture.BufferSize,
-                _videoPicture.BufferSize);
+            Buffer.MemoryCopy(picture, buffer.Address.ToPointer(), _videoPicture.ByteCount,
+                _videoPicture.ByteCount);
         }
         catch (Exception)
         {
@@ -605,10 +617,10 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
 
         *(int*)chroma = 0x41524742;
 
-        *width = (uint)_videoPicture.FrameInfo.Width;
-        *height = (uint)_videoPicture.FrameInfo.Height;
-        *pitches = (uint)_videoPicture.RowBytes;
-        *lines = (uint)_videoPicture.FrameInfo.Height;
+        *width = (uint)_videoPicture.PixelSize.Width;
+        *height = (uint)_videoPicture.PixelSize.Height;
+        *pitches = (uint)_videoPicture.Stride;
+        *lines = (uint)_videoPicture.PixelSize.Height;
         // The UI work below is synchronous (Invoke) so the bitmap exists before the decoder starts
         // writing frames after this returns.
         var dispSize = new Size(dispWidth, dispHeight);
@@ -617,15 +629,14 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             NaturalSizeChanged?.Invoke(this, new NaturalSizeChangedEventArgs(dispSize));
             _compositionVisual?.SendHandlerMessage(new HandlerMessage(HandlerCommand.Clear, null, default));
             (_videoBitmap as IDisposable)?.Dispose();
-            SurfaceBinding videoBitmap = new SurfaceBinding(_videoPicture);
-            _videoBitmap = videoBitmap.Bitmap;
-            _compositionVisual?.SendHandlerMessage(new HandlerMessage(HandlerCommand.Start, videoBitmap.Rect, dispSize));
+            _videoBitmap = new BitmapBuffer(_videoPicture.Format);
+            _compositionVisual?.SendHandlerMessage(new HandlerMessage(HandlerCommand.Start, _videoBitmap.Cursor, dispSize));
 
-            SetField(ref _hasVideo, true, "HasVideo");
+            SetProperty(ref _hasVideo, true, "HasVideo");
         });
         // The return value is the number of picture buffers allocated; a nonzero value lets
         // decoding proceed.
-        return (uint)_videoPicture.BufferSize;
+        return (uint)_videoPicture.ByteCount;
     }
 
     private void OnPausableChanged(object? sender, ValueEventArgs<bool> eventArgs)
@@ -638,7 +649,8 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         {
             if (_vlcMediaPlayer is not null)
             {
-                SetField(ref _duration, e.Value, "Duration");
+                SetProperty(ref _duration, e.Value, "Duration");
+                DurationChanged?.Invoke(this, new MediaPlayerDurationChangedEventArgs(e.Value));
             }
         });
     }
@@ -647,7 +659,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     {
         Dispatcher.UIThread.Post(() =>
         {
-            SetField(ref _isSeekable, e.Value, "IsSeekable");
+            SetProperty(ref _isSeekable, e.Value, "IsSeekable");
         });
     }
 
@@ -659,7 +671,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             {
                 // Position is derived from the player's 0..1 fraction times the duration rather
                 // than from the event's time. For example 0.25 of a 120 s duration gives 30 s.
-                SetField(ref _position, TimeSpan.FromSeconds(_vlcMediaPlayer.Position * Duration.Value.TotalSeconds), "Position");
+                SetProperty(ref _position, TimeSpan.FromSeconds(_vlcMediaPlayer.Position * Duration.Value.TotalSeconds), "Position");
             }
 
             // Any time or position change re-arms the paused-frame budget so a seek while paused
@@ -712,7 +724,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                 if (IsSeekable)
                 {
                     _vlcMediaPlayer.Position = 0f;
-                    SetField(ref _position, TimeSpan.Zero, "Position");
+                    SetProperty(ref _position, TimeSpan.Zero, "Position");
                 }
 
                 // The compare-exchange lets only one restart be queued even if Ended is reported
@@ -743,7 +755,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                         }
                         catch (Exception ex)
                         {
-                            WriteError(ex.Message);
+                            RaiseError(ex.Message);
                             Interlocked.Exchange(ref _loopRestartPending, 0);
                         }
                     });
@@ -763,7 +775,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                     if (IsSeekable)
                     {
                         _vlcMediaPlayer.Position = 0f;
-                        SetField(ref _position, TimeSpan.Zero, "Position");
+                        SetProperty(ref _position, TimeSpan.Zero, "Position");
                     }
 
                     State = BackendState.Ended;
@@ -776,7 +788,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     {
         Dispatcher.UIThread.Post(() =>
         {
-            var cache = e.Cache;
+            var cache = e.Percentage;
             // A report of 0 starts a new buffering round with a fresh tracker; a report of 100 or
             // more ends it and drops the tracker.
             if ((int)cache == 0)
@@ -788,7 +800,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             _bufferProgressTracker?.Report(cache);
             if ((int)cache >= 100)
             {
-                _bufferProgressTracker?.Stop();
+                _bufferProgressTracker?.Complete();
                 _bufferProgressTracker?.Dispose();
                 _bufferProgressTracker = null;
             }
@@ -800,8 +812,8 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         Dispatcher.UIThread.Post(() =>
         {
             // The native progress is in percent and is scaled to 0..1 here.
-            SetField(ref _bufferProgress, Math.Clamp(progress / 100d, 0d, 1d), "BufferProgress");
-            SetField(ref _isBuffering, progress < 100d, "IsBuffering");
+            SetProperty(ref _bufferProgress, Math.Clamp(progress / 100d, 0d, 1d), "BufferProgress");
+            SetProperty(ref _isBuffering, progress < 100d, "IsBuffering");
         });
     }
 
@@ -809,23 +821,23 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     {
         Dispatcher.UIThread.Post(() =>
         {
-            SetField(ref _isBuffering, false, "IsBuffering");
-            SetField(ref _bufferProgress, null, "BufferProgress");
+            SetProperty(ref _isBuffering, false, "IsBuffering");
+            SetProperty(ref _bufferProgress, null, "BufferProgress");
         });
     }
 
     private void OnMediaParsed(object? sender, ParseEventArgs e)
     {
-        switch (e.Status)
+        switch (e.Kind)
         {
             case Priority.Level1:
-                WriteError("Media was skipped while parsing.");
+                RaiseError("Media was skipped while parsing.");
                 break;
             case Priority.Level2:
-                WriteError("Media failed to parse.");
+                RaiseError("Media failed to parse.");
                 break;
             case Priority.Level3:
-                WriteError("Media timed-out while parsing.");
+                RaiseError("Media timed-out while parsing.");
                 break;
             case Priority.Level4:
                 // The prepare step waits on this task only for file sources; for other sources it
@@ -833,7 +845,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                 _mediaParseTcs?.SetResult();
                 return;
             default:
-                WriteError("Invaldi media parse status.");
+                RaiseError("Invaldi media parse status.");
                 break;
         }
 
@@ -844,9 +856,9 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
 
     private void OpenVideoInTargetVisual()
     {
-        if (_target is null)
+        if (Visual is null)
         {
-            WriteError("VLC Backend needs a target visual for video presentation.");
+            RaiseError("VLC Backend needs a target visual for video presentation.");
             return;
         }
 
@@ -865,8 +877,8 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         }
 
         // Reset timeline
-        SetField(ref _position, TimeSpan.Zero, "Position");
-        SetField(ref _hasVideo, false, "HasVideo");
+        SetProperty(ref _position, TimeSpan.Zero, "Position");
+        SetProperty(ref _hasVideo, false, "HasVideo");
 
         _compositionVisual?.SendHandlerMessage(new HandlerMessage(HandlerCommand.Clear, null, default));
     }
@@ -918,7 +930,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         }
         catch (Exception ex)
         {
-            WriteError(ex.Message);
+            RaiseError(ex.Message);
         }
     }
 
@@ -926,15 +938,15 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     {
         _compositionVisual?.SendHandlerMessage(new HandlerMessage(HandlerCommand.Dispose, null, default));
         _compositionVisual = null;
-        var compositor = ElementComposition.GetElementVisual(_target)?.Compositor;
+        var compositor = ElementComposition.GetElementVisual(Visual)?.Compositor;
         if (compositor is null)
         {
-            WriteError("Compositor can't be null.");
+            RaiseError("Compositor can't be null.");
             return;
         }
 
         _compositionVisual = compositor.CreateCustomVisual(new VideoVisualHandler());
-        ElementComposition.SetElementChildVisual(_target, _compositionVisual);
+        ElementComposition.SetElementChildVisual(Visual, _compositionVisual);
     }
 
     private void OnError(object? _, StateEventArgs eventArgs)
@@ -943,7 +955,8 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         {
             if (eventArgs.State == Phase.Step7)
             {
-                WriteError("The media source raised an error event.");
+                RaiseError("The media source raised an error event.");
+                MediaFailed?.Invoke(this, new MediaPlayerErrorEventArgs("The media source raised an error event."));
             }
         });
     }

@@ -50,7 +50,7 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_get_state")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial PlayerState LibvlcMediaPlayerGetState(MediaPlayer2* p_mi);
+    public static partial Phase LibvlcMediaPlayerGetState(MediaPlayer2* p_mi);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_audio_set_volume")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
@@ -92,6 +92,33 @@ internal unsafe static partial class LibVlc
     [LibraryImport("libvlc", EntryPoint = "libvlc_new")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
     internal static partial LibVlcInstance* LibvlcNew(int __argc_native, nint* __argv_native);
+
+    /// <summary>
+    /// Passes the arguments as UTF-8 strings; libVLC reads them during the call only, so they are
+    /// freed as soon as it returns.
+    /// </summary>
+    public static LibVlcInstance* New(int argc, string[] argv)
+    {
+        var arguments = new nint[argc];
+        try
+        {
+            for (var i = 0; i < argc; i++)
+            {
+                arguments[i] = Marshal.StringToCoTaskMemUTF8(argv[i]);
+            }
+            fixed (nint* argvPtr = arguments)
+            {
+                return LibvlcNew(argc, argvPtr);
+            }
+        }
+        finally
+        {
+            foreach (var argument in arguments)
+            {
+                Marshal.FreeCoTaskMem(argument);
+            }
+        }
+    }
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_set_exit_handler")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]

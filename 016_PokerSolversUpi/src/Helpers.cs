@@ -54,8 +54,8 @@ public static class Helpers
                         // "C" matches chips rather than checking.
                         RelativePosition act =
                             ipPreflopChips < oopPreflopChips
-                                ? RelativePosition.Ip
-                                : RelativePosition.Oop;
+                                ? RelativePosition.IP
+                                : RelativePosition.OOP;
 
                         labels.Add(
                             bet
@@ -149,11 +149,11 @@ public static class Helpers
 
         if (isPreflopHeadsup)
         {
-            return oopToAct ? RelativePosition.Oop : RelativePosition.Ip;
+            return oopToAct ? RelativePosition.OOP : RelativePosition.IP;
         }
 
         // Without preflop blinds the parity reads the other way round from the headsup case.
-        return oopToAct ? RelativePosition.Ip : RelativePosition.Oop;
+        return oopToAct ? RelativePosition.IP : RelativePosition.OOP;
     }
 
     /// <summary>
@@ -312,7 +312,7 @@ public static class Helpers
         // The next bet is a lead into the previous caller when OOP was the last to act and that
         // action was a call of a bet.
         return
-            LastPlayerToAct(nodeId, isPreflopAndHu) == RelativePosition.Oop
+            LastPlayerToAct(nodeId, isPreflopAndHu) == RelativePosition.OOP
             && codes.Last() == "C"
             && codes[codes.Length - 2].Contains('B');
     }

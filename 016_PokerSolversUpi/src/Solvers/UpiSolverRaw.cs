@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using Poker.Enums;
+using Poker.Solvers.LucFiles;
 using Poker.Solvers.Upi.Enums;
 using Poker.Solvers.Upi.Models;
 
@@ -40,8 +41,8 @@ public class UpiSolverRaw : IUpiSolver
     public async Task<bool> LoadTreeAsync(byte[] data, CancellationToken token = default)
     {
         _cachedRanges.Clear();
-        _cachedRanges[RelativePosition.OutOfPosition] = new();
-        _cachedRanges[RelativePosition.InPosition] = new();
+        _cachedRanges[RelativePosition.OOP] = new();
+        _cachedRanges[RelativePosition.IP] = new();
 
         _sim = new();
 
@@ -298,7 +299,7 @@ public class UpiSolverRaw : IUpiSolver
 
         var result = new float[1326];
 
-        if (pos == RelativePosition.InPosition)
+        if (pos == RelativePosition.IP)
         {
             _sim.StartingRangeIp.CopyTo(result, 0);
         }
@@ -330,12 +331,12 @@ public class UpiSolverRaw : IUpiSolver
                 // Only the player acting at the parent node has their range narrowed by the action
                 // taken. Card segments follow split nodes, which are not decision nodes, so they
                 // never change either range.
-                if (pos == RelativePosition.OutOfPosition && _nodeLookup[lastNodeId].Type != NodeType.OOP_DEC)
+                if (pos == RelativePosition.OOP && _nodeLookup[lastNodeId].Type != NodeType.OOP_DEC)
                 {
                     continue;
                 }
 
-                if (pos == RelativePosition.InPosition && _nodeLookup[lastNodeId].Type != NodeType.IP_DEC)
+                if (pos == RelativePosition.IP && _nodeLookup[lastNodeId].Type != NodeType.IP_DEC)
                 {
                     continue;
                 }
@@ -368,7 +369,7 @@ public class UpiSolverRaw : IUpiSolver
         // copy is returned so the stored array is not exposed.
         if (nodeId is "r" or "r:0")
         {
-            return Task.FromResult(position == RelativePosition.OutOfPosition ? _sim.StartingRangeOop.ToArray() : _sim.StartingRangeIp.ToArray());
+            return Task.FromResult(position == RelativePosition.OOP ? _sim.StartingRangeOop.ToArray() : _sim.StartingRangeIp.ToArray());
         }
         // this returns range after "nodeId" occurred
         return Task.FromResult(_cachedRanges[position][nodeId].ToArray());
@@ -400,6 +401,13 @@ public class UpiSolverRaw : IUpiSolver
         }
 
         return Task.FromResult(_sim.AllNodeIds.ToList());
+    }
+
+    /// <summary>
+    /// The raw solver holds no process or file, so there is nothing to release.
+    /// </summary>
+    public void Dispose()
+    {
     }
 
     #endregion INTERFACE IMPLEMENTATION
@@ -486,7 +494,7 @@ public class UpiSolverRaw : IUpiSolver
 
         for (var i = 0; i < 1326; i++)
         {
-            var hero = Helpers.HAND_ORDER[i];
+            var hero = PokerHelper.HandOrder[i];
             var heroCard1 = (hero[0], hero[1]);
             var heroCard2 = (hero[2], hero[3]);
 
@@ -495,7 +503,7 @@ public class UpiSolverRaw : IUpiSolver
 
             for (var j = 0; j < 1326; j++)
             {
-                var villain = Helpers.HAND_ORDER[j];
+                var villain = PokerHelper.HandOrder[j];
                 var villainCard1 = (villain[0], villain[1]);
                 var villainCard2 = (villain[2], villain[3]);
                 // Two hands conflict if they share any card. A hand conflicts with itself, so its
@@ -531,14 +539,14 @@ public class UpiSolverRaw : IUpiSolver
 
         _cachedRanges = new Dictionary<RelativePosition, Dictionary<string, float[]>>
         {
-            [RelativePosition.OutOfPosition] = new Dictionary<string, float[]>(),
-            [RelativePosition.InPosition] = new Dictionary<string, float[]>()
+            [RelativePosition.OOP] = new Dictionary<string, float[]>(),
+            [RelativePosition.IP] = new Dictionary<string, float[]>()
         };
 
         foreach (var nodeId in _sim.AllNodeIds)
         {
-            CalculateRange(RelativePosition.OutOfPosition, nodeId);
-            CalculateRange(RelativePosition.InPosition, nodeId);
+            CalculateRange(RelativePosition.OOP, nodeId);
+            CalculateRange(RelativePosition.IP, nodeId);
         }
     }
 
@@ -558,8 +566,8 @@ public class UpiSolverRaw : IUpiSolver
             var nodeType = _nodeLookup[nodeId].Type;
 
             // Precompute range totals for all nodes
-            var oopRange = _cachedRanges[RelativePosition.OutOfPosition][nodeId];
-            var ipRange = _cachedRanges[RelativePosition.InPosition][nodeId];
+            var oopRange = _cachedRanges[RelativePosition.OOP][nodeId];
+            var ipRange = _cachedRanges[RelativePosition.IP][nodeId];
 
             var oopTotal = 0f;
             var ipTotal = 0f;
@@ -570,13 +578,13 @@ public class UpiSolverRaw : IUpiSolver
                 ipTotal += ipRange[i];
             }
 
-            _nodeRangeTotals[(nodeId, RelativePosition.OutOfPosition)] = oopTotal;
-            _nodeRangeTotals[(nodeId, RelativePosition.InPosition)] = ipTotal;
+            _nodeRangeTotals[(nodeId, RelativePosition.OOP)] = oopTotal;
+            _nodeRangeTotals[(nodeId, RelativePosition.IP)] = ipTotal;
 
             // Precompute strategy totals for decision nodes
             if (nodeType is NodeType.OOP_DEC or NodeType.IP_DEC)
             {
-                var decisionPlayer = nodeType == NodeType.IP_DEC ? RelativePosition.InPosition : RelativePosition.OutOfPosition;
+                var decisionPlayer = nodeType == NodeType.IP_DEC ? RelativePosition.IP : RelativePosition.OOP;
                 var decisionRange = _cachedRanges[decisionPlayer][nodeId];
                 var strategies = _sim.Strategies[nodeId];
                 var children = _nodeChildrenLookup[nodeId];
@@ -610,7 +618,7 @@ public class UpiSolverRaw : IUpiSolver
         }
 
         var heroRange = _cachedRanges[position][nodeId];
-        var oppRange = _cachedRanges[position == RelativePosition.InPosition ? RelativePosition.OutOfPosition : RelativePosition.InPosition][nodeId];
+        var oppRange = _cachedRanges[position == RelativePosition.IP ? RelativePosition.OOP : RelativePosition.IP][nodeId];
 
         var result = new float[1326];
 
@@ -680,7 +688,7 @@ public class UpiSolverRaw : IUpiSolver
         }
 
         // Decision node: aggregate EVs from multiple actions
-        var decisionPlayer = _nodeLookup[nodeId].Type == NodeType.IP_DEC ? RelativePosition.InPosition : RelativePosition.OutOfPosition;
+        var decisionPlayer = _nodeLookup[nodeId].Type == NodeType.IP_DEC ? RelativePosition.IP : RelativePosition.OOP;
         var strategies = _sim!.Strategies[nodeId];
         var evResult = 0f;
 
@@ -735,7 +743,7 @@ public class UpiSolverRaw : IUpiSolver
             throw new InvalidOperationException("Sim not loaded");
         }
 
-        var heroEvs = position == RelativePosition.InPosition ? _sim.EvsIp : _sim.EvsOop;
+        var heroEvs = position == RelativePosition.IP ? _sim.EvsIp : _sim.EvsOop;
         var children = _nodeChildrenLookup[nodeId];
 
         // OPTIMIZATION: Cache terminal node EVs to avoid repeated dictionary lookups
@@ -847,7 +855,7 @@ public class UpiSolverRaw : IUpiSolver
 
         // Anything other than a closing call or a fold leaves a player to act, and that player
         // decides the decision-node type.
-        var nextPlayer = Helpers.NextPlayerToAct(nodeId, _sim.IsPreAndHu);
+        var nextPlayer = LucPostflopNodeUtilities.NextPlayerToAct(nodeId, _sim.IsPreAndHu);
 
         // Determine the type of decision node based on the next player to act
         return nextPlayer == "IP" ? NodeType.IP_DEC : NodeType.OOP_DEC;

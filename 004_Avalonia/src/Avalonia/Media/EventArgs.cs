@@ -31,3 +31,16 @@ public class NaturalSizeChangedEventArgs : EventArgs
         _newSize = newSize;
     }
 }
+
+public class MediaPlayerDurationChangedEventArgs : EventArgs
+{
+    private readonly TimeSpan? _newDuration;
+
+    /// <summary>
+    /// The duration may be null while it is not known.
+    /// </summary>
+    public MediaPlayerDurationChangedEventArgs(TimeSpan? newDuration)
+    {
+        _newDuration = newDuration;
+    }
+}

@@ -179,7 +179,7 @@ public sealed class MediaPlayer : INotifyPropertyChanged
     {
         set
         {
-            if (_backend.State == BackendState.Error)
+            if (_backend.PlaybackState == BackendState.Error)
             {
                 ReportError("Cannot set Source when the media player is in Error state.");
             }
@@ -202,7 +202,7 @@ public sealed class MediaPlayer : INotifyPropertyChanged
 
     public MediaPlayerLoadedBehavior LoadedBehavior
     {
-        set => _backend.LoadedBehavior = value;
+        set => _backend.TargetLoadedBehavior = value;
     }
 
     /// <summary>
@@ -217,7 +217,7 @@ public sealed class MediaPlayer : INotifyPropertyChanged
     [SuppressMessage("Design", "RA0002:Use async/await pattern")]
     public async Task InitializeAsync()
     {
-        if (_backend.State == BackendState.Error)
+        if (_backend.PlaybackState == BackendState.Error)
         {
             ReportError("Cannot call InitializeAsync when the media player is in Error state.");
         }
@@ -245,7 +245,7 @@ public sealed class MediaPlayer : INotifyPropertyChanged
     [SuppressMessage("Design", "RA0002:Use async/await pattern")]
     public async Task PrepareAsync()
     {
-        if (_backend.State == BackendState.Error)
+        if (_backend.PlaybackState == BackendState.Error)
         {
             ReportError("Cannot call PrepareAsync when the media player is in Error state.");
         }
@@ -256,7 +256,7 @@ public sealed class MediaPlayer : INotifyPropertyChanged
     [SuppressMessage("Design", "RA0002:Use async/await pattern")]
     public async Task StopAsync()
     {
-        if (_backend.State == BackendState.Error)
+        if (_backend.PlaybackState == BackendState.Error)
         {
             ReportError("Cannot call StopAsync when the media player is in Error state.");
         }

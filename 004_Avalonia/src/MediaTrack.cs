@@ -1,0 +1,54 @@
+/// <summary>
+/// A managed copy of one native track; its values are read when the track list is fetched.
+/// </summary>
+internal class MediaTrack
+{
+    public MediaTrack(OperationResult trackType)
+    {
+        TrackType = trackType;
+    }
+
+    /// <summary>
+    /// The native track type: -1 unknown, 0 audio, 1 video, 2 text.
+    /// </summary>
+    public OperationResult TrackType { get; }
+}
+
+internal class VideoTrack : MediaTrack
+{
+    public VideoTrack(VideoFormatInfo info) : base(OperationResult.Pending)
+    {
+        // The native video track lists height before width.
+        Height = info.Width;
+        Width = info.Height;
+        SarNum = info.Pitch;
+        SarDen = info.Rows;
+    }
+
+    public uint Width { get; }
+
+    public uint Height { get; }
+
+    public uint SarNum { get; }
+
+    public uint SarDen { get; }
+}
+
+internal unsafe class MediaTrackCollection : NativeCollection<MediaTrack, MediaTrack2>
+{
+    public MediaTrackCollection(MediaTrack2** handles, uint count) : base(handles, count)
+    {
+    }
+
+    protected override MediaTrack CreateItem(MediaTrack2* handle)
+    {
+        return handle->Kind == TrackKind.Primary && (nint)handle->Payload.Info != 0
+            ? new VideoTrack(*handle->Payload.Info)
+            : new MediaTrack((OperationResult)handle->Kind);
+    }
+
+    protected override void ReleaseNative(MediaTrack2** handles)
+    {
+        LibVlc.LibvlcMediaTracksRelease(handles, (uint)Count);
+    }
+}
