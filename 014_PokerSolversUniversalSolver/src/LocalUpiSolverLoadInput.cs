@@ -8,14 +8,5 @@ namespace Poker.Solvers.UniversalSolver
     /// <summary>
     /// Load input for a local external solver.
     /// </summary>
-    public sealed record LocalUpiSolverLoadInput : SolverLoadInput
-    {
-        #region Properties/Fields
-        public string LocalFilePath
-        { 
-            // Reading the path always throws.
-            get => throw new NotSupportedException("Linked away");
-        }
-        #endregion
-    }
+    public sealed record LocalUpiSolverLoadInput(string LocalFilePath, SolverLoadInfo LoadInfo) : SolverLoadInput(LoadInfo);
 }

@@ -128,21 +128,21 @@ public class NodeId
 			totalFlopChips.Add(pos, 0);
 			totalTurnChips.Add(pos, 0);
 			totalRiverChips.Add(pos, 0);
-			float basePreFlopChips = pos == AbsolutePosition.SmallBlind ? sbChipsPre :
-					pos == AbsolutePosition.BigBlind ? bbChipsPre :
+			float basePreFlopChips = pos == AbsolutePosition.SB ? sbChipsPre :
+					pos == AbsolutePosition.BB ? bbChipsPre :
 					0f;
 
 			var posPreFlopChips = basePreFlopChips;
 			posPreFlopChips += ante;
 
-			// The last seat in preflop order posts the straddle. MiddlePosition also has the seat
+			// The last seat in preflop order posts the straddle. Double also has the seat
 			// before it post 2bb, which together with the 4bb gives the 6bb that GetMainPot uses.
-			if (straddleType == StraddleType.UnderTheGun && pos == buttonPosition)
+			if (straddleType == StraddleType.Single && pos == buttonPosition)
 			{
 				posPreFlopChips += bbChipsPre * 2f;
 			}
 
-			if (straddleType == StraddleType.MiddlePosition)
+			if (straddleType == StraddleType.Double)
 			{
 				if (pos == buttonPosition)
 				{
@@ -154,7 +154,7 @@ public class NodeId
 				}
 			}
 
-			if (pos == AbsolutePosition.Cutoff && straddleType == StraddleType.CutOff)
+			if (pos == AbsolutePosition.BTN && straddleType == StraddleType.Button)
 			{
 				posPreFlopChips += bbChipsPre * 2f;
 			}
@@ -209,7 +209,7 @@ public class NodeId
 					// table the big blind acts first. The check uses tableSize, not how many seats
 					// remain.
 					var activePositionsFlop = tableSize != 2 ? activePositions.OrderBy(x => x).ToList() : [
-						AbsolutePosition.BigBlind, AbsolutePosition.SmallBlind
+						AbsolutePosition.BB, AbsolutePosition.SB
 					];
 					activePositions = activePositionsFlop;
 
@@ -389,19 +389,19 @@ public class NodeId
 		var buttonPosition = preflopPositions.Last();
 		foreach (var pos in preflopPositions)
 		{
-			float basePreFlopChips = pos == AbsolutePosition.SmallBlind ? sbChips :
-					pos == AbsolutePosition.BigBlind ? bbChips :
+			float basePreFlopChips = pos == AbsolutePosition.SB ? sbChips :
+					pos == AbsolutePosition.BB ? bbChips :
 					0f;
 
 			var posPreFlopChips = basePreFlopChips;
 			posPreFlopChips += ante;
 
-			if (straddleType == StraddleType.UnderTheGun && pos == buttonPosition)
+			if (straddleType == StraddleType.Single && pos == buttonPosition)
 			{
 				posPreFlopChips += bbChips * 2f;
 			}
 
-			if (straddleType == StraddleType.MiddlePosition)
+			if (straddleType == StraddleType.Double)
 			{
 				if (pos == buttonPosition)
 				{
@@ -413,7 +413,7 @@ public class NodeId
 				}
 			}
 
-			if (pos == AbsolutePosition.Cutoff && straddleType == StraddleType.CutOff)
+			if (pos == AbsolutePosition.BTN && straddleType == StraddleType.Button)
 			{
 				posPreFlopChips += bbChips * 2f;
 			}
@@ -487,7 +487,7 @@ public class NodeId
 		// depends on how many seats remain.
 		var flopPositions = positions.Count != 2 ? [.. positions.OrderBy(x => x)] : new List<AbsolutePosition>
 		{
-			AbsolutePosition.BigBlind, AbsolutePosition.SmallBlind
+			AbsolutePosition.BB, AbsolutePosition.SB
 		};
 
 		positions = flopPositions;
@@ -591,7 +591,7 @@ public class NodeId
 			var preflopPositions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize);
 			var flopPositions = preflopPositions.Count != 2 ? [.. preflopPositions.OrderBy(x => x)] : new List<AbsolutePosition>
 			{
-				AbsolutePosition.BigBlind, AbsolutePosition.SmallBlind
+				AbsolutePosition.BB, AbsolutePosition.SB
 			};
 
 			preflopPositions = flopPositions;
@@ -646,8 +646,8 @@ public class NodeId
 			{
                 activePositions = tableSize != 2 ? activePositions.OrderBy(x => x).ToList() :
                 [
-                    AbsolutePosition.BigBlind,
-                    AbsolutePosition.SmallBlind,
+                    AbsolutePosition.BB,
+                    AbsolutePosition.SB,
                 ];
             }
 
@@ -744,7 +744,7 @@ public class NodeId
 
             if (IsRootSegment(nodeSegment)) continue;
 
-            if (positions.Count == 1) return NodeType.End;
+            if (positions.Count == 1) return NodeType.Terminal;
 
 			if (nextIdx > positions.Count - 1)
 			{
@@ -775,8 +775,8 @@ public class NodeId
                     [.. positions.OrderBy(x => x)] :
                     new List<AbsolutePosition>
                     {
-                        AbsolutePosition.BigBlind,
-                        AbsolutePosition.SmallBlind
+                        AbsolutePosition.BB,
+                        AbsolutePosition.SB
                     };
 
                 positions = activePostions;
@@ -820,7 +820,7 @@ public class NodeId
 				streetActionByPosition[currentPosition] = true;
                 // The big blind checking its option preflop closes the street at once, and the
                 // continue skips advancing nextIdx.
-                if (isPreFlop && currentPosition == AbsolutePosition.BigBlind &&
+                if (isPreFlop && currentPosition == AbsolutePosition.BB &&
                     betSizeVal == bbChipsPre)
                 {
                     streetedPostionJustClosed = 0;
@@ -837,13 +837,13 @@ public class NodeId
 			nextIdx++;
 
 			// Remaining stack after putting chipsOutThisStreet in on the current street.
-			bool ev(AbsolutePosition position, float chipsOutThisStreet) =>
+			float ev(AbsolutePosition position, float chipsOutThisStreet) =>
 				playersStartingStacks[position] -
 					chipsCommittedOnEarlierStreets[position] -
 					chipsOutThisStreet;
         }
 
-		if (positions.Count == 1) return NodeType.End;
+		if (positions.Count == 1) return NodeType.Terminal;
 
 		var notStreetedPlayers = streetActionByPosition.Any(x => x.Value == false);
 		if (notStreetedPlayers) return NodeType.Decision;
@@ -854,12 +854,12 @@ public class NodeId
 		var activePlayersButAllin = chipsCommitted.Count(x =>
 			!PlayerAction.IsStackAllIn(x.Value, bbChipsPre));
 
-		if (activePlayersButAllin < 2) return NodeType.End;
+		if (activePlayersButAllin < 2) return NodeType.Terminal;
 
 		var street = GetStreet(nodeId);
-		if (street == Street.River) return NodeType.End;
+		if (street == Street.River) return NodeType.Terminal;
 
-		return NodeType.Split;
+		return NodeType.Chance;
     }
 
     /// <summary>
@@ -909,19 +909,19 @@ public class NodeId
 
         if (lastActionSegment[0] is 'C' or 'c')
         {
-            // A preflop limp by the last seat in preflop order is reported as ActivePlayerAllCall.
+            // A preflop limp by the last seat in preflop order is reported as Check.
             // Postflop, a call with no b since the last card is a check.
             var action = street == Street.Preflop ?
                 nodeId.Contains('b') || nodeId.Contains('B') ?
-                    ActionType.AllCall :
+                    ActionType.Call :
                     activePositions[nodeId.Count(':') - 2] != activePositions.Last() ?
-                        ActionType.AllCall :
-                        ActionType.ActivePlayerAllCall :
+                        ActionType.Call :
+                        ActionType.Check :
                 !nodeIdSplit.Last().Contains('b') ?
-                    ActionType.ActivePlayerAllCall :
-                    ActionType.AllCall;
+                    ActionType.Check :
+                    ActionType.Call;
 
-            if (action != ActionType.AllCall || startingStacks == null)
+            if (action != ActionType.Call || startingStacks == null)
             {
                 return new PlayerAction(action, 0, bbChips, 0f, false);
             }
@@ -971,7 +971,7 @@ public class NodeId
             // bet of the street.
             var bCount = nodeIdSplit.Last().Count(c => c is 'B' or 'b');
             var decisionType = street != Street.Preflop ?
-                bCount < 2 ? ActionType.Open : ActionType.Raise :
+                bCount < 2 ? ActionType.Bet : ActionType.Raise :
                 ActionType.Raise;
             var isAllIn = IsActionAllIn(chipsOutByNodeId, fullNodeId, bettorPos, bbChips, startingStacks);
 
@@ -1016,14 +1016,14 @@ public class NodeId
 
     public static float GetMainPot(string nodeId, int tableSize, float sbPreflopChips, float bbPreflopChips, float ante, StraddleType straddleType)
     {
-        // These totals match the chips posted in GetPlayersChipsOut2: UTG 2bb, MiddlePosition 4bb
-        // plus 2bb, CutOff 2bb. A value outside these arms throws.
+        // These totals match the chips posted in GetPlayersChipsOut2: Single 2bb, Double 4bb
+        // plus 2bb, Button 2bb. A value outside these arms throws.
         var straddleValue = straddleType switch
         {
             StraddleType.None => 0f,
-            StraddleType.UnderTheGun => bbPreflopChips * 2,
-            StraddleType.MiddlePosition => bbPreflopChips * 6,
-            StraddleType.CutOff => bbPreflopChips * 2,
+            StraddleType.Single => bbPreflopChips * 2,
+            StraddleType.Double => bbPreflopChips * 6,
+            StraddleType.Button => bbPreflopChips * 2,
         };
 
         var potSize = sbPreflopChips + bbPreflopChips + (ante * tableSize) + straddleValue;

@@ -7,6 +7,6 @@ public enum NodeType
 {
     Root,
     Decision,
-    Split,
-    End
+    Chance,
+    Terminal
 }

@@ -5,12 +5,12 @@ namespace Poker.Solvers.UniversalSolver;
 /// </summary>
 public enum SimFileType
 {
-    BelrirelPre,
-    BelrirelPost,
+    LucPre,
+    LucPost,
     PioSolver,
-    Jesolver,
+    JeSolver,
     /// <summary>
     /// File that only contains a node-id tree.
     /// </summary>
-    NodeIdTree
+    Tree
 }

@@ -11,23 +11,17 @@ public class DrillConfigsTypeConfiguration : IEntityTypeConfiguration<DrillConfi
     {
         builder.ToTable("DrillConfigs");
 
-        // PokerSim and SimLibrary are not mapped, so they are never saved or loaded with a drill
-        // config.
-        builder.Ignore(x => x.PokerSim);
+        // PokerSims, SimLibrary and SolverOptions are not mapped, so they are never saved or
+        // loaded with a drill config (the SolverOptions column was dropped by
+        // RemoveLocalSimEntities).
+        builder.Ignore(x => x.PokerSims);
         builder.Ignore(x => x.SimLibrary);
+        builder.Ignore(x => x.SolverOptions);
 
         // FlopFilter is stored as a JSON column in the DrillConfigs row, not a separate table.
         builder.OwnsOne(c => c.FlopFilter, b => b.ToJson());
 
-        builder.OwnsOne(
-            c => c.SolverOptions,
-            b =>
-            {
-                b.ToJson();
-                // RecalcConfiguration is left out of the SolverOptions JSON, so it is not
-                // persisted here.
-                b.Ignore(x => x.RecalcConfiguration);
-            }
-        );
+        // Cloud sync looks up the configs that are not yet synced.
+        builder.HasIndex(c => c.IsSynced);
     }
 }

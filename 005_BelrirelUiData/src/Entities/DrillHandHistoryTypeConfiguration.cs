@@ -9,7 +9,12 @@ namespace Belrirel.Ui.Data.Entities;
 public class DrillHandHistoryTypeConfiguration : IEntityTypeConfiguration<DrillHandHistory>
 {
     /// <summary>
-    /// No overrides, so EF Core conventions alone map hand histories.
+    /// EF Core conventions map hand histories; only the indexes for the unsynced-hands lookup and
+    /// the PlayedAt ordering are added.
     /// </summary>
-    public void Configure(EntityTypeBuilder<DrillHandHistory> builder) { }
+    public void Configure(EntityTypeBuilder<DrillHandHistory> builder)
+    {
+        builder.HasIndex(h => h.IsSynced);
+        builder.HasIndex(h => h.PlayedAt);
+    }
 }

@@ -40,11 +40,27 @@ public class AddDrillHandClientIdAndTimestamps : Migration
             table: "DrillHandHistories",
             type: "TEXT",
             nullable: true);
+
+        migrationBuilder.CreateTable(
+            name: "SyncState",
+            columns: table => new
+            {
+                Key = table.Column<string>(type: "TEXT", nullable: false)
+                    .Annotation("Sqlite:InlinePrimaryKey", true)
+                    .Annotation("Sqlite:InlinePrimaryKeyName", "PK_SyncState"),
+                Value = table.Column<string>(type: "TEXT", nullable: true)
+            },
+            constraints: table =>
+            {
+            });
     }
 
     /// <inheritdoc />
     protected override void Down(MigrationBuilder migrationBuilder)
     {
+        migrationBuilder.DropTable(
+            name: "SyncState");
+
         // Dropping these columns discards every stored client hand id and timestamp; running Down
         // and then Up again brings the columns back empty, not with their old values.
         migrationBuilder.DropColumn(

@@ -15,6 +15,12 @@ public class FixNullablePreflopHands : Migration
     /// <inheritdoc />
     protected override void Up(MigrationBuilder migrationBuilder)
     {
+        migrationBuilder.AddColumn<DateTime>(
+            name: "LastPlayedOn",
+            table: "DrillConfigs",
+            type: "TEXT",
+            nullable: true);
+
         // Makes PreflopHands required; the default "[]" is the JSON form of an empty list, so a
         // drill with no stored hands reads back as an empty collection, not null. SQLite cannot
         // alter a column's nullability in place, so EF Core rebuilds the DrillConfigs table to
@@ -33,6 +39,10 @@ public class FixNullablePreflopHands : Migration
     /// <inheritdoc />
     protected override void Down(MigrationBuilder migrationBuilder)
     {
+        migrationBuilder.DropColumn(
+            name: "LastPlayedOn",
+            table: "DrillConfigs");
+
         // Reverts only the nullability; rows filled with "[]" by Up keep that value, so the
         // earlier nulls are not restored.
         migrationBuilder.AlterColumn<string>(

@@ -10,8 +10,6 @@ using Microsoft.EntityFrameworkCore.Migrations.Operations;
 namespace Belrirel.Ui.Data.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(LocalDbContext))]
-    [Migration("20250706205901_InitialMigration")]
     public partial class InitialMigration : Migration
     {
         /// <inheritdoc />

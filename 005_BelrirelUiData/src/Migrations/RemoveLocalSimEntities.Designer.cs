@@ -10,8 +10,6 @@ using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 
 namespace Belrirel.Ui.Data.Migrations
 {
-    [DbContext(typeof(LocalDbContext))]
-    [Migration("20260427213819_RemoveLocalSimEntities")]
     partial class RemoveLocalSimEntities
     {
         /// <inheritdoc />

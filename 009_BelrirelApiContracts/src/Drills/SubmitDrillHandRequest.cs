@@ -1,4 +1,4 @@
-using Belrirel.Core.Drills;
+using Belrirel.Api.Contracts.Drills.Models;
 using Belrirel.Core.Scoring;
 using Poker.Enums;
 

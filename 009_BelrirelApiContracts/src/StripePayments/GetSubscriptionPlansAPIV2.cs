@@ -6,21 +6,6 @@ using Belrirel.Core.ApiContracts;
 namespace Belrirel.Api.Contracts.StripePayments;
 
 /// <summary>
-/// Supported client payment/store platforms for subscription surfaces.
-/// </summary>
-public enum PaymentPlatform
-{
-    /// <summary>Stripe-backed purchase and trial surfaces.</summary>
-    Stripe,
-
-    /// <summary>Android app purchase and trial surfaces.</summary>
-    Android,
-
-    /// <summary>iOS app purchase and trial surfaces.</summary>
-    Ios,
-}
-
-/// <summary>
 /// Wire-value helpers for <see cref="PaymentPlatform" />. JSON serialization uses these
 /// exact strings, so they are the source of truth on both sides of the contract.
 /// </summary>

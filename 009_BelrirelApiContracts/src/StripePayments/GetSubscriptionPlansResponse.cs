@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Belrirel.Domain.Billing.StripePayments;
 
 namespace Belrirel.Api.Contracts.StripePayments;
 

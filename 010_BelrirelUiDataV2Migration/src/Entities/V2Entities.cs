@@ -1,13 +1,14 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Belrirel.Core.Solving;
+using Belrirel.Core.Drills;
 using Belrirel.Core.Drills.Models;
 using Belrirel.Core.Shared;
+using GameFormat = Belrirel.Core.Models.GameFormat;
 using Belrirel.Core.Shared.Models;
 using Belrirel.Core.Sims.Models;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Design;
-using Poker;
 using Poker.Enums;
 using Poker.Solvers.UniversalSolver;
 
@@ -56,7 +57,7 @@ public class V2SimPackLibrary
             RakeCap = RakeCapInBb ?? 0,
             RakeName = "",
             AntePercent = 0,
-            StraddleType = StraddleType.NoStraddle,
+            StraddleType = StraddleType.None,
             PostflopSizeConfigName = "",
             PreflopSizeConfigName = "",
             ImageUrl = ImgUrl,
@@ -122,7 +123,7 @@ public class V2SimPack
             Rake = rake,
             RakeCap = rakeCap,
             RakeName = rake.ToString("P0"),
-            StraddleType = StraddleType.NoStraddle,
+            StraddleType = StraddleType.None,
             PreflopSimInfoId = PreflopSimInfoId,
             PreflopSimInfo = PreflopSimInfo?.ToNewModel(),
             PostflopSimInfos = PostflopSimInfos.Select(x => x.ToNewModel()).ToList()
@@ -178,7 +179,7 @@ public class V2PreflopSimInfo
             BigBlind = BigBlindInChips,
             RakePercent = Rake,
             RakeCap = RakeCap,
-            StraddleType = StraddleType.NoStraddle
+            StraddleType = StraddleType.None
         };
     }
 }
@@ -225,7 +226,7 @@ public class V2PostflopSimInfo
             RakeCap = RakeCap,
             Position1 = Position1,
             Position2 = Position2,
-            StraddleType = StraddleType.NoStraddle,
+            StraddleType = StraddleType.None,
             PreflopLine = PreflopLine
         };
     }

@@ -1,5 +1,4 @@
 using Belrirel.Core.Results;
-using Belrirel.Core.Sessions;
 using Poker;
 using Poker.Enums;
 using Poker.Extensions;

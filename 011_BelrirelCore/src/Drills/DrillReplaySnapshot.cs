@@ -2,7 +2,6 @@ using Poker.Enums;
 using Poker.Extensions;
 using System;
 using System.Collections.Generic;
-using System.Reflection.Metadata.Ecma335;
 using static Poker.Enums.AbsolutePosition;
 using static Poker.Enums.StreetName;
 using static Poker.Enums.TableSize;

@@ -2,7 +2,7 @@
 
 using Poker;
 using Poker.Enums;
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
 

@@ -1,4 +1,4 @@
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
 

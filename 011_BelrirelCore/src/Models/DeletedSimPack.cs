@@ -1,5 +1,6 @@
 #nullable enable
 
+using Belrirel.Core.Solving;
 using Poker.Enums;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;

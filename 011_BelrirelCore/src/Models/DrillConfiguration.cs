@@ -1,3 +1,4 @@
+using Belrirel.Core.Drills;
 using Belrirel.Core.Models.Drill;
 using Poker.Enums;
 using System.ComponentModel.DataAnnotations;

@@ -1,4 +1,4 @@
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 namespace Belrirel.Core.Models;
 
 

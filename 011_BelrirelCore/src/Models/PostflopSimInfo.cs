@@ -2,7 +2,7 @@ using Belrirel.Core.Models.Subscription;
 using Newtonsoft.Json;
 using Poker;
 using Poker.Enums;
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Text.RegularExpressions;
 

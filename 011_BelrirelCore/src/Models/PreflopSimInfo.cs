@@ -1,6 +1,6 @@
 using Belrirel.Core.Models.Subscription;
 using Newtonsoft.Json;
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Belrirel.Core.Models;

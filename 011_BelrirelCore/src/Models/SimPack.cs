@@ -1,3 +1,4 @@
+using Belrirel.Core.Solving;
 using Belrirel.Core.Models.Subscription;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;

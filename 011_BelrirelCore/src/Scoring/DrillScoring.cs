@@ -16,7 +16,7 @@ public static class DrillScoring
         var metrics = decisions.ToList();
 
         var evDiff = (double)metrics.Sum(d => d.EvDiffBb);
-        var handAccuracy = metrics.Count != 0 ? metrics.Average(d => d.Accuracy) : 0;
+        var handAccuracy = metrics.Count != 0 ? metrics.Average(d => d.Accuracy) ?? 0 : 0;
         // The handicap comes from the first decision's hand stack only; an empty hand falls back
         // to the flat 0.2.
         var handicap = metrics.Count == 0 ? _legacyHandicap : CalculateHandicap(metrics[0].HandStackSizeBb);

@@ -254,7 +254,7 @@ public class BelrirelSolver : INotifyPropertyChanged, IDisposable
         var internalNodeId = _state.ConvertPublicNodeIdToInternalNodeId(nodeId);
         
         // Delegate EV calculation to the solver
-        return await solver.CalcPlayerEv(position, internalNodeId, token: token);
+        return await solver.CalcPlayerEv(position, internalNodeId, true, token);
     }
 
     public async Task<Dictionary<string, float>> GetPlayerEvPerCombo(string nodeId, AbsolutePosition position, CancellationToken token = default)
@@ -264,7 +264,7 @@ public class BelrirelSolver : INotifyPropertyChanged, IDisposable
         var internalNodeId = _state.ConvertPublicNodeIdToInternalNodeId(nodeId);
 
         // Delegate EV per combo calculation to the solver
-        var perComboEvs = await solver.CalcEv(internalNodeId, position, token: token).ConfigureAwait(false);
+        var perComboEvs = await solver.CalcEv(internalNodeId, position, true, token).ConfigureAwait(false);
 
         // A null result from the solver becomes an empty dictionary. Otherwise the solver's result
         // is copied before it is transformed.
@@ -423,7 +423,7 @@ public class BelrirelSolver : INotifyPropertyChanged, IDisposable
             {
                 var lastNode = await solver.GetNode(lastNodeId, token).ConfigureAwait(false);
                 lastActingPosition = lastNode.ActingPlayerPosition;
-                if (lastNode.Type == Poker.Solvers.UniversalSolver.NodeType.Action)
+                if (lastNode.Type == Poker.Solvers.UniversalSolver.NodeType.Decision)
                 {
                     var options = await solver.GetPlayerStrategy(lastNodeId, true, token).ConfigureAwait(false);
                     // First throws if none of the parent's options leads to this node.

@@ -5,6 +5,9 @@ using Poker.Enums;
 using Poker.Solvers.Hrc;
 using Poker.Solvers.UniversalSolver;
 using System.Net;
+using Node = Poker.Solvers.Hrc.Node;
+using NodeType = Poker.Solvers.Hrc.NodeType;
+using PlayerActionOption = Poker.Solvers.Hrc.PlayerActionOption;
 
 namespace Belrirel.Core.Solving;
 
@@ -215,7 +218,7 @@ public class HrcCloudSolver
             Player = playerAtNode,
             Pot = _rawSim!.Pot,
             Street = Street.Preflop,
-            Type = NodeType.NonTerminal,
+            Type = NodeType.PlayerDecision,
         };
     }
 
@@ -250,7 +253,7 @@ public class HrcCloudSolver
                 Id = id,
                 Pot = _rawSim!.Pot,
                 Street = Street.Preflop,
-                Type = remainingPlayers.Count > 1 ? NodeType.Chance : NodeType.Terminal,
+                Type = remainingPlayers.Count > 1 ? NodeType.SplitNode : NodeType.EndNode,
             };
 
             _nodes.Add(node);
@@ -370,7 +373,7 @@ public class HrcCloudSolver
     public async Task<List<PlayerActionOption>> GetStrategy(string nodeId, CancellationToken token)
     {
         var node = await GetNode(nodeId, token).ConfigureAwait(false);
-        if (node.Type != NodeType.NonTerminal)
+        if (node.Type != NodeType.PlayerDecision)
         {
             return [];
         }

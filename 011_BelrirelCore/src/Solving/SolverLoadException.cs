@@ -25,7 +25,7 @@ public class SolverLoadException(string message, ApiError? apiError = null) : Ex
     /// Either the error kind or a 429 status marks a rate limit.
     /// </summary>
     public bool IsRateLimitError() =>
-        ApiError?.Kind == ApiErrorKind.RateLimited ||
+        ApiError?.Kind == ApiErrorKind.RateLimit ||
         ApiError?.StatusCode == HttpStatusCode.TooManyRequests;
 
     public bool IsSimDownload => Operation is SolverLoadOperation.PreflopSim or SolverLoadOperation.PostflopSim;

@@ -192,7 +192,7 @@ public class SolverState : IDisposable
         await _solverStateLock.WaitAsync(token).ConfigureAwait(false);
         try
         {
-            var street = publicNodeId.AsSpan().GetStreet();
+            var street = NodeId.GetStreet(publicNodeId.AsSpan());
 
             ApiError? lastError = null;
             var lastOperation = SolverLoadOperation.Unknown;
@@ -347,7 +347,7 @@ public class SolverState : IDisposable
 
     private static bool IsClientCancellation(ApiError error)
     {
-        return error.Kind == ApiErrorKind.Cancelled;
+        return error.Kind == ApiErrorKind.ClientCanceled;
     }
 
     /// <summary>
@@ -603,7 +603,7 @@ public class SolverState : IDisposable
     private async Task<Result<IUniversalSolver, ApiError>> GetPostflopSolver(string publicNodeId,
         CancellationToken token)
     {
-        var cards = publicNodeId.GetBoardCards();
+        var cards = NodeId.GetBoardCards(publicNodeId);
         var publicRequestedFlop = string.Join("", cards.Take(3));
         var flopIndex = publicNodeId.IndexOf(publicRequestedFlop, StringComparison.Ordinal);
         // flopIndex - 1 drops the separator before the flop cards, leaving the preflop line.
@@ -669,7 +669,7 @@ public class SolverState : IDisposable
     private async Task<Result<IUniversalSolver, ApiError>> GetTurnRecalcSolver(string publicNodeId,
         CancellationToken token)
     {
-        var cards = publicNodeId.GetBoardCards();
+        var cards = NodeId.GetBoardCards(publicNodeId);
         if (_turnSolver != null &&
             !string.IsNullOrWhiteSpace(_turnPublicBaseNodeId) &&
             publicNodeId.Contains(_turnPublicBaseNodeId) &&
@@ -694,7 +694,7 @@ public class SolverState : IDisposable
         // Solves locally when the sim is stored on the web or UseRecalcOnTurn is set; otherwise
         // the turn segment is read from the stored sim. A PioSolver path takes precedence over a
         // JeSolver path.
-        if (PokerSim.StorageLocation == StorageLocation.Web || SolverOptions.UseRecalcOnTurn)
+        if (PokerSim.StorageLocation == StorageLocation.Cloud || SolverOptions.UseRecalcOnTurn)
         {
             _turnWasLocallyRecalculated = true;
             IsRecalculating = true;
@@ -780,7 +780,7 @@ public class SolverState : IDisposable
             ForceRecalcOneTime = false;
         }
 
-        var cards = publicNodeId.GetBoardCards();
+        var cards = NodeId.GetBoardCards(publicNodeId);
         // Board cards are in order, so index 3 is the turn and index 4 the river.
         var riverCard = cards[4];
         var riverIndex = publicNodeId.IndexOf(riverCard, StringComparison.Ordinal);
@@ -944,7 +944,7 @@ public class SolverState : IDisposable
         // Street follows the number of board cards, and the base id runs through the last one. A
         // cached river is reused only if it was solved under the same UseOnDemandRecalc setting,
         // so a default-river solve and an explicit on-demand one never stand in for each other.
-        var publicCards = publicNodeId.GetBoardCards();
+        var publicCards = NodeId.GetBoardCards(publicNodeId);
         var street = GetStreetFromCardCount(publicCards.Length);
         var publicCurrentStreetCard = publicCards[^1];
         var currentStreetIndex = publicNodeId.LastIndexOf(publicCurrentStreetCard, StringComparison.Ordinal);
@@ -1009,11 +1009,11 @@ public class SolverState : IDisposable
         // Unlike the local path, the size-merging threshold is fixed at 12 here.
         var onDemandBet = BuildOnDemandBettingConfig();
         var solveInfo = new OnDemandSolveInfo(
-            SimInfoId: _currentPostflopSimInfo.Id,
+            SimId: _currentPostflopSimInfo.Id,
             Board: internalCards,
             IpRange: ipRange,
             OopRange: oopRange,
-            StartingEffStack: effectiveStack,
+            EffectiveStack: effectiveStack,
             StartingPot: previousNode.TotalPot,
             IsFirstBetADonk: isFirstBetPrevStreetADonk,
             MinPercentBetSizeDiff: 12.0f,
@@ -1137,7 +1137,7 @@ public class SolverState : IDisposable
     {
         if (_currentPostflopSimInfo!.TableSize == 2)
         {
-            return (AbsolutePosition.BigBlind, AbsolutePosition.SmallBlind);
+            return (AbsolutePosition.BB, AbsolutePosition.SB);
         }
 
         var players = NodeId.GetActivePlayersAtNode(_currentPostflopSimInfo.PreflopLine,

@@ -5,8 +5,8 @@ using Belrirel.Core.Models;
 using Belrirel.Core.Models.Drill;
 using Poker;
 using Poker.Enums;
-using Poker.UniversalSolver;
-using Poker.UniversalSolver.Solvers;
+using Poker.Solvers.UniversalSolver;
+using Poker.Solvers.UniversalSolver.Solvers;
 using Serilog;
 
 namespace Belrirel.Core.Utilities;

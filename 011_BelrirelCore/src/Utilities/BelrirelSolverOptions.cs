@@ -1,3 +1,4 @@
+using Belrirel.Core.Solving;
 using Belrirel.Core.Models;
 
 namespace Belrirel.Core.Utilities;

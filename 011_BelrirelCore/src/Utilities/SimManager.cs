@@ -3,7 +3,7 @@ using Belrirel.Core.Models;
 using Microsoft.Extensions.Logging;
 using Poker;
 using Poker.Enums;
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 
 namespace Belrirel.Core.Utilities;
 

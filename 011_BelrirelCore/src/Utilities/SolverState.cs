@@ -1,10 +1,9 @@
 using Serilog;
 using Poker;
 using Poker.Enums;
-using Poker.UniversalSolver;
-using Poker.UniversalSolver.Scripting;
-using Poker.UniversalSolver.Solvers;
-using Poker.UniversalPokerInterface;
+using Poker.Solvers.UniversalSolver;
+using Poker.Solvers.UniversalSolver.Scripting;
+using Poker.Solvers.UniversalSolver.Solvers;
 using Belrirel.Core.Models;
 
 namespace Belrirel.Core.Utilities;

@@ -197,11 +197,11 @@ public class SuitMask
 
         if (fullCardsString.Length >= 6)
         {
-            var fullCards = fullCardsString.GetCardsFromString();
+            var fullCards = PokerHelper.GetCardsFromString(fullCardsString);
 
             var flop = fullCards.Take(3);
 
-            var sortedFlop = flop.SortCards();
+            var sortedFlop = PokerHelper.SortCards(flop);
 
             fullCards[0] = sortedFlop[0];
             fullCards[1] = sortedFlop[1];
@@ -246,11 +246,11 @@ public class SuitMask
 
         if(fullCardsString.Length >= 6)
         {
-            var fullCards = fullCardsString.GetCardsFromString();
+            var fullCards = PokerHelper.GetCardsFromString(fullCardsString);
 
             var flop = fullCards.Take(3);
 
-            var sortedFlop = flop.SortCards();
+            var sortedFlop = PokerHelper.SortCards(flop);
 
             fullCards[0] = sortedFlop[0];
             fullCards[1] = sortedFlop[1];

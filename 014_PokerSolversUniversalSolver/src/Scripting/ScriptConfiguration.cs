@@ -1,12 +1,48 @@
 using System;
 using System.Collections.Generic;
-using Poker.NonPortable;
-using Poker.Solvers.NullSolver;
 
 namespace Poker.Solvers.UniversalSolver.Scripting;
 
 public class BettingConfiguration
 {
+	public int MinSpr { get; set; }
+	public int MaxSpr { get; set; }
+
+	public float AllinThresholdStartingStack { get; set; }
+	public float AllinThresholdCurrentStack { get; set; }
+
+	public int BettingCapFlop { get; set; }
+	public int BettingCapTurn { get; set; }
+	public int BettingCapRiver { get; set; }
+
+	public float AddAllinIfLessThanPercentOfPot { get; set; }
+
+	public List<string> IpFlopBetSizes { get; set; } = [];
+	public List<string> IpFlopRaiseSizes { get; set; } = [];
+	public bool IpAddAllinFlop { get; set; } = true;
+
+	public List<string> IpTurnBetSizes { get; set; } = [];
+	public List<string> IpTurnRaiseSizes { get; set; } = [];
+	public bool IpAddAllinTurn { get; set; } = true;
+
+	public List<string> IpRiverBetSizes { get; set; } = [];
+	public List<string> IpRiverRaiseSizes { get; set; } = [];
+	public bool IpAddAllinRiver { get; set; } = true;
+
+	public List<string> OopFlopBetSizes { get; set; } = [];
+	public List<string> OopFlopRaiseSizes { get; set; } = [];
+	public bool OopAddAllinFlop { get; set; } = true;
+
+	public List<string> OopTurnBetSizes { get; set; } = [];
+	public List<string> OopTurnDonkSizes { get; set; } = [];
+	public List<string> OopTurnRaiseSizes { get; set; } = [];
+	public bool OopAddAllinTurn { get; set; } = true;
+
+	public List<string> OopRiverBetSizes { get; set; } = [];
+	public List<string> OopRiverDonkSizes { get; set; } = [];
+	public List<string> OopRiverRaiseSizes { get; set; } = [];
+	public bool OopAddAllinRiver { get; set; } = true;
+
 	/// <summary>
 	/// Takes a comma delimited string and attempts to parse into a list of size strings, example string format:
 	/// 25, 50e, 75, 100c, 125

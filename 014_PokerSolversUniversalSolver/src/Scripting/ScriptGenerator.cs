@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Poker.Enums;
+using Poker.Extensions;
 
 namespace Poker.Solvers.UniversalSolver.Scripting;
 

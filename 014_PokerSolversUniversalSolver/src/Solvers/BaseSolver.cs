@@ -36,7 +36,7 @@ public class BaseSolver
         {
             string comboGroup = PokerHelper.ComboGroupOrder[i];
             float frequency = comboGroupRange[i];
-            string[] combos = PokerHelper.GetCombosFromComboGroup(comboGroup);
+            var combos = PokerHelper.GetCombosFromComboGroup(comboGroup);
             foreach (string combo in combos) dict.Add(combo, frequency);
         }
 

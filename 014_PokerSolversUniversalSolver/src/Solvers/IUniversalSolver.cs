@@ -9,14 +9,16 @@ namespace Poker.Solvers.UniversalSolver.Solvers;
 /// <summary>
 /// Loads or solves sims and reads nodes, ranges, strategies and EV by node id.
 /// </summary>
-public interface IUniversalSolver
+public interface IUniversalSolver : IDisposable
 {
-    SimFile SimFile { get; }
+    SolverLoadInfo LoadInfo { get; }
 
     /// <returns>True if file was successfully imported</returns>
-    Task<bool> LoadSim(SimFile simFile, CancellationToken token);
+    Task<bool> LoadSim(SolverLoadInput loadInput, CancellationToken token);
 
     Task<Node> GetNode(string id, CancellationToken token);
+
+    Task<Node?> TryGetNode(string id, CancellationToken token);
 
     /// <returns>List of <see cref="Node"/> for the given node's last action</returns>
     Task<List<Node>> GetNodeChildren(string id, CancellationToken token);
@@ -46,6 +48,6 @@ public interface IUniversalSolver
     /// <summary>
     /// EV per hand for one player at the node.
     /// </summary>
-    Task<IReadOnlyDictionary<string, float>> CalcEv(string id, AbsolutePosition playerPosition,
+    Task<IReadOnlyDictionary<string, float>?> CalcEv(string id, AbsolutePosition playerPosition,
         bool isEvIncludingChipsOut, CancellationToken token);
 }

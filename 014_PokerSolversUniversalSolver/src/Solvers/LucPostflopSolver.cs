@@ -67,7 +67,7 @@ public class LucPostflopSolver : BaseSolver, IUniversalSolver
         else if (loadInput is LucPostflopSegmentLoadInput singleSegmentLoadInput)
         {
             // The segment bytes are copied into a new array before decompression.
-            _segment = LucPostflopSegment.FromCompressedBytes([.. singleSegmentLoadInput.SegmentBytes]);
+            _segment = LucPostflopSegment.FromCompressedBytes(singleSegmentLoadInput.SegmentBytes.ToArray());
             return true;
         }
 
@@ -125,8 +125,8 @@ public class LucPostflopSolver : BaseSolver, IUniversalSolver
         // Only OOP and IP decision nodes have a strategy, and any other node type throws.
         RelativePosition actingRelativePosition = lucNode.Type switch
         {
-            LucPostflopNodeType.OOPDecision => RelativePosition.OOP,
-            LucPostflopNodeType.IPDecision => RelativePosition.IP,
+            LucPostflopNodeType.OopDecision => RelativePosition.OOP,
+            LucPostflopNodeType.IpDecision => RelativePosition.IP,
             _ => throw new ArgumentException("This node does not have a strategy.", nameof(id)),
         };
         IReadOnlyList<LucPostflopNode> lucChildren = await Segment.GetNodeChildrenAsync(id, token).ConfigureAwait(false);
@@ -152,7 +152,7 @@ public class LucPostflopSolver : BaseSolver, IUniversalSolver
             LucPostflopNode lucChild = lucChildren[i];
             // A label such as "Bet 50" gives type Bet and amount 50. A label with no amount gives
             // 0. The amount is parsed with the current culture.
-            string[] actionArray = Helpers.GetLastActionLabelFromNodeId(lucChild.Id).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string[] actionArray = Helpers.GetLastActionLabelFromNodeId(lucChild.Id, 0, 0).Split(' ', StringSplitOptions.RemoveEmptyEntries);
             ActionType actionType = Enum.Parse<ActionType>(actionArray[0], true);
             float actionAmount = actionArray.Length > 1 ? float.Parse(actionArray[1]) : 0f;
 
@@ -247,7 +247,7 @@ public class LucPostflopSolver : BaseSolver, IUniversalSolver
 
     private async Task<Node> ConvertLucNodeToNode(LucPostflopNode lucNode, CancellationToken token)
     {
-        Dictionary<string, int> chipsOutWithoutBlinds = Helpers.ChipsOutOnCurrentStreet(lucNode.Id);
+        Dictionary<string, int> chipsOutWithoutBlinds = Helpers.ChipsOutOnCurrentStreet(lucNode.Id, 0, 0);
         Dictionary<AbsolutePosition, float> chipsOut = new()
         {
             [_absolutePositionLookup[RelativePosition.OOP]] = chipsOutWithoutBlinds["OOP"],
@@ -262,15 +262,15 @@ public class LucPostflopSolver : BaseSolver, IUniversalSolver
             Type = lucNode.Type switch
             {
                 LucPostflopNodeType.Root => NodeType.Root,
-                LucPostflopNodeType.OOPDecision => NodeType.Decision,
-                LucPostflopNodeType.IPDecision => NodeType.Decision,
-                LucPostflopNodeType.Chance => NodeType.Split,
-                _ => NodeType.End
+                LucPostflopNodeType.OopDecision => NodeType.Decision,
+                LucPostflopNodeType.IpDecision => NodeType.Decision,
+                LucPostflopNodeType.Split => NodeType.Chance,
+                _ => NodeType.Terminal
             },
             ActingPlayerPosition = lucNode.Type switch
             {
-                LucPostflopNodeType.OOPDecision => _absolutePositionLookup[RelativePosition.OOP],
-                LucPostflopNodeType.IPDecision => _absolutePositionLookup[RelativePosition.IP],
+                LucPostflopNodeType.OopDecision => _absolutePositionLookup[RelativePosition.OOP],
+                LucPostflopNodeType.IpDecision => _absolutePositionLookup[RelativePosition.IP],
                 _ => null
             },
             Board = lucNode.Board,
@@ -279,7 +279,7 @@ public class LucPostflopSolver : BaseSolver, IUniversalSolver
             PlayersChipsOut = chipsOut,
         };
 
-        string lastActionLabel = Helpers.GetLastActionLabelFromNodeId(lucNode.Id);
+        string lastActionLabel = Helpers.GetLastActionLabelFromNodeId(lucNode.Id, 0, 0);
         if (!string.IsNullOrWhiteSpace(lastActionLabel))
         {
             string[] actionArray = lastActionLabel.Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -1,8 +1,6 @@
 using Poker.Enums;
 using Poker.Solvers.LucFiles;
 using Poker.Solvers.LucFiles.Models;
-using Poker.Solvers.UniversalSolver.Utils;
-using Poker.Solvers.UniversalSolver.Models;
 
 namespace Poker.Solvers.UniversalSolver.Solvers;
 
@@ -130,9 +128,9 @@ public class LucPreflopSolver : BaseSolver, IUniversalSolver {
         // Any node type not listed is treated as End, which also gives it zero children below.
         var nodeType = lucNode.Type switch {
             LucPreflopNodeType.Decision => NodeType.Decision,
-            LucPreflopNodeType.Split => NodeType.Split,
-            LucPreflopNodeType.End => NodeType.End,
-            _ => NodeType.End
+            LucPreflopNodeType.Split => NodeType.Chance,
+            LucPreflopNodeType.End => NodeType.Terminal,
+            _ => NodeType.Terminal
         };
 
         var positions = PokerHelper.GetAbsolutePositions(metadata.Stacks.Length, metadata.StraddleType);
@@ -156,8 +154,8 @@ public class LucPreflopSolver : BaseSolver, IUniversalSolver {
         // Split nodes report a fixed child count of 1755 instead of one read from the file. End
         // nodes report none, and Decision nodes count the child ids the reader lists.
         var numChildren = nodeType switch {
-            NodeType.Split => 1755,
-            NodeType.End => 0,
+            NodeType.Chance => 1755,
+            NodeType.Terminal => 0,
             NodeType.Decision => lucNode.ChildrenIds.Count,
             _ => throw new InvalidOperationException()
         };

@@ -1,6 +1,4 @@
 using Poker.Enums;
-using Poker.Solvers.UniversalSolver.Models;
-using Poker.Solvers.UniversalSolver.Utils;
 
 namespace Poker.Solvers.UniversalSolver.Solvers;
 
@@ -43,7 +41,7 @@ public class PreflopTreeSolver : IUniversalSolver {
         _ante = ante;
         var positions = PokerHelper.GetAbsolutePositions(tableSize, straddleType);
         _startingStacksInChips = PokerHelper.MapStacksToPositions(stacks, straddleType, bbChips);
-        LoadInfo = new SolverLoadInfo(null, SimFileType.NodeIdTree, true, tableSize, positions, bbChips);
+        LoadInfo = new SolverLoadInfo(null, SimFileType.Tree, true, tableSize, positions, bbChips);
 
         // Every prefix of each colon-separated id becomes a key that lists the next-longer prefix.
         // For "r:c", the key "r" gets the child "r:c". Ids that share prefixes merge into one
@@ -118,7 +116,7 @@ public class PreflopTreeSolver : IUniversalSolver {
             MainPot = _sbChips + _bbChips,
             PlayersChipsOut = chipsOut2,
             PlayerStacks = stacks,
-            Type = _allNodeIds.Contains(id) ? NodeType.Decision : NodeType.End,
+            Type = _allNodeIds.Contains(id) ? NodeType.Decision : NodeType.Terminal,
             PlayerAction = lastAction
         });
     }

@@ -22,7 +22,7 @@ public class UpiSolver : BaseSolver, IUniversalSolver
     public UpiSolver(string solverExePath, SimFileType simFileType)
     {
         // Only these two file types are accepted. Anything else throws before a solver is created.
-        if (simFileType != SimFileType.PioSolver && simFileType != SimFileType.Jesolver)
+        if (simFileType != SimFileType.PioSolver && simFileType != SimFileType.JeSolver)
         {
             throw new ArgumentException("Invalid sim file type", nameof(simFileType));
         }
@@ -53,8 +53,8 @@ public class UpiSolver : BaseSolver, IUniversalSolver
             // Heads-up, seat 0 is always IP and seat 1 OOP, on every street.
             if (_loadInfo.TableSize == 2)
             {
-                _absolutePositionLookup.Add(RelativePosition.Ip, (AbsolutePosition)0);
-                _absolutePositionLookup.Add(RelativePosition.Oop, (AbsolutePosition)1);
+                _absolutePositionLookup.Add(RelativePosition.IP, (AbsolutePosition)0);
+                _absolutePositionLookup.Add(RelativePosition.OOP, (AbsolutePosition)1);
             }
             else
             {
@@ -71,15 +71,15 @@ public class UpiSolver : BaseSolver, IUniversalSolver
         {
             if (_loadInfo.TableSize == 2)
             {
-                _absolutePositionLookup.Add(RelativePosition.Ip, (AbsolutePosition)0);
-                _absolutePositionLookup.Add(RelativePosition.Oop, (AbsolutePosition)1);
+                _absolutePositionLookup.Add(RelativePosition.IP, (AbsolutePosition)0);
+                _absolutePositionLookup.Add(RelativePosition.OOP, (AbsolutePosition)1);
             }
             else
             {
                 // Postflop with more than two seats, the lower absolute position is OOP and the
                 // higher is IP. For example, positions [5, 2] give Oop = 2 and Ip = 5.
-                _absolutePositionLookup.Add(RelativePosition.Oop, positions[0] < positions[1] ? positions[0] : positions[1]);
-                _absolutePositionLookup.Add(RelativePosition.Ip, positions[0] > positions[1] ? positions[0] : positions[1]);
+                _absolutePositionLookup.Add(RelativePosition.OOP, positions[0] < positions[1] ? positions[0] : positions[1]);
+                _absolutePositionLookup.Add(RelativePosition.IP, positions[0] > positions[1] ? positions[0] : positions[1]);
             }
         }
 
@@ -124,13 +124,13 @@ public class UpiSolver : BaseSolver, IUniversalSolver
         {
             if (tableSize == 2)
             {
-                _absolutePositionLookup.Add(RelativePosition.Ip, (AbsolutePosition)0);
-                _absolutePositionLookup.Add(RelativePosition.Oop, (AbsolutePosition)1);
+                _absolutePositionLookup.Add(RelativePosition.IP, (AbsolutePosition)0);
+                _absolutePositionLookup.Add(RelativePosition.OOP, (AbsolutePosition)1);
             }
             else
             {
-                _absolutePositionLookup.Add(RelativePosition.Oop, positions[0] < positions[1] ? positions[0] : positions[1]);
-                _absolutePositionLookup.Add(RelativePosition.Ip, positions[0] > positions[1] ? positions[0] : positions[1]);
+                _absolutePositionLookup.Add(RelativePosition.OOP, positions[0] < positions[1] ? positions[0] : positions[1]);
+                _absolutePositionLookup.Add(RelativePosition.IP, positions[0] > positions[1] ? positions[0] : positions[1]);
             }
         }
 
@@ -139,17 +139,17 @@ public class UpiSolver : BaseSolver, IUniversalSolver
 
     /// <summary>
     /// Both decision types collapse to Decision, and the acting side survives only in
-    /// ActingPlayerPosition. Chance maps to Split.
+    /// ActingPlayerPosition. SPLIT_NODE maps to Chance.
     /// </summary>
     private static NodeType ConvertUpiNodeType(Poker.Solvers.Upi.Enums.NodeType nodeType)
     {
         return nodeType switch
         {
-            Poker.Solvers.Upi.Enums.NodeType.Root => NodeType.Root,
-            Poker.Solvers.Upi.Enums.NodeType.IpDecision => NodeType.Decision,
-            Poker.Solvers.Upi.Enums.NodeType.OopDecision => NodeType.Decision,
-            Poker.Solvers.Upi.Enums.NodeType.Chance => NodeType.Split,
-            Poker.Solvers.Upi.Enums.NodeType.End => NodeType.End,
+            Poker.Solvers.Upi.Enums.NodeType.ROOT => NodeType.Root,
+            Poker.Solvers.Upi.Enums.NodeType.IP_DEC => NodeType.Decision,
+            Poker.Solvers.Upi.Enums.NodeType.OOP_DEC => NodeType.Decision,
+            Poker.Solvers.Upi.Enums.NodeType.SPLIT_NODE => NodeType.Chance,
+            Poker.Solvers.Upi.Enums.NodeType.END_NODE => NodeType.Terminal,
             _ => throw new ArgumentException("Invalid node type", nameof(nodeType))
         };
     }
@@ -158,8 +158,8 @@ public class UpiSolver : BaseSolver, IUniversalSolver
     {
         Dictionary<AbsolutePosition, float> chipsPutOutInvested = new()
         {
-            { _absolutePositionLookup[RelativePosition.Oop], upiNode.OopChipsInvested },
-            { _absolutePositionLookup[RelativePosition.Ip], upiNode.IpChipsInvested }
+            { _absolutePositionLookup[RelativePosition.OOP], upiNode.OopChipsInvested },
+            { _absolutePositionLookup[RelativePosition.IP], upiNode.IpChipsInvested }
         };
 
         return Task.FromResult(chipsPutOutInvested);
@@ -189,8 +189,8 @@ public class UpiSolver : BaseSolver, IUniversalSolver
 
         Dictionary<AbsolutePosition, float> chipsPutOut = new()
         {
-            { _absolutePositionLookup[RelativePosition.Oop], chipsInvested["OOP"] },
-            { _absolutePositionLookup[RelativePosition.Ip], chipsInvested["IP"] }
+            { _absolutePositionLookup[RelativePosition.OOP], chipsInvested["OOP"] },
+            { _absolutePositionLookup[RelativePosition.IP], chipsInvested["IP"] }
         };
 
         var node = new Node
@@ -201,8 +201,8 @@ public class UpiSolver : BaseSolver, IUniversalSolver
             Type = ConvertUpiNodeType(upiNode.Type),
             ActingPlayerPosition = upiNode.Type switch
             {
-                Poker.Solvers.Upi.Enums.NodeType.OopDecision => _absolutePositionLookup[RelativePosition.Oop],
-                Poker.Solvers.Upi.Enums.NodeType.IpDecision => _absolutePositionLookup[RelativePosition.Ip],
+                Poker.Solvers.Upi.Enums.NodeType.OOP_DEC => _absolutePositionLookup[RelativePosition.OOP],
+                Poker.Solvers.Upi.Enums.NodeType.IP_DEC => _absolutePositionLookup[RelativePosition.IP],
                 _ => null
             },
             Board = upiNode.Board,
@@ -297,8 +297,8 @@ public class UpiSolver : BaseSolver, IUniversalSolver
         // Only decision nodes have a strategy, and any other node type throws.
         var actingRelativePosition = upiNode.Type switch
         {
-            Poker.Solvers.Upi.Enums.NodeType.OopDecision => RelativePosition.Oop,
-            Poker.Solvers.Upi.Enums.NodeType.IpDecision => RelativePosition.Ip,
+            Poker.Solvers.Upi.Enums.NodeType.OOP_DEC => RelativePosition.OOP,
+            Poker.Solvers.Upi.Enums.NodeType.IP_DEC => RelativePosition.IP,
             _ => throw new ArgumentException("This node doesn't have a strategy")
         };
 
@@ -313,7 +313,7 @@ public class UpiSolver : BaseSolver, IUniversalSolver
         // parent node.
         if (isEvIncludingChipsOut)
         {
-            chipsInvested = actingRelativePosition == RelativePosition.Ip
+            chipsInvested = actingRelativePosition == RelativePosition.IP
                 ? upiNode.IpChipsInvested
                 : upiNode.OopChipsInvested;
         }
@@ -383,7 +383,7 @@ public class UpiSolver : BaseSolver, IUniversalSolver
         var chipsInvested = 0;
         if (isEvIncludingChipsOut)
         {
-            chipsInvested = relativePosition == RelativePosition.Ip ? upiNode.IpChipsInvested : upiNode.OopChipsInvested;
+            chipsInvested = relativePosition == RelativePosition.IP ? upiNode.IpChipsInvested : upiNode.OopChipsInvested;
         }
 
         var evs = await _upiSolver.CalcEvAsync(relativePosition, id, chipsInvested, token).ConfigureAwait(false);
@@ -409,7 +409,7 @@ public class UpiSolver : BaseSolver, IUniversalSolver
         var chipsInvested = 0;
         if (isEvIncludingChipsOut)
         {
-            chipsInvested = relativePosition == RelativePosition.Ip ? upiNode.IpChipsInvested : upiNode.OopChipsInvested;
+            chipsInvested = relativePosition == RelativePosition.IP ? upiNode.IpChipsInvested : upiNode.OopChipsInvested;
         }
 
         var evs = await _upiSolver.CalcEvAsync(relativePosition, id, chipsInvested, token).ConfigureAwait(false);

@@ -11,19 +11,19 @@ namespace Belrirel.Api.Contracts.Account.Claims;
 /// must tolerate missing keys.
 /// </remarks>
 public sealed record BelrirelAppMetadata(
-    [property: JsonPropertyName(Keys.Roles)]
+    [property: JsonPropertyName(BelrirelAppMetadata.Keys.Roles)]
     [property: JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
     string[]? Roles,
 
-    [property: JsonPropertyName(Keys.SubscriptionStatus)]
+    [property: JsonPropertyName(BelrirelAppMetadata.Keys.SubscriptionStatus)]
     [property: JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
     string? SubscriptionStatus,
 
-    [property: JsonPropertyName(Keys.SubscriptionSource)]
+    [property: JsonPropertyName(BelrirelAppMetadata.Keys.SubscriptionSource)]
     [property: JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
     string? SubscriptionSource,
 
-    [property: JsonPropertyName(Keys.Plan)]
+    [property: JsonPropertyName(BelrirelAppMetadata.Keys.Plan)]
     [property: JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
     string? Plan = null)
 {

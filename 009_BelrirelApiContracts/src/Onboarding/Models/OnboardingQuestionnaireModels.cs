@@ -1,4 +1,3 @@
-using Poker.Models;
 using System;
 using System.Collections.Generic;
 

@@ -1,3 +1,5 @@
+using Belrirel.Core.Scoring;
+
 namespace Belrirel.Api.Contracts.Teltetec.Models;
 
 /// <summary>
@@ -11,4 +13,5 @@ public class TeltetecUserAnswer
     public string DecisionNodeId { get; set; } = "";
     public string ChosenAction { get; set; } = "";
     public double Score { get; set; }
+    public DecisionRating? Rating { get; set; }
 }

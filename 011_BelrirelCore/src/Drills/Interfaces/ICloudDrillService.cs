@@ -1,5 +1,6 @@
 using Belrirel.Core.Drills.Models;
 using Belrirel.Core.Results;
+using Belrirel.Core.Scoring;
 
 namespace Belrirel.Core.Drills.Interfaces;
 

@@ -1,4 +1,4 @@
-namespace Belrirel.Core.Drills.Models;
+namespace Belrirel.Core.Drills;
 
 /// <summary>
 /// How far a drill hand plays before it stops.

@@ -8,7 +8,7 @@ using Belrirel.Core.Utilities;
 using Microsoft.EntityFrameworkCore;
 using Poker;
 using Poker.Enums;
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 using Serilog;
 
 #endregion

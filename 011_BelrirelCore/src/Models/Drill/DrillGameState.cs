@@ -1,6 +1,6 @@
 using Poker;
 using Poker.Enums;
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 
 namespace Belrirel.Core.Models.Drill;
 

@@ -1,5 +1,5 @@
 using Poker.Enums;
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 
 namespace Belrirel.Core.Models.Drill;
 

@@ -1,3 +1,5 @@
+using Belrirel.Core.Drills;
+using Belrirel.Core.Solving;
 using Poker.Enums;
 
 namespace Belrirel.Core.Models.Drill;

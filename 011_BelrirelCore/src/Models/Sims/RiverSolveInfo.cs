@@ -1,6 +1,6 @@
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 
-namespace Belrirel.Core.Models.Sims;
+namespace Belrirel.Core.Solving;
 
 /// <summary>
 /// Record equality compares the range lists by reference, not contents, and the lists stay mutable.

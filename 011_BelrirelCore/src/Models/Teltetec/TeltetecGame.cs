@@ -2,7 +2,7 @@ using Belrirel.Core.Models.Drill;
 using Belrirel.Core.Utilities;
 using Poker;
 using Poker.Enums;
-using Poker.UniversalSolver;
+using Poker.Solvers.UniversalSolver;
 
 namespace Belrirel.Core.Models.Teltetec;
 
@@ -159,8 +159,8 @@ public class TeltetecGame(TeltetecQuiz teltetecQuiz)
                 AbsolutePosition = player,
                 ChipsInStack = (float)chipsInStack,
                 ChipsOut = (float)chipsOutCurrStreet - ante,
-                IsDealer = numPlayers == 2 && player == AbsolutePosition.Button ||
-                           player == AbsolutePosition.Sb,
+                IsDealer = numPlayers == 2 && player == AbsolutePosition.BTN ||
+                           player == AbsolutePosition.SB,
                 IsActingPlayer = actingPlayerPosition == player,
                 Cards = cards
             });

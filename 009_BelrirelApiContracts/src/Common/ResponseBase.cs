@@ -1,0 +1,6 @@
+namespace Belrirel.Api.Contracts.Common;
+
+/// <summary>
+/// Base of the API's response bodies.
+/// </summary>
+public abstract class ResponseBase;

@@ -1,0 +1,12 @@
+namespace Belrirel.Core.Drills;
+
+/// <summary>
+/// How opponents play preflop in a drill; OpponentBehaviorRules applies each mode.
+/// </summary>
+public enum OpponentPreflopBehavior
+{
+    Realistic,
+    ReducedFolding,
+    ForcePreflopHeroDecision,
+    ForcePostflop
+}

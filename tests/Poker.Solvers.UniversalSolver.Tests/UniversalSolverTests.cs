@@ -1,0 +1,139 @@
+using Poker.Enums;
+using Poker.Solvers.LucFiles;
+using Poker.Solvers.UniversalSolver.Scripting;
+using Poker.Solvers.UniversalSolver.Solvers;
+
+namespace Poker.Solvers.UniversalSolver.Tests;
+
+sealed class MemorySource(byte[] data) : ILucFileSource
+{
+    public Task<long> GetLengthAsync(CancellationToken token = default) => Task.FromResult((long)data.Length);
+
+    public Task<byte[]> ReadRangeAsync(long start, long endExclusive, CancellationToken token = default) =>
+        Task.FromResult(data[(int)start..(int)endExclusive]);
+}
+
+public class UniversalSolverTests
+{
+    static readonly SolverLoadInfo HeadsUp = new(null, SimFileType.LucPre, true, 2, [AbsolutePosition.SB, AbsolutePosition.BB], 10);
+
+    /// <summary>
+    /// Heads-up, stacks 1000, blinds 5/10: SB folds (40% of every hand) or raises to 30, BB then calls.
+    /// </summary>
+    static byte[] PreflopSim()
+    {
+        var data = new MemoryStream();
+        var w = new BinaryWriter(data);
+        var offsets = new List<(string Id, long Offset)>();
+        void Node(string id, byte type, Action? decision = null)
+        {
+            offsets.Add((id, data.Position));
+            w.Write(type); w.Write(15);
+            decision?.Invoke();
+        }
+        void Floats(float value) { for (int i = 0; i < 169; i++) w.Write(value); }
+        void Option(string id, ActionType type, float amount, float frequency)
+        {
+            w.Write(id); w.Write((byte)type); w.Write(amount); Floats(frequency); Floats(2);
+        }
+        Node("r:0", 0, () =>
+        {
+            w.Write((byte)AbsolutePosition.SB); Floats(1); w.Write(2);
+            Option("r:0:f", ActionType.Fold, 0, 0.4f);
+            Option("r:0:b30", ActionType.Raise, 30, 0.6f);
+        });
+        Node("r:0:f", 2);
+        Node("r:0:b30", 0, () =>
+        {
+            w.Write((byte)AbsolutePosition.BB); Floats(1); w.Write(1);
+            Option("r:0:b30:c", ActionType.Call, 30, 1);
+        });
+        Node("r:0:b30:c", 1);
+        long end = data.Position;
+
+        var index = new MemoryStream();
+        var i = new BinaryWriter(index);
+        foreach (int n in new[] { 1, 0, 15, 2, 1000, 1000, 10, 5, 0 }) i.Write(n);
+        i.Write(0f); i.Write(0); i.Write((int)StraddleType.None); i.Write(offsets.Count);
+        for (int n = 0; n < offsets.Count; n++)
+        {
+            i.Write(offsets[n].Id); i.Write(offsets[n].Offset);
+            i.Write((int)((n + 1 < offsets.Count ? offsets[n + 1].Offset : end) - offsets[n].Offset));
+        }
+        return [.. data.ToArray(), .. index.ToArray(), .. BitConverter.GetBytes((int)index.Length)];
+    }
+
+    [Fact]
+    public async Task LucPreflopSolverWalksANodeToItsActionsAndStrategy()
+    {
+        var solver = new LucPreflopSolver();
+        Assert.True(await solver.LoadSim(new LucPreflopLoadInput(new MemorySource(PreflopSim()), HeadsUp), default));
+
+        var raise = (await solver.GetNode("r:0:b30", default))!;
+        Assert.Equal(NodeType.Decision, raise.Type);
+        Assert.Equal(AbsolutePosition.BB, raise.ActingPlayerPosition);
+        Assert.Equal(970f, raise.PlayerStacks[AbsolutePosition.SB]);
+        Assert.Equal(990f, raise.PlayerStacks[AbsolutePosition.BB]);
+        Assert.Equal(40f, raise.TotalPot);
+        Assert.Equal(1f, raise.PlayerAction.PercentOfPot);
+        Assert.Equal(NodeType.Chance, (await solver.GetNodeChildren("r:0:b30", default)).Single().Type);
+
+        var strategy = await solver.GetPlayerStrategy("r:0", true, default);
+        Assert.Equal(["r:0:f", "r:0:b30"], strategy.Select(o => o.NodeId));
+        Assert.Equal(ActionType.Raise, strategy[1].PlayerAction.Type);
+        Assert.Equal(0.6f, strategy[1].ComboGroupFrequencies["AKs"]);
+        Assert.Equal(0.6f, strategy[1].ComboFrequencies["AhKh"]);
+        Assert.Equal(0.6f, (await solver.GetPlayerRangeAtNode(AbsolutePosition.SB, "r:0:b30", default))["7c2d"]);
+        Assert.Null(await solver.TryGetNode("r:0:b40", default));
+    }
+
+    [Fact]
+    public void NodeIdFindsNextToActAllInsAndNodeTypes()
+    {
+        Assert.Equal(AbsolutePosition.SB, NodeId.GetActingPlayerPosition("r:0:f", 3, StraddleType.None));
+        Assert.Equal(AbsolutePosition.BB, NodeId.GetActingPlayerPosition("r:0:f:c", 3, StraddleType.None));
+        Assert.Null(NodeId.GetActingPlayerPosition("r:0:f:f", 3, StraddleType.None));
+
+        var stacks = new Dictionary<AbsolutePosition, float> { [AbsolutePosition.SB] = 100, [AbsolutePosition.BB] = 100 };
+        Assert.True(NodeId.GetLastAction("r:0:b100", 2, 5, 10, 0, StraddleType.None, stacks)!.IsAllin);
+        Assert.False(NodeId.GetLastAction("r:0:b30", 2, 5, 10, 0, StraddleType.None, stacks)!.IsAllin);
+        Assert.True(NodeId.GetLastAction("r:0:b100:c", 2, 5, 10, 0, StraddleType.None, stacks)!.IsAllin);
+
+        Assert.Equal(NodeType.Decision, NodeId.GetNodeType("r:0:c", [100, 100], 10, 0, StraddleType.None));
+        Assert.Equal(NodeType.Chance, NodeId.GetNodeType("r:0:c:c", [100, 100], 10, 0, StraddleType.None));
+        Assert.Equal(NodeType.Terminal, NodeId.GetNodeType("r:0:b100:c", [100, 100], 10, 0, StraddleType.None));
+        Assert.Equal(NodeType.Terminal, NodeId.GetNodeType("r:0:f", [100, 100], 10, 0, StraddleType.None));
+    }
+
+    [Fact]
+    public void ScriptGeneratorWritesHeaderJamLinesAndSolveBlock()
+    {
+        var script = ScriptGenerator.GenerateScript(new ScriptConfiguration
+        {
+            BettingConfigurations =
+            [
+                new BettingConfiguration
+                {
+                    MaxSpr = 100, AllinThresholdStartingStack = 100, AllinThresholdCurrentStack = 100,
+                    AddAllinIfLessThanPercentOfPot = 100,
+                    OopFlopBetSizes = ["50"], IpFlopBetSizes = ["50"],
+                },
+            ],
+            OopRange = [1, 0.5f], IpRange = [1, 1],
+            Boards = [["Ks", "7d", "2c"]],
+            StartingPot = 100, StartingEffStack = 100, Threads = 2,
+            SaveType = SaveType.Flop, RakePercentOfPot = 5, RakeCapInChips = 3,
+        });
+        var lines = script.Split('\n');
+
+        Assert.Equal(["set_threads 2", "set_accuracy 0.5", "set_range OOP 1 0.5"], lines[..3]);
+        Assert.Equal(15, lines.Count(l => l.StartsWith("add_line ")));
+        Assert.Contains("add_line 0 50 100", lines);
+        Assert.DoesNotContain("add_line 50 50 50 50 50 50", lines);
+        Assert.Equal(
+        [
+            "skip_if_done Ks7d2c.cfr next", "build_tree", "set_rake 0.05 3", "go", "wait_for_solver",
+            "dump_tree \"Ks7d2c.cfr\" no_turns", "LABEL: next",
+        ], lines.SkipWhile(l => !l.StartsWith("skip_if_done")).Take(7));
+    }
+}
