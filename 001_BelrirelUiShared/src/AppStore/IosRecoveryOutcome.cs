@@ -1,8 +1,8 @@
 namespace Belrirel.Ui.Shared.AppStore;
 
 /// <summary>
-/// Result of recovering an unfinished App Store purchase. Kept leaves it in place for a later
-/// retry.
+/// Result of recovering an unfinished App Store purchase. LinkFailed leaves it in place for a
+/// later retry.
 /// </summary>
 public enum IosRecoveryOutcome
 {
@@ -13,7 +13,7 @@ public enum IosRecoveryOutcome
     /// <summary>The purchase was linked.</summary>
     Linked,
     /// <summary>Ownership conflict — someone else owns this subscription.</summary>
-    Refused,
+    LinkRejectedFinal,
     /// <summary>Offline or server error — retrying could succeed.</summary>
-    Kept,
+    LinkFailed,
 }

@@ -10,7 +10,7 @@ namespace Belrirel.Ui.Shared.Clients;
 /// without walking the reasons again. It holds <i>every</i> listed name, not only the first.
 /// It rides on an <see cref="ApiError"/> as its <see cref="BelrirelError.InnerError"/>.
 /// </summary>
-public sealed record ApiErrorNames(IReadOnlyList<string> Names) : BelrirelError
+public sealed record ApiErrorNames(IReadOnlyList<string> Names) : BelrirelError(string.Join(", ", Names), null, null)
 {
     /// <summary>
     /// <see langword="true"/> when the error listed <paramref name="name"/>, compared with

@@ -16,68 +16,68 @@ public partial class UserSettings : ObservableObject
 	 /// Plain auto-properties such as LocalRevisionNumber and Version raise no PropertyChanged when
 	 /// they are set, unlike the generated properties.
 	 /// </summary>
-	 [ObservableProperty] private RngMode _RngMode = RngMode.Standard;
+	 [ObservableProperty] public partial RngMode RngMode { get; set; } = RngMode.HigherIsAggressive;
 
-	 [ObservableProperty] private BetSizeDisplayMode _BetSizeDisplayMode = BetSizeDisplayMode.PercentOfPot;
+	 [ObservableProperty] public partial BetSizeDisplayMode BetSizeDisplayMode { get; set; } = BetSizeDisplayMode.PercentOfPot;
 
-	[ObservableProperty] private CardRendererKind _CardStyle;
+	[ObservableProperty] public partial CardRendererKind CardStyle { get; set; }
 
 	public long LocalRevisionNumber { get; set; } = 0;
 
-	[ObservableProperty] private Guid? _PreviousSimLibraryId;
+	[ObservableProperty] public partial Guid? PreviousSimLibraryId { get; set; }
 
-	[ObservableProperty] private Guid? _PreviousPokerSimId;
+	[ObservableProperty] public partial Guid? PreviousPokerSimId { get; set; }
 
 	/// <summary>
 	/// A new instance is created whenever no settings load, including a missing or corrupt file, so
 	/// those cases count as a first launch.
 	/// </summary>
-	[ObservableProperty] private bool _IsFirstLaunch = true;
+	[ObservableProperty] public partial bool IsFirstLaunch { get; set; } = true;
 
-	[ObservableProperty] private string? _LastEmailUsedForLogin;
+	[ObservableProperty] public partial string? LastEmailUsedForLogin { get; set; }
 
 	public int Version { get; set; } = 7;
 
 	// Local Solver Settings
-	[ObservableProperty] private LocalSolverSettings _LocalSolver = new();
+	[ObservableProperty] public partial LocalSolverSettings LocalSolver { get; set; } = new();
 
 	// Color Settings
-	[ObservableProperty] private ColorSettings _Colors = new();
+	[ObservableProperty] public partial ColorSettings Colors { get; set; } = new();
 
 	// Browser Settings
-	[ObservableProperty] private BrowserSettings _Browser = new();
+	[ObservableProperty] public partial BrowserSettings Browser { get; set; } = new();
 
 	// Drill Settings
-	[ObservableProperty] private DrillSettings _Drills = new();
+	[ObservableProperty] public partial DrillSettings Drills { get; set; } = new();
 
 	// Teltetec Settings
-	[ObservableProperty] private TeltetecSettings _Teltetec = new();
+	[ObservableProperty] public partial TeltetecSettings Teltetec { get; set; } = new();
 
 	// Animation Settings
-	[ObservableProperty] private AnimationSettings _Animation = new();
+	[ObservableProperty] public partial AnimationSettings Animation { get; set; } = new();
 
 	// Sound Settings
-	[ObservableProperty] private SoundSettings _Sound = new();
+	[ObservableProperty] public partial SoundSettings Sound { get; set; } = new();
 
 	// Player Insights Settings
-	[ObservableProperty] private PlayerInsightsSettings _PlayerInsights = new();
+	[ObservableProperty] public partial PlayerInsightsSettings PlayerInsights { get; set; } = new();
 
 	// Report Settings
-	[ObservableProperty] private ReportSettings _Reports = new();
+	[ObservableProperty] public partial ReportSettings Reports { get; set; } = new();
 
 	// Server Settings
-	[ObservableProperty] private ServerSettings _Server = new();
+	[ObservableProperty] public partial ServerSettings Server { get; set; } = new();
 
 	// Experimental Settings
-	[ObservableProperty] private ExperimentalSettings _Experimental = new();
+	[ObservableProperty] public partial ExperimentalSettings Experimental { get; set; } = new();
 
 	/// <summary>
 	/// Each section object is made per instance. Only replacing a whole section raises
 	/// PropertyChanged here; edits inside a section are not reported by this class.
 	/// </summary>
-	[ObservableProperty] private FeatureFlagOverrides _FeatureFlags = new();
+	[ObservableProperty] public partial FeatureFlagOverrides FeatureFlags { get; set; } = new();
 
-	[ObservableProperty] private OnboardingSettings _Onboarding = new();
+	[ObservableProperty] public partial OnboardingSettings Onboarding { get; set; } = new();
 
-	[ObservableProperty] private PaywallSettings _Paywall = new();
+	[ObservableProperty] public partial PaywallSettings Paywall { get; set; } = new();
 }

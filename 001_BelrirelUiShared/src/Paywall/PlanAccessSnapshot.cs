@@ -43,7 +43,7 @@ public static class PlanAccessPolicy
     if ( PlanCatalogPolicy.AccessOf( catalog, current, capability ) != CapabilityAccess.Excluded )
       return PlanBadge.None;
 
-    var target = PlanCatalogPolicy.PlanThatLifts( catalog, current, capability, claimed: false );
+    var target = PlanCatalogPolicy.PlanThatLifts( catalog, current, capability );
 
     // No plan lifts the capability, so there is nothing to sell.
     return target is null ? PlanBadge.None : PlanBadges.Of( target.Key );

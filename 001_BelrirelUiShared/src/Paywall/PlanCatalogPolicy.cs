@@ -87,10 +87,10 @@ public static class PlanCatalogPolicy
         IReadOnlyList<PlanCapabilityUsageV2>? currentCapabilities)
     {
         var limit = PlanCatalog.LimitOf(currentCapabilities, capability);
-        // Only an Absent result from the account rows falls back to the catalog row. Any other
-        // kind wins even when the catalog row is higher. With no catalog, Absent is returned as
-        // is.
-        return limit.Kind != CapabilityLimitKind.Absent || catalog is null ? limit : PlanCatalog.LimitOf(catalog.Find(current.Key), capability);
+        // Only an Unknown result (no entry) from the account rows falls back to the catalog row.
+        // Any other kind wins even when the catalog row is higher. With no catalog, Unknown is
+        // returned as is.
+        return limit.Kind != CapabilityLimitKind.Unknown || catalog is null ? limit : PlanCatalog.LimitOf(catalog.Find(current.Key), capability);
     }
 
     /// <summary>

@@ -10,6 +10,8 @@ public abstract class UriRouteHandler : IRouteHandler
     private readonly Dictionary<string, Type> _stateMap = new();
     
     protected readonly Dictionary<Type, RouteTypeInfo> _typeInfos = new();
+
+    public virtual string HandlerId => GetType().Name;
     
     public virtual void RegisterRouteFactory(IRouteFactory routeFactory)
     {

@@ -9,4 +9,6 @@ namespace Belrirel.Ui.Shared.Setup;
 public interface ILocalDatabaseUpdateService
 {
     Task<Result<BelrirelError>> UpdateDatabase();
+
+    Task<Result<BelrirelError>> SeedFromProductionAsync();
 }

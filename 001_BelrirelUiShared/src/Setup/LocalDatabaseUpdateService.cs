@@ -135,7 +135,7 @@ public class LocalDatabaseUpdateService(
         // Copying over the store is refused on the production channel.
         if (ReleaseAudienceExtensions.IsProduction(GlobalValues.DbAudience))
         {
-            return new BelrirelError("Seeding from production is only available on non-stable channels.");
+            return new BelrirelError("Seeding from production is only available on non-stable channels.", null, null);
         }
 
         var source = GlobalValues.ProdDbFilePath;
@@ -145,12 +145,12 @@ public class LocalDatabaseUpdateService(
         // production store itself.
         if (string.Equals(source, target, StringComparison.OrdinalIgnoreCase))
         {
-            return new BelrirelError("The current channel already uses the production database.");
+            return new BelrirelError("The current channel already uses the production database.", null, null);
         }
 
         if (!File.Exists(source))
         {
-            return new BelrirelError($"No production database was found at '{source}'.");
+            return new BelrirelError($"No production database was found at '{source}'.", null, null);
         }
 
         try
@@ -256,7 +256,7 @@ public class LocalDatabaseUpdateService(
         // row, is treated as corrupt.
         if (integrity == null || !integrity.Equals("ok", StringComparison.OrdinalIgnoreCase))
         {
-            return new BelrirelError("Database is already corrupt");
+            return new BelrirelError("Database is already corrupt", null, null);
         }
 
         return Result<BelrirelError>.Success();

@@ -2,7 +2,7 @@ using Belrirel.Ui.Shared.Utilities;
 
 using System.Runtime.Versioning;
 
-using Configs = Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.Configs;
 
 namespace Belrirel.Ui.Shared.UserConfiguration;
 
@@ -11,20 +11,20 @@ public class BrowserSettingsStorage : ISettingsStorage
 {
 	private const string _settingsKey = $"user_settings";
 
-	public Task<Configs.UserSettings> LoadSettings()
+	public Task<UserSettings> LoadSettings()
 	{
 		var rawSettings = BrowserStorage.GetItem(_settingsKey);
 		if (string.IsNullOrEmpty(rawSettings))
 		{
 			// Null, not a default instance, means nothing is stored.
-			return Task.FromResult<Configs.UserSettings>(null!);
+			return Task.FromResult<UserSettings>(null!);
 		}
 		// A parse failure is not caught here, and it is thrown from the call itself rather than
 		// through the returned task.
 		return Task.FromResult(UserSettingsSerializer.Deserialize(rawSettings));
 	}
 
-	public Task SaveSettings(Configs.UserSettings settings, CancellationToken cancellationToken = default)
+	public Task SaveSettings(UserSettings settings, CancellationToken cancellationToken = default)
 	{
 		// Save failures are logged and swallowed, so the returned task always completes
 		// successfully.

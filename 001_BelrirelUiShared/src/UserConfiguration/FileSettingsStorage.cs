@@ -1,4 +1,4 @@
-using Configs = Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.Configs;
 
 namespace Belrirel.Ui.Shared.UserConfiguration;
 
@@ -15,7 +15,7 @@ public class FileSettingsStorage : ISettingsStorage
 		Directory.CreateDirectory(Path.GetDirectoryName(_settingsPath)!);
 	}
 
-	public async Task<Configs.UserSettings> LoadSettings()
+	public async Task<UserSettings> LoadSettings()
 	{
 		if (!File.Exists(_settingsPath)) return null!;
 		var json = await File.ReadAllTextAsync(_settingsPath);
@@ -34,7 +34,7 @@ public class FileSettingsStorage : ISettingsStorage
 		}
 	}
 
-	public async Task SaveSettings(Configs.UserSettings settings, CancellationToken cancellationToken = default)
+	public async Task SaveSettings(UserSettings settings, CancellationToken cancellationToken = default)
 	{
 		try
 		{

@@ -1,4 +1,4 @@
-using Configs = Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.Configs;
 
 using Belrirel.Results;
 
@@ -10,7 +10,7 @@ public static class UserConfig
 	/// <summary>
 	/// Set only when LoadSettings succeeds; a failed load leaves the previous value in place.
 	/// </summary>
-	public static Configs.UserSettings Settings { get; set; }
+	public static UserSettings Settings { get; set; }
 
 	public static async Task<Result<BelrirelError>> LoadSettings(CancellationToken cancellationToken = default)
 	{
@@ -19,7 +19,7 @@ public static class UserConfig
 			var settings = await _localStorage.LoadSettings();
 			if (settings is null)
 			{
-				settings = new Configs.UserSettings();
+				settings = new UserSettings();
 				// Defaults are written at once so the next launch finds a file.
 				await _localStorage.SaveSettings(settings, cancellationToken).ConfigureAwait(false);
 			}

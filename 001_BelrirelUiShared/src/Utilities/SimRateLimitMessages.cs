@@ -63,9 +63,9 @@ public static class SimRateLimitMessages
 
         isDownload = false;
         retryAfter = GetRetryAfter(error);
-        // A null error is not a rate limit; either the RateLimited kind or HTTP 429 is enough.
+        // A null error is not a rate limit; either the RateLimit kind or HTTP 429 is enough.
         return error is not null &&
-               (error.Kind == ApiErrorKind.RateLimited || error.StatusCode == System.Net.HttpStatusCode.TooManyRequests);
+               (error.Kind == ApiErrorKind.RateLimit || error.StatusCode == System.Net.HttpStatusCode.TooManyRequests);
     }
 
     /// <summary>

@@ -30,4 +30,16 @@ public record IosPurchaseError : Error<IosPurchaseErrorKind>
         : base(kind)
     {   
     }
+
+    public static IosPurchaseError PaymentsNotAvailable()
+        => new(IosPurchaseErrorKind.PaymentsNotAvailable) { Message = "Payments are not available on this device" };
+
+    public static IosPurchaseError PurchaseAcceptedPendingVerification()
+        => new(IosPurchaseErrorKind.PurchaseAcceptedPendingVerification) { Message = "The purchase was accepted and is waiting for verification" };
+
+    public static IosPurchaseError PurchaseInProgress()
+        => new(IosPurchaseErrorKind.PurchaseInProgress) { Message = "A purchase is already in progress" };
+
+    public static IosPurchaseError AwaitingApproval()
+        => new(IosPurchaseErrorKind.AwaitingApproval) { Message = "The purchase is waiting for approval" };
 }

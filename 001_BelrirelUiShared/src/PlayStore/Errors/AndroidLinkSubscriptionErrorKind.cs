@@ -58,5 +58,15 @@ public enum AndroidLinkSubscriptionErrorKind
     /// <summary>
     /// An unknown or unexpected error occurred.
     /// </summary>
-    Unknown
+    Unknown,
+
+    /// <summary>
+    /// The purchase is already linked to another account (HTTP 409).
+    /// </summary>
+    OwnershipConflict,
+
+    /// <summary>
+    /// The signed-in account no longer exists on the server (HTTP 401).
+    /// </summary>
+    AccountGone
 }

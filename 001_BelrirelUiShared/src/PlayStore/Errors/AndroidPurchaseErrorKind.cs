@@ -38,5 +38,10 @@ public enum AndroidPurchaseErrorKind
 
     JsonParsingFailed,
 
-    Unknown
+    Unknown,
+
+    /// <summary>
+    /// The purchase is linked to another account.
+    /// </summary>
+    PurchaseNotOwned
 }

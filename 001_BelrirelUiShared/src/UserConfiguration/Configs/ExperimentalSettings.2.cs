@@ -7,5 +7,5 @@ public partial class ExperimentalSettings : ObservableObject
     /// <summary>
     /// Source generator emits public InternalPreviewNewPages property raising change notifications.
     /// </summary>
-    [ObservableProperty] private bool _internalPreviewNewPages;
+    [ObservableProperty] public partial bool InternalPreviewNewPages { get; set; }
 }

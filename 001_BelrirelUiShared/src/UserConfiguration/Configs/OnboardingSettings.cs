@@ -20,7 +20,7 @@ namespace Belrirel.Ui.Shared.UserConfiguration.Configs
         /// adding or replacing entries does not.
         /// </summary>
         [ObservableProperty]
-        private Dictionary<string, CachedQuestionnaireStatus> _questionnaireStatusByUserId = new();
+        public partial Dictionary<string, CachedQuestionnaireStatus> QuestionnaireStatusByUserId { get; set; } = new();
 
         public CachedQuestionnaireStatus? GetQuestionnaireStatus(string userId)
         {

@@ -4,7 +4,7 @@ namespace Belrirel.Ui.Shared.UserConfiguration.Configs;
 
 public partial class PaywallSettings : ObservableObject
 {
-    [ObservableProperty] private Dictionary<string, bool> switchCompletedByUserAndPromotion = new();
+    [ObservableProperty] public partial Dictionary<string, bool> SwitchCompletedByUserAndPromotion { get; set; } = new();
 
     public bool HasCompletedSwitch(string userId, Guid promotionId)
     {

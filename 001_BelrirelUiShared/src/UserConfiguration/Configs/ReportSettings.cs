@@ -8,5 +8,5 @@ public partial class ReportSettings : ObservableObject
     /// <summary>
     /// Starts empty rather than null, so callers can enumerate it directly.
     /// </summary>
-    [ObservableProperty] private List<ReportPresetSetting> presets = new();
+    [ObservableProperty] public partial List<ReportPresetSetting> Presets { get; set; } = new();
 }

@@ -10,10 +10,10 @@ public partial class SoundSettings : ObservableObject
     /// <summary>
     /// Volume level for sound effects (0-100)
     /// </summary>
-    [ObservableProperty] private int _volume = 70;
+    [ObservableProperty] public partial int Volume { get; set; } = 70;
 
     /// <summary>
     /// Whether sound effects are enabled
     /// </summary>
-    [ObservableProperty] private bool _isEnabled = true;
+    [ObservableProperty] public partial bool IsEnabled { get; set; } = true;
 }

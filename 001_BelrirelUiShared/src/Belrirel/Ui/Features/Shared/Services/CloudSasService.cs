@@ -61,7 +61,7 @@ namespace Belrirel.Ui.Features.Shared.Services
             // With no refresh endpoint, an expired link is reported as an error rather than
             // returned.
             if (isExpired && sasRefreshUrl is null)
-                return new ApiError(ApiErrorKind.RequestIsInvalid, "SAS URL has expired and no refresh URL was provided");
+                return new ApiError(ApiErrorKind.BadRequest, "SAS URL has expired and no refresh URL was provided");
 
             // Get fresh SAS
             if ((forceUpdate || isExpired) && sasRefreshUrl is not null)

@@ -1,0 +1,79 @@
+using System.Net;
+using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
+using Belrirel.Results;
+using Polly.CircuitBreaker;
+using Polly.RateLimiting;
+
+namespace Belrirel.Ui.Shared.Clients;
+
+/// <summary>
+/// The named API clients (their base address and resilience are set up where they are
+/// registered) and a JSON request that reports every failure as an ApiError instead of throwing.
+/// </summary>
+public static class HttpClientFactoryExtensions
+{
+    public const string AuthenticatedClientName = "BelrirelAuthenticated";
+    public const string AnonymousClientName = "BelrirelAnonymous";
+
+    public static HttpClient CreateAuthenticatedClient(this IHttpClientFactory factory)
+        => factory.CreateClient(AuthenticatedClientName);
+
+    public static HttpClient CreateAnonymousClient(this IHttpClientFactory factory)
+        => factory.CreateClient(AnonymousClientName);
+
+    public static Task<Result<T, ApiError>> RequestJsonAsync<T>(
+        this HttpClient client, HttpRequestMessage request, JsonTypeInfo<T> typeInfo, CancellationToken token = default)
+        => RequestJsonAsync(client, request, (stream, ct) => JsonSerializer.DeserializeAsync(stream, typeInfo, ct), token);
+
+    /// <summary>
+    /// Reads the body with the web defaults (camelCase names, case-insensitive).
+    /// </summary>
+    public static Task<Result<T, ApiError>> RequestJsonAsync<T>(
+        this HttpClient client, HttpRequestMessage request, CancellationToken token = default)
+        => RequestJsonAsync(client, request, (stream, ct) => JsonSerializer.DeserializeAsync<T>(stream, JsonSerializerOptions.Web, ct), token);
+
+    private static async Task<Result<T, ApiError>> RequestJsonAsync<T>(
+        HttpClient client, HttpRequestMessage request, Func<Stream, CancellationToken, ValueTask<T?>> read, CancellationToken token)
+    {
+        try
+        {
+            using var response = await client.SendAsync(request, token).ConfigureAwait(false);
+            if (!response.IsSuccessStatusCode)
+            {
+                return StatusCodeMapper.ToError(response);
+            }
+
+            await using var stream = await response.Content.ReadAsStreamAsync(token).ConfigureAwait(false);
+            var value = await read(stream, token).ConfigureAwait(false);
+            if (value is null)
+            {
+                return new ApiError(ApiErrorKind.Serialization, "The server returned an empty response", response.StatusCode);
+            }
+
+            return value;
+        }
+        catch (JsonException ex)
+        {
+            return new ApiError(ApiErrorKind.Serialization, "The server response could not be read", Exception: ex);
+        }
+        catch (OperationCanceledException ex) when (token.IsCancellationRequested)
+        {
+            return new ApiError(ApiErrorKind.ClientCanceled, "The request was cancelled", Exception: ex);
+        }
+        catch (RateLimiterRejectedException ex)
+        {
+            return new ApiError(ApiErrorKind.RateLimit, "Rate limit exceeded", HttpStatusCode.TooManyRequests,
+                Exception: new RateLimitExceededException(ex.RetryAfter));
+        }
+        catch (BrokenCircuitException ex)
+        {
+            return new ApiError(ApiErrorKind.Server, "The server is not responding", Exception: ex);
+        }
+        catch (Exception ex) when (ex is HttpRequestException or OperationCanceledException)
+        {
+            // A timeout ends as a cancellation that the caller did not ask for.
+            return new ApiError(ApiErrorKind.Network, "The server could not be reached", Exception: ex);
+        }
+    }
+}
