@@ -6,7 +6,9 @@ using SoundFlow.Components;
 using SoundFlow.Providers;
 using Belrirel.Ui.Shared.UserConfiguration;
 using SoundFlow.Backends.MiniAudio;
+using SoundFlow.Abstracts.Devices;
 using SoundFlow.Enums;
+using SoundFlow.Structs;
 using SoundFlowPlayer = SoundFlow.Components.SoundPlayer;
 
 namespace Belrirel.AvaloniaControls.SoundPlayer;
@@ -15,6 +17,8 @@ public class SoundPlayer : ISoundPlayer, IDisposable
 {
 	readonly ISoundCache _soundCache;
 	static MiniAudioEngine? _audioEngine;
+	static AudioPlaybackDevice? _device;
+	static readonly AudioFormat _format = new() { SampleRate = 44100, Format = SampleFormat.F32, Channels = 1 };
 	static int _engineRefCount;
 	readonly List<SoundFlowPlayer> _activePlayers = [];
 	readonly Lock _playersLock = new();
@@ -27,25 +31,25 @@ public class SoundPlayer : ISoundPlayer, IDisposable
 		AcquireEngine();
 	}
 
-	public ISound PlaySound(Sound sound)
+	public Task<ISound> PlaySound(Sound sound)
 	{
 		// Callers get null, not a handle, when sound is off or this player is disposed.
 		if (!UserConfig.Settings.Sound.IsEnabled || _disposed)
-			return null!;
+			return Task.FromResult<ISound>(null!);
 
-		var source = new AssetDataProvider(_soundCache.GetSoundBytes(sound))
+		var source = new AssetDataProvider(_audioEngine!, _soundCache.GetSoundBytes(sound))
 		{
 		};
 
-		var player = new SoundFlowPlayer(source)
+		var player = new SoundFlowPlayer(_audioEngine!, _format, source)
 		{
 			Name = sound.ToString(),
 		};
 
 		// The 0–100 volume setting maps to 0–1 (50 becomes 0.5). It is set on the master mixer, so
 		// it changes every sound that is playing.
-		Mixer.Master.Volume = UserConfig.Settings.Sound.Volume / 100f;
-		Mixer.Master.ConnectInput(player);
+		_device!.MasterMixer.Volume = UserConfig.Settings.Sound.Volume / 100f;
+		_device.MasterMixer.AddComponent(player);
 
 		using (_playersLock.EnterScope())
 		{
@@ -63,32 +67,34 @@ public class SoundPlayer : ISoundPlayer, IDisposable
 				// time.
 				_activePlayers.Remove(player);
 			}
-			Mixer.Master.DisconnectInput(player);
+			_device?.MasterMixer.RemoveComponent(player);
 		};
 
 
 
-		return new PlaybackHandle(sound, player);
+		return Task.FromResult<ISound>(new PlaybackHandle(sound, player));
 	}
 
-	public void StopSound(ISound sound)
+	public Task StopSound(ISound sound)
 	{
 		// Handles not made by PlaybackHandle are ignored.
 		if (sound is not PlaybackHandle handle)
-			return;
+			return Task.CompletedTask;
 		handle.Player.Stop();
+		return Task.CompletedTask;
 	}
 
-	public void StopAllSounds()
+	public Task StopAllSounds()
 	{
 		using (_playersLock.EnterScope())
 		{
-			foreach (var player in Mixer.Master.Inputs.OfType<SoundFlowPlayer>())
+			foreach (var player in _device!.MasterMixer.Components.OfType<SoundFlowPlayer>())
 			{
-				Mixer.Master.DisconnectInput(player);
+				_device.MasterMixer.RemoveComponent(player);
 				_activePlayers.Remove(player);
 			}
 		}
+		return Task.CompletedTask;
 	}
 
 	void AcquireEngine()
@@ -96,7 +102,13 @@ public class SoundPlayer : ISoundPlayer, IDisposable
 		using (_engineLock.EnterScope())
 		{
 			// Created only by the first acquire after the count reaches zero.
-			_audioEngine ??= new MiniAudioEngine(44100, Capability.Playback, SampleFormat.F32, 1);
+			if (_audioEngine is null)
+			{
+				var engine = new MiniAudioEngine();
+				_device = engine.InitializePlaybackDevice(null, _format);
+				_device.Start();
+				_audioEngine = engine;
+			}
 			_engineRefCount++;
 		}
 	}
@@ -110,6 +122,8 @@ public class SoundPlayer : ISoundPlayer, IDisposable
 			// null lets a later acquire make a new one.
 			if (_engineRefCount == 0 && _audioEngine is not null)
 			{
+				_device?.Dispose();
+				_device = null;
 				_audioEngine.Dispose();
 				_audioEngine = null;
 			}
