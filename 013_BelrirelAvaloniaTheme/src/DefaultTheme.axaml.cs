@@ -19,21 +19,6 @@ namespace Belrirel.AvaloniaTheme
     {
         private const string ContentPresenterPartName = "PART_ContentPresenter";
 
-        /// <summary>
-        /// Resolves a resource once, when called; unlike DynamicResource, later changes to the
-        /// resource are not picked up. Throws KeyNotFoundException when the key is absent, so the
-        /// base theme and padding resources must be reachable before the theme is built.
-        /// </summary>
-        private object FindStaticResource(object key)
-        {
-            if (TryGetResource(key, null, out var value))
-            {
-                return value;
-            }
-
-            throw new KeyNotFoundException($"Static resource '{key}' not found.");
-        }
-
         private static DynamicResourceExtension DynamicResource(string key)
         {
             return new DynamicResourceExtension(key);
@@ -122,15 +107,15 @@ namespace Belrirel.AvaloniaTheme
             var presenter = new ContentPresenter { Name = ContentPresenterPartName };
             scope.Register(ContentPresenterPartName, presenter);
 
-            presenter.Bind(ContentPresenter.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
-            presenter.Bind(ContentPresenter.HorizontalContentAlignmentProperty, new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty));
-            presenter.Bind(ContentPresenter.VerticalContentAlignmentProperty, new TemplateBinding(ContentControl.VerticalContentAlignmentProperty));
-            presenter.Bind(ContentPresenter.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-            presenter.Bind(ContentPresenter.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-            presenter.Bind(ContentPresenter.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-            presenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-            presenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
-            presenter.Bind(ContentPresenter.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
+            presenter[!ContentPresenter.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+            presenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
+            presenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
+            presenter[!ContentPresenter.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+            presenter[!ContentPresenter.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+            presenter[!ContentPresenter.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+            presenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
+            presenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
+            presenter[!ContentPresenter.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
 
             return presenter;
         }

@@ -111,8 +111,8 @@ public partial class DesignTheme : Styles
             text.SetValue(TextBlock.FontFamilyProperty, GlobalFonts.Montserrat, BindingPriority.Template);
             // The label follows the badge's Foreground, whose theme default is the Greyscale050
             // brush.
-            text.Bind(TextBlock.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
-            text.Bind(TextBlock.TextProperty, new TemplateBinding(BadgeStatus.TextProperty));
+            text[!TextBlock.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
+            text[!TextBlock.TextProperty] = new TemplateBinding(BadgeStatus.TextProperty);
 
             return root;
         }

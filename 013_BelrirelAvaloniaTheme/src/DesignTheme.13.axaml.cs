@@ -16,23 +16,15 @@ namespace Belrirel.AvaloniaTheme
 {
     public partial class DesignTheme : Avalonia.Styling.Styles
     {
-        public DesignTheme()
+        private static ControlTheme BuildSolidButtonTheme()
         {
-            AvaloniaXamlLoader.Load(this);
-        }
-
-        private static ControlTheme BuildSolidButtonTheme(IServiceProvider serviceProvider)
-        {
-            var theme = new ControlTheme(typeof(SolidButton))
-            {
-                BasedOn = (ControlTheme)new StaticResourceExtension(typeof(BelrirelButton)).ProvideValue(serviceProvider)
-            };
+            var theme = new ControlTheme(typeof(SolidButton));
 
             theme.Setters.Add(DynamicSetter(TemplatedControl.BackgroundProperty, "BrushPurple500"));
             theme.Setters.Add(DynamicSetter(TemplatedControl.ForegroundProperty, "BrushPurple050"));
             theme.Setters.Add(new Setter(TemplatedControl.BorderThicknessProperty, new Thickness(0, 0, 0, 0)));
             theme.Setters.Add(new Setter(TemplatedControl.TemplateProperty,
-                new FuncControlTemplate<SolidButton>(BuildSolidButtonTemplate)));
+                new FuncControlTemplate<SolidButton>((_, scope) => Build.Build_176(scope))));
 
             theme.Children.Add(SizeStyle("s", 32, new Thickness(20, 0, 20, 0)));
             // Medium and large share padding and differ only in minimum height.

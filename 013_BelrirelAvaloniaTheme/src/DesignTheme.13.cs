@@ -132,9 +132,9 @@ public partial class DesignTheme : Styles
             nameScope.Register("PART_Border", border);
             // The border follows the control's Width and Height, so the size set by each class
             // variant becomes the visible badge size.
-            border.Bind(Layoutable.WidthProperty, new TemplateBinding(Layoutable.WidthProperty));
-            border.Bind(Layoutable.HeightProperty, new TemplateBinding(Layoutable.HeightProperty));
-            border.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
+            border[!Layoutable.WidthProperty] = new TemplateBinding(Layoutable.WidthProperty);
+            border[!Layoutable.HeightProperty] = new TemplateBinding(Layoutable.HeightProperty);
+            border[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
             border.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
             border.SetValue(Border.BackgroundProperty, new ImmutableSolidColorBrush(16777215u), BindingPriority.Template);
             border.Bind(Border.BorderBrushProperty, new DynamicResourceExtension("BrushGreyscale300"));
@@ -157,12 +157,12 @@ public partial class DesignTheme : Styles
             countText.SetValue(TextBlock.FontWeightProperty, FontWeight.SemiBold, BindingPriority.Template);
             // The text colour comes from the control's Foreground, which the theme defaults to
             // BrushGreyscale050.
-            countText.Bind(TextBlock.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+            countText[!TextBlock.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
             // Letter spacing is -0.022 of the font size: 12 × -0.022 = -0.264 here, and the 8 pt
             // small-navbar style uses 8 × -0.022 = -0.176. Keep the ratio if a size changes.
             countText.SetValue(TextBlock.LetterSpacingProperty, -0.264, BindingPriority.Template);
             countText.SetValue(TextBlock.LineHeightProperty, 16.0, BindingPriority.Template);
-            countText.Bind(TextBlock.TextProperty, new TemplateBinding(BadgeCount.CountTextProperty));
+            countText[!TextBlock.TextProperty] = new TemplateBinding(BadgeCount.CountTextProperty);
             countText.SetValue(TextBlock.TextAlignmentProperty, TextAlignment.Center, BindingPriority.Template);
             return border;
         }

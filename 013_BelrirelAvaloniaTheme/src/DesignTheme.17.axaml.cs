@@ -17,7 +17,7 @@ public partial class DesignTheme : Styles
     /// The theme is built in code rather than markup, and is applied wherever this Styles instance
     /// is added.
     /// </summary>
-    public DesignTheme()
+    private static ControlTheme BuildContextMenuTheme()
     {
         // Shadow comes from the Elevation3 box shadow on PART_LayoutRoot, since the window manager
         // shadow hint is turned off. The inner clip radius of 14 is the outer 16 minus the 2 px
@@ -25,7 +25,7 @@ public partial class DesignTheme : Styles
         // together. Padding becomes the ItemsPresenter margin inside the ScrollViewer, so it
         // scrolls with the items. Both PART_ names are registered in the template scope so the
         // ContextMenu can look its parts up by name.
-        Add(new ControlTheme
+        return new ControlTheme
         {
             TargetType = typeof(ContextMenu),
             Setters =
@@ -118,6 +118,6 @@ public partial class DesignTheme : Styles
                     }.RegisterInNameScope(scope))
                 }
             }
-        });
+        };
     }
 }

@@ -16,11 +16,6 @@ namespace Belrirel.AvaloniaTheme
 {
     public partial class DesignTheme : Styles
     {
-        public DesignTheme()
-        {
-            InitializeComponent();
-        }
-
         private static FuncControlTemplate<TabControl> CreateTabControlTemplate()
         {
             return new FuncControlTemplate<TabControl>((control, scope) =>
@@ -46,11 +41,11 @@ namespace Belrirel.AvaloniaTheme
                 contentPresenter.Name = "PART_SelectedContentHost";
                 scope.Register("PART_SelectedContentHost", contentPresenter);
                 // Padding becomes the content margin; the secondary theme sets it to 0.
-                contentPresenter.Bind(Layoutable.MarginProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
-                contentPresenter.Bind(ContentPresenter.HorizontalContentAlignmentProperty, new TemplateBinding(TabControl.HorizontalContentAlignmentProperty));
-                contentPresenter.Bind(ContentPresenter.VerticalContentAlignmentProperty, new TemplateBinding(TabControl.VerticalContentAlignmentProperty));
-                contentPresenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(TabControl.SelectedContentProperty));
-                contentPresenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(TabControl.SelectedContentTemplateProperty));
+                contentPresenter[!Layoutable.MarginProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+                contentPresenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(TabControl.HorizontalContentAlignmentProperty);
+                contentPresenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(TabControl.VerticalContentAlignmentProperty);
+                contentPresenter[!ContentPresenter.ContentProperty] = new TemplateBinding(TabControl.SelectedContentProperty);
+                contentPresenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(TabControl.SelectedContentTemplateProperty);
 
                 return root;
             });
@@ -87,52 +82,6 @@ namespace Belrirel.AvaloniaTheme
             var bottom = new Style(x => x.Nesting().PropertyEquals(TabControl.TabStripPlacementProperty, Dock.Bottom).Template().OfType<ItemsPresenter>().Name("PART_ItemsPresenter"));
             bottom.Setters.Add(new Setter(DockPanel.DockProperty, Dock.Bottom));
             theme.Children.Add(bottom);
-
-            return theme;
-        }
-
-        private ControlTheme BuildTabItemTheme()
-        {
-            var theme = new ControlTheme(typeof(BelrirelTabItem));
-            theme.Setters.Add(new Setter(TemplatedControl.FontFamilyProperty, GlobalFonts.Montserrat));
-            theme.Setters.Add(new Setter(TemplatedControl.FontSizeProperty, 14d));
-            theme.Setters.Add(new Setter(TemplatedControl.FontWeightProperty, FontWeight.SemiBold));
-            theme.Setters.Add(new Setter(TemplatedControl.BackgroundProperty, new DynamicResourceExtension("BrushGreyscale700")));
-            theme.Setters.Add(new Setter(TemplatedControl.ForegroundProperty, new DynamicResourceExtension("BrushGreyscale050")));
-            theme.Setters.Add(new Setter(TemplatedControl.BorderThicknessProperty, new Thickness(2)));
-            // A transparent 2px border keeps space reserved, so the focus border colour does not
-            // shift layout.
-            theme.Setters.Add(new Setter(TemplatedControl.BorderBrushProperty, new ImmutableSolidColorBrush(0x00FFFFFFu)));
-            theme.Setters.Add(new Setter(TemplatedControl.CornerRadiusProperty, new CornerRadius(8)));
-            theme.Setters.Add(new Setter(TemplatedControl.PaddingProperty, new Thickness(16, 6)));
-            // Zero lets padding and font size alone set the item height.
-            theme.Setters.Add(new Setter(Layoutable.MinHeightProperty, 0d));
-            theme.Setters.Add(new Setter(InputElement.CursorProperty, new Cursor(StandardCursorType.Hand)));
-            // Focus is shown by the :focus-visible border brush instead of an adorner.
-            theme.Setters.Add(new Setter(Control.FocusAdornerProperty, null));
-            theme.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTabItemTemplate()));
-
-            // Excluding :selected keeps hover and press from replacing the selected background.
-            var pointerOver = new Style(x => x.Nesting().Not(y => y.Class(":selected")).Class(":pointerover").Template().OfType<Border>().Name("PART_Border"));
-            pointerOver.Setters.Add(new Setter(Border.BackgroundProperty, new DynamicResourceExtension("BrushGreyscale600")));
-            theme.Children.Add(pointerOver);
-
-            var pressed = new Style(x => x.Nesting().Not(y => y.Class(":selected")).Class(":pressed").Template().OfType<Border>().Name("PART_Border"));
-            pressed.Setters.Add(new Setter(Border.BackgroundProperty, new DynamicResourceExtension("BrushGreyscale800")));
-            theme.Children.Add(pressed);
-
-            var focusVisible = new Style(x => x.Nesting().Class(":focus-visible").Template().OfType<Border>().Name("PART_Border"));
-            focusVisible.Setters.Add(new Setter(Border.BorderBrushProperty, new DynamicResourceExtension("BrushPurple400")));
-            theme.Children.Add(focusVisible);
-
-            var disabled = new Style(x => x.Nesting().Class(":disabled").Template().OfType<Border>().Name("PART_Border"));
-            // Only the border fades, not the whole item.
-            disabled.Setters.Add(new Setter(Visual.OpacityProperty, 0.4));
-            theme.Children.Add(disabled);
-
-            var selected = new Style(x => x.Nesting().Class(":selected").Template().OfType<Border>().Name("PART_Border"));
-            selected.Setters.Add(new Setter(Border.BackgroundProperty, new DynamicResourceExtension("BrushPurple500")));
-            theme.Children.Add(selected);
 
             return theme;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
@@ -7,11 +8,12 @@ using Avalonia.Controls.Shapes;
 using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
-using Avalonia.Markup.Xaml.Templates;
+using Avalonia.Controls.Templates;
 using Avalonia.Markup.Xaml.XamlIl.Runtime;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
+using Path = Avalonia.Controls.Shapes.Path;
 
 namespace Belrirel.AvaloniaTheme;
 
@@ -19,7 +21,7 @@ public partial class DesignTheme : Styles
 {
     private partial class d
     {
-        public static unsafe object Build_200(IServiceProvider c)
+        public static object Build_200(IServiceProvider c)
         {
             // One context is created here and shared by both deferred templates below.
             var context = CreateContext(c);
@@ -37,12 +39,10 @@ public partial class DesignTheme : Styles
             theme.Add(new Setter(TemplatedControl.FontSizeProperty, 16.0));
             theme.Add(new Setter(TemplatedControl.FontWeightProperty, FontWeight.Medium));
             theme.Add(new Setter(InputElement.CursorProperty, new Cursor(StandardCursorType.Hand)));
-            // The template is built lazily for each item through Build_201, not once when the
-            // theme is created.
-            theme.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate
-            {
-                Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((nint)(delegate*<IServiceProvider, object>)&Build_201, context)
-            }));
+            // The template is built lazily for each item through the theme's BuildMenuItemTemplate,
+            // not once when the theme is created.
+            var owner = ((IAvaloniaXamlIlParentStackProvider)context).Parents.OfType<DesignTheme>().First();
+            theme.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<MenuItem>(owner.BuildMenuItemTemplate)));
 
             // Class "m" grows the item by 8 in height: padding goes from 4+4 to 8+8 and MinHeight
             // from 32 to 40.
@@ -107,10 +107,7 @@ public partial class DesignTheme : Styles
 
             var separatorStyle = new Style(s => s.Nesting().Class(":separator"));
             // Separators replace the whole template with Build_202.
-            separatorStyle.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate
-            {
-                Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((nint)(delegate*<IServiceProvider, object>)&Build_202, context)
-            }));
+            separatorStyle.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<MenuItem>((_, _) => (Control)Build_202(context))));
             theme.Add(separatorStyle);
 
             return theme;

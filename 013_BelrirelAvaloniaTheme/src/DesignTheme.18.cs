@@ -12,7 +12,7 @@ namespace Belrirel.AvaloniaTheme;
 
 public partial class DesignTheme : Styles
 {
-    private class Build
+    private partial class Build
     {
         /// <summary>
         /// Builds the visual tree for the field and registers each named part in nameScope, so code
@@ -131,8 +131,8 @@ public partial class DesignTheme : Styles
             {
                 Converter = StringConverters.IsNullOrEmpty
             }.ProvideValue());
-            placeholder.Bind(TextBlock.LetterSpacingProperty, new TemplateBinding(TemplatedControl.LetterSpacingProperty).ProvideValue());
-            placeholder.Bind(TextBlock.TextProperty, new TemplateBinding(TextBox.PlaceholderTextProperty).ProvideValue());
+            placeholder.Bind(TextBlock.LetterSpacingProperty, new TemplateBinding(TextBox.LetterSpacingProperty).ProvideValue());
+            placeholder.Bind(TextBlock.TextProperty, new TemplateBinding(TextField.PlaceholderTextProperty).ProvideValue());
 
             TextPresenter textPresenter = new TextPresenter();
             textPanel.Children.Add(textPresenter);

@@ -6,9 +6,8 @@ using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Markup.Xaml.Templates;
-using Avalonia.Markup.Xaml.XamlIl.Runtime;
+using Avalonia.Controls.Templates;
 using Avalonia.Styling;
-using CompiledAvaloniaXaml;
 
 namespace Belrirel.AvaloniaTheme
 {
@@ -16,13 +15,10 @@ namespace Belrirel.AvaloniaTheme
     {
         private partial class d
         {
-            public static unsafe object Build_10(IServiceProvider serviceProvider)
+            public static object Build_10(IServiceProvider serviceProvider)
             {
-                XamlIlContext.Context<DesignTheme> context = CreateContext(serviceProvider);
+                var context = CreateContext(serviceProvider);
                 var theme = new ControlTheme();
-                // The theme stays on the parent stack until the final pop, so every setter and
-                // style below resolves resources beneath it.
-                context.PushParent(theme);
                 theme.TargetType = typeof(RangeSlider);
 
                 theme.Add(CreateResourceSetter(context, TemplatedControl.BackgroundProperty, "BrushGreyscale600"));
@@ -33,18 +29,9 @@ namespace Belrirel.AvaloniaTheme
                 theme.Add(new Setter { Property = Control.FocusAdornerProperty, Value = null });
                 theme.Add(new Setter { Property = Layoutable.VerticalAlignmentProperty, Value = VerticalAlignment.Center });
 
-                var templateSetter = new Setter();
-                context.PushParent(templateSetter);
-                templateSetter.Property = TemplatedControl.TemplateProperty;
-                var template = new ControlTemplate();
-                context.PushParent(template);
                 // Template content is built by Build_11 each time the template is applied, so each
                 // slider gets its own parts.
-                template.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&Build_11, context);
-                context.PopParent();
-                templateSetter.Value = template;
-                context.PopParent();
-                theme.Add(templateSetter);
+                theme.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<RangeSlider>((_, scope) => (Control)Build_11(scope))));
 
                 // The "s" class gives a 24 minimum height, 12 by 12 thumbs and a 4 high track.
                 // Without either class, no size setters apply.
@@ -72,7 +59,6 @@ namespace Belrirel.AvaloniaTheme
                 // This is added last so its greys override the hover and pressed colours, and the
                 // arrow cursor replaces the hand.
                 var disabled = new Style();
-                context.PushParent(disabled);
                 disabled.Selector = Selectors.Class(Selectors.Nesting(null), ":disabled");
                 disabled.Add(new Setter { Property = InputElement.CursorProperty, Value = new Cursor(StandardCursorType.Arrow) });
                 disabled.Add(CreateResourceStyle(context,
@@ -84,10 +70,8 @@ namespace Belrirel.AvaloniaTheme
                 disabled.Add(CreateResourceStyle(context,
                     Selectors.OfType(Selectors.Template(Selectors.Nesting(null)), typeof(Thumb)),
                     TemplatedControl.BackgroundProperty, "BrushGreyscale700"));
-                context.PopParent();
                 theme.Add(disabled);
 
-                context.PopParent();
                 return theme;
             }
 
@@ -113,33 +97,23 @@ namespace Belrirel.AvaloniaTheme
                 return sizeStyle;
             }
 
-            private static Style CreateResourceStyle(XamlIlContext.Context<DesignTheme> context, Selector selector, AvaloniaProperty property, string resourceKey)
+            private static Style CreateResourceStyle(IServiceProvider context, Selector selector, AvaloniaProperty property, string resourceKey)
             {
                 var style = new Style();
-                // Pushing the style makes it the parent seen while the nested setter's resource
-                // binding is created; every push here is matched by a pop before returning.
-                context.PushParent(style);
                 style.Selector = selector;
                 style.Add(CreateResourceSetter(context, property, resourceKey));
-                context.PopParent();
                 return style;
             }
 
-            private static Setter CreateResourceSetter(XamlIlContext.Context<DesignTheme> context, AvaloniaProperty property, string resourceKey)
+            private static Setter CreateResourceSetter(IServiceProvider context, AvaloniaProperty property, string resourceKey)
             {
                 var setter = new Setter();
-                context.PushParent(setter);
                 setter.Property = property;
                 // A dynamic resource keeps the brush following the key, so swapping theme
                 // resources recolours sliders without rebuilding this theme.
                 var resource = new DynamicResourceExtension((object)resourceKey);
-                // The target property must be set only around ProvideValue and cleared right
-                // after, so no later ProvideValue call on this shared context sees a stale target.
-                context.ProvideTargetProperty = XamlIlHelpers.ie();
                 var binding = resource.ProvideValue((IServiceProvider)context);
-                context.ProvideTargetProperty = null;
                 setter.Value = binding;
-                context.PopParent();
                 return setter;
             }
         }

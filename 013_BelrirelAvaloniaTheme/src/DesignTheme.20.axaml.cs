@@ -25,9 +25,9 @@ public partial class DesignTheme : Styles
         theme.Setters.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<RepeatButton>((button, scope) =>
         {
             var border = new Border();
-            border.Bind(Layoutable.HeightProperty, new TemplateBinding(Layoutable.HeightProperty));
+            border[!Layoutable.HeightProperty] = new TemplateBinding(Layoutable.HeightProperty);
             border.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
-            border.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+            border[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
             // A radius of 100 rounds both ends fully for bars up to 200 units tall.
             border.SetValue(Border.CornerRadiusProperty, new CornerRadius(100), BindingPriority.Template);
             return border;
@@ -53,13 +53,13 @@ public partial class DesignTheme : Styles
             // A margin of -5 grows the ring 5 units past the knob on every side, so a 20-unit
             // thumb gets a 30-unit halo.
             ring.SetValue(Layoutable.MarginProperty, new Thickness(-5), BindingPriority.Template);
-            ring.Bind(Border.BackgroundProperty, new TemplateBinding(SliderHalo.RingBrushProperty));
+            ring[!Border.BackgroundProperty] = new TemplateBinding(SliderHalo.RingBrushProperty);
             ring.SetValue(Border.CornerRadiusProperty, new CornerRadius(100), BindingPriority.Template);
 
             var knob = new Border { Name = "PART_Knob" };
             panel.Children.Add(knob);
             scope.Register("PART_Knob", knob);
-            knob.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+            knob[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
             knob.SetValue(Border.CornerRadiusProperty, new CornerRadius(100), BindingPriority.Template);
 
             return panel;

@@ -28,21 +28,21 @@ public partial class DesignTheme : Styles
             // The hosting ContentControl finds its presenter by this name, so renaming it breaks
             // content display.
             presenter.Name = "PART_ContentPresenter";
-            presenter.Bind(ContentPresenter.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
-            presenter.Bind(ContentPresenter.HorizontalContentAlignmentProperty, new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty));
-            presenter.Bind(ContentPresenter.VerticalContentAlignmentProperty, new TemplateBinding(ContentControl.VerticalContentAlignmentProperty));
-            presenter.Bind(ContentPresenter.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-            presenter.Bind(ContentPresenter.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-            presenter.Bind(ContentPresenter.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-            presenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-            presenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
-            presenter.Bind(ContentPresenter.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
+            presenter[!ContentPresenter.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+            presenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
+            presenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
+            presenter[!ContentPresenter.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+            presenter[!ContentPresenter.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+            presenter[!ContentPresenter.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+            presenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
+            presenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
+            presenter[!ContentPresenter.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
             // These are set as TextElement attached properties so that text inside the content
             // inherits the parent's font and foreground.
-            presenter.Bind(TextElement.FontFamilyProperty, new TemplateBinding(TemplatedControl.FontFamilyProperty));
-            presenter.Bind(TextElement.FontSizeProperty, new TemplateBinding(TemplatedControl.FontSizeProperty));
-            presenter.Bind(TextElement.FontWeightProperty, new TemplateBinding(TemplatedControl.FontWeightProperty));
-            presenter.Bind(TextElement.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+            presenter[!TextElement.FontFamilyProperty] = new TemplateBinding(TemplatedControl.FontFamilyProperty);
+            presenter[!TextElement.FontSizeProperty] = new TemplateBinding(TemplatedControl.FontSizeProperty);
+            presenter[!TextElement.FontWeightProperty] = new TemplateBinding(TemplatedControl.FontWeightProperty);
+            presenter[!TextElement.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
             presenter.EndInit();
             return presenter;
         }

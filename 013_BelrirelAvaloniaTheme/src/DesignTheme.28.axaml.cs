@@ -109,8 +109,8 @@ public partial class DesignTheme : Avalonia.Styling.Styles
             text.SetValue(TextBlock.FontFamilyProperty, GlobalFonts.Montserrat, BindingPriority.Template);
             // The label follows the badge's own Foreground and Text, so setting them on the badge
             // restyles it.
-            text.Bind(TextBlock.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
-            text.Bind(TextBlock.TextProperty, new TemplateBinding(BadgeStatus.TextProperty));
+            text[!TextBlock.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
+            text[!TextBlock.TextProperty] = new TemplateBinding(BadgeStatus.TextProperty);
 
             return root;
         }

@@ -10,23 +10,12 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using Avalonia.Styling;
-using Belrirel.AvaloniaTheme.Efos;
 using Path = Avalonia.Controls.Shapes.Path;
 
 namespace Belrirel.AvaloniaTheme;
 
 public partial class DesignTheme: Styles
 {
-    public DesignTheme()
-    {
-        // The XAML has to load first, because FindStaticResource below reads resources that this
-        // Styles object gets from its XAML.
-        InitializeComponent();
-        // Keying the theme by the control type makes it the default theme for every WizardStep
-        // that doesn't set its own.
-        Resources[typeof(WizardStep)] = CreateWizardStepTheme();
-    }
-
     /// <summary>
     /// The base setters give the medium look (height 64, medium padding and corner radius), so a
     /// step with no size class renders like "m".

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
@@ -7,10 +8,11 @@ using Avalonia.Controls.Shapes;
 using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
-using Avalonia.Markup.Xaml.Templates;
+using Avalonia.Controls.Templates;
 using Avalonia.Markup.Xaml.XamlIl.Runtime;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
+using Path = Avalonia.Controls.Shapes.Path;
 
 namespace Belrirel.AvaloniaTheme
 {
@@ -18,7 +20,7 @@ namespace Belrirel.AvaloniaTheme
     {
         private partial class XamlClosure_4
         {
-            public static unsafe object Build_115(IServiceProvider sp)
+            public static object Build_115(IServiceProvider sp)
             {
                 var __context = CreateContext(sp);
 
@@ -64,14 +66,10 @@ namespace Belrirel.AvaloniaTheme
                 // thicker border in the :focus-visible styles below.
                 __root.Add(new Setter(Control.FocusAdornerProperty, null));
 
-                // The template body is built through a function pointer to Build_116, which is why
-                // the method is unsafe. It is deferred so each CheckBox instance gets its own
-                // visual tree.
-                var __template = new ControlTemplate
-                {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>(
-                        (nint)(delegate*<IServiceProvider, object>)&Build_116, __context)
-                };
+                // The template body is built by the theme's BuildCheckBoxTemplate. It is deferred so
+                // each CheckBox instance gets its own visual tree.
+                var __theme = ((IAvaloniaXamlIlParentStackProvider)__context).Parents.OfType<DesignTheme>().First();
+                var __template = new FuncControlTemplate<CheckBox>(__theme.BuildCheckBoxTemplate);
                 __root.Add(new Setter(TemplatedControl.TemplateProperty, __template));
 
                 // Small size

@@ -7,6 +7,7 @@ using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media.Immutable;
 using Belrirel.AvaloniaTheme.Primitives;
+using RangeBase = RangeSlider.Avalonia.Controls.Primitives.RangeBase;
 
 namespace Belrirel.AvaloniaTheme
 {
@@ -18,11 +19,8 @@ namespace Belrirel.AvaloniaTheme
             /// Builds the range slider's template tree and returns the DataValidationErrors root
             /// that wraps it.
             /// </summary>
-            public static object Build_11(IServiceProvider serviceProvider)
+            public static object Build_11(INameScope nameScope)
             {
-                // Falls back to a fresh scope when there is no provider or it has no name scope,
-                // so the Register calls below always have a target.
-                var nameScope = serviceProvider?.GetService(typeof(INameScope)) as INameScope ?? new NameScope();
 
                 var root = new DataValidationErrors();
 

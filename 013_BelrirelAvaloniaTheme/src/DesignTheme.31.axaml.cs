@@ -51,10 +51,10 @@ public partial class DesignTheme : Styles
         var rootBorder = new Border { Name = "PART_RootBorder" };
         scope.Register("PART_RootBorder", rootBorder);
         rootBorder.SetValue(Decorator.PaddingProperty, new Thickness(0, 0, 0, 0), BindingPriority.Template);
-        rootBorder.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-        rootBorder.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-        rootBorder.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-        rootBorder.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
+        rootBorder[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+        rootBorder[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+        rootBorder[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+        rootBorder[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
 
         var dockPanel = new DockPanel();
         rootBorder.Child = dockPanel;
@@ -63,13 +63,13 @@ public partial class DesignTheme : Styles
         dockPanel.Children.Add(header);
         scope.Register("ExpanderHeader", header);
         header.SetValue(TemplatedControl.PaddingProperty, new Thickness(16, 16, 16, 16), BindingPriority.Template);
-        header.Bind(ContentControl.ContentProperty, new TemplateBinding(HeaderedContentControl.HeaderProperty));
-        header.Bind(ContentControl.ContentTemplateProperty, new TemplateBinding(HeaderedContentControl.HeaderTemplateProperty));
+        header[!ContentControl.ContentProperty] = new TemplateBinding(HeaderedContentControl.HeaderProperty);
+        header[!ContentControl.ContentTemplateProperty] = new TemplateBinding(HeaderedContentControl.HeaderTemplateProperty);
         header.SetValue(DockPanel.DockProperty, Dock.Top, BindingPriority.Template);
         // TwoWay is needed so that clicking the header writes back to IsExpanded. A one-way
         // binding would show the state but never open or close the panel.
-        header.Bind(ToggleButton.IsCheckedProperty, new TemplateBinding(Expander.IsExpandedProperty) { Mode = BindingMode.TwoWay });
-        header.Bind(InputElement.IsEnabledProperty, new TemplateBinding(InputElement.IsEnabledProperty));
+        header[!ToggleButton.IsCheckedProperty] = new TemplateBinding(Expander.IsExpandedProperty) { Mode = BindingMode.TwoWay };
+        header[!InputElement.IsEnabledProperty] = new TemplateBinding(InputElement.IsEnabledProperty);
         // If the resource is missing, the header keeps its default ToggleButton look. If the
         // resource is not a ControlTheme, null is set.
         if (TryGetResource("AccordionToggleButtonTheme", null, out var toggleTheme))
@@ -87,16 +87,16 @@ public partial class DesignTheme : Styles
         contentBorder.SetValue(Decorator.PaddingProperty, new Thickness(16, 0, 16, 16), BindingPriority.Template);
         // The content is hidden rather than removed when collapsed, and it reappears as soon as
         // IsExpanded is true again.
-        contentBorder.Bind(Visual.IsVisibleProperty, new TemplateBinding(Expander.IsExpandedProperty));
+        contentBorder[!Visual.IsVisibleProperty] = new TemplateBinding(Expander.IsExpandedProperty);
 
         var contentPresenter = new ContentPresenter { Name = "PART_ContentPresenter" };
         contentBorder.Child = contentPresenter;
         scope.Register("PART_ContentPresenter", contentPresenter);
-        contentPresenter.Bind(ContentPresenter.HorizontalContentAlignmentProperty, new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty));
-        contentPresenter.Bind(ContentPresenter.VerticalContentAlignmentProperty, new TemplateBinding(ContentControl.VerticalContentAlignmentProperty));
-        contentPresenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-        contentPresenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
-        contentPresenter.Bind(ContentPresenter.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+        contentPresenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
+        contentPresenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
+        contentPresenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
+        contentPresenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
+        contentPresenter[!ContentPresenter.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
 
         return rootBorder;
     }

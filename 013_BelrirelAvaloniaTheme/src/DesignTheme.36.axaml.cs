@@ -42,7 +42,7 @@ namespace Belrirel.AvaloniaTheme
             theme.Add(new Setter(TemplatedControl.FontSizeProperty, 14d));
             theme.Add(new Setter(TemplatedControl.FontWeightProperty, FontWeight.Medium));
             // 1% of the 14px font size. Headers keep the same ratio, e.g. 0.16 for 16px.
-            theme.Add(new Setter(TemplatedControl.LetterSpacingProperty, 0.14));
+            theme.Add(new Setter(TextBox.LetterSpacingProperty, 0.14));
             theme.Add(new Setter(TextBox.CaretBrushProperty, new DynamicResourceExtension("BrushGreyscale050")));
             theme.Add(new Setter(TextBox.SelectionBrushProperty, new DynamicResourceExtension("BrushPurple500")));
             theme.Add(new Setter(TextBox.SelectionForegroundBrushProperty, new DynamicResourceExtension("BrushGreyscale050")));
@@ -55,11 +55,11 @@ namespace Belrirel.AvaloniaTheme
             theme.Add(new Setter(ScrollViewer.HorizontalScrollBarVisibilityProperty, ScrollBarVisibility.Hidden));
             theme.Add(new Setter(ScrollViewer.VerticalScrollBarVisibilityProperty, ScrollBarVisibility.Hidden));
             theme.Add(new Setter(TemplatedControl.TemplateProperty,
-                new FuncControlTemplate<TextField>((control, scope) => BuildTextFieldTemplate(control, scope))));
+                new FuncControlTemplate<TextField>((control, scope) => Build.TextFieldTemplate(scope))));
 
             var extraSmall = new Style(x => x.Nesting().Class("xs"));
             extraSmall.Add(new Setter(TemplatedControl.FontSizeProperty, 12d));
-            extraSmall.Add(new Setter(TemplatedControl.LetterSpacingProperty, 0d));
+            extraSmall.Add(new Setter(TextBox.LetterSpacingProperty, 0d));
             extraSmall.Add(new Setter(TemplatedControl.PaddingProperty, new Thickness(10, 2, 10, 2)));
             extraSmall.Add(new Setter(TemplatedControl.CornerRadiusProperty, new CornerRadius(8)));
             // Lets extra-small fields shrink below the 280px minimum width set by the base theme.
@@ -75,7 +75,7 @@ namespace Belrirel.AvaloniaTheme
             // sizing, which the base theme does not set.
             var small = new Style(x => x.Nesting().Class("s"));
             small.Add(new Setter(TemplatedControl.FontSizeProperty, 14d));
-            small.Add(new Setter(TemplatedControl.LetterSpacingProperty, 0.14));
+            small.Add(new Setter(TextBox.LetterSpacingProperty, 0.14));
             small.Add(new Setter(TemplatedControl.PaddingProperty, new Thickness(16, 10, 16, 10)));
             var smallBorder = new Style(x => x.Nesting().Template().OfType<Border>().Name("PART_BorderElement"));
             smallBorder.Add(new Setter(Layoutable.MinHeightProperty, 40d));
@@ -91,7 +91,7 @@ namespace Belrirel.AvaloniaTheme
             var medium = new Style(x => x.Nesting().Class("m"));
             medium.Add(new Setter(TemplatedControl.FontSizeProperty, 18d));
             // Negative spacing tightens the larger text: -2.2% of the 18px font.
-            medium.Add(new Setter(TemplatedControl.LetterSpacingProperty, -0.396));
+            medium.Add(new Setter(TextBox.LetterSpacingProperty, -0.396));
             medium.Add(new Setter(TemplatedControl.PaddingProperty, new Thickness(16, 12, 16, 12)));
             var mediumBorder = new Style(x => x.Nesting().Template().OfType<Border>().Name("PART_BorderElement"));
             mediumBorder.Add(new Setter(Layoutable.MinHeightProperty, 48d));

@@ -237,13 +237,12 @@ public partial class DesignTheme : Styles
         public static Control CreateDayButton()
         {
             var button = new Button();
-            // Bound by path on the DataContext; these keys must match the item's member names
-            // exactly as written.
-            button.BindClass("blank", new Binding("blank"), null);
-            button.BindClass("selected", new Binding("selected"), null);
-            button.BindClass("today", new Binding("today"), null);
-            button[!ContentControl.ContentProperty] = new Binding("text");
-            button[!InputElement.IsEnabledProperty] = new Binding("allowed");
+            // Bound by path on the DataContext, the DatePickerDayInfo of the cell.
+            button.BindClass("blank", new Binding(nameof(DatePickerDayInfo.IsBlank)), null);
+            button.BindClass("selected", new Binding(nameof(DatePickerDayInfo.IsSelected)), null);
+            button.BindClass("today", new Binding(nameof(DatePickerDayInfo.IsToday)), null);
+            button[!ContentControl.ContentProperty] = new Binding(nameof(DatePickerDayInfo.Label));
+            button[!InputElement.IsEnabledProperty] = new Binding(nameof(DatePickerDayInfo.IsSelectable));
             // Without a current application, or with no ControlTheme under this key, Theme stays
             // null and the button keeps its default look.
             button.Theme = Application.Current?.FindResource("DatePickerDayButton") as ControlTheme;

@@ -4,6 +4,7 @@ using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
@@ -15,17 +16,13 @@ namespace Belrirel.AvaloniaTheme;
 public partial class DesignTheme  : Avalonia.Styling.Styles
 
 { 
-    private static ControlTheme BuildDatePickerTheme()
+    private ControlTheme BuildDatePickerTheme()
     {
         var theme = new ControlTheme { TargetType = typeof(BelrirelDatePicker) };
 
         theme.Add(new Setter(Layoutable.MinWidthProperty, 160d));
 
-        theme.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate
-        {
-            TargetType = typeof(BelrirelDatePicker),
-            Content = (Func<IServiceProvider, object>)BuildDatePickerTemplate
-        }));
+        theme.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<BelrirelDatePicker>(BuildDatePickerTemplate)));
 
         // Each selector reaches into the template by name and type, so the template must keep a
         // TextBlock "FieldText", a Border "FieldBorder" and a Path "ChevronGlyph". Otherwise these

@@ -58,7 +58,7 @@ public partial class DesignTheme : Styles
         SetTemplateValue(fieldText, TextBlock.FontFamilyProperty, GlobalFonts.Montserrat);
         SetTemplateValue(fieldText, TextBlock.FontSizeProperty, 14d);
         SetTemplateValue(fieldText, TextBlock.FontWeightProperty, FontWeight.Medium);
-        fieldText.Bind(TextBlock.TextProperty, new TemplateBinding(BelrirelDatePicker.DisplayTextProperty));
+        fieldText[!TextBlock.TextProperty] = new TemplateBinding(BelrirelDatePicker.DisplayTextProperty);
         SetTemplateValue(fieldText, TextBlock.TextTrimmingProperty, TextTrimming.CharacterEllipsis);
 
         var chevron = new Path { Name = "ChevronGlyph" };
@@ -91,7 +91,7 @@ public partial class DesignTheme : Styles
         SetTemplateValue(popup, Popup.IsLightDismissEnabledProperty, true);
         // Two-way, so when a light dismiss closes the popup, the picker's IsOpen becomes false
         // too.
-        popup.Bind(Popup.IsOpenProperty, new TemplateBinding(BelrirelDatePicker.IsOpenProperty) { Mode = BindingMode.TwoWay });
+        popup[!Popup.IsOpenProperty] = new TemplateBinding(BelrirelDatePicker.IsOpenProperty) { Mode = BindingMode.TwoWay };
         SetTemplateValue(popup, Popup.PlacementProperty, PlacementMode.BottomEdgeAlignedLeft);
         SetTemplateValue<Control?>(popup, Popup.PlacementTargetProperty, fieldBorder);
         SetTemplateValue(popup, Popup.VerticalOffsetProperty, 4d);
@@ -138,7 +138,7 @@ public partial class DesignTheme : Styles
         SetTemplateValue(monthText, TextBlock.FontFamilyProperty, GlobalFonts.Montserrat);
         SetTemplateValue(monthText, TextBlock.FontSizeProperty, 15d);
         SetTemplateValue(monthText, TextBlock.FontWeightProperty, FontWeight.SemiBold);
-        monthText.Bind(TextBlock.TextProperty, new TemplateBinding(BelrirelDatePicker.MonthTextProperty));
+        monthText[!TextBlock.TextProperty] = new TemplateBinding(BelrirelDatePicker.MonthTextProperty);
 
         // Weekday initials
         var weekdays = new UniformGrid();
@@ -168,7 +168,7 @@ public partial class DesignTheme : Styles
         scope.Register("PART_DayGrid", dayGrid);
         stack.Children.Add(dayGrid);
         SetTemplateValue(dayGrid, ItemsControl.ItemTemplateProperty, FindStaticResource("DatePickerDayTemplate") as IDataTemplate);
-        dayGrid.Bind(ItemsControl.ItemsSourceProperty, new TemplateBinding(BelrirelDatePicker.DaysProperty));
+        dayGrid[!ItemsControl.ItemsSourceProperty] = new TemplateBinding(BelrirelDatePicker.DaysProperty);
         SetTemplateValue<ITemplate<Panel?>>(dayGrid, ItemsControl.ItemsPanelProperty, new FuncTemplate<Panel?>(BuildDayGridItemsPanel));
 
         return root;
@@ -184,7 +184,7 @@ public partial class DesignTheme : Styles
         SetTemplateValue(button, DockPanel.DockProperty, dock);
         // The button is disabled while the picker reports that no further month is allowed in that
         // direction.
-        button.Bind(InputElement.IsEnabledProperty, new TemplateBinding(canNavigateProperty));
+        button[!InputElement.IsEnabledProperty] = new TemplateBinding(canNavigateProperty);
         SetTemplateValue(button, StyledElement.ThemeProperty, FindStaticResource("DatePickerDayButton") as ControlTheme);
 
         var arrow = new Path();
@@ -201,15 +201,6 @@ public partial class DesignTheme : Styles
         SetTemplateValue(arrow, Shape.StrokeThicknessProperty, 1.5);
 
         return button;
-    }
-
-    private object? FindStaticResource(object key)
-    {
-        // Looks in this theme first, then the application. Returns null if neither has the key,
-        // and the result is read once when the template is built.
-        if (TryGetResource(key, null, out var value))
-            return value;
-        return Application.Current?.FindResource(key);
     }
 
     private static void SetTemplateValue<T>(AvaloniaObject target, StyledProperty<T> property, T value)

@@ -34,7 +34,7 @@ public partial class DesignTheme : Avalonia.Styling.Styles
         AttachedProperty<int> cellProperty = isVertical ? Grid.RowProperty : Grid.ColumnProperty;
 
         var border = new Border();
-        border.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+        border[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
 
         var grid = new Grid();
         border.Child = grid;
@@ -55,15 +55,15 @@ public partial class DesignTheme : Avalonia.Styling.Styles
         var track = new Track();
         grid.Children.Add(track);
         track.SetValue(cellProperty, 1, BindingPriority.Template);
-        track.Bind(Track.DeferThumbDragProperty, new TemplateBinding(ScrollViewer.IsDeferredScrollingEnabledProperty));
+        track[!Track.DeferThumbDragProperty] = new TemplateBinding(ScrollViewer.IsDeferredScrollingEnabledProperty);
         if (isVertical)
             track.SetValue(Track.IsDirectionReversedProperty, true, BindingPriority.Template);
-        track.Bind(Track.MaximumProperty, new TemplateBinding(RangeBase.MaximumProperty));
-        track.Bind(Track.MinimumProperty, new TemplateBinding(RangeBase.MinimumProperty));
-        track.Bind(Track.OrientationProperty, new TemplateBinding(ScrollBar.OrientationProperty));
-        track.Bind(Track.ViewportSizeProperty, new TemplateBinding(ScrollBar.ViewportSizeProperty));
+        track[!Track.MaximumProperty] = new TemplateBinding(RangeBase.MaximumProperty);
+        track[!Track.MinimumProperty] = new TemplateBinding(RangeBase.MinimumProperty);
+        track[!Track.OrientationProperty] = new TemplateBinding(ScrollBar.OrientationProperty);
+        track[!Track.ViewportSizeProperty] = new TemplateBinding(ScrollBar.ViewportSizeProperty);
         // Two-way, so that dragging the thumb writes the new value back to the scroll bar.
-        track.Bind(Track.ValueProperty, new TemplateBinding(RangeBase.ValueProperty) { Mode = BindingMode.TwoWay });
+        track[!Track.ValueProperty] = new TemplateBinding(RangeBase.ValueProperty) { Mode = BindingMode.TwoWay };
 
         var pageUpButton = new RepeatButton();
         // The page buttons belong to the track rather than the grid, and the track sizes them

@@ -1,7 +1,10 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
+using System;
+using System.Linq;
 using Avalonia.Markup.Xaml;
+using Avalonia.Markup.Xaml.Styling;
 using Avalonia.Media;
 using Avalonia.Styling;
 
@@ -12,7 +15,7 @@ namespace Belrirel.AvaloniaTheme
     /// templates reference these keys by name and a renamed key breaks every lookup silently at
     /// runtime.
     /// </summary>
-    public class DesignTheme : Styles
+    public partial class DesignTheme : Styles
     {
         /// <summary>
         /// Builds a fresh dictionary per instance, so two themes in one app never share resource
@@ -28,11 +31,56 @@ namespace Belrirel.AvaloniaTheme
             AddGameColors(resources);
             AddShadows(resources);
             AddSpacing(resources);
+            AddCheckBoxGeometry(resources);
+
+            // Every palette colour also as a brush, "ColorPurple500" as "BrushPurple500", as the
+            // palette brush builders make them.
+            foreach (var (key, color) in resources.Where(r => r.Key is string k && k.StartsWith("Color") && r.Value is Color).ToList())
+            {
+                resources.Add("Brush" + ((string)key)[5..], new SolidColorBrush((Color)color!));
+            }
 
             // Assigned once after filling, so the styles see the complete set instead of a
             // dictionary that is still growing.
             Resources = resources;
+
+            // The sheets written in markup, each included once.
+            foreach (var sheet in new[] { "DesignTheme.axaml", "DesignTheme.2.axaml", "DesignTheme.3.axaml", "DesignTheme.4.axaml", "BelrirelTheme/Constrols/DesignTheme.axaml" })
+            {
+                Add(new StyleInclude(SheetBase) { Source = new Uri(SheetBase, sheet) });
+            }
+            resources.MergedDictionaries.Add(new ResourceInclude(SheetBase) { Source = new Uri(SheetBase, "Belrirel/Controls/Tabs/TabItemTheme.axaml") });
+
+            // The control themes built in code, keyed by their control type so they are the default.
+            resources[typeof(ContextMenu)] = BuildContextMenuTheme();
+            resources[typeof(Accordion)] = BuildAccordionTheme();
+            resources[typeof(ClearButton)] = CreateClearButtonTheme();
+            resources[typeof(TextField)] = CreateTextFieldTheme();
+            resources[typeof(BadgeCount)] = ThemeFactories.BuildBadgeCountTheme(null!);
+            resources[typeof(Avatar)] = d.Build_17(null!);
+            resources[typeof(SolidButton)] = BuildSolidButtonTheme();
+            var services = new ThemeServices(this);
+            resources[typeof(IconButton)] = resources[typeof(BackButton)] = resources[typeof(CloseButton)] = BuildIconButtonTheme(services);
+            resources[typeof(Link)] = d.Build_23(services);
+            resources[typeof(Breadcrumb)] = BuildBreadcrumbTheme(services);
+            resources[typeof(BelrirelSecondaryTabControl)] = BuildSecondaryTabControlTheme();
+            resources[typeof(SegmentedButtonItem)] = BuildSegmentedButtonItemTheme();
+            resources[typeof(CheckBox)] = XamlClosure_4.Build_115(services);
+            resources["BelrirelDatePickerChevron"] = Builders.CreateChevronGeometry();
+            resources["DatePickerFieldButton"] = Builders.CreateBareButtonTheme();
+            resources["DatePickerDayButton"] = Builders.CreateDayButtonTheme();
+            resources["DatePickerDayTemplate"] = Builders.CreateDayTemplate();
+            resources[typeof(BelrirelDatePicker)] = BuildDatePickerTheme();
+            resources["BelrirelSliderTrackPiece"] = CreateRepeatButtonTheme();
+            resources["BelrirelSliderThumb"] = CreateThumbTheme();
+            resources[typeof(RangeSlider)] = d.Build_10(services);
+            resources["BelrirelMenuCheckMark"] = StreamGeometry.Parse("M1,5 L4,8 L9,1");
+            resources["BelrirelMenuChevron"] = StreamGeometry.Parse("M2,2 L8,8 L2,14");
+            resources["BelrirelMenuKeyGestureConverter"] = new Avalonia.Controls.Converters.PlatformKeyGestureConverter();
+            resources[typeof(MenuItem)] = d.Build_200(services);
         }
+
+        private static readonly Uri SheetBase = new("avares://Belrirel.AvaloniaTheme/src/");
 
         /// <summary>
         /// Ten-step ramps per hue, 900 darkest to 050 lightest; keep that order when adding a hue

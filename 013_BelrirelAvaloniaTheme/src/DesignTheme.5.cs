@@ -88,10 +88,10 @@ namespace Belrirel.AvaloniaTheme
                 var fill = new Border { Name = "PART_Fill" };
                 root.Children.Add(fill);
                 scope.Register("PART_Fill", fill);
-                fill.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+                fill[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
                 // Clipping to the rounded bounds keeps content such as images inside the circle.
                 fill.SetValue(Visual.ClipToBoundsProperty, true, BindingPriority.Template);
-                fill.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
+                fill[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
 
                 var content = new ContentPresenter { Name = "PART_Content" };
                 fill.Child = content;
@@ -102,11 +102,11 @@ namespace Belrirel.AvaloniaTheme
                 content.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Stretch, BindingPriority.Template);
                 content.SetValue(ContentPresenter.HorizontalContentAlignmentProperty, HorizontalAlignment.Center, BindingPriority.Template);
                 content.SetValue(ContentPresenter.VerticalContentAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
-                content.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-                content.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
+                content[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
+                content[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
                 content.SetValue(ContentPresenter.FontFamilyProperty, GlobalFonts.Montserrat, BindingPriority.Template);
                 content.SetValue(ContentPresenter.FontWeightProperty, FontWeight.SemiBold, BindingPriority.Template);
-                content.Bind(ContentPresenter.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+                content[!ContentPresenter.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
                 content.SetValue(TextBlock.TextAlignmentProperty, TextAlignment.Center, BindingPriority.Template);
 
                 // The ring is a separate sibling drawn after the fill, so it sits on top. A border
@@ -114,9 +114,9 @@ namespace Belrirel.AvaloniaTheme
                 var stroke = new Border { Name = "PART_Stroke" };
                 root.Children.Add(stroke);
                 scope.Register("PART_Stroke", stroke);
-                stroke.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-                stroke.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-                stroke.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
+                stroke[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+                stroke[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+                stroke[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
                 // Hit testing is off so the overlaid ring takes no pointer input from the avatar.
                 stroke.SetValue(InputElement.IsHitTestVisibleProperty, false, BindingPriority.Template);
 

@@ -6,7 +6,7 @@ using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Markup.Xaml.Templates;
-using Avalonia.Markup.Xaml.XamlIl.Runtime;
+using Avalonia.Controls.Templates;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
@@ -17,7 +17,7 @@ namespace Belrirel.AvaloniaTheme
     {
         private partial class d
         {
-            public static unsafe object Build_23(IServiceProvider services)
+            public static object Build_23(IServiceProvider services)
             {
                 var context = CreateContext(services);
 
@@ -43,11 +43,8 @@ namespace Belrirel.AvaloniaTheme
                 // :focus-visible instead.
                 theme.Add(new Setter(Control.FocusAdornerProperty, null));
                 theme.Add(new Setter(InputElement.CursorProperty, new Cursor(StandardCursorType.Hand)));
-                theme.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate
-                {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>(
-                        (nint)(delegate*<IServiceProvider, object>)&Build_24, context)
-                }));
+                theme.Add(new Setter(TemplatedControl.TemplateProperty,
+                    new FuncControlTemplate<Link>((_, scope) => BuildLinkTemplate(context, scope))));
 
                 // A link with no size class gets the same text metrics as "m". Its icons get no
                 // width or height from this theme.

@@ -8,6 +8,7 @@ using Avalonia.Data.Converters;
 using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
+using Path = Avalonia.Controls.Shapes.Path;
 using Avalonia.Styling;
 
 namespace Belrirel.AvaloniaTheme
@@ -26,9 +27,9 @@ namespace Belrirel.AvaloniaTheme
             var layoutRoot = new Border { Name = "PART_LayoutRoot" };
             root.Children.Add(layoutRoot);
             nameScope.Register("PART_LayoutRoot", layoutRoot);
-            layoutRoot.Bind(Layoutable.MinHeightProperty, new TemplateBinding(Layoutable.MinHeightProperty));
-            layoutRoot.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
-            layoutRoot.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+            layoutRoot[!Layoutable.MinHeightProperty] = new TemplateBinding(Layoutable.MinHeightProperty);
+            layoutRoot[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+            layoutRoot[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
 
             var grid = new Grid();
             layoutRoot.Child = grid;
@@ -78,7 +79,7 @@ namespace Belrirel.AvaloniaTheme
 
             var iconContent = new ContentPresenter();
             iconPresenter.Child = iconContent;
-            iconContent.Bind(ContentPresenter.ContentProperty, new TemplateBinding(MenuItem.IconProperty));
+            iconContent[!ContentPresenter.ContentProperty] = new TemplateBinding(MenuItem.IconProperty);
 
             var headerPresenter = new ContentPresenter { Name = "PART_HeaderPresenter" };
             grid.Children.Add(headerPresenter);
@@ -86,9 +87,9 @@ namespace Belrirel.AvaloniaTheme
             headerPresenter.SetValue(Grid.ColumnProperty, 2, BindingPriority.Template);
             headerPresenter.SetValue(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Stretch, BindingPriority.Template);
             headerPresenter.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
-            headerPresenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(HeaderedSelectingItemsControl.HeaderProperty));
-            headerPresenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(HeaderedSelectingItemsControl.HeaderTemplateProperty));
-            headerPresenter.Bind(ContentPresenter.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+            headerPresenter[!ContentPresenter.ContentProperty] = new TemplateBinding(HeaderedSelectingItemsControl.HeaderProperty);
+            headerPresenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(HeaderedSelectingItemsControl.HeaderTemplateProperty);
+            headerPresenter[!ContentPresenter.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
             // This lets an underscore in a text header mark the access key.
             headerPresenter.SetValue(ContentPresenter.RecognizesAccessKeyProperty, true, BindingPriority.Template);
 
@@ -103,10 +104,10 @@ namespace Belrirel.AvaloniaTheme
             // FindStaticResource returns null when the converter key is missing, and the binding
             // then runs without a converter. A resource of another type under that key would make
             // the cast throw.
-            inputGestureText.Bind(TextBlock.TextProperty, new TemplateBinding(MenuItem.InputGestureProperty)
+            inputGestureText[!TextBlock.TextProperty] = new TemplateBinding(MenuItem.InputGestureProperty)
             {
                 Converter = (IValueConverter?)FindStaticResource("BelrirelMenuKeyGestureConverter")
-            });
+            };
 
             var chevronPath = new Path { Name = "PART_ChevronPath" };
             grid.Children.Add(chevronPath);
@@ -129,7 +130,7 @@ namespace Belrirel.AvaloniaTheme
             // Light dismiss is off, so IsSubMenuOpen alone decides whether the popup is open. The
             // two-way binding below writes any close by the popup back to the MenuItem.
             popup.SetValue(Popup.IsLightDismissEnabledProperty, false, BindingPriority.Template);
-            popup.Bind(Popup.IsOpenProperty, new TemplateBinding(MenuItem.IsSubMenuOpenProperty) { Mode = BindingMode.TwoWay });
+            popup[!Popup.IsOpenProperty] = new TemplateBinding(MenuItem.IsSubMenuOpenProperty) { Mode = BindingMode.TwoWay };
             popup.SetValue(Popup.PlacementProperty, PlacementMode.RightEdgeAlignedTop, BindingPriority.Template);
             // These offsets cancel part of the border margin. With a left margin of 12, the
             // visible panel starts exactly at the entry's right edge. With a top margin of 4, it
@@ -171,7 +172,7 @@ namespace Belrirel.AvaloniaTheme
             nameScope.Register("PART_ItemsPresenter", itemsPresenter);
             itemsPresenter.SetValue(Layoutable.MarginProperty, new Thickness(0d, 8d, 0d, 8d), BindingPriority.Template);
             itemsPresenter.SetValue(Grid.IsSharedSizeScopeProperty, true, BindingPriority.Template);
-            itemsPresenter.Bind(ItemsPresenter.ItemsPanelProperty, new TemplateBinding(ItemsControl.ItemsPanelProperty));
+            itemsPresenter[!ItemsPresenter.ItemsPanelProperty] = new TemplateBinding(ItemsControl.ItemsPanelProperty);
 
             return root;
         }

@@ -11,17 +11,19 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.Styling;
 using Avalonia.Media;
 using Avalonia.Styling;
+using Path = Avalonia.Controls.Shapes.Path;
 
 namespace Belrirel.AvaloniaTheme;
 
 public partial class DesignTheme : Styles
 {
-    public DesignTheme()
+    private static void AddCheckBoxGeometry(ResourceDictionary resources)
     {
         // Chevron from (2,2) down to (8,8) and back up to (14,2), a 12-by-6 shape. It is stored
         // before the XAML loads.
-        this.Resources["CheckDataGeoemtry"] = Avalonia.Media.StreamGeometry.Parse("M2,2 L8,8 L14,2");
-        AvaloniaXamlLoader.Load(this);
+        resources["CheckDataGeoemtry"] = Avalonia.Media.StreamGeometry.Parse("M2,2 L8,8 L14,2");
+        // The tick the checkbox template draws in PART_CheckGlyph.
+        resources["BelrirelCheckboxTick"] = Avalonia.Media.StreamGeometry.Parse("M1,5 L4,8 L9,1");
     }
 
     /// <summary>
@@ -31,7 +33,7 @@ public partial class DesignTheme : Styles
     private Control BuildCheckBoxTemplate(TemplatedControl owner, INameScope scope)
     {
         var root = new Grid();
-        root.Bind(Panel.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+        root[!Panel.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
         // The Auto column takes the 22-pixel box, and the star column gives the label all
         // remaining width.
         root.ColumnDefinitions = new ColumnDefinitions
@@ -62,7 +64,7 @@ public partial class DesignTheme : Styles
         // glyph draws nothing.
         checkGlyph.SetValue(Path.DataProperty, ResolveStaticResource("BelrirelCheckboxTick") as Geometry, BindingPriority.Template);
         // The tick shows only while IsChecked is true.
-        checkGlyph.Bind(Visual.IsVisibleProperty, new TemplateBinding(ToggleButton.IsCheckedProperty));
+        checkGlyph[!Visual.IsVisibleProperty] = new TemplateBinding(ToggleButton.IsCheckedProperty);
         // Uniform stretch scales the tick geometry to fit the 10-by-10 glyph box without
         // distorting it.
         checkGlyph.SetValue(Shape.StretchProperty, Stretch.Uniform, BindingPriority.Template);
@@ -75,13 +77,13 @@ public partial class DesignTheme : Styles
         root.Children.Add(contentPresenter);
         scope.Register("PART_ContentPresenter", contentPresenter);
         contentPresenter.SetValue(Grid.ColumnProperty, 1, BindingPriority.Template);
-        contentPresenter.Bind(Layoutable.HorizontalAlignmentProperty, new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty));
-        contentPresenter.Bind(Layoutable.VerticalAlignmentProperty, new TemplateBinding(ContentControl.VerticalContentAlignmentProperty));
-        contentPresenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-        contentPresenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
+        contentPresenter[!Layoutable.HorizontalAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
+        contentPresenter[!Layoutable.VerticalAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
+        contentPresenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
+        contentPresenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
         // Null Content hides the presenter, leaving only the box.
-        contentPresenter.Bind(Visual.IsVisibleProperty, new TemplateBinding(ContentControl.ContentProperty) { Converter = ObjectConverters.IsNotNull });
-        contentPresenter.Bind(TextElement.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+        contentPresenter[!Visual.IsVisibleProperty] = new TemplateBinding(ContentControl.ContentProperty) { Converter = ObjectConverters.IsNotNull };
+        contentPresenter[!TextElement.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
         // Wrapping keeps long labels inside the star column instead of overflowing it.
         contentPresenter.SetValue(ContentPresenter.TextWrappingProperty, TextWrapping.Wrap, BindingPriority.Template);
 

@@ -13,6 +13,8 @@ namespace Belrirel.AvaloniaTheme
 	public static class GlobalFonts
     {
         public static FontFamily Montserrat { get; } = new("avares://Belrirel.AvaloniaTheme/Assets/Fonts#Montserrat");
+        // The brand face, which is Montserrat, the app's default family.
+        public static FontFamily Belrirel { get; } = Montserrat;
         public static FontFamily NotoSansSymbols2 { get; } = new("avares://Belrirel.AvaloniaTheme/Assets/Fonts#Noto Sans Symbols 2");
 		public static FontFamily SpaceMono { get; } = new("avares://Belrirel.AvaloniaTheme/Assets/Fonts#Space Mono");
 

@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.Presenters;
+using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Templates;
+using Avalonia.Data;
+using Avalonia.Layout;
+using Avalonia.Markup.Xaml;
+using Avalonia.Markup.Xaml.XamlIl.Runtime;
+using Avalonia.Svg.Skia;
+
+namespace Belrirel.AvaloniaTheme;
+
+// Pieces the code-built themes call that no file of the theme defines.
+public partial class DesignTheme
+{
+    /// <summary>
+    /// What the theme builders pass to StaticResource/DynamicResource and to SVG controls: the
+    /// theme itself as the parent the resource lookups start from, and this assembly as base URI.
+    /// </summary>
+    private sealed class ThemeServices(DesignTheme theme) : IServiceProvider, IAvaloniaXamlIlParentStackProvider, IUriContext
+    {
+        public IEnumerable<object> Parents => [theme];
+
+        public Uri BaseUri { get; set; } = new("avares://Belrirel.AvaloniaTheme/");
+
+        public object? GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : null;
+    }
+
+    private static IServiceProvider CreateContext(IServiceProvider serviceProvider) => serviceProvider;
+
+    /// <summary>
+    /// The icon button's face: a border carrying the button's background, border and padding,
+    /// around the SVG icon whose path is the button's Content.
+    /// </summary>
+    private static Func<IServiceProvider, object> BuildIconButtonTemplateContent(IServiceProvider serviceProvider) => _ =>
+    {
+        var scope = new NameScope();
+        var icon = new SingleToneSvg(new Uri("avares://Belrirel.AvaloniaTheme/")) { Name = "PART_Icon" };
+        icon[!Avalonia.Svg.Skia.Svg.PathProperty] = new TemplateBinding(ContentControl.ContentProperty);
+        var border = new Border { Name = "PART_Border", Child = icon };
+        border[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+        border[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+        border[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+        border[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
+        border[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+        scope.Register("PART_Border", border);
+        scope.Register("PART_Icon", icon);
+        return new TemplateResult<Control>(border, scope);
+    };
+
+    /// <summary>
+    /// One segment: the PART_Border that the segment styles colour, around its content.
+    /// </summary>
+    private static FuncControlTemplate<SegmentedButtonItem> BuildSegmentedButtonItemTemplate() => new((_, scope) =>
+    {
+        var presenter = new ContentPresenter { Name = "PART_ContentPresenter" };
+        presenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
+        presenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
+        presenter[!ContentPresenter.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
+        presenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
+        presenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
+        var border = new Border { Name = "PART_Border", Child = presenter };
+        border[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+        border[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+        border[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+        border[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
+        border[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+        scope.Register("PART_Border", border);
+        scope.Register("PART_ContentPresenter", presenter);
+        return border;
+    });
+
+    /// <summary>
+    /// The date picker's day cells: seven to a row, one column per weekday.
+    /// </summary>
+    private static Panel? BuildDayGridItemsPanel() => new UniformGrid { Columns = 7 };
+
+    /// <summary>
+    /// One crumb: a link showing the item's label; its click reaches the Breadcrumb's command.
+    /// </summary>
+    private static Control BuildBreadcrumbItem(IServiceProvider serviceProvider, INameScope scope)
+    {
+        var link = new Link { VerticalAlignment = VerticalAlignment.Center };
+        link.Bind(ContentControl.ContentProperty, new Binding(nameof(IBreadcrumbSource.BreadcrumbLabel)));
+        return link;
+    }
+}

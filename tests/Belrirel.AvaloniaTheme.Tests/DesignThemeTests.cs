@@ -1,0 +1,43 @@
+using Avalonia.Controls;
+using Avalonia.Controls.Presenters;
+using Avalonia.Headless.XUnit;
+using Avalonia.Media;
+using Avalonia.VisualTree;
+using System.Linq;
+
+namespace Belrirel.AvaloniaTheme.Tests;
+
+public class DesignThemeTests
+{
+    [AvaloniaFact]
+    public void Theme_templates_SolidButton_and_TextField_with_its_brushes()
+    {
+        var button = new SolidButton { Content = "Go" };
+        var field = new TextField { Header = "Name", Text = "x" };
+        var window = new Window();
+        window.Styles.Add(new DesignTheme());
+        window.Content = new StackPanel { Children = { button, field } };
+        TextBlock? header = null;
+        field.TemplateApplied += (_, e) => header = e.NameScope.Find<TextBlock>("PART_Header");
+        window.Show();
+
+        var presenter = button.GetVisualDescendants().OfType<ContentPresenter>().Single(p => p.Name == "PART_ContentPresenter");
+        Assert.Equal(Color.FromUInt32(0xFF893C95), ((ISolidColorBrush)button.Background!).Color);
+        Assert.NotNull(presenter);
+        Assert.Equal("Name", header?.Text);
+        Assert.NotNull(field.CaretBrush);
+    }
+
+    [AvaloniaFact]
+    public void Two_icon_buttons_show_the_same_icon()
+    {
+        const string Icon = "avares://Belrirel.AvaloniaTheme/Assets/Icons/close.svg";
+        var buttons = new[] { new IconButton { Content = Icon }, new IconButton { Content = Icon } };
+        var window = new Window();
+        window.Styles.Add(new DesignTheme());
+        window.Content = new StackPanel { Children = { buttons[0], buttons[1] } };
+        window.Show();
+
+        Assert.All(buttons, b => Assert.Equal(1, b.GetVisualDescendants().OfType<SingleToneSvg>().Single().Picture!.CullRect.Width));
+    }
+}
