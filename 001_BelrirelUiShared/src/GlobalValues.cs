@@ -57,7 +57,8 @@ public static class GlobalValues
         // A dev run is Local even when the assembly declares an audience.
         if (IsInDev) return ReleaseAudience.Local;
 
-        var declared = Assembly.GetExecutingAssembly()
+        // The program's csproj declares the metadata, so it is read from the entry assembly.
+        var declared = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly())
             .GetCustomAttributes<AssemblyMetadataAttribute>()
             .FirstOrDefault(a => a.Key == "ReleaseAudience")?.Value;
 
@@ -177,7 +178,7 @@ public static class GlobalValues
     });
     private static string ReadSemanticVersion()
     {
-        var declared = Assembly.GetExecutingAssembly()
+        var declared = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly())
             .GetCustomAttributes<AssemblyMetadataAttribute>()
             .FirstOrDefault(a => a.Key == "SemanticVersion")?.Value;
         // An empty metadata value is treated as if it were not declared.
@@ -189,7 +190,7 @@ public static class GlobalValues
 
     private static string ReadProductName()
     {
-        var declared = Assembly.GetExecutingAssembly()
+        var declared = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly())
             .GetCustomAttributes<AssemblyMetadataAttribute>()
             .FirstOrDefault(a => a.Key == "ProductName")?.Value;
         if (declared is { Length: > 0 }) return declared;

@@ -17,6 +17,7 @@ public partial class AdaptivePicker : TemplatedControl
         ItemsControl.ItemsSourceProperty.AddOwner<AdaptivePicker>();
 
     private object? _selectedItem;
+    private Button? _pickerButton;
     /// <summary>
     /// SelectedItem binds two-way by default, so the item chosen in the dialog reaches a bound view
     /// model without an explicit binding mode.

@@ -19,6 +19,16 @@ public partial class AspectRatioCrop : TemplatedControl
     private Rectangle? _topRowRect;
     private Rectangle? _bottomRowRect;
 
+    /// <summary>Corner radii of the two rows' rectangles, X across and Y down; null leaves them square.</summary>
+    public static readonly new StyledProperty<Vector?> CornerRadiusProperty =
+        AvaloniaProperty.Register<AspectRatioCrop, Vector?>(nameof(CornerRadius));
+
+    public new Vector? CornerRadius
+    {
+        get => GetValue(CornerRadiusProperty);
+        set => SetValue(CornerRadiusProperty, value);
+    }
+
 
     /// <summary>
     /// Makes the top row fill the height left over once a square as wide as the control is centred,

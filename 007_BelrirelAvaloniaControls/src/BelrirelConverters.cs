@@ -8,13 +8,11 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Media.TextFormatting.Unicode;
 using Belrirel.Core;
-using Belrirel.Core.Handicaps;
 using Belrirel.Core.Scoring;
 using Belrirel.Ui.Shared.Teltetec;
 using Avalonia.Data.Converters;
 using Avalonia.Data;
 using Avalonia.Controls.Converters;
-using Belrirel.AvaloniaTheme.Utilities;
 using Belrirel.AvaloniaControls.Utilities;
 
 namespace Belrirel.AvaloniaControls;
@@ -172,13 +170,13 @@ public static class BelrirelConverters
     public static IValueConverter RatingToRatingSvgPath { get; } =
         new FuncValueConverter<DecisionRating?, string?>(rating => rating switch
         {
-            DecisionRating.Brilliant or DecisionRating.Best or DecisionRating.Right =>
+            DecisionRating.Brilliant or DecisionRating.Best or DecisionRating.Excellent =>
                 $"avares://Belrirel.AvaloniaTheme/Assets/Icons/teltetec-rating-check.svg",
-            DecisionRating.Acceptable =>
+            DecisionRating.Good =>
                 $"avares://Belrirel.AvaloniaTheme/Assets/Icons/teltetec-rating-ok.svg",
-            DecisionRating.Suspect =>
+            DecisionRating.Inaccuracy =>
                 $"avares://Belrirel.AvaloniaTheme/Assets/Icons/teltetec-rating-warning.svg",
-            DecisionRating.Error or DecisionRating.Blunder =>
+            DecisionRating.Mistake or DecisionRating.Blunder =>
                 $"avares://Belrirel.AvaloniaTheme/Assets/Icons/teltetec-rating-x.svg",
             _ =>
                 null

@@ -39,8 +39,8 @@ public partial class BetSizingEditView : UserControl
     /// </summary>
     private static readonly SuffixOption[] AllSuffixes =
     {
-        new(SizeSuffix.Percentage, "%"),
-        new(SizeSuffix.Raise,      "X"),
+        new(SizeSuffix.Percent, "%"),
+        new(SizeSuffix.Multiplier,      "X"),
         new(SizeSuffix.Geometric,  "Geo"),
     };
 
@@ -138,7 +138,7 @@ public partial class BetSizingEditView : UserControl
 
     /// <summary>
     /// Maximum number of simultaneously enabled size slots; toggling a slot beyond this cap
-    /// is reverted with a <see cref="NotificationTag.Information"/> warning.
+    /// is reverted with a warning notice.
     /// Values &lt; 1 disable the cap.
     /// </summary>
     public int MaxEnabledSlots
@@ -208,7 +208,7 @@ public partial class BetSizingEditView : UserControl
         // Filtering keeps the AllSuffixes order, and Percentage is never removed. With both flags
         // off only "%" is left and the column count is 1.
         var filtered = AllSuffixes.Where(s =>
-            (s.Suffix != SizeSuffix.Raise     || IsMultiplierVisible) &&
+            (s.Suffix != SizeSuffix.Multiplier     || IsMultiplierVisible) &&
             (s.Suffix != SizeSuffix.Geometric || IsGeoVisible)
         ).ToList();
 
@@ -349,7 +349,7 @@ public partial class BetSizingEditView : UserControl
     private IEnumerable<BetSizingSlotModel> EnumerateSlots()
         => Slots?.OfType<BetSizingSlotModel>() ?? Enumerable.Empty<BetSizingSlotModel>();
 
-    /// <summary>Pushes a transient <see cref="NotificationTag.Information"/> selection-limit notice.</summary>
+    /// <summary>Pushes a transient selection-limit notice.</summary>
     private void ShowSelectionLimitWarning()
     {
         // Without a presentation scope or interaction service the toggle is still reverted, just
@@ -363,8 +363,8 @@ public partial class BetSizingEditView : UserControl
             Title     = $"Maximum {MaxEnabledSlots} sizes per action",
             Message   = "Remove a size before adding another.",
             Level     = NotificationLevel.Warning,
-            Scope     = NotificationScope.Application,
-            Tag       = NotificationTag.Information,
+            Scope     = NotificationScope.Global,
+            Tag       = NotificationTag.SimBrowser,
             ExpiresAtUtc = DateTimeOffset.UtcNow.AddSeconds(6)
         });
     }

@@ -17,6 +17,11 @@ public partial class Calendar : TemplatedControl
 {
     private Grid _calendarCells = null!;
     private FlyoutBase? _flyout;
+    private Button? _flyoutButton;
+    private Button? _previousDayButton;
+    private Button? _nextDayButton;
+    private Button? _previousMonthButton;
+    private Button? _nextMonthButton;
     private int _month;
     private int _year;
 

@@ -61,10 +61,10 @@ public partial class ChatBox : UserControl
         {
             Messages =
             [
-                new ChatBoxMessage("Hand #1", isHand: true),
-                new ChatBoxMessage("What would you do here?", canSyncToModel: true),
-                new ChatBoxMessage("I would play the 5 of hearts.", isUser: true, canSyncToModel: true),
-                new ChatBoxMessage("That's a good play.", canSyncToModel: true)
+                new ChatBoxMessage("Hand #1", isFromUser: false, isHeader: true),
+                new ChatBoxMessage("What would you do here?", isFromUser: false),
+                new ChatBoxMessage("I would play the 5 of hearts.", isFromUser: true),
+                new ChatBoxMessage("That's a good play.", isFromUser: false)
             ];
         }
     }

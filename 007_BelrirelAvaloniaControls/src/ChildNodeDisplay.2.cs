@@ -15,6 +15,9 @@ public partial class ChildNodeDisplay : ObservableObject
     [ObservableProperty] private bool _isSelected;
     [ObservableProperty] private bool _isMostRecentSelection;
     [ObservableProperty] private bool _isDeadNode;
+    [ObservableProperty] private bool _isReviewPath;
+    [ObservableProperty] private bool _isOnChosenLine;
+    [ObservableProperty] private bool _isLocked;
     
     /// <summary>
     /// These values feed the tooltip, so a change also raises change notifications for TooltipText
@@ -94,6 +97,8 @@ public partial class ChildNodeDisplay : ObservableObject
     /// Whether this node ends the hand
     /// </summary>
     public bool IsEndNode { get; set; }
+
+    public bool IsAllIn { get; init; }
     
     /// <summary>
     /// Whether this node ends the hand via a fold
@@ -201,7 +206,7 @@ public partial class ChildNodeDisplay : ObservableObject
 
         // Lifted float division gives null when ChipAmount or BbInChips is null. For example, 25
         // chips with a 10-chip BB gives 2.5.
-        var result = BetSizeDisplayMode == BetSizeDisplayMode.UsingBB
+        var result = BetSizeDisplayMode == BetSizeDisplayMode.Bbs
             ? ChipAmount / BbInChips
             : null;
         

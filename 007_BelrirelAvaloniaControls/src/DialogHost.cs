@@ -105,8 +105,8 @@ public class DialogHost : ContentControl
 			nameof(DrawerInset), 24);
 
 	/// <summary>
-	/// Gap between the top edge and a <see cref="DialogPlacement.Sheet"/>
-	/// or <see cref="DialogPlacement.BottomSheet"/>, added to the top
+	/// Gap between the top edge and a <see cref="DialogPlacement.Sheet"/>,
+	/// added to the top
 	/// safe-area inset.
 	/// </summary>
 	public double PanelTopInset
@@ -261,7 +261,7 @@ public class DialogHost : ContentControl
 					safeArea.Bottom + DrawerInset)),
 			DialogPlacement.Popup =>
 				(new Thickness(), new Thickness()),
-			DialogPlacement.Sheet or DialogPlacement.BottomSheet =>
+			DialogPlacement.Sheet =>
 				(new Thickness(),
 					new Thickness(
 						safeArea.Left,
@@ -318,7 +318,7 @@ public class DialogHost : ContentControl
 	/// <summary>
 	/// Sheets and drawers slide; other placements simply appear.
 	/// </summary>
-	private bool Slides => this.Placement is DialogPlacement.Sheet or DialogPlacement.BottomSheet or
+	private bool Slides => this.Placement is DialogPlacement.Sheet or
 		DialogPlacement.Drawer;
 
 	/// <summary>
@@ -329,7 +329,7 @@ public class DialogHost : ContentControl
 	{
 		DialogPlacement.Drawer =>
 			new Point(_contentBorder?.Bounds.Width ?? 0, 0),
-		DialogPlacement.Sheet or DialogPlacement.BottomSheet =>
+		DialogPlacement.Sheet =>
 			new Point(0, _contentBorder?.Bounds.Height ?? 0),
 		_ => new Point()
 	};
@@ -421,7 +421,7 @@ public class DialogHost : ContentControl
 	/// action is not <see cref="SkrimAction.None"/>.
 	/// </summary>
 	public bool CanDragToDismiss => this.Placement
-		is DialogPlacement.Sheet or DialogPlacement.BottomSheet &&
+		is DialogPlacement.Sheet &&
 		this.SkrimAction != SkrimAction.None;
 
 	/// <summary>

@@ -170,14 +170,14 @@ namespace Belrirel.AvaloniaControls
 
         public bool DismissTopmost()
         {
-            // Returns true whenever a dialog is open, even a NoResponse one. Escape is then
+            // Returns true whenever a dialog is open, even a None one. Escape is then
             // consumed without closing anything.
             if (Topmost is not { } host)
             {
                 return false;
             }
 
-            if (host.SkrimAction != SkrimAction.NoResponse)
+            if (host.SkrimAction != SkrimAction.None)
             {
                 host.RaiseEvent(new RoutedEventArgs(DialogHost.CloseRequestedEvent, host));
             }
@@ -254,8 +254,8 @@ namespace Belrirel.AvaloniaControls
 
             void HostOnCloseRequested(object? sender, RoutedEventArgs e)
             {
-                // A Good skrim confirms the mediator; any other action cancels it.
-                if (host.SkrimAction == SkrimAction.Good)
+                // A Close skrim confirms the mediator; any other action cancels it.
+                if (host.SkrimAction == SkrimAction.Close)
                 {
                     mediator.TryClose();
                 }

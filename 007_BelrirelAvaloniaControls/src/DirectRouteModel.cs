@@ -4,12 +4,6 @@ using System.ComponentModel;
 
 namespace Belrirel.AvaloniaControls;
 
-public record DirectRouteModel : RouteModel
-{
-    public Control View { get; init; }
-    /// <summary>
-    /// Null when the supplied view comes with no view model.
-    /// </summary>
-    public INotifyPropertyChanged? ViewModel { get; init; }
-    
-}
+/// <param name="ViewModel">Null when the supplied view comes with no view model.</param>
+public record DirectRouteModel(Control View, INotifyPropertyChanged? ViewModel)
+    : RouteModel(View.GetType().Name, new RouteState());

@@ -143,6 +143,18 @@ namespace Belrirel.AvaloniaControls
             DrawCount(context, x, y, artDrawWidth, artDrawHeight);
         }
 
+        /// <summary>
+        /// A soft radial glow in the glow colour, fading out to the edge of the fitted box.
+        /// </summary>
+        private static void DrawGlow(DrawingContext context, double x, double y, double width, double height)
+        {
+            RadialGradientBrush brush = new();
+            brush.GradientStops.Add(new GradientStop(Color.FromArgb(0x80, _glowColor.R, _glowColor.G, _glowColor.B), 0.0));
+            brush.GradientStops.Add(new GradientStop(Color.FromArgb(0x00, _glowColor.R, _glowColor.G, _glowColor.B), 1.0));
+
+            context.DrawEllipse(brush, null, new Rect(x, y, width, height));
+        }
+
         private static LinearGradientBrush BuildFlameBrush()
         {
             LinearGradientBrush brush = new()

@@ -69,10 +69,10 @@ public partial class HandCategorySelector : UserControl
 		private static readonly Dictionary<DrawHandValue, string> _drawValueLookup =
 				new()
 				{
-						[DrawHandValue.None]            = "not in range",
+						[DrawHandValue.NotInRange]            = "not in range",
 						[DrawHandValue.NoDraw]          = "no draw",
-						[DrawHandValue.Gutshot]         = "SD 4 outs",
-						[DrawHandValue.OpenEnder]       = "SD 8 outs",
+						[DrawHandValue.StraightDraw4Outs]         = "SD 4 outs",
+						[DrawHandValue.StraightDraw8Outs]       = "SD 8 outs",
 						[DrawHandValue.FlushDraw]       = "flush draw",
 						[DrawHandValue.ComboDraw]       = "combo draw",
 				};

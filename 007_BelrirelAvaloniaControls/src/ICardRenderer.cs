@@ -11,15 +11,10 @@ public interface ICardRenderer
     /// Width and height are passed alongside the size enum, so a renderer gets both the size class
     /// and the exact pixel extent.
     /// </summary>
-    void RenderFront(DrawingContext context, string rank, PokerCardSuit suit, PokerCardSize size, double width, double height);
+    void RenderFront(DrawingContext context, string rank, PokerCardSuit suit, PokerCardSize size, double width, double height, double? cornerRadius = null);
 
     /// <summary>
     /// The back takes no rank or suit, so one drawing serves every face-down card.
     /// </summary>
-    void RenderBack(DrawingContext context, PokerCardSize size, double width, double height);
-}
-
-public enum CardRendererKind
-{
-    Classic, // always transparent back, suit strings in the center, no other decoration
+    void RenderBack(DrawingContext context, PokerCardSize size, double width, double height, double? cornerRadius = null);
 }

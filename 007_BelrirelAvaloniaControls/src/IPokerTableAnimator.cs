@@ -23,7 +23,7 @@ public interface IPokerTableAnimator
     /// <summary>
     /// Call this method to animate the chips, when the bet is being placed.
     /// </summary>
-    Task AnimateChips(int betIndex, AbsolutePosition position, bool init = false, int straddleIndex = 0, float blind = 0.0f);
+    Task AnimateChips(ChipAnimationRequest request);
 
     /// <summary>
     /// When the pot is distributed, this method is called to animate the chips going to the winner.

@@ -7,6 +7,8 @@ namespace Belrirel.AvaloniaControls;
 
 public partial class ItemPicker : ListBox
 {
+    private Button? _acceptButton;
+
     public static readonly StyledProperty<object?> HeaderContentProperty =
         AvaloniaProperty.Register<ItemPicker, object?>(
             nameof(HeaderContent));

@@ -349,7 +349,7 @@ public partial class LeaderboardWidget : UserControl
 
         // The negative top margin pulls the trophy above the card's edge. ZIndex 1 draws it over
         // the card border.
-        placeGrid.Children.Add(new Svg(AssetBaseUri)
+        placeGrid.Children.Add(new Avalonia.Svg.Skia.Svg(AssetBaseUri)
         {
             Path = trophyPath,
             Width = trophySize,

@@ -2,7 +2,7 @@ namespace Belrirel.AvaloniaControls;
 
 public enum NavigationPlacement
 {
-    Root,
+    ReplaceRoot,
     ReplaceHistory,
     Push,
 
@@ -10,6 +10,17 @@ public enum NavigationPlacement
     /// Pushes like Push, but the name indicates an existing entry may be reused.
     /// </summary>
     PushWithReuse,
+
+    /// <summary>
+    /// Replaces the history like ReplaceHistory.
+    /// </summary>
+    BackOrReplaceHistory,
+
+    /// <summary>
+    /// Cuts the history back to the last entry with the same endpoint, or replaces it when there
+    /// is none.
+    /// </summary>
+    UnwindOrReplaceHistory,
 }
 
 public enum ReopenStrategy

@@ -12,11 +12,8 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Shapes;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Belrirel.Ui.Shared.Data.Solver;
-using Belrirel.Ui.Shared.Data;
 using Belrirel.AvaloniaControls.RangeViews;
 using Belrirel.AvaloniaControls.Utilities;
-using Belrirel.AvaloniaTheme.Controls;
 using Poker;
 using Poker.Enums;
 using Poker.Solvers.UniversalSolver;
@@ -376,7 +373,7 @@ public partial class NodeNavigationModel : ObservableObject
         if (baseNode == null)
             return;
             
-        var streetJustPlayed = baseNode.NodeId.AsSpan().GetStreet();
+        var streetJustPlayed = NodeId.GetStreet(baseNode.NodeId);
         if (streetJustPlayed == Street.Turn)
             TurnCard = "";
             
@@ -420,7 +417,7 @@ public partial class NodeNavigationModel : ObservableObject
         _internalCurrentNodeId = nodeId;
 
         // Find and activate the corresponding parent node
-        var street = nodeId.AsSpan().GetStreet();
+        var street = NodeId.GetStreet(nodeId);
         var parentNodes = GetParentNodesForStreet(street);
         var correspondingChild = parentNodes.SelectMany(n => n.Children).FirstOrDefault(c => c.NodeId == nodeId);
 
@@ -722,10 +719,10 @@ public partial class NodeNavigationModel : ObservableObject
     /// </summary>
     private static NodeNavigationSelectionAlert? GetSelectionAlert(ChildNodeDisplay childNode) => childNode switch
     {
-        { IsDeadNode: true } => new(NodeNavigationSelectionAlertKind.DeadNode, childNode.NodeId),
-        { IsEndNode: true } => new(NodeNavigationSelectionAlertKind.EndNode, childNode.NodeId),
-        { IsLineNeverTaken: true } => new(NodeNavigationSelectionAlertKind.LineNeverTakenNode, childNode.NodeId, childNode.Frequency),
-        { IsLowFrequency: true } => new(NodeNavigationSelectionAlertKind.LowFrequencyNode, childNode.NodeId, childNode.Frequency),
+        { IsDeadNode: true } => new(NodeNavigationSelectionAlertKind.NeverReached, childNode.NodeId),
+        { IsEndNode: true } => new(NodeNavigationSelectionAlertKind.EndsHand, childNode.NodeId),
+        { IsLineNeverTaken: true } => new(NodeNavigationSelectionAlertKind.NeverTaken, childNode.NodeId, childNode.Frequency),
+        { IsLowFrequency: true } => new(NodeNavigationSelectionAlertKind.RarelyTaken, childNode.NodeId, childNode.Frequency),
         _ => null
     };
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
+using BetSizeDisplayMode = Belrirel.Core.Shared.BetSizeDisplayMode;
 using Poker;
 using Poker.Enums;
 using Poker.Solvers.UniversalSolver;

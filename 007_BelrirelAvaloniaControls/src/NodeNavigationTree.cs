@@ -4,6 +4,7 @@ using Belrirel.Core.Solving;
 using Poker;
 using Poker.Enums;
 using Poker.Solvers.UniversalSolver;
+using BetSizeDisplayMode = Belrirel.Core.Shared.BetSizeDisplayMode;
 
 namespace Belrirel.AvaloniaControls;
 
@@ -21,7 +22,7 @@ public sealed class NodeNavigationTree
     private List<string> _nodeIds = [];
     private readonly List<NodeNavigationNode> _loadedNodes = [];
     private readonly Dictionary<string, NodeNavigationNode> _loadedNodesById = [];
-    private IList<float> _startingStacks = null!;
+    private List<float> _startingStacks = null!;
     private bool _hasPopulatedPreflop;
     private bool _hasPopulatedIds;
 

@@ -35,7 +35,7 @@ internal static class NotificationMapper
     /// Maps a SDK <see cref="Notification"/> to a UI <see cref="Toast"/>.
     /// </summary>
     /// <param name="notification">The Belrirel SDK <see cref="Notification"/> to be converted to a UI <see cref="Toast"/>.</param>
-    /// <param name="onAction">Callback invoked for <see cref="ToastActionKind.InlineCallback"/> notification actions (e.g.
+    /// <param name="onAction">Callback invoked for <see cref="ToastActionKind.Invoke"/> notification actions (e.g.
     /// confirming a delete). Other action kinds are handled internally by sending a navigation message
     /// (or a message to open the URI in the user's browser).</param>
     /// <returns>A UI <see cref="Toast"/> representing the provided SDK <see cref="Notification"/>.</returns>
@@ -50,18 +50,18 @@ internal static class NotificationMapper
         // Kinds not handled below also keep the no-op command.
         switch (toastAction.Kind)
         {
-            case ToastActionKind.NewTab:
+            case ToastActionKind.OpenUrl:
                 // The message is built once and the same instance is sent on every click.
                 var uriMessage = new ToastUriMessage(toastAction.Uri);
                 // Only recipients registered on WeakReferenceMessenger.Default receive this
                 // message.
                 toast.ActionCommand = new RelayCommand(() => WeakReferenceMessenger.Default.Send(uriMessage));
                 break;
-            case ToastActionKind.NavigateInApp:
+            case ToastActionKind.Navigate:
                 var navMessage = new ToastNavigationMessage(toastAction.Uri);
                 toast.ActionCommand = new RelayCommand(() => WeakReferenceMessenger.Default.Send(navMessage));
                 break;
-            case ToastActionKind.InlineCallback:
+            case ToastActionKind.Invoke:
                 // When onAction is null, clicking does nothing. The callback receives the original
                 // notification together with the parsed action.
                 toast.ActionCommand = new RelayCommand(() => onAction?.Invoke(notification, toastAction));

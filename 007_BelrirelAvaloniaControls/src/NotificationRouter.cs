@@ -355,8 +355,8 @@ public class NotificationRouter : IAsyncDisposable
     /// HTTP 401, or a Polly timeout.
     /// </summary>
     private static bool IsTransientFeedFailure(ApiError error) =>
-        error.Kind is ApiErrorKind.ConnectionError or ApiErrorKind.ApiUnavailable ||
-        error is { Kind: ApiErrorKind.Http, StatusCode: HttpStatusCode.Unauthorized } ||
+        error.Kind is ApiErrorKind.Network or ApiErrorKind.Server ||
+        error is { Kind: ApiErrorKind.Authentication, StatusCode: HttpStatusCode.Unauthorized } ||
         error.Exception is TimeoutRejectedException;
 
     private async Task FlushSeenNotificationsAsync(CancellationToken cancellationToken = default)

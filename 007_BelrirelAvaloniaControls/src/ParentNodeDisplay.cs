@@ -3,6 +3,7 @@ using System.Diagnostics;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Belrirel.AvaloniaControls.Utilities;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
+using BetSizeDisplayMode = Belrirel.Core.Shared.BetSizeDisplayMode;
 using Poker.Enums;
 
 namespace Belrirel.AvaloniaControls;

@@ -56,7 +56,7 @@ public partial class PausedOverlay : UserControl
     base.OnAttachedToVisualTree(e);
     // This is resolved on attach. Before that, or if no service is found, visibility changes still
     // animate but play no sound.
-    _soundPlayer = this.FindOptionalService<ISoundPlayer>();
+    _soundPlayer = PresentationScope.GetScope(this)?.GetOptionalService<ISoundPlayer>();
   }
 
   protected async override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
@@ -67,12 +67,12 @@ public partial class PausedOverlay : UserControl
     {
       if (change.NewValue is bool visible && visible)
       {
-        _soundPlayer?.PlaySound(Sound.ModalOpen);
+        _soundPlayer?.PlaySound(Sound.LightsOff);
         await ShowOverlay();
       }
       else
       {
-        _soundPlayer?.PlaySound(Sound.ModalClose);
+        _soundPlayer?.PlaySound(Sound.LightsOn);
         await HideOverlay();
       }
     }

@@ -127,8 +127,8 @@ public partial class PlayerPod : UserControl
 
     private void UpdateCardStyleTuck()
     {
-        var kind = UserConfig.Settings.CardStyle;
-        IsCardStyleTucked = kind is CardRendererKind.Tucked or CardRendererKind.Elongated;
+        // None of the card styles (Classic, TwoColor, FourColor) tucks the cards.
+        IsCardStyleTucked = false;
     }
 
     private void OnLoaded(object? sender, RoutedEventArgs e)

@@ -6,6 +6,7 @@ using Avalonia.Threading;
 using Belrirel.AvaloniaTheme;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
+using BetSizeDisplayMode = Belrirel.Core.Shared.BetSizeDisplayMode;
 using Poker;
 using Poker.Enums;
 using Poker.Solvers.UniversalSolver;
@@ -35,14 +36,14 @@ public class PlayerStrategyOption
     private string GetBetSizeString()
     {
         if (IsAllin) return "All-in";
-        var street = NodeId.AsSpan().GetStreet();
+        var street = Poker.Solvers.UniversalSolver.NodeId.GetStreet(NodeId);
         var bc = UserConfig.Settings;
         // Percent mode falls back to big blinds preflop. P0 multiplies by 100, so PercentOfPot is
         // a fraction: 0.66 shows as about 66%.
         string betSize = bc.BetSizeDisplayMode switch
         {
-            BetSizeDisplayMode.BB => $"{AmountInBb:0.##}",
-            BetSizeDisplayMode.Percent => street == Street.Preflop ? $"{AmountInBb:0.##}" : $"{PercentOfPot:P0}",
+            BetSizeDisplayMode.Bbs => $"{AmountInBb:0.##}",
+            BetSizeDisplayMode.PercentOfPot => street == Street.Preflop ? $"{AmountInBb:0.##}" : $"{PercentOfPot:P0}",
             BetSizeDisplayMode.Chips => $"{Amount:0.##}",
             _ => $"{Amount:0.##}"
         };
@@ -50,9 +51,9 @@ public class PlayerStrategyOption
     }
     private string GetBetSizeSubString()
     {
-        var street = NodeId.AsSpan().GetStreet();
+        var street = Poker.Solvers.UniversalSolver.NodeId.GetStreet(NodeId);
         // The big-blind subtitle appears only when the headline isn't already in big blinds.
-        if (IsAllin || (UserConfig.Settings.BetSizeDisplayMode == BetSizeDisplayMode.Percent && street != Street.Preflop))
+        if (IsAllin || (UserConfig.Settings.BetSizeDisplayMode == BetSizeDisplayMode.PercentOfPot && street != Street.Preflop))
         {
             return $"{AmountInBb:0.##} bb";
         }

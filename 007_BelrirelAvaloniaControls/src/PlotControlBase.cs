@@ -130,7 +130,7 @@ public abstract class PlotControlBase : Control
 		ClipToBounds = true;
 
 		SetCurrentValue(DragModeProperty, PlotDragMode.Select);
-		AddHandler(InputElement.PointerTouchPadGestureMagnifyEvent, OnMagnify, RoutingStrategies.Direct | RoutingStrategies.Bubble);
+		AddHandler(Gestures.PointerTouchPadGestureMagnifyEvent, OnMagnify, RoutingStrategies.Direct | RoutingStrategies.Bubble);
 	}
 
 	public PlotModel? Model
@@ -986,7 +986,7 @@ public abstract class PlotControlBase : Control
 			FlowDirection.LeftToRight, Typeface.Default, FontSize,
 			Foreground ?? Brushes.White);
 
-	protected static string Format(double value, PlotAxisFormat format) =>
+	protected static string Format(double value, PlotAxisFormat? format) =>
 		format == PlotAxisFormat.Percent
 			? Math.Round(value * 100).ToString("0", System.Globalization.CultureInfo.InvariantCulture) + "%"
 			: value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);

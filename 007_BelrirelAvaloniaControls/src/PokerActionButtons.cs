@@ -36,9 +36,9 @@ namespace Belrirel.AvaloniaControls
             {
                 ActionOptions = new List<PlayerStrategyOption>
                 {
-                    new("Fold", 0, 1, 0, ActionType.Fold, string.Empty, string.Empty),
-                    new("Call", 0, 1, 0, ActionType.Call, string.Empty, string.Empty),
-                    new("Bet 2.25", 2.25f, 1.0f, 0.2f, ActionType.Bet, string.Empty, string.Empty)
+                    new(0, 1, 0, ActionType.Fold, string.Empty, string.Empty),
+                    new(0, 1, 0, ActionType.Call, string.Empty, string.Empty),
+                    new(2.25f, 1.0f, 0.2f, ActionType.Bet, string.Empty, string.Empty)
                 };
             }
 
@@ -53,7 +53,7 @@ namespace Belrirel.AvaloniaControls
             // Subscribed only while attached and removed on detach, so the settings object holds
             // no reference to a detached control.
             UserConfig.Settings.Colors.PropertyChanged += HandleSettingsColorChanged;
-            _soundPlayer = this.FindRequiredService<ISoundPlayer>();
+            _soundPlayer = PresentationScope.FindRequiredService<ISoundPlayer>(this);
         }
 
         protected override void OnDetachedFromVisualTree(VisualTreeAttachmentEventArgs e)

@@ -14,11 +14,6 @@ using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using Poker;
 using Poker.Enums;
-using Poker.HandEvaluator;
-using Poker.PokerGame;
-using Poker.Solvers.McCfr;
-using Poker.Views;
-using Belrirel.AvaloniaControls.Services;
 using System.Threading;
 using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -162,12 +157,12 @@ public partial class PokerTable : UserControl, IPokerTableAnimator
     }
 
     /// <summary>
-    /// Values other than Auto, Landscape and Portrait leave the current orientation unchanged.
+    /// Values other than AspectRatio, Landscape and Portrait leave the current orientation unchanged.
     /// </summary>
     private void OnOrientationStrategyChanged(AvaloniaPropertyChangedEventArgs args)
     {
-        // Auto picks the orientation from the aspect ratio instead of a fixed layout.
-        if (args.NewValue is OrientationStrategy.Auto)
+        // AspectRatio picks the orientation from the aspect ratio instead of a fixed layout.
+        if (args.NewValue is OrientationStrategy.AspectRatio)
         {
             ApplyAspectRatioStrategy();
         }

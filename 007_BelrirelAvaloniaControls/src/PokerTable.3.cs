@@ -16,7 +16,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator
     private record BlindOrStraddle(
         AbsolutePosition Position,
         float Amount,
-        int StraddleIndex);
+        int StraddleIndex = 0);
 
     private enum TableOrientation
     {
@@ -27,7 +27,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator
     private async Task AnimateCardToPod(PlayerPod targetPod, PokerCard card, TimeSpan singleCardAnimationDuration,
         int handCardIndex, PokerTablePlayer player)
     {
-        _soundPlayer?.PlaySound(SoundPlayer.Sound.CardDealing);
+        _soundPlayer?.PlaySound(SoundPlayer.Sound.PlayerCard);
         // Falls back to the canvas origin when the pod and TableCanvas share no visual root.
         var start = targetPod.TranslatePoint(new Point(), TableCanvas) ?? new(0, 0);
         var startingPoint = new Point(Canvas.GetLeft(card), Canvas.GetTop(card));

@@ -34,91 +34,20 @@ namespace Belrirel.AvaloniaControls {
 
         private readonly ConcurrentQueue<Func<Task>> _animationQueue = new ConcurrentQueue<Func<Task>>();
 
-        static PokerTable() {
-            #pragma warning disable
-            // Index i holds the resource keys for seat i+1, so the array has one entry per seat,
-            // ten in all.
-            DealerButtonCoordinateResourceKeys = new(string, string)[] {
-                                                     ("Player1ButtonLeft", "Player1ButtonTop"),
-                                                     ("Player2ButtonLeft", "Player2ButtonTop"),
-                                                     ("Player3ButtonLeft", "Player3ButtonTop"),
-                                                     ("Player4ButtonLeft", "Player4ButtonTop"),
-                                                     ("Player5ButtonLeft", "Player5ButtonTop"),
-                                                     ("Player6ButtonLeft", "Player6ButtonTop"),
-                                                     ("Player7ButtonLeft", "Player7ButtonTop"),
-                                                     ("Player8ButtonLeft", "Player8ButtonTop"),
-                                                     ("Player9ButtonLeft", "Player9ButtonTop"),
-                                                     ("Player10ButtonLeft", "Player10ButtonTop")
-                                                 };
-
-            BetChipColors      = ["#B22222", "#FF8C00", "#FFD700", "#00C851", "#2E6BFF", "#B84DFF", "#424242"];
-            #pragma warning restore
-
-            DealerButtonSeatPositionProperty = AvaloniaProperty.Register<PokerTable, int>("DealerButtonSeatPosition");
-
-            DealerButtonCanvasPositionProperty = AvaloniaProperty.Register<PokerTable, Point>("DealerButtonCanvasCoordinate");
-
-            Player1ChipCssProperty  = AvaloniaProperty.Register<PokerTable, string>("Player1ChipCss");
-            Player2ChipCssProperty  = AvaloniaProperty.Register<PokerTable, string>("Player2ChipCss");
-            Player3ChipCssProperty  = AvaloniaProperty.Register<PokerTable, string>("Player3ChipCss");
-            Player4ChipCssProperty  = AvaloniaProperty.Register<PokerTable, string>("Player4ChipCss");
-            Player5ChipCssProperty  = AvaloniaProperty.Register<PokerTable, string>("Player5ChipCss");
-            Player6ChipCssProperty  = AvaloniaProperty.Register<PokerTable, string>("Player6ChipCss");
-            Player7ChipCssProperty  = AvaloniaProperty.Register<PokerTable, string>("Player7ChipCss");
-            Player8ChipCssProperty  = AvaloniaProperty.Register<PokerTable, string>("Player8ChipCss");
-            Player9ChipCssProperty  = AvaloniaProperty.Register<PokerTable, string>("Player9ChipCss");
-            Player10ChipCssProperty = AvaloniaProperty.Register<PokerTable, string>("Player10ChipCss");
-
-            TableModelProperty = AvaloniaProperty.RegisterDirect<PokerTable, PokerTableModel>("TableModel", o => o.TableModel, (o, v) => o.TableModel = v);
-            CtsProperty        = AvaloniaProperty.RegisterDirect<PokerTable, CancellationTokenSource>("Cts", o => o.Cts, (o, v) => o.Cts = v);
-
-            IsNewBoardProperty      = AvaloniaProperty.RegisterDirect<PokerTable, bool>("IsNewBoard", o => o.IsNewBoard, (o, v) => o.IsNewBoard = v);
-            ShouldAnimateProperty   = AvaloniaProperty.RegisterDirect<PokerTable, bool>("ShouldAnimate", o => o.ShouldAnimate, (o, v) => o.ShouldAnimate = v);
-            ShouldPlaySoundProperty = AvaloniaProperty.RegisterDirect<PokerTable, bool>("ShouldPlaySound", o => o.ShouldPlaySound, (o, v) => o.ShouldPlaySound = v);
-
-            SelectedBetOptionProperty = AvaloniaProperty.Register<PokerTable, PlayerStrategyOption>("SelectedBetOption");
-            UpdateSelectedBetOptionCommandProperty = AvaloniaProperty.Register<PokerTable, ICommand>("UpdateSelectedBetOptionCommand");
-
-            PlayersProperty  = AvaloniaProperty.Register<PokerTable, IEnumerable<PokerTablePlayer>>("Players");
-            Player1Property  = AvaloniaProperty.Register<PokerTable, PokerTablePlayer>("Player1");
-            Player2Property  = AvaloniaProperty.Register<PokerTable, PokerTablePlayer>("Player2");
-            Player3Property  = AvaloniaProperty.Register<PokerTable, PokerTablePlayer>("Player3");
-            Player4Property  = AvaloniaProperty.Register<PokerTable, PokerTablePlayer>("Player4");
-            Player5Property  = AvaloniaProperty.Register<PokerTable, PokerTablePlayer>("Player5");
-            Player6Property  = AvaloniaProperty.Register<PokerTable, PokerTablePlayer>("Player6");
-            Player7Property  = AvaloniaProperty.Register<PokerTable, PokerTablePlayer>("Player7");
-            Player8Property  = AvaloniaProperty.Register<PokerTable, PokerTablePlayer>("Player8");
-            Player9Property  = AvaloniaProperty.Register<PokerTable, PokerTablePlayer>("Player9");
-            Player10Property = AvaloniaProperty.Register<PokerTable, PokerTablePlayer>("Player10");
-
-            BoardCardsProperty   = AvaloniaProperty.Register<PokerTable, ObservableCollection<string>>("BoardCards");
-            TotalPotProperty     = AvaloniaProperty.Register<PokerTable, float>("TotalPot");
-            MainPotProperty      = AvaloniaProperty.Register<PokerTable, float>("MainPot");
-
-            IsDealingBoardCardsProperty = AvaloniaProperty.Register<PokerTable, bool>("IsDealingBoardCards");
-
-            ActionOptionsProperty     = AvaloniaProperty.Register<PokerTable, IEnumerable<PlayerStrategyOption>>("ActionOptions");
-            RandomNumberProperty      = AvaloniaProperty.Register<PokerTable, int>("RandomNumber");
-            ActionClickedCommandProperty = AvaloniaProperty.RegisterDirect<PokerTable, ICommand>(nameof(ActionClickedCommand), o => o.ActionClickedCommand, (o, v) => o.ActionClickedCommand = v);
-
-            StraddleStateProperty          = AvaloniaProperty.RegisterDirect<PokerTable, StraddleType>("StraddleState", o => o.StraddleState, (o, v) => o.StraddleState = v);
-            IsHotkeyTooltipVisibleProperty = AvaloniaProperty.RegisterDirect<PokerTable, bool>("IsHotkeyTooltipVisible", o => o.IsHotkeyTooltipVisible, (o, v) => o.IsHotkeyTooltipVisible = v);
-
-            TableStretchProperty       = AvaloniaProperty.Register<PokerTable, Stretch>("TableStretch", Stretch.Uniform);
-            // AspectRatio is the default, so orientation follows the window shape unless another
-            // strategy is set.
-            OrientationStrategyProperty = AvaloniaProperty.Register<PokerTable, OrientationStrategy>("OrientationStrategy", OrientationStrategy.AspectRatio);
-
-            ShouldShowSitOutBoxProperty = AvaloniaProperty.Register<PokerTable, bool>("ShouldShowSitOutBox");
-            IsSittingOutNextHandProperty = AvaloniaProperty.Register<PokerTable, bool>("IsSittingOutNextHand");
-            // A new table starts with the player sitting out.
-            IsSittingOutProperty         = AvaloniaProperty.Register<PokerTable, bool>("IsSittingOut", defaultValue: true);
-
-            PlayersProperty.Changed.AddClassHandler<PokerTable>(OnPlayersChanged);
-            OrientationStrategyProperty.Changed.AddClassHandler<PokerTable>((pt, args) => pt.OnOrientationStrategyChanged(args));
-            TableModelProperty.Changed.AddClassHandler<PokerTable>((pt, args) => pt.OnTableModelPropertyChanged(args));
-            BoardCardsProperty.Changed.AddClassHandler<PokerTable>((pt, args) => pt.OnBoardCardsChanged(args));
-        }
+        // Index i holds the resource keys for seat i+1, so the array has one entry per seat,
+        // ten in all.
+        private static readonly (string xKey, string yKey)[] DealerButtonCoordinateResourceKeys = new (string, string)[] {
+                                                 ("Player1ButtonLeft", "Player1ButtonTop"),
+                                                 ("Player2ButtonLeft", "Player2ButtonTop"),
+                                                 ("Player3ButtonLeft", "Player3ButtonTop"),
+                                                 ("Player4ButtonLeft", "Player4ButtonTop"),
+                                                 ("Player5ButtonLeft", "Player5ButtonTop"),
+                                                 ("Player6ButtonLeft", "Player6ButtonTop"),
+                                                 ("Player7ButtonLeft", "Player7ButtonTop"),
+                                                 ("Player8ButtonLeft", "Player8ButtonTop"),
+                                                 ("Player9ButtonLeft", "Player9ButtonTop"),
+                                                 ("Player10ButtonLeft", "Player10ButtonTop")
+                                             };
 
         public PokerTable() {
             // Reads a required resource and removes it from Resources, throwing

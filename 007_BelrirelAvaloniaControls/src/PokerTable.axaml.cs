@@ -20,17 +20,11 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
     private ISoundPlayer? _soundPlayer;
 
     #region Poker Chip Color Constants
-    private static readonly string[] BetChipColors = ["#333D4F", "#8059E3", "#E35959", "#FF9E42"];
     private const string SmallBlindChipColor = "#000000"; // Black
     private const string BigBlindChipColor = "#B8860B"; // DarkGoldenrod
-    private static readonly string[] StraddleChipColors = ["#DC143C", "#DC143C", "#DC143C"]; // Variable chip colors (straddles)
     #endregion
 
     #region Avalonia Properties
-    public static readonly StyledProperty<int> DealerButtonSeatPositionProperty =
-        AvaloniaProperty.Register<PokerTable, int>(nameof(DealerButtonSeatPosition));
-    public static readonly StyledProperty<Point> DealerButtonCanvasPositionProperty =
-        AvaloniaProperty.Register<PokerTable, Point>(nameof(DealerButtonCanvasPosition));
     #endregion
     #region Fields
 
@@ -59,137 +53,73 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
 
     #region TableModel
     private PokerTableModel? _tableModel;
-    public static readonly DirectProperty<PokerTable, PokerTableModel?> TableModelProperty = Avalonia.AvaloniaProperty.RegisterDirect<PokerTable, PokerTableModel?>(nameof(TableModel), s => s.TableModel, (s, v) => s.TableModel = v);
     #endregion
     #region CTS
     private CancellationTokenSource? _cts;
-    public static readonly DirectProperty<PokerTable, CancellationTokenSource?> CtsProperty = Avalonia.AvaloniaProperty.RegisterDirect<PokerTable, CancellationTokenSource?>(nameof(Cts), s => s.Cts, (s, v) => s.Cts = v);
     #endregion
     #region Boolean ShouldAnimate
     private bool _isNewBoard;
-    public static readonly DirectProperty<PokerTable, bool> IsNewBoardProperty = Avalonia.AvaloniaProperty.RegisterDirect<PokerTable, bool>(nameof(IsNewBoard), s => s.IsNewBoard, (s, v) => s.IsNewBoard = v);
     private bool _shouldAnimate;
-    public static readonly DirectProperty<PokerTable, bool> ShouldAnimateProperty = Avalonia.AvaloniaProperty.RegisterDirect<PokerTable, bool>(nameof(ShouldAnimate), s => s.ShouldAnimate, (s, v) => s.ShouldAnimate = v);
     private bool _shouldPlaySound;
-    public static readonly DirectProperty<PokerTable, bool> ShouldPlaySoundProperty = Avalonia.AvaloniaProperty.RegisterDirect<PokerTable, bool>(nameof(ShouldPlaySound), s => s.ShouldPlaySound, (s, v) => s.ShouldPlaySound = v);
 
     #endregion
     //ActionOptionSelectorProperties
-    public static readonly StyledProperty<PlayerStrategyOption> SelectedBetOptionProperty =
-        AvaloniaProperty.Register<PokerTable, PlayerStrategyOption>(nameof(PokerTable.SelectedBetOption));
-    public static readonly StyledProperty<ICommand?> UpdateSelectedBetOptionCommandProperty =
-        AvaloniaProperty.Register<PokerTable, ICommand?>(nameof(UpdateSelectedBetOptionCommand));
 
     #region Players
-    public static readonly StyledProperty<IEnumerable<PokerTablePlayer>> PlayersProperty =
-        AvaloniaProperty.Register<PokerTable, IEnumerable<PokerTablePlayer>>(nameof(Players));
-
-    public static readonly StyledProperty<int> SeatCountProperty =
-        AvaloniaProperty.Register<PokerTable, int>(nameof(SeatCount), 10);
 
 
-    public static readonly StyledProperty<PokerTablePlayer> Player1Property =
-        AvaloniaProperty.Register<PokerTable, PokerTablePlayer>(nameof(Player1));
 
-    public static readonly StyledProperty<PokerTablePlayer> Player2Property =
-        AvaloniaProperty.Register<PokerTable, PokerTablePlayer>(nameof(Player2));
 
-    public static readonly StyledProperty<PokerTablePlayer> Player3Property =
-        AvaloniaProperty.Register<PokerTable, PokerTablePlayer>(nameof(Player3));
 
-    public static readonly StyledProperty<PokerTablePlayer> Player4Property =
-        AvaloniaProperty.Register<PokerTable, PokerTablePlayer>(nameof(Player4));
 
-    public static readonly StyledProperty<PokerTablePlayer> Player5Property =
-        AvaloniaProperty.Register<PokerTable, PokerTablePlayer>(nameof(Player5));
 
-    public static readonly StyledProperty<PokerTablePlayer> Player6Property =
-        AvaloniaProperty.Register<PokerTable, PokerTablePlayer>(nameof(Player6));
 
-    public static readonly StyledProperty<PokerTablePlayer> Player7Property =
-        AvaloniaProperty.Register<PokerTable, PokerTablePlayer>(nameof(Player7));
 
-    public static readonly StyledProperty<PokerTablePlayer> Player8Property =
-        AvaloniaProperty.Register<PokerTable, PokerTablePlayer>(nameof(Player8));
 
-    public static readonly StyledProperty<PokerTablePlayer> Player9Property =
-        AvaloniaProperty.Register<PokerTable, PokerTablePlayer>(nameof(Player9));
 
-    public static readonly StyledProperty<PokerTablePlayer> Player10Property =
-        AvaloniaProperty.Register<PokerTable, PokerTablePlayer>(nameof(Player10));
+
 
     #endregion
 
     #region BoardCards
-    public static readonly StyledProperty<ObservableCollection<string>?> BoardCardsProperty =
-        AvaloniaProperty.Register<PokerTable, ObservableCollection<string>?>(nameof(BoardCards));
     #endregion
 
     #region TotalPot
-    public static readonly StyledProperty<float> TotalPotProperty =
-        AvaloniaProperty.Register<PokerTable, float>(nameof(TotalPot), 0.0f);
 
-    public static readonly StyledProperty<float> MainPotProperty =
-        AvaloniaProperty.Register<PokerTable, float>(nameof(MainPot), 0.0f);
     #endregion
 
     #region IsDealingBoardCards
-    public static readonly StyledProperty<bool> IsDealingBoardCardsProperty =
-        AvaloniaProperty.Register<PokerTable, bool>(nameof(IsDealingBoardCards));
     #endregion
 
     #region ActionBarLeading (play hand / check / bet / pretty pot size etc)
-    public static readonly StyledProperty<object> ActionBarLeadingProperty =
-        AvaloniaProperty.Register<PokerTable, object>(nameof(ActionBarLeading));
     #endregion
 
     #region ActionBarTrailing (action selector / normal peek action etc)
-    public static readonly StyledProperty<object> ActionBarTrailingProperty =
-        AvaloniaProperty.Register<PokerTable, object>(nameof(ActionBarTrailing));
     #endregion
 
-    public static readonly StyledProperty<bool> ShowsActionButtonsProperty =
-        AvaloniaProperty.Register<PokerTable, bool>(nameof(ShowsActionButtons), false);
 
     #region Action Bar Visibility
     /// <summary>
     /// Controls the visibility of the EntireActionBar (leading content + buttons).
     /// Initial value should always be false - turn on from code-behind when game loop starts.
     /// </summary>
-    public static readonly StyledProperty<bool> IsActionBarVisibleProperty =
-        AvaloniaProperty.Register<PokerTable, bool>(nameof(IsActionBarVisible), false);
 
-    public static readonly StyledProperty<float> CallPriceInBbProperty =
-        AvaloniaProperty.Register<PokerTable, float>(nameof(PokerTable.CallPriceInBb));
 
-    public static readonly StyledProperty<IEnumerable<PlayerStrategyOption>?> ActionOptionsProperty =
-        AvaloniaProperty.Register<PokerTable, IEnumerable<PlayerStrategyOption>?>(nameof(ActionOptions));
     #endregion
 
 
     #region RandomNumber
-    public static readonly StyledProperty<int> RandomNumberProperty =
-        AvaloniaProperty.Register<PokerTable, int>(nameof(PokerTable.RandomNumber), 1);
 
     private ICommand? _actionClickedCommand;
 
-    public static readonly DirectProperty<PokerTable, ICommand?> ActionClickedCommandProperty =
-        AvaloniaProperty.RegisterDirect<PokerTable, ICommand?>(nameof(ActionClickedCommand),
-            o => o.ActionClickedCommand, (o, v) => o.ActionClickedCommand = v);
 
     private ICommand? _rollRandomizerCommand;
 
-    public static readonly DirectProperty<PokerTable, ICommand?> RollRandomizerCommandProperty =
-        AvaloniaProperty.RegisterDirect<PokerTable, ICommand?>(nameof(RollRandomizerCommand),
-            o => o.RollRandomizerCommand, (o, v) => o.RollRandomizerCommand = v);
     #endregion
 
     #region StraddleState
     private StraddleType _straddleState = StraddleType.None;
 
-    public static readonly DirectProperty<PokerTable, StraddleType> StraddleStateProperty =
-        AvaloniaProperty.RegisterDirect<PokerTable, StraddleType>(nameof(StraddleState),
-            o => o.StraddleState, (o, v) => o.StraddleState = v);
 
     #endregion
 
@@ -197,9 +127,6 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
 
     private bool _isHotkeyTooltipVisible;
 
-    public static readonly DirectProperty<PokerTable, bool> IsHotkeyTooltipVisibleProperty =
-        AvaloniaProperty.RegisterDirect<PokerTable, bool>(nameof(IsHotkeyTooltipVisible),
-            o => o.IsHotkeyTooltipVisible, (o, v) => o.IsHotkeyTooltipVisible = v);
 
     #endregion
     #region Stretch
@@ -208,8 +135,6 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
     /// Uniform = preserves aspect ratio, stretching whichever dimension is constrained.
     /// Fill = stretches to fill all available space.
     /// </summary>
-    public static readonly StyledProperty<Stretch> TableStretchProperty =
-        AvaloniaProperty.Register<PokerTable, Stretch>(nameof(TableStretch), Stretch.Fill);
     #endregion
 
     /// <summary>
@@ -217,21 +142,11 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
     /// AlwaysLandscape (default) = always uses landscape design-time positions.
     /// AspectRatio = switches to portrait when the control's bound height exceeds width.
     /// </summary>
-    public static readonly StyledProperty<OrientationStrategy> OrientationStrategyProperty =
-        AvaloniaProperty.Register<PokerTable, OrientationStrategy>(
-            nameof(PokerTable.OrientationStrategy),
-            defaultValue: OrientationStrategy.AlwaysLandscape);
 
 
     #region SitOutBox
-    public static readonly StyledProperty<bool> ShouldShowSitOutBoxProperty =
-        AvaloniaProperty.Register<PokerTable, bool>(nameof(ShouldShowSitOutBox));
 
-    public static readonly StyledProperty<bool> IsSittingOutNextHandProperty =
-        AvaloniaProperty.Register<PokerTable, bool>(nameof(IsSittingOutNextHand));
 
-    public static readonly StyledProperty<bool> IsSittingOutProperty =
-        AvaloniaProperty.Register<PokerTable, bool>(nameof(IsSittingOut));
     #endregion
 
 
@@ -271,12 +186,12 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
         // A zero amount leaves that blind out. A missing big blind also means the straddle
         // defaults below come to 0.
         if (smallBlindAmount > 0f)
-            orderedBlinds.Add(new BlindOrStraddle(AbsolutePosition.SmallBlind, smallBlindAmount));
+            orderedBlinds.Add(new BlindOrStraddle(AbsolutePosition.SB, smallBlindAmount));
         if (bigBlindAmount > 0f)
-            orderedBlinds.Add(new BlindOrStraddle(AbsolutePosition.BigBlind, bigBlindAmount));
+            orderedBlinds.Add(new BlindOrStraddle(AbsolutePosition.BB, bigBlindAmount));
 
         // If there's no big blind player, there's no straddle or run-it-twice
-        var bigBlindPlayer = seats.FirstOrDefault(p => p.AbsolutePosition == AbsolutePosition.BigBlind);
+        var bigBlindPlayer = seats.FirstOrDefault(p => p.AbsolutePosition == AbsolutePosition.BB);
         if (bigBlindPlayer is null)
             return orderedBlinds;
 
@@ -288,7 +203,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
 
         // StraddleState holds one value, so straddles and run-it-twice never post together.
         // Straddle2 is only looked for after a straddle 1 player is found.
-        if (StraddleState == StraddleType.Straddle1 || StraddleState == StraddleType.Straddle2)
+        if (StraddleState == StraddleType.Single || StraddleState == StraddleType.Double)
         {
             var straddle1Player = seatsAfterBB.Skip(bigBlindIndex + 1).FirstOrDefault(p => p.WasDealtIn);
 
@@ -300,7 +215,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
                 var straddle1Amount = blinds.Count > 2 ? blinds[2] : bigBlindAmount * 2;
                 orderedBlinds.Add(new BlindOrStraddle(straddle1Position, straddle1Amount, StraddleIndex: 1));
 
-                if (StraddleState == StraddleType.Straddle2)
+                if (StraddleState == StraddleType.Double)
                 {
                     var straddle1Index = seats.IndexOf(straddle1Player);
 
@@ -318,7 +233,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
         // Run-it-twice is posted from the dealer's seat with StraddleIndex 3. It is skipped when
         // no player is marked IsDealer, and also when there is no big blind player, because of the
         // early return above.
-        if (StraddleState == StraddleType.RunItTwice)
+        if (StraddleState == StraddleType.Button)
         {
             var dealerAbsolute = Players.FirstOrDefault(p => p.IsDealer)?.AbsolutePosition;
 
@@ -373,7 +288,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
         if (ShouldPlaySound)
         {
             // With no sound player set, the blind posts silently even when sound is on.
-            _soundPlayer?.PlaySound(Sound.PostBlind);
+            _soundPlayer?.PlaySound(Sound.Blind);
         }
         return ApplyInitialChip(player, post.StraddleIndex);
     }
@@ -424,7 +339,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
         {
             if (shouldPlaySound)
             {
-                _soundPlayer?.PlaySound(Sound.CardDealt);
+                _soundPlayer?.PlaySound(Sound.PlayerCard);
             }
             foreach ((var p, var pod) in players)
             {
@@ -441,7 +356,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
         // Build the deck - start every card at the dealing origin
         var deck = new Stack<PokerCard>();
         var totalCardsToDeal = numberOfPlayersDealtIn * 2;
-        var startCardSize = this.GetResourceOrFallback("DealCardSize", PokerCardSize.Small);
+        var startCardSize = this.GetResourceOrFallback("DealCardSize", PokerCardSize.Mini);
 
         for (int i = 0; i < totalCardsToDeal; i++)
         {
@@ -500,7 +415,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator {
             //first set of cards hand 1, second round hand 2
             var handCardIndex = i < totalCardsToDeal / 2 ? 1 : 2;
 
-            Task task = DealCardTo(card, target.Value.pod, target.Value.player, singleCardAnimationDuration, handCardIndex);
+            Task task = AnimateCardToPod(target.Value.pod, card, singleCardAnimationDuration, handCardIndex, target.Value.player);
 
             _dealTasks.Add(task);
 

@@ -12,14 +12,8 @@ using CommunityToolkit.Mvvm.Input;
 using Belrirel.AvaloniaControls.Utilities;
 using Poker;
 using Poker.Enums;
-using Poker.Game;
-using Poker.HandEvaluator;
-using Poker.OutputDtos;
 using R3;
-using Svg.Controls.Skia.Avalonia;
-using Belrirel.Ui.Shared.StructuredActions;
-using static Belrirel.AvaloniaControls.HotkeyTooltipSupport;
-using static Belrirel.Ui.Shared.StructuredActions.GenericHotkeyMapping;
+using Avalonia.Svg.Skia;
 
 namespace Belrirel.AvaloniaControls;
 
@@ -55,7 +49,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator
 
             // The sound plays once per board card on every call, even when no card is animated.
             if (shouldPlaySound)
-                _soundPlayer?.PlaySound(SoundPlayer.Sound.CardFlip);
+                _soundPlayer?.PlaySound(SoundPlayer.Sound.BoardCard);
 
             if (_dealtCards == 0 && shouldAnimate)
             {
@@ -144,8 +138,8 @@ public partial class PokerTable : UserControl, IPokerTableAnimator
             3 => ".cls-4, .cls-5 { fill: #EE82EE; }", // Third straddle: violet
             _ => player.AbsolutePosition switch
             {
-                AbsolutePosition.BigBlind => ".cls-4, .cls-5 { fill: #000000; }", // Black chip for big blind
-                AbsolutePosition.SmallBlind => ".cls-4, .cls-5 { fill: #B8860B; }", // Gold chip for small blind
+                AbsolutePosition.BB => ".cls-4, .cls-5 { fill: #000000; }", // Black chip for big blind
+                AbsolutePosition.SB => ".cls-4, .cls-5 { fill: #B8860B; }", // Gold chip for small blind
                 _ => null,
             },
         };
@@ -293,6 +287,109 @@ public partial class PokerTable : UserControl, IPokerTableAnimator
     {
         get => GetValue(PlayersProperty);
         set => SetValue(PlayersProperty, value);
+    }
+
+    public int SeatCount
+    {
+        get => GetValue(SeatCountProperty);
+        set => SetValue(SeatCountProperty, value);
+    }
+
+    public object? ActionBarLeading
+    {
+        get => GetValue(ActionBarLeadingProperty);
+        set => SetValue(ActionBarLeadingProperty, value);
+    }
+
+    public object? ActionBarTrailing
+    {
+        get => GetValue(ActionBarTrailingProperty);
+        set => SetValue(ActionBarTrailingProperty, value);
+    }
+
+    public bool ShowsActionButtons
+    {
+        get => GetValue(ShowsActionButtonsProperty);
+        set => SetValue(ShowsActionButtonsProperty, value);
+    }
+
+    public bool IsActionBarVisible
+    {
+        get => GetValue(IsActionBarVisibleProperty);
+        set => SetValue(IsActionBarVisibleProperty, value);
+    }
+
+    public float CallPriceInBb
+    {
+        get => GetValue(CallPriceInBbProperty);
+        set => SetValue(CallPriceInBbProperty, value);
+    }
+
+    public ICommand RollRandomizerCommand
+    {
+        get => _rollRandomizerCommand!;
+        set => SetAndRaise(RollRandomizerCommandProperty, ref _rollRandomizerCommand, value);
+    }
+
+    /// <summary>
+    /// The action bar shows while the buttons are wanted or either side of it has content.
+    /// </summary>
+    private void RefreshActionBarVisibility() =>
+        IsActionBarVisible = ShowsActionButtons || ActionBarLeading is not null || ActionBarTrailing is not null;
+
+    /// <summary>
+    /// Places the first <see cref="SeatCount"/> pods, chip stacks and dealer-button spots where the
+    /// seat geometry puts them and hides the other seats. Without a seat geometry the positions
+    /// from the orientation resources stay.
+    /// </summary>
+    private void ApplySeatGeometry()
+    {
+        if (_seatGeometry is null)
+        {
+            return;
+        }
+
+        var seats = _seatGeometry.GetSeats(SeatCount);
+        var buttonCoordinates = new Point[10];
+        for (var i = 0; i < 10; i++)
+        {
+            var pod = this.FindControl<PlayerPod>($"PlayerPod{i + 1}");
+            var chips = this.FindControl<PlayerChips>($"Player{i + 1}Chips");
+            var isSeated = i < seats.Count;
+            if (pod is not null)
+            {
+                pod.IsVisible = isSeated;
+            }
+
+            if (chips is not null)
+            {
+                chips.IsVisible = isSeated;
+            }
+
+            if (!isSeated)
+            {
+                continue;
+            }
+
+            var seat = seats[i];
+            if (pod is not null)
+            {
+                CanvasPosition.SetCenterX(pod, seat.PodCenter.X);
+                CanvasPosition.SetCenterY(pod, seat.PodCenter.Y);
+            }
+
+            if (chips is not null)
+            {
+                var chipsBounds = _seatGeometry.ChipsBounds(seat);
+                Canvas.SetLeft(chips, chipsBounds.X);
+                Canvas.SetTop(chips, chipsBounds.Y);
+                chips.LabelDock = seat.ChipsDock;
+            }
+
+            buttonCoordinates[i] = _seatGeometry.ButtonTopLeft(seat);
+        }
+
+        _dealerButtonCoordinates = buttonCoordinates;
     }
 
     // Chip colors

@@ -340,11 +340,11 @@ public sealed partial class PokerTableModel : ObservableObject, IDisposable
 	{
 		var sound = actionType switch
 		{
-			ActionType.Bet => Sound.PlaceBet1,
-			ActionType.AllIn => Sound.PlaceBet1,
-			ActionType.Call => Sound.PlaceBet1,
-			ActionType.Check => Sound.Check2,
-			ActionType.Fold => Sound.FoldCards,
+			ActionType.Bet => Sound.Chips,
+			ActionType.AllIn => Sound.Chips,
+			ActionType.Call => Sound.Chips,
+			ActionType.Check => Sound.Check,
+			ActionType.Fold => Sound.Fold,
 			_ => (Sound?)null
 		};
 
@@ -431,9 +431,9 @@ public sealed partial class PokerTableModel : ObservableObject, IDisposable
 
 	private float GetPostedPriceInBb() => StraddleState switch
 	{
-		StraddleType.Big => 2f,
-		StraddleType.Dead => 4f,
-		StraddleType.Under => 2f,
+		StraddleType.Single => 2f,
+		StraddleType.Double => 4f,
+		StraddleType.Button => 2f,
 		_ => 1f,
 	};
 
@@ -445,9 +445,9 @@ public sealed partial class PokerTableModel : ObservableObject, IDisposable
 	// Index of the posted-price chip style for the current straddle type.
 	private int GetStraddleIndexForPreflopPost(float chipsOutBb) => StraddleState switch
 	{
-		StraddleType.Big => 1,
-		StraddleType.Dead => chipsOutBb <= 2f + ChipEpsilonBb ? 1 : 2,
-		StraddleType.Under => 3,
+		StraddleType.Single => 1,
+		StraddleType.Double => chipsOutBb <= 2f + ChipEpsilonBb ? 1 : 2,
+		StraddleType.Button => 3,
 		_ => 0,
 	};
 

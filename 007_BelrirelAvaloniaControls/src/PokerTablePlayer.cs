@@ -195,7 +195,7 @@ public partial class PokerTablePlayer : ObservableObject
 
     public void SetCards(string cards)
     {
-        var cardArray = cards.GetCardsFromString();
+        var cardArray = PokerHelper.GetCardsFromString(cards);
         this.SetCards(cardArray);
     }
 

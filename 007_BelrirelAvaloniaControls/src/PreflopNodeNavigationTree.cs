@@ -7,6 +7,7 @@ using Belrirel.Core.Sims.Models;
 using Belrirel.Core.Solving;
 using Belrirel.Results;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
+using BetSizeDisplayMode = Belrirel.Core.Shared.BetSizeDisplayMode;
 using Poker;
 using Poker.Enums;
 using Poker.Solvers.UniversalSolver;
@@ -100,14 +101,14 @@ public sealed class PreflopNodeNavigationTree
         catch (OperationCanceledException e)
         {
             return new ApiError(
-                ApiErrorKind.Cancelled,
+                ApiErrorKind.ClientCanceled,
                 "Client canceled loading preflop nodes.",
-                innerException: e);
+                Exception: e);
         }
         catch (Exception e)
         {
             return new ApiError(
-                ApiErrorKind.Unspecified, "Failed to load preflop nodes.", innerException: e);
+                ApiErrorKind.Unspecified, "Failed to load preflop nodes.", Exception: e);
         }
     }
     
@@ -181,7 +182,7 @@ public sealed class PreflopNodeNavigationTree
             {
                 NodeId = nodeId,
                 Street = street,
-                BetSizeDisplayMode = BetSizeDisplayMode.BbInChips,
+                BetSizeDisplayMode = BetSizeDisplayMode.Bbs,
                 ActionType = lastAction?.Type,
                 ChipAmount = lastAction?.Amount,
                 BbInChips = solver.PreflopBbInChips,

@@ -59,8 +59,8 @@ public class PullNavigator : RouteContainer
         base.OnLoaded(e);
         if (Debugger.IsAttached)
         {
-            GestureRecognizers.Add(new PullNavigatorGestureRecognizer(PullDirection.LeftToRight));
-            GestureRecognizers.Add(new PullNavigatorGestureRecognizer(PullDirection.RightToLeft));
+            GestureRecognizers.Add(new PullGestureRecognizer(PullDirection.LeftToRight));
+            GestureRecognizers.Add(new PullGestureRecognizer(PullDirection.RightToLeft));
             AddHandler(Gestures.PullGestureEvent, OnPullGesture);
             AddHandler(Gestures.PullGestureEndedEvent, OnPullGestureEnded);
         }

@@ -116,6 +116,8 @@ public partial class RankRangeModel : ObservableObject
     /// Toggles higher+ around a span; a single rank settles the same way and
     /// narrowing back lands on the range's low.
     /// </summary>
+    private bool CanIncludeHigher() => Range is not null;
+
     [RelayCommand(CanExecute = nameof(CanIncludeHigher))]
     private void IncludeHigher()
     {

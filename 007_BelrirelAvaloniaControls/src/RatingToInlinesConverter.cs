@@ -28,7 +28,7 @@ internal sealed class RatingToInlinesConverter : IMultiValueConverter
         // used.
         var brilliancyRule = values.Count > 1 ? values[1] as BrilliancyRule? : null;
 
-        var brush = BelrirelConverters.GetRatingBrush(rating.Value);
+        var brush = BelrirelConverters.GetRatingBrush(rating.Value, false);
 
         // Only the keyword takes the rating brush. Prefix and suffix keep the default foreground,
         // and any *starred* span in them is made bold.

@@ -8,7 +8,6 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using CommunityToolkit.Mvvm.Input;
 using Belrirel.AvaloniaTheme;
-using Belrirel.Ui.Shared.Primitives;
 using Belrirel.Ui.Shared.Routing;
 using System;
 using System.Collections.Generic;
@@ -257,8 +256,8 @@ namespace Belrirel.AvaloniaControls
         {
             // An action route is handled by the route handler alone and counts as success without
             // any page change.
-            if (RouteHandler?.TryHandleAction(route) == true)
-                return Task.FromResult(NavigationResult.Success());
+            if ((RouteHandler as UriRouteHandler)?.TryHandleAction(route!) == true)
+                return Task.FromResult(NavigationResult.Success(Task.CompletedTask));
 
             var routeModel = RouteHandler?.Deserialize(route, true);
 

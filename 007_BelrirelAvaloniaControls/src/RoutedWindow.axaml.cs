@@ -1,3 +1,5 @@
+using Avalonia.Interactivity;
+using System.Runtime.ExceptionServices;
 namespace Belrirel.AvaloniaControls;
 
 public partial class RoutedWindow : Window

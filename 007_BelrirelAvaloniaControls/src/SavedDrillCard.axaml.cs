@@ -1,3 +1,4 @@
+using Avalonia.Controls.Primitives;
 using System.Windows.Input;
 
 namespace Belrirel.AvaloniaControls;

@@ -45,7 +45,7 @@ public sealed class ScatterPlot : PlotControlBase
         // 0.5, they fall within 25..75.
         foreach (double tick in PlotScale.Ticks(bounds.MinX + bounds.RangeX * viewport.X,
                                                 bounds.MinX + bounds.RangeX * (viewport.X + viewport.Width),
-                                                maximumTicks: 5, finestStep: FinestTickStep))
+                                                target: 5, minStep: FinestTickStep))
         {
             // The tick value is turned back into a 0..1 data fraction before pixel mapping.
             double tx = ToPixelX((tick - bounds.MinX) / bounds.RangeX, plot);
@@ -67,7 +67,7 @@ public sealed class ScatterPlot : PlotControlBase
 
         foreach (double tick in PlotScale.Ticks(bounds.MinY + bounds.RangeY * viewport.Y,
                                                 bounds.MinY + bounds.RangeY * (viewport.Y + viewport.Height),
-                                                maximumTicks: 5, finestStep: FinestTickStep))
+                                                target: 5, minStep: FinestTickStep))
         {
             double ty = ToPixelY((tick - bounds.MinY) / bounds.RangeY, plot);
             if (gridPen is not null)

@@ -83,6 +83,7 @@ public partial class Sheet : ContentControl {
 
 	private Panel _skrim = null!;
 	private Border _sheetBorder = null!;
+	private Avalonia.Controls.Button _grabberButton = null!;
 	private bool _wasSheetPressed;
 	private bool _isSheetDragging;
 	private double? _startingPointerY;
@@ -521,6 +522,23 @@ public partial class Sheet : ContentControl {
 			new CubicEaseOut(),
 			FillMode.Forward)
 			.RunAsync(_sheetBorder, token);
+	}
+
+	/// <summary>
+	/// Animates the sheet to the given length over the duration, then settles it there as
+	/// <see cref="RepositionSheetInstant"/> would. A cancelled run leaves it where it stopped.
+	/// </summary>
+	private async Task RepositionSheetSmooth(FlexLength sheetLength, TimeSpan duration, System.Threading.CancellationToken token) {
+		var sheetPixels = sheetLength.ToPixels(Bounds.Height);
+		var margin = new Thickness(ContentPadding.Left, Bounds.Height - sheetPixels, ContentPadding.Right, ContentPadding.Bottom);
+		await AnimationFactory.ManyOnceTo(
+			[new Avalonia.Styling.Setter(HeightProperty, sheetPixels), new Avalonia.Styling.Setter(MarginProperty, margin)],
+			duration,
+			new CubicEaseOut())
+			.RunAsync(_sheetBorder, token);
+		if (!token.IsCancellationRequested) {
+			RepositionSheetInstant(sheetLength);
+		}
 	}
 
 	/// <summary>

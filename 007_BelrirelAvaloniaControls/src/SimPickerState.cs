@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Belrirel.AvaloniaControls.Utilities;
 using Belrirel.Core.Sims.Models;
-using Belrirel.Ui.Shared.SharedConstants;
 using Poker.Enums;
 using R3;
 

@@ -15,6 +15,77 @@ namespace Belrirel.AvaloniaControls;
 public class Spinner : TemplatedControl
 {
     private Control? _child;
+    private IDisposable? _pendingVisibility;
+    private DateTime _shownAt;
+
+    /// <summary>The spinner shows while busy; unbound, it is busy and always shows.</summary>
+    public static readonly StyledProperty<bool> IsBusyProperty =
+        AvaloniaProperty.Register<Spinner, bool>(nameof(IsBusy), true);
+
+    /// <summary>With <see cref="UseDelay"/>, how long a busy spell lasts before the spinner shows.</summary>
+    public static readonly StyledProperty<TimeSpan> DelayProperty =
+        AvaloniaProperty.Register<Spinner, TimeSpan>(nameof(Delay));
+
+    /// <summary>Once shown, the spinner stays at least this long, so short spells don't flicker.</summary>
+    public static readonly StyledProperty<TimeSpan> MinimumShowDurationProperty =
+        AvaloniaProperty.Register<Spinner, TimeSpan>(nameof(MinimumShowDuration));
+
+    public static readonly StyledProperty<bool> UseDelayProperty =
+        AvaloniaProperty.Register<Spinner, bool>(nameof(UseDelay));
+
+    static Spinner()
+    {
+        IsBusyProperty.Changed.AddClassHandler<Spinner>((spinner, e) => spinner.OnIsBusyChanged((bool)e.NewValue!));
+    }
+
+    public bool IsBusy { get => GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
+
+    public TimeSpan Delay { get => GetValue(DelayProperty); set => SetValue(DelayProperty, value); }
+
+    public TimeSpan MinimumShowDuration { get => GetValue(MinimumShowDurationProperty); set => SetValue(MinimumShowDurationProperty, value); }
+
+    public bool UseDelay { get => GetValue(UseDelayProperty); set => SetValue(UseDelayProperty, value); }
+
+    private void OnIsBusyChanged(bool isBusy)
+    {
+        _pendingVisibility?.Dispose();
+        _pendingVisibility = null;
+
+        if (isBusy)
+        {
+            if (IsVisible)
+            {
+                return;
+            }
+
+            if (UseDelay && Delay > TimeSpan.Zero)
+            {
+                _pendingVisibility = Avalonia.Threading.DispatcherTimer.RunOnce(Show, Delay);
+            }
+            else
+            {
+                Show();
+            }
+
+            return;
+        }
+
+        var remaining = MinimumShowDuration - (DateTime.UtcNow - _shownAt);
+        if (IsVisible && remaining > TimeSpan.Zero)
+        {
+            _pendingVisibility = Avalonia.Threading.DispatcherTimer.RunOnce(() => IsVisible = false, remaining);
+        }
+        else
+        {
+            IsVisible = false;
+        }
+    }
+
+    private void Show()
+    {
+        _shownAt = DateTime.UtcNow;
+        IsVisible = true;
+    }
 
     protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
     {

@@ -72,7 +72,7 @@ public partial class StrategyLegend : UserControl
     {
         // Any change to SelectedIndex, from a click or from outside, re-syncs the IsSelected flag
         // on every option.
-        AvaloniaObjectExtensions.AddClassHandler(SelectedIndexProperty.Changed,
+        AvaloniaObjectExtensions.AddClassHandler<StrategyLegend>(SelectedIndexProperty.Changed,
             (legend, _) => legend!.UpdateIsSelectedProperty());
         
     }
@@ -178,9 +178,9 @@ public partial class StrategyLegend : UserControl
             // streets use percent.
             var stringRepr = RangeDisplay.BetSizeDisplayMode switch
             {
-                BetSizeDisplayMode.BlindValue => street >= Street.Flop ? action.ToBbString() : action.ToBbString(),
-                BetSizeDisplayMode.PotPercent => street >= Street.Flop ? action.ToPercentString() : action.ToBbString(),
-                BetSizeDisplayMode.AbsoluteChipValue => action.ToString()!,
+                BetSizeDisplayMode.Bbs => street >= Street.Flop ? action.ToBbString() : action.ToBbString(),
+                BetSizeDisplayMode.PercentOfPot => street >= Street.Flop ? action.ToPercentString() : action.ToBbString(),
+                BetSizeDisplayMode.Chips => action.ToString()!,
                 _ => action.ToBbString()
             };
 

@@ -3,7 +3,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using CommunityToolkit.Mvvm.Input;
-using Poker.Ranges;
 
 namespace Belrirel.AvaloniaControls;
 

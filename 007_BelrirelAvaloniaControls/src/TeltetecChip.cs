@@ -9,7 +9,7 @@ using Belrirel.Core.Scoring;
 namespace Belrirel.AvaloniaControls;
 
 /// <summary>
-/// Draws a chip icon for Rating, or for Score when Rating is Unassessed, optionally recolored with
+/// Draws a chip icon for Rating, or for Score when Rating is Unrated, optionally recolored with
 /// TintBrush.
 /// </summary>
 public class TeltetecChip : Control
@@ -54,8 +54,8 @@ public class TeltetecChip : Control
 
 	public override void Render(DrawingContext context)
 	{
-		// A rating always wins over a score; Score is only read when Rating is Unassessed.
-		var svg = Rating != DecisionRating.Unassessed
+		// A rating always wins over a score; Score is only read when Rating is Unrated.
+		var svg = Rating != DecisionRating.Unrated
 			? GetImageForRating(Rating)
 			: GetImageForScore(Score);
 
@@ -64,7 +64,7 @@ public class TeltetecChip : Control
 		{
 			// Keep the original icon shape and use it as an opacity
 			// mask for the requested tint color.
-			var shapeMask = svg.CreateBrush(Stretch.Uniform);
+			var shapeMask = new DrawingBrush(new ImageDrawing { ImageSource = svg, Rect = new Rect(svg.Size) }) { Stretch = Stretch.Uniform };
 			using (context.PushOpacityMask(shapeMask, rect))
 				context.DrawRectangle(tintBrush, null, rect);
 

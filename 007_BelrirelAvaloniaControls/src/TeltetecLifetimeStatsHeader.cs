@@ -42,49 +42,49 @@ public class TeltetecLifetimeStatsHeader : TemplatedControl
 
     private double _accuracyPercent;
 
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public int CardlesPlayed
     {
         get => GetValue(CardlesPlayedProperty);
         set => SetValue(CardlesPlayedProperty, value);
     }
 
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public int TotalCardles
     {
         get => GetValue(TotalCardlesProperty);
         set => SetValue(TotalCardlesProperty, value);
     }
 
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public double AverageScore
     {
         get => GetValue(AverageScoreProperty);
         set => SetValue(AverageScoreProperty, value);
     }
 
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public int CurrentStreak
     {
         get => GetValue(CurrentStreakProperty);
         set => SetValue(CurrentStreakProperty, value);
     }
 
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public int MaxStreak
     {
         get => GetValue(MaxStreakProperty);
         set => SetValue(MaxStreakProperty, value);
     }
 
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public double PlayedPercent
     {
         get => _playedPercent;
         private set => SetAndRaise(PlayedPercentProperty, ref _playedPercent, value);
     }
 
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public double AccuracyPercent
     {
         get => _accuracyPercent;

@@ -6,13 +6,11 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Media.TextFormatting.Unicode;
 using Belrirel.Core;
-using Belrirel.Core.Handicaps;
 using Belrirel.Core.Scoring;
 using Belrirel.Ui.Shared.Teltetec;
 using Avalonia.Data.Converters;
 using Avalonia.Data;
 using Avalonia.Controls.Converters;
-using Belrirel.AvaloniaTheme.Utilities;
 using Belrirel.AvaloniaControls.Utilities;
 
 namespace Belrirel.AvaloniaControls;

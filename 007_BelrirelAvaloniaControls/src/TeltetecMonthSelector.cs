@@ -10,6 +10,9 @@ namespace Belrirel.AvaloniaControls;
 
 public partial class TeltetecMonthSelector : TemplatedControl
 {
+    private Button? _previousMonthButton;
+    private Button? _nextMonthButton;
+
     public static readonly StyledProperty<string?> CalendarMonthTextProperty =
       AvaloniaProperty.Register<TeltetecMonthSelector, string?>(nameof(CalendarMonthText));
 
@@ -132,6 +135,12 @@ public partial class TeltetecMonthSelector : TemplatedControl
         UpdateCanGo();
     }
 
+    private void UpdateCanGo()
+    {
+        CanGoPreviousMonth = GetPreviousMonth() is not null;
+        CanGoNextMonth = GetNextMonth() is not null;
+    }
+
     private void UpdateCalendarMonthText()
     {
         // A null selection leaves the previous text in place.
@@ -148,7 +157,7 @@ public partial class TeltetecMonthSelector : TemplatedControl
     /// <summary>
     /// Gets or sets the text to display for the currently selected calendar month.
     /// </summary>
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public string? CalendarMonthText
     {
         get => GetValue(CalendarMonthTextProperty);
@@ -158,7 +167,7 @@ public partial class TeltetecMonthSelector : TemplatedControl
     /// <summary>
     /// Gets or sets the currently selected calendar month.
     /// </summary>
-    [Bindable(BindingDirection.TwoWay)]
+    [Bindable(true, BindingDirection.TwoWay)]
     public DateOnly? SelectedMonth
     {
         get => GetValue(SelectedMonthProperty);
@@ -168,7 +177,7 @@ public partial class TeltetecMonthSelector : TemplatedControl
     /// <summary>
     /// Gets or sets the list of months that are available for selection.
     /// </summary>
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public List<DateOnly>? AvailableMonths
     {
         get => GetValue(AvailableMonthsProperty);
@@ -178,7 +187,7 @@ public partial class TeltetecMonthSelector : TemplatedControl
     /// <summary>
     /// Gets whether it is possible to move to the previous month.
     /// </summary>
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public bool CanGoPreviousMonth
     {
         get => GetValue(CanGoPreviousMonthProperty);
@@ -188,7 +197,7 @@ public partial class TeltetecMonthSelector : TemplatedControl
     /// <summary>
     /// Gets whether it is possible to move to the next month.
     /// </summary>
-    [Bindable(BindingDirection.OneWay)]
+    [Bindable(true, BindingDirection.OneWay)]
     public bool CanGoNextMonth
     {
         get => GetValue(CanGoNextMonthProperty);

@@ -552,12 +552,12 @@ public class Toaster : StackPanel
             var startY = toast.OffsetY;
 
             var animate = Belrirel.AvaloniaControls.Utilities.AnimationFactory.ManyOnce(
-                setters: new[]
+                from: new[]
                 {
                     new Setter(Toast.OffsetYProperty, startY),
                     new Setter(Toast.StackOpacityProperty, toast.StackOpacity)
                 },
-                lastFrame: new[]
+                to: new[]
                 {
                     new Setter(Toast.OffsetYProperty, startY - _toastAnimationTranslationDistance),
                     new Setter(Toast.StackOpacityProperty, 0.0)

@@ -3,7 +3,7 @@ using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Threading;
-using Belrirel.AvaloniaControls.Responsive;
+using Belrirel.AvaloniaTheme.Responsive;
 
 namespace Belrirel.AvaloniaControls;
 

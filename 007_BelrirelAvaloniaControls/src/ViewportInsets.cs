@@ -108,7 +108,7 @@ public static class ViewportInsets
 								|| Math.Abs(releasePoint.Y - s_dismissKeyboardPressPoint.Y) > tapSize.Height)
 								return;
 
-						topLevel?.FocusManager?.Focus(null);
+						topLevel?.FocusManager?.ClearFocus();
 
 						// Marking the release handled while tunnelling, then capturing on the
 						// container, keeps the tapped child from treating this release as its own.
@@ -185,7 +185,7 @@ public static class ViewportInsets
 
             // The root visual is the last piece of the tree to be established, so wait for it
             // before subscribing; attach events cover the case where it isn't ready yet.
-            if (_control.GetPresentationSource()?.RootVisual is not null)
+            if (_control.GetVisualRoot() is not null)
                 Subscribe();
         }
 
@@ -310,7 +310,7 @@ public static class ViewportInsets
 
             // The root visual is the last piece of the tree to be established, so wait for it
             // before subscribing; attach events cover the case where it isn't ready yet.
-            if (_control.GetPresentationSource()?.RootVisual is not null)
+            if (_control.GetVisualRoot() is not null)
                 Subscribe();
         }
 

@@ -1,6 +1,7 @@
 using Avalonia;
 using Avalonia.Controls.Documents;
 using Avalonia.Controls.Primitives;
+using Avalonia.Metadata;
 
 namespace Belrirel.AvaloniaTheme
 {
@@ -38,6 +39,7 @@ namespace Belrirel.AvaloniaTheme
             set => SetValue(TextProperty, value);
         }
 
+        [Content]
         public InlineCollection? Inlines
         {
             get => GetValue(InlinesProperty);

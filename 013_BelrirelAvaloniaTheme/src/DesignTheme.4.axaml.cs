@@ -11,14 +11,13 @@ using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
-using static Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers;
 
 namespace Belrirel.AvaloniaTheme
 {
     public partial class DesignTheme : Styles
     {
         /// <summary>
-        /// Builds the control theme for Chip. Its template comes from Build_20, which must contain
+        /// Builds the control theme for Chip. Its template comes from Builders.BuildChipTemplate, which must contain
         /// a TextBlock named PART_Text and a StackPanel named PART_Layout, or else the text and
         /// spacing styles below match nothing. The base setters give the same result as "solid
         /// primary", so a chip with no class looks like that.
@@ -50,10 +49,7 @@ namespace Belrirel.AvaloniaTheme
                     new Setter(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Left),
                     new Setter(InputElement.IsHitTestVisibleProperty, false),
                     new Setter(InputElement.FocusableProperty, false),
-                    new Setter(TemplatedControl.TemplateProperty, new Avalonia.Markup.Xaml.Templates.ControlTemplate
-                    {
-                        Content = DeferredTransformationFactoryV2<Control>(Build_20, provider),
-                    }),
+                    new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate(Builders.BuildChipTemplate)),
                 },
                 Children =
                 {
@@ -183,13 +179,6 @@ namespace Belrirel.AvaloniaTheme
             };
             return controlTheme;
         }
-
-        /// <summary>
-        /// Binds through a dynamic resource, so the brush is looked up by key when the chip is
-        /// styled and follows any later change to that resource, such as a theme switch.
-        /// </summary>
-        private static Setter DynamicSetter(AvaloniaProperty property, string resourceKey) =>
-            new Setter(property, new DynamicResourceExtension(resourceKey));
 
         /// <summary>
         /// Text size and line height are always set together. Line height is part of the height

@@ -62,6 +62,8 @@ namespace Belrirel.AvaloniaTheme
             var services = new ThemeServices(this);
             resources[typeof(IconButton)] = resources[typeof(BackButton)] = resources[typeof(CloseButton)] = BuildIconButtonTheme(services);
             resources[typeof(Link)] = d.Build_23(services);
+            resources[typeof(Chip)] = Build_19(services);
+            resources[typeof(InlineAlert)] = Builders.BuildInlineAlertTheme();
             resources[typeof(Breadcrumb)] = BuildBreadcrumbTheme(services);
             resources[typeof(BelrirelSecondaryTabControl)] = BuildSecondaryTabControlTheme();
             resources[typeof(SegmentedButtonItem)] = BuildSegmentedButtonItemTheme();

@@ -30,11 +30,11 @@ namespace Belrirel.AvaloniaTheme
                 scope.Register("PART_Border", border);
                 // Padding goes on the Border, so the chip's padding sits inside its background and
                 // outline.
-                border.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
-                border.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-                border.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-                border.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-                border.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
+                border[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+                border[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+                border[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+                border[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+                border[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
 
                 var layout = new StackPanel
                 {
@@ -53,13 +53,13 @@ namespace Belrirel.AvaloniaTheme
                 };
                 layout.Children.Add(innerLeft);
                 scope.Register("PART_InnerLeftContent", innerLeft);
-                innerLeft.Bind(ContentPresenter.ContentProperty, new TemplateBinding(Chip.InnerLeftContentProperty));
+                innerLeft[!ContentPresenter.ContentProperty] = new TemplateBinding(Chip.InnerLeftContentProperty);
                 // Hidden while the slot's content is null, so a chip with no leading content lays
                 // out only its text.
-                innerLeft.Bind(Visual.IsVisibleProperty, new TemplateBinding(Chip.InnerLeftContentProperty)
+                innerLeft[!Visual.IsVisibleProperty] = new TemplateBinding(Chip.InnerLeftContentProperty)
                 {
                     Converter = ObjectConverters.IsNotNull
-                });
+                };
 
                 var text = new TextBlock
                 {
@@ -69,11 +69,11 @@ namespace Belrirel.AvaloniaTheme
                 };
                 layout.Children.Add(text);
                 scope.Register("PART_Text", text);
-                text.Bind(TextBlock.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+                text[!TextBlock.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
                 // Both Inlines and Text are forwarded, so a chip can be given either plain text or
                 // rich inline runs.
-                text.Bind(TextBlock.InlinesProperty, new TemplateBinding(Chip.InlinesProperty));
-                text.Bind(TextBlock.TextProperty, new TemplateBinding(Chip.TextProperty));
+                text[!TextBlock.InlinesProperty] = new TemplateBinding(Chip.InlinesProperty);
+                text[!TextBlock.TextProperty] = new TemplateBinding(Chip.TextProperty);
 
                 var innerRight = new ContentPresenter
                 {
@@ -82,12 +82,12 @@ namespace Belrirel.AvaloniaTheme
                 };
                 layout.Children.Add(innerRight);
                 scope.Register("PART_InnerRightContent", innerRight);
-                innerRight.Bind(ContentPresenter.ContentProperty, new TemplateBinding(Chip.InnerRightContentProperty));
+                innerRight[!ContentPresenter.ContentProperty] = new TemplateBinding(Chip.InnerRightContentProperty);
                 // Same rule as the leading slot: null trailing content hides the presenter.
-                innerRight.Bind(Visual.IsVisibleProperty, new TemplateBinding(Chip.InnerRightContentProperty)
+                innerRight[!Visual.IsVisibleProperty] = new TemplateBinding(Chip.InnerRightContentProperty)
                 {
                     Converter = ObjectConverters.IsNotNull
-                });
+                };
 
                 return border;
             }

@@ -74,6 +74,25 @@ public partial class DesignTheme
     });
 
     /// <summary>
+    /// The inline alert's face: a row of the info icon (stroked in the alert's Foreground, hidden
+    /// when HasIcon is false) and the one-line text.
+    /// </summary>
+    private static Control Build_22(TemplatedControl parent, INameScope scope)
+    {
+        var icon = new SingleToneSvg(new Uri("avares://Belrirel.AvaloniaTheme/")) { Name = "PART_Icon", Width = 16, Height = 16, Path = "avares://Belrirel.AvaloniaTheme/Assets/Icons/info.svg" };
+        icon[!Visual.IsVisibleProperty] = new TemplateBinding(InlineAlert.HasIconProperty);
+        icon[!SingleToneSvg.StrokeProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
+        var text = new TextBlock { Name = "PART_Text", TextWrapping = Avalonia.Media.TextWrapping.NoWrap };
+        text[!TextBlock.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
+        text[!TextBlock.TextProperty] = new TemplateBinding(InlineAlert.TextProperty);
+        var root = new StackPanel { Name = "PART_Root", Orientation = Orientation.Horizontal, Spacing = 8, Children = { icon, text } };
+        scope.Register("PART_Root", root);
+        scope.Register("PART_Icon", icon);
+        scope.Register("PART_Text", text);
+        return root;
+    }
+
+    /// <summary>
     /// The date picker's day cells: seven to a row, one column per weekday.
     /// </summary>
     private static Panel? BuildDayGridItemsPanel() => new UniformGrid { Columns = 7 };

@@ -1,7 +1,11 @@
 // Stand-in for the product's API server, which can't be had here: drill configurations and hands with their change feeds, stats and leaderboards
+using System.Text.Json;
+using Belrirel.Api.Contracts;
 using Belrirel.Api.Contracts.Drills;
 using Belrirel.Api.Contracts.Drills.Models;
 using Belrirel.Api.Contracts.Sync;
+using Belrirel.Core.Scoring;
+using Belrirel.Core.Sims.Models;
 
 namespace Belrirel.Api.Server;
 
@@ -123,7 +127,9 @@ public sealed partial class Api
 
         api.MapGet("v2/drills/hands/{id:guid}", (HttpContext context, Guid id) =>
             store.Read(s => s.User(UserOf(context)).Hands.FirstOrDefault(h => h.Item.Id == id && !h.Item.IsDeleted)) is { } row
-                ? Results.Json(new GetDrillHandResponse { Found = true, Hand = row.Item })
+                // The detail is the row without its sync fields: copied through their shared JSON names.
+                ? Results.Json(new GetDrillHandResponse { Found = true, Hand = JsonSerializer.Deserialize(
+                    JsonSerializer.SerializeToUtf8Bytes(row.Item, BelrirelApiJsonContext.Default.DrillHandHistory), BelrirelApiJsonContext.Default.DrillHandHistoryDetail) })
                 : Results.NotFound());
 
         api.MapDelete("v2/drills/hands/{id:guid}", (HttpContext context, Guid id) => store.Write(s =>
@@ -197,7 +203,8 @@ public sealed partial class Api
     private void MapLeaderboards(RouteGroupBuilder api)
     {
         api.MapGet("v2/drills/leaderboards", () =>
-            new DrillLeaderboardsResponse(data.Load<List<Guid>>("leaderboards.json").Select(_ => new DrillLeaderboard()).ToList(), 1));
+            new DrillLeaderboardsResponse(data.Load<List<SimLibrary>>("sims/libraries.json")
+                .Where(l => data.Load<List<Guid>>("leaderboards.json").Contains(l.Id)).ToList(), 1));
 
         api.MapGet("v2/drills/leaderboards/{simLibraryId:guid}/players/{count:int?}", (Guid simLibraryId, int? count) =>
             new DrillLeaderboardPlayersResponse(Standings(simLibraryId).Select(u => u.Player).Take(count ?? int.MaxValue).ToList()));
@@ -215,8 +222,9 @@ public sealed partial class Api
 
         api.MapPost("v2/drills/leaderboards/hands", (HttpContext context, DrillLeaderboardReportHandRequest request) =>
         {
-            store.Write(s => s.User(UserOf(context)).HandReports.Add(new LeaderboardHandReport(request.Leaderboard, request.UserId, request.HandIndex, DateTime.UtcNow)));
-            return new DrillLeaderboardReportHandResponse { Success = true };
+            var score = (float)DrillScoring.GetScoreFromScoreInfo(request.ScoreInfo);
+            store.Write(s => s.User(UserOf(context)).HandReports.Add(new LeaderboardHandReport(request.SimLibraryId, score, DateTime.UtcNow)));
+            return new DrillLeaderboardReportHandResponse { Success = true, HandScore = score };
         });
 
         api.MapGet("v2/drills/preflop-trainer/game-format-bundles", () => data.Load<List<PreflopTrainerGameFormatGroup>>("preflop-trainer.json"));

@@ -5,6 +5,7 @@ using Belrirel.Api.Contracts.Account;
 using Belrirel.Api.Contracts.Account.Claims;
 using Belrirel.Api.Contracts.Account.Models;
 using Belrirel.Api.Contracts.Account.Plans;
+using Belrirel.Api.Contracts.App;
 using Belrirel.Api.Contracts.Notifications.Models;
 using Belrirel.Api.Contracts.StripePayments;
 using Belrirel.Api.Contracts.UsageLimits;
@@ -21,12 +22,6 @@ public sealed record PlanData(string Key, string Name, int Rank, bool IsPurchasa
 /// things used); otherwise the capability is not part of the plan.
 /// </summary>
 public sealed record CapabilityData(string Capability, string Unit, string Window, int? Limit, FreeLimitedFeature? Feature);
-
-/// <summary>
-/// The client settings 015's bootstrap reads: where the sign-in service is and its anon key (the
-/// copy of GetClientSettingsResponse that 015 reads; 009 builds another copy for now).
-/// </summary>
-public sealed record ClientSettings(string SupabaseUrl, string SupabaseAnonKey, string Environment, string? SentryDsn);
 
 public sealed partial class Api(Data data, Store store, Auth auth)
 {
@@ -94,7 +89,8 @@ public sealed partial class Api(Data data, Store store, Auth auth)
         app.MapGet("v2/app/client-settings", (HttpRequest request) =>
         {
             var server = data.Load<ServerData>("server.json");
-            return new ClientSettings(BaseOf(request), server.AnonKey, server.Environment, null);
+            // Where the sign-in service is and its anon key: what 015's bootstrap reads.
+            return new GetClientSettingsResponse { SupabaseUrl = BaseOf(request), SupabaseAnonKey = server.AnonKey, Environment = server.Environment };
         });
 
         app.MapGet("v2/app/feature-flags", (string? machineId) => data.Load<ServerData>("server.json").FeatureFlags);

@@ -108,7 +108,7 @@ public sealed class OnboardingState
 
 public sealed record InboxItem(Guid Id, string UserId, DateTime ReceivedOn, string HandJson);
 
-public sealed record LeaderboardHandReport(int Leaderboard, string UserId, int HandIndex, DateTime ReportedOn);
+public sealed record LeaderboardHandReport(Guid SimLibraryId, float HandScore, DateTime ReportedOn);
 
 /// <summary>A checkout or billing-portal session; none is ever completed here.</summary>
 public sealed record PaymentSession(Guid Id, string Kind, string UserId, string? TierId, DateTime CreatedOn);

@@ -1,5 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
+using Avalonia.Controls.Primitives;
 using Avalonia.Headless.XUnit;
 using Avalonia.Media;
 using Avalonia.VisualTree;
@@ -39,5 +40,18 @@ public class DesignThemeTests
         window.Show();
 
         Assert.All(buttons, b => Assert.Equal(1, b.GetVisualDescendants().OfType<SingleToneSvg>().Single().Picture!.CullRect.Width));
+    }
+
+    [AvaloniaFact]
+    public void Chip_and_InlineAlert_get_their_templates()
+    {
+        var chip = new Chip { Text = "New" };
+        var alert = new InlineAlert { Text = "Careful" };
+        var window = new Window();
+        window.Styles.Add(new DesignTheme());
+        window.Content = new StackPanel { Children = { chip, alert } };
+        window.Show();
+
+        Assert.Equal(["New", "Careful"], new TemplatedControl[] { chip, alert }.Select(c => c.GetVisualDescendants().OfType<TextBlock>().Single(t => t.Name == "PART_Text").Text));
     }
 }

@@ -15,9 +15,16 @@ public static class HttpClientFactoryExtensions
 {
     public const string AuthenticatedClientName = "BelrirelAuthenticated";
     public const string AnonymousClientName = "BelrirelAnonymous";
+    public const string AuthenticatedNoRetryClientName = "BelrirelAuthenticatedNoRetry";
 
     public static HttpClient CreateAuthenticatedClient(this IHttpClientFactory factory)
         => factory.CreateClient(AuthenticatedClientName);
+
+    /// <summary>
+    /// Without the retry handler, for requests that change state on the server.
+    /// </summary>
+    public static HttpClient CreateAuthenticatedNoRetryClient(this IHttpClientFactory factory)
+        => factory.CreateClient(AuthenticatedNoRetryClientName);
 
     public static HttpClient CreateAnonymousClient(this IHttpClientFactory factory)
         => factory.CreateClient(AnonymousClientName);
@@ -32,6 +39,16 @@ public static class HttpClientFactoryExtensions
     public static Task<Result<T, ApiError>> RequestJsonAsync<T>(
         this HttpClient client, HttpRequestMessage request, CancellationToken token = default)
         => RequestJsonAsync(client, request, (stream, ct) => JsonSerializer.DeserializeAsync<T>(stream, JsonSerializerOptions.Web, ct), token);
+
+    /// <summary>
+    /// For requests whose response has no body to read: the same errors as RequestJsonAsync.
+    /// </summary>
+    public static async Task<Result<ApiError>> SendResultAsync(
+        this HttpClient client, HttpRequestMessage request, CancellationToken token = default)
+    {
+        var result = await RequestJsonAsync<bool>(client, request, (_, _) => ValueTask.FromResult(true), token).ConfigureAwait(false);
+        return result.IsError ? result.Error : Result<ApiError>.Success();
+    }
 
     private static async Task<Result<T, ApiError>> RequestJsonAsync<T>(
         HttpClient client, HttpRequestMessage request, Func<Stream, CancellationToken, ValueTask<T?>> read, CancellationToken token)

@@ -22,6 +22,11 @@ public partial class UserSettings : ObservableObject
 
 	[ObservableProperty] public partial CardRendererKind CardStyle { get; set; }
 
+	/// <summary>
+	/// When set, clicking a bet-size button also submits the bet; otherwise it only selects the size.
+	/// </summary>
+	[ObservableProperty] public partial bool ClickingBetSizeSubmitsBet { get; set; }
+
 	public long LocalRevisionNumber { get; set; } = 0;
 
 	[ObservableProperty] public partial Guid? PreviousSimLibraryId { get; set; }

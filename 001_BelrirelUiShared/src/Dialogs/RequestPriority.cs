@@ -6,5 +6,5 @@ namespace Belrirel.Ui.Shared.Dialogs;
 public enum RequestPriority
 {
     Normal,
-    SystemCritical
+    Critical
 }

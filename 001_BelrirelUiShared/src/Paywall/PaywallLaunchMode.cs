@@ -8,7 +8,7 @@ public enum PaywallLaunchMode
     Standard,
     TrialAtRegularPrice,
     TrialWithSale,
-    SwitchTrialToSale,
+    SwitchToSale,
     Upgrade,
-    ChangePlan
+    PlanChange
 }

@@ -8,11 +8,25 @@ public enum DailyStreakKind
     /// <summary>
     /// Zero value, so a default DailyStreakKind means the streak is not yet loaded.
     /// </summary>
-    NotLoaded,
+    Unknown,
     Active,
     Upcoming,
     Complete,
     Dormant,
     Broken,
-    Recoverable
+    /// <summary>
+    /// A missed day that can still be played to save the streak.
+    /// </summary>
+    AtRisk,
+    /// <summary>
+    /// A missed day played afterwards; the streak runs on through it.
+    /// </summary>
+    Recovered,
+    Cached,
+    Free,
+    Unavailable,
+    /// <summary>
+    /// Today, not yet played, with the streak still alive.
+    /// </summary>
+    Reminder
 }

@@ -58,32 +58,32 @@ public partial class PromptViewModel : RequestViewModelBase<PromptResult>
 
     /// <summary>
     /// Called by the base TryClose, so closing without a button, such as through the inherited
-    /// TryClose command, yields Cancel.
+    /// TryClose command, yields Canceled.
     /// </summary>
-    public override PromptResult ProduceResult() => _result ?? PromptResult.Cancel;
+    public override PromptResult ProduceResult() => _result ?? PromptResult.Canceled;
 
     [RelayCommand]
     private async Task Accept()
     {
         // Set before TryClose because TryClose reads it through ProduceResult. If a Closing
         // listener vetoes, the value is kept.
-        _result = PromptResult.Accept;
+        _result = PromptResult.Accepted;
         await TryClose();
     }
 
     [RelayCommand]
     private async Task Reject()
     {
-        _result = PromptResult.Reject;
+        _result = PromptResult.Rejected;
         await TryClose();
     }
 
     [RelayCommand]
     private async Task Cancel()
     {
-        // Goes through TryClose, not TryCancel, so RequestResult holds PromptResult.Cancel rather
+        // Goes through TryClose, not TryCancel, so RequestResult holds PromptResult.Canceled rather
         // than default.
-        _result = PromptResult.Cancel;
+        _result = PromptResult.Canceled;
         await TryClose();
     }
 }

@@ -35,6 +35,9 @@ public abstract partial class RequestViewModelBase<TResult> : ObservableValidato
     /// <inheritdoc />
     public RequestPriority Priority { get; set; }
 
+    /// <summary>What tapping outside the dialog does; a tap cancels unless a dialog says otherwise.</summary>
+    public virtual SkrimAction SkrimAction => SkrimAction.Cancel;
+
     /// <inheritdoc />
     public TResult? RequestResult { get; private set; }
 

@@ -5,6 +5,8 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Belrirel.Ui.Shared.RangeViews;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
+using BetSizeDisplayMode = Belrirel.Core.Shared.BetSizeDisplayMode;
+using Belrirel.Core.SimBrowser;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Poker;
 using Poker.Solvers.UniversalSolver;

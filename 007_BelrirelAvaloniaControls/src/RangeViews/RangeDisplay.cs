@@ -6,6 +6,8 @@ using Belrirel.AvaloniaControls.Utilities;
 using Belrirel.Ui.Shared.RangeViews;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
+using BetSizeDisplayMode = Belrirel.Core.Shared.BetSizeDisplayMode;
+using Belrirel.Core.SimBrowser;
 using Poker;
 using Poker.Enums;
 using Poker.HandEvaluation;
@@ -22,7 +24,7 @@ public partial class RangeDisplay : ObservableObject
     private Dictionary<string, float>? _comboEvHeatmap;
 
     [ObservableProperty]
-    public partial MatrixDisplayMode DisplayMode { get; set; } = MatrixDisplayMode.Combos;
+    public partial MatrixDisplayMode DisplayMode { get; set; } = MatrixDisplayMode.Strategy;
 
     // --- Observable properties
     [ObservableProperty]
@@ -85,7 +87,7 @@ public partial class RangeDisplay : ObservableObject
     private readonly List<string> _board = [];
 
     // Tracks user's preferred display mode (Combos, etc.) so we can restore it when exiting range view
-    private MatrixDisplayMode _lastNonRangeDisplayMode = MatrixDisplayMode.Combos;
+    private MatrixDisplayMode _lastNonRangeDisplayMode = MatrixDisplayMode.Strategy;
 
     // Counter for alternating gradient directions (static so consecutive cells differ)
     private static int _gradientCounter;
@@ -220,7 +222,7 @@ public partial class RangeDisplay : ObservableObject
 
             // Each raise option takes the next colour index, so the first raise uses 0 and the
             // second uses 1. Other action types never advance it.
-            if (actionType is ActionType.IncreaseBetSize or ActionType.IncreaseToSize)
+            if (actionType is ActionType.Bet or ActionType.Raise)
             {
                 increasedBetIndex++;
             }
@@ -591,6 +593,34 @@ public partial class RangeDisplay : ObservableObject
         foreach (var comboGroup in allComboGroups)
         {
             NormalizeRounded(strategy,  _roundingFactor, comboGroup, comboGroup: true);
+        }
+    }
+
+    /// <summary>
+    /// Rounds one combo's (or combo group's) frequency in every action to the nearest multiple of
+    /// the factor in percent (0.337 with a factor of 5 gives 0.35), then scales them back so they
+    /// sum to 1. A total within 0.001 of 1, or a total of 0, is left alone.
+    /// </summary>
+    private static void NormalizeRounded(List<PlayerActionOption> strategy, int roundingFactor, string key, bool comboGroup)
+    {
+        var frequencies = strategy
+            .Select(action => comboGroup ? action.ComboGroupFrequencies : action.ComboFrequencies)
+            .Where(dict => dict.ContainsKey(key))
+            .ToList();
+
+        foreach (var dict in frequencies)
+        {
+            var scaled = Math.Round((decimal)(dict[key] * 100) / roundingFactor) * roundingFactor;
+            dict[key] = (float)(scaled / 100);
+        }
+
+        var total = frequencies.Sum(dict => dict[key]);
+        if (Math.Abs(total - 1f) > 0.001f && total > 0)
+        {
+            foreach (var dict in frequencies)
+            {
+                dict[key] /= total;
+            }
         }
     }
 

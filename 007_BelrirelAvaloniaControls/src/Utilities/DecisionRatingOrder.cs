@@ -15,19 +15,19 @@ namespace Belrirel.AvaloniaControls.Utilities;
 public static class DecisionRatingOrder
 {
     /// <summary>
-    /// Severity score for a rating - higher means more certain (a more confident grade).
-    /// Confused is 0 because it is a fallback, not a real signal.
+    /// Severity score for a rating - lower means a worse decision, so Worst picks the worst grade.
+    /// Unrated is 0 because it is a fallback, not a real signal.
     /// </summary>
     public static int Severity(this DecisionRating rating) => rating switch
     {
-        DecisionRating.Confused => 0,
-        DecisionRating.Sure => 1,
-        DecisionRating.Confident => 2,
-        DecisionRating.VeryConfident => 3,
-        DecisionRating.Absolutely => 4,
-        // These are "Even More" for bad and good decisions respectively.
-        DecisionRating.OopsDeluxe => 5,
-        DecisionRating.YesYesDeluxe => 6,
+        DecisionRating.Unrated => 0,
+        DecisionRating.Blunder => 1,
+        DecisionRating.Mistake => 2,
+        DecisionRating.Inaccuracy => 3,
+        DecisionRating.Good => 4,
+        DecisionRating.Excellent => 5,
+        DecisionRating.Best => 6,
+        DecisionRating.Brilliant => 7,
         // Unknown rating - treat as max severity defensively (it would be a real grade
         // we don't know about, so the safest assumption is "very confident about it").
         _ => int.MaxValue,
@@ -45,7 +45,7 @@ public static class DecisionRatingOrder
         foreach (var rating in ratings)
         {
             var s = rating.Severity();
-            // Strict comparison: among equal severities the first one seen wins. After a Confused,
+            // Strict comparison: among equal severities the first one seen wins. After an Unrated,
             // nothing can replace it.
             if (s < bestSeverity)
             {

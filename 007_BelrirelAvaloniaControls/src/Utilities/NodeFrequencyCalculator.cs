@@ -22,8 +22,8 @@ public static class NodeFrequencyCalculator
         {
             return new Dictionary<string, float>();
         }
-        var strategy = await solver.GetPlayerStrategy(parentNodeId, calculateEquity: false, ct: ct).ConfigureAwait(false);
-        var playerRange = await solver.GetPlayerRangeAtNode(nodeActingPos.Value, parentNodeId, ct: ct).ConfigureAwait(false);
+        var strategy = await solver.GetPlayerStrategy(parentNodeId, token: ct).ConfigureAwait(false);
+        var playerRange = await solver.GetPlayerRangeAtNode(nodeActingPos.Value, parentNodeId, token: ct).ConfigureAwait(false);
 
         var freq = PokerCalculator.CalculateActionFrequencies(strategy, playerRange);
         // Strategy and frequencies are paired by index. Entries beyond the shorter list are

@@ -53,7 +53,7 @@ public static class PokerCalculator
     /// <param name="stackSize">Our stack in chips</param>
     /// <param name="streetsRemaining">How many streets remaining to we start?</param>
     /// <param name="betAmount">How much chips were already in the pot before this street started?</param>
-    public static double CalculateGeometricBetSize(float pot, float stackSize, int streetsRemaining, float betAmount = 0)
+    public static double CalculateGeometricBetSize(this float pot, float stackSize, int streetsRemaining, float betAmount = 0)
     {
         // Check parameters
         if (streetsRemaining is <= 0 or > 3) throw new ArgumentOutOfRangeException(nameof(streetsRemaining));

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
+using BetSizeDisplayMode = Belrirel.Core.Shared.BetSizeDisplayMode;
 using Poker;
 using Poker.Enums;
 
@@ -18,6 +19,17 @@ public static partial class TextFormatters
     {
         var formatted = FormatEvLossAbsolute(evLost, maxDecimals, trimZeros);
         return formatted.All(c => !char.IsDigit(c) || c == '0') ? formatted : "−" + formatted;
+    }
+
+    /// <summary>
+    /// Der Betrag eines EV-Verlusts ohne Vorzeichen, mit höchstens <paramref name="maxDecimals"/>
+    /// Nachkommastellen; mit <paramref name="trimZeros"/> entfallen Nullen am Ende.
+    /// </summary>
+    public static string FormatEvLossAbsolute<T>(T evLoss, int maxDecimals, bool trimZeros = true) where T : IFloatingPoint<T>
+    {
+        var value = double.CreateChecked(T.Abs(evLoss));
+        var format = maxDecimals <= 0 ? "0" : trimZeros ? "0." + new string('#', maxDecimals) : "F" + maxDecimals;
+        return value.ToString(format);
     }
 
     // Stufenformate für Chip-Beträge; das erste passende wird verwendet.
@@ -88,11 +100,11 @@ public static partial class TextFormatters
         var actionName = FormatActionName(actionType, isAllIn);
         // Pot mode applies only from the flop on. Preflop it falls through to big blinds.
         // percentOfPot is a fraction, so P0 shows 0.75 as 75 %.
-        if (betSizeDisplayMode == BetSizeDisplayMode.PotSize && street >= Street.Flop)
+        if (betSizeDisplayMode == BetSizeDisplayMode.PercentOfPot && street >= Street.Flop)
         {
             return $"{actionName} {percentOfPot:P0}";
         }
-        if (betSizeDisplayMode == BetSizeDisplayMode.ChipAmount)
+        if (betSizeDisplayMode == BetSizeDisplayMode.Chips)
         {
             return $"{actionName} {amountInChips:0.##}";
         }

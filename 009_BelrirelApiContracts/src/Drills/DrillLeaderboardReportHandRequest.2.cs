@@ -1,18 +1,17 @@
 using System.ComponentModel.DataAnnotations;
+using Belrirel.Core.Scoring;
 
 namespace Belrirel.Api.Contracts.Drills;
 
-public class DrillLeaderboardReportHandRequest
+/// <summary>
+/// One leaderboard hand: the leaderboard is the sim library's, and the server scores the hand
+/// from its score info.
+/// </summary>
+public class DrillLeaderboardReportHandRequest(Guid simLibraryId, DrillHandScoreInfo scoreInfo)
 {
-    /// <summary>
-    /// Required cannot fail on these ints; omitted values bind as 0.
-    /// </summary>
     [Required]
-    public int Leaderboard { get; set; }
+    public Guid SimLibraryId { get; set; } = simLibraryId;
 
     [Required]
-    public string UserId { get; set; } = null!;
-
-    [Required]
-    public int HandIndex { get; set; }
+    public DrillHandScoreInfo ScoreInfo { get; set; } = scoreInfo;
 }

@@ -1,9 +1,9 @@
-using Belrirel.Api.Contracts.Drills.Models;
+using Belrirel.Core.Sims.Models;
 using System.Collections.Generic;
 
 namespace Belrirel.Api.Contracts.Drills;
 
 /// <summary>
-/// Response containing all leaderboards in the system.
+/// Response containing the sim libraries that have a leaderboard.
 /// </summary>
-public record DrillLeaderboardsResponse(List<DrillLeaderboard> Leaderboards, int PageCount);
+public record DrillLeaderboardsResponse(List<SimLibrary> Items, int PageCount);

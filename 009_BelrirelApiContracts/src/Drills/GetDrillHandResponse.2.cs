@@ -18,5 +18,5 @@ public sealed class GetDrillHandResponse : ResponseBase
     /// <summary>
     /// The drill hand history if found.
     /// </summary>
-    public DrillHandHistory? Hand { get; init; }
+    public DrillHandHistoryDetail? Hand { get; init; }
 }

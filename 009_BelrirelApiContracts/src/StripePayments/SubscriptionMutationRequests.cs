@@ -6,11 +6,11 @@ public record SubscriptionOperationRequest(Guid OperationId);
 
 public enum SubscriptionMutationOutcome
 {
-    Succeeded,
-    Pending,
-    Cancelled,
-    Reverted,
-    Failed
+    Changed,
+    Scheduled,
+    CancelScheduled,
+    Resumed,
+    AlreadyApplied
 }
 
 /// <summary>

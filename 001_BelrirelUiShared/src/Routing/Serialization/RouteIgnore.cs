@@ -12,6 +12,16 @@ namespace Belrirel.Ui.Shared.Routing.Serialization
         /// <summary>
         /// Leaves the member out only when its value is null.
         /// </summary>
-        WhenNull
+        WhenNull,
+
+        /// <summary>
+        /// Leaves the member out of the URI it writes; it is still read from a URI.
+        /// </summary>
+        WhenSerializing,
+
+        /// <summary>
+        /// Writes the member into the URI but never restores it from one.
+        /// </summary>
+        WhenDeserializing
     }
 }

@@ -69,7 +69,7 @@ public static partial class UriRouteSerializer
             // Falls back to the member name when no schema name is set.
             var name = prop.PropertySchemaName ?? prop.PropertyMemberName;
             var val = prop.Getter?.Invoke(state);
-            if (prop.Ignore == RouteIgnore.Always)
+            if (prop.Ignore is RouteIgnore.Always or RouteIgnore.WhenSerializing)
                 continue;
 
             // Under any other ignore setting a null value is still written, as the literal text
@@ -194,7 +194,7 @@ public static partial class UriRouteSerializer
     {
         foreach (var prop in properties)
         {
-            if (prop.Ignore == RouteIgnore.Always)
+            if (prop.Ignore is RouteIgnore.Always or RouteIgnore.WhenDeserializing)
                 continue;
 
             var key = prop.PropertySchemaName;
@@ -231,7 +231,7 @@ public static partial class UriRouteSerializer
             var prop = typeInfo.PropertyInitializers[i];
             // A required property that is never read can't be satisfied, so this setting is
             // rejected rather than skipped.
-            if (prop.Ignore == RouteIgnore.Always)
+            if (prop.Ignore is RouteIgnore.Always or RouteIgnore.WhenDeserializing)
                 throw new RouteSerializerException($"'{prop.PropertyMemberName}' is required and cannot be ignored.");
 
             var schemaName = prop.PropertySchemaName ?? prop.PropertyMemberName;

@@ -8,13 +8,14 @@ public enum SubscriptionCadence
     Unknown,
     Monthly,
     Quarterly,
-    Annual
+    Annual,
+    Lifetime
 }
 
 public static class SubscriptionCadenceExtensions
 {
     /// <summary>
-    /// The renewal period in months, or null for Unknown.
+    /// The renewal period in months, or null for Unknown and Lifetime.
     /// </summary>
     public static int? Months(this SubscriptionCadence cadence) => cadence switch
     {

@@ -13,8 +13,8 @@ public enum PlanManagementProvider
     /// member wherever the integer form is stored or sent.
     /// </summary>
     None,
-    StripeApi,
-    AppleAppStore,
+    Stripe,
+    AppStore,
     GooglePlay,
     External,
 }

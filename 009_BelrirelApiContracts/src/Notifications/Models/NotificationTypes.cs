@@ -34,4 +34,6 @@ public enum NotificationTag
     SimBrowser,
     Teltetec,
     Settings,
+    AggregatedReport,
+    Update,
 }

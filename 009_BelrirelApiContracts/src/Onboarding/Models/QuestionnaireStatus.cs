@@ -12,6 +12,6 @@ public enum QuestionnaireStatus
 
 public enum QuestionnaireSelectionMode
 {
-    Single,
+    SingleSelect,
     Multiple
 }
