@@ -6,6 +6,10 @@ namespace Belrirel.Core.Shared
         /// Local is the first member, so an unset field reads as Local.
         /// </summary>
         Local,
-        Cloud
+        Cloud,
+        /// <summary>
+        /// A sim brought in from the Exchange; drill configurations on it are never uploaded.
+        /// </summary>
+        Exchange
     }
 }

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Messaging;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Utilities.UserSessions;
 

@@ -8,7 +8,6 @@ using Belrirel.Results;
 using Belrirel.Ui.Shared.Clients;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.Launcher;
-using Belrirel.Ui.Utilities.Telemetry;
 using Belrirel.Ui.Utilities.UserSessions;
 using Microsoft.Extensions.Logging;
 
@@ -148,10 +147,10 @@ public partial class AccountDeletionViewModel : RequestViewModelBase<bool>
         // false.
         SubscriptionCancelledForUser = subscriptionSource is SubscriptionSource.Stripe
             or SubscriptionSource.GooglePlay
-            or SubscriptionSource.Admin;
-        SubscriptionMustBeCancelledByUser = subscriptionSource is SubscriptionSource.Apple
-            or SubscriptionSource.Solvovan;
-        SubscriptionContinuesAfterDeletion = subscriptionSource == SubscriptionSource.Solvovan;
+            or SubscriptionSource.Manual;
+        SubscriptionMustBeCancelledByUser = subscriptionSource is SubscriptionSource.AppleAppStore
+            or SubscriptionSource.SolvovanPoker;
+        SubscriptionContinuesAfterDeletion = subscriptionSource == SubscriptionSource.SolvovanPoker;
 
         var copy = CopyFor(subscriptionSource);
         SubscriptionHeading = copy.Heading;
@@ -165,7 +164,7 @@ public partial class AccountDeletionViewModel : RequestViewModelBase<bool>
     }
 
     /// <summary>The dialog can always be dismissed by tapping the darkened screen.</summary>
-    public override SkrimAction SkrimAction => SkrimAction.TapOnDarkerScreen;
+    public override SkrimAction SkrimAction => SkrimAction.Cancel;
 
     /// <summary>
     /// Decides whether the Apple subscription settings can be opened from here. Defaulting to <c>false</c> fails closed.
@@ -202,8 +201,8 @@ public partial class AccountDeletionViewModel : RequestViewModelBase<bool>
     /// </summary>
     private static string ReminderFor(SubscriptionSource source) => source switch
     {
-        SubscriptionSource.Solvovan => AppleReminder,
-        SubscriptionSource.Apple => SolvovanReminder,
+        SubscriptionSource.SolvovanPoker => AppleReminder,
+        SubscriptionSource.AppleAppStore => SolvovanReminder,
         _ => $"{AppleReminder} {SolvovanReminder}"
     };
 
@@ -257,17 +256,17 @@ public partial class AccountDeletionViewModel : RequestViewModelBase<bool>
                     "Your subscription will be cancelled",
                     "Deleting your account stops your Google Play subscription from renewing. Your access ends when the account is deleted and the time left is not refunded.",
                     "I understand my access ends now and is not refunded.");
-            case SubscriptionSource.Admin:
+            case SubscriptionSource.Manual:
                 return (
                     "Your Belrirel access will end",
                     "Deleting your account ends the access that was granted to you.",
                     "I understand my access will end.");
-            case SubscriptionSource.Apple:
+            case SubscriptionSource.AppleAppStore:
                 return (
                     "Your subscription is billed by Apple",
                     $"Your Apple subscription must be cancelled, with auto-renew off, before your account can be deleted. {AppleCancellationSteps} Deleting your account ends your access immediately and any paid time left is lost. Refunds are handled by Apple.",
                     "I understand I must cancel my Apple subscription first, that my access ends immediately, and that refunds are handled by Apple.");
-            case SubscriptionSource.Solvovan:
+            case SubscriptionSource.SolvovanPoker:
                 return (
                     "Your plan is managed by Solvovan Poker",
                     "Deleting your Belrirel account does not change your Solvovan Poker plan. Manage it at SolvovanPoker.com.",
@@ -406,7 +405,7 @@ public partial class AccountDeletionViewModel : RequestViewModelBase<bool>
 
     /// <summary>True when no status was received or a gateway answered, so the account may already have been deleted.</summary>
     private static bool IsUncertainOutcome(ApiError error)
-        => (error.Kind == ApiErrorKind.None && error.StatusCode is null) ||
+        => (error.Kind == ApiErrorKind.Unspecified && error.StatusCode is null) ||
            error.StatusCode is HttpStatusCode.BadGateway or HttpStatusCode.GatewayTimeout;
 
     [RelayCommand(CanExecute = nameof(CanOpenSubscriptionSettings))]

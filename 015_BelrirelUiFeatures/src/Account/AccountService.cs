@@ -18,7 +18,7 @@ public class AccountService(IHttpClientFactory httpClientFactory, ILogger<Accoun
         request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", sessionToken);
 
         var client = httpClientFactory.CreateAnonymousClient();
-        var result = await client.SendAsync(request, cancellationToken).ConfigureAwait(false);
+        var result = await client.SendForResultAsync(request, cancellationToken).ConfigureAwait(false);
 
         // Failures are only logged here; the unchanged result still goes back to the caller.
         if (result.IsError)

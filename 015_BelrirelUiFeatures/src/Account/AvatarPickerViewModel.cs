@@ -72,8 +72,8 @@ public partial class AvatarPickerViewModel : RequestViewModelBase<string>
             // Any exception from loading still clears IsLoading through the finally block.
             var allAvatars = await _avatarService.GetAllAvatarsAsync(cancellationToken);
             var avatarDisplayModels = allAvatars
-                .Where(a => a.Avatar != null)
-                .Select(a => new AvatarDisplayModel(a.Url, a.Avatar!))
+                .Where(a => a.bitmap != null)
+                .Select(a => new AvatarDisplayModel(a.url, a.bitmap!))
                 .ToList();
 
             // With no usable entries, the current list and selection are left unchanged.

@@ -96,12 +96,12 @@ public static class DrillDelays
             return new DelayInterval(0);
         }
 
-        // Unlisted paces use the Standard timing, matching GetPaceFactor.
+        // Unlisted paces use the Relaxed timing, matching GetPaceFactor.
         return pace switch
         {
-            DrillPace.Standard => new DelayInterval(1000),
-            DrillPace.Fast => new DelayInterval(500),
-            DrillPace.Pace => new DelayInterval(250),
+            DrillPace.Relaxed => new DelayInterval(1000),
+            DrillPace.Brisk => new DelayInterval(500),
+            DrillPace.Rapid => new DelayInterval(250),
             _ => new DelayInterval(1000)
         };
     }
@@ -122,9 +122,9 @@ public static class DrillDelays
 
     private static double GetPaceFactor(DrillPace pace) => pace switch
     {
-        DrillPace.Standard => 1.0,
-        DrillPace.Fast => 0.7,
-        DrillPace.Pace => 0.4,
+        DrillPace.Relaxed => 1.0,
+        DrillPace.Brisk => 0.7,
+        DrillPace.Rapid => 0.4,
         _ => 1.0
     };
 }

@@ -1,5 +1,6 @@
 using Belrirel.AvaloniaControls;
 using Belrirel.AvaloniaControls.Utilities;
+using Belrirel.Core.Drills;
 using Belrirel.Core.Drills.Models;
 using Belrirel.Core.Scoring;
 using Belrirel.Core.Shared;
@@ -7,7 +8,6 @@ using Belrirel.Core.Shared.Models;
 using Belrirel.Core.Sims.Interfaces;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Core.Solving;
-using Belrirel.Ui.Shared.ViewModels;
 using Microsoft.Extensions.Logging;
 using OpenTelemetry.Trace;
 using Poker;
@@ -16,7 +16,6 @@ using Poker.Solvers.UniversalSolver;
 using System;
 using System.Collections;
 using System.Diagnostics;
-using PlayerActionExtensions = Belrirel.Ui.Shared.Utilities.PlayerActionExtensions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -30,7 +29,7 @@ using PlayerAction = Poker.PlayerAction;
 
 namespace Belrirel.Ui.Features.Drills;
 
-public class DrillGame : IDisposable
+public partial class DrillGame : IDisposable
 {
     private readonly DrillType _drillType;
     private readonly ISimManagerFactory _simManagerFactory;
@@ -49,19 +48,14 @@ public class DrillGame : IDisposable
 
     private readonly ILogger _logger;
     private readonly DrillGameHistory _history = new();
-    private readonly List<DrillDecisionScoringMetrics> _scoringMetrics = [];
+    private readonly List<SpotDecisionMetrics> _scoringMetrics = [];
 
     private bool _isDisposed;
 
-    /// <summary>
-    /// This is the base handicap in big blinds passed to hand scoring.
-    /// </summary>
-    private readonly float _baseHandicapBbs = 0.2f;
-
-    public DrillConfiguration Configuration { get; }
+    public DrillGameConfiguration Configuration { get; }
     public AbsolutePosition HeroPosition { get; private set; }
 
-    public DrillGame(DrillType drillType, DrillConfiguration configuration,
+    public DrillGame(DrillType drillType, DrillGameConfiguration configuration,
         ISimManagerFactory simManagerFactory, ILogger logger)
     {
         _drillType = drillType;
@@ -71,7 +65,7 @@ public class DrillGame : IDisposable
 
         _logger = logger;
 
-        _history.HeroPosition = Configuration.HeroPosition!.Value;
+        _history.HeroPosition = Configuration.HeroPosition;
         _history.StartingNodeId = Configuration.ForcedNodeId;
         _history.PokerSimId = Configuration.PokerSimId;
     }
@@ -84,7 +78,7 @@ public class DrillGame : IDisposable
         if (token.IsCancellationRequested)
             return;
 
-        Configuration.SolverOptions.FeatureContext = _drillType == DrillType.Wdt ? BelrirelFeature.WdtDrills : BelrirelFeature.Drills;
+        Configuration.SolverOptions.FeatureContext = _drillType == DrillType.Leaderboard ? BelrirelFeature.LeaderboardDrills : BelrirelFeature.CustomDrills;
         _belrirelSolver = new(Configuration.PokerSim, Configuration.SolverOptions, _simManagerFactory);
 
         // Initialize the hands for each player to be Xx (masked cards).
@@ -105,7 +99,7 @@ public class DrillGame : IDisposable
             throw new InvalidOperationException("Failed to build a drill game");
         }
 
-        HeroPosition = Configuration.HeroPosition!.Value;
+        HeroPosition = Configuration.HeroPosition;
         _scoringMetrics.Clear();
     }
 
@@ -155,6 +149,17 @@ public class DrillGame : IDisposable
     {
         if (_playersCards[HeroPosition][0] != "Xx")
             return;
+
+        // A replay deals the recorded hand, and a drill may force the hero's cards.
+        var forcedCards = ReplaySnapshot?.HeroCards ?? Configuration.ForcedHeroCards;
+        if (forcedCards is { Count: 2 })
+        {
+            _dealer.RemoveCards(forcedCards.ToList());
+            _playersCards[HeroPosition] = forcedCards.ToList();
+            _history.HeroHand = string.Concat(forcedCards);
+            _history.HeroCards = forcedCards.ToList();
+            return;
+        }
 
         var currentNodeStrategy = await _belrirelSolver!.GetPlayerStrategy(_currentNode!.Id, true, token);
         var allCombosRange = await _belrirelSolver.GetPlayerRangeAtNode(HeroPosition, _currentNode.Id, token);
@@ -219,6 +224,13 @@ public class DrillGame : IDisposable
 
         foreach (var player in activePlayers.Where(player => player != HeroPosition))
         {
+            if (GetReplayVillainCards(player) is { } recordedCards)
+            {
+                _dealer.RemoveCards(recordedCards);
+                _playersCards[player] = recordedCards;
+                continue;
+            }
+
             var villainRange = await _belrirelSolver!.GetPlayerRangeAtNode(player, _currentNode.Id, token);
             var dealtPlayerCombo = _dealer.DealComboFromWeightedRange(villainRange);
             _playersCards[player] = dealtPlayerCombo;
@@ -271,7 +283,7 @@ public class DrillGame : IDisposable
                 // Calls the villain logic, uses action filters etc. and gets a new action string.
                 nextNode = await ChooseVillainAction(_currentNode, token);
             }
-            else if (_currentNode.Type is NodeType.Street)
+            else if (_currentNode.Type is NodeType.Chance)
             {
                 // Chooses cards for road cards FOR drills Game state etc.
                 var selectedCards = await ChooseBoardCards(_currentNode.Id, token);
@@ -336,7 +348,6 @@ public class DrillGame : IDisposable
     {
         var playerStrategyOptions = _gameState!.PlayerStrategy
             .Select(o => new PlayerStrategyOption(
-                o.PlayerAction.ToString(_gameState.BbInChips),
                 o.PlayerAction.Amount,
                 o.PlayerAction.BbInChips,
                 o.PlayerAction.PercentOfPot,
@@ -373,7 +384,7 @@ public class DrillGame : IDisposable
             {
                 Ev = o.ComboEvs[heroHand] == 0 ? 0 : o.ComboEvs[heroHand] / o.PlayerAction.BbInChips,
                 Frequency = o.ComboFrequencies[heroHand],
-                Label = PlayerActionExtensions.ToString(o.PlayerAction, street),
+                Label = o.PlayerAction.ToString(),
                 Action = o.PlayerAction,
                 BetIndex = betOptions.IndexOf(o)
             })
@@ -386,7 +397,7 @@ public class DrillGame : IDisposable
             : chosenOption.ComboEvs[heroHand] / chosenOption.PlayerAction.BbInChips;
         var chosenOptionFreq = chosenOption.ComboFrequencies[heroHand];
 
-        var chosenActionLabel = PlayerActionExtensions.ToString(chosenOption.PlayerAction, street);
+        var chosenActionLabel = chosenOption.PlayerAction.ToString();
         var chosenActionColor = PokerActionStyler.GetActionColor(chosenOption.PlayerAction.Type,
             betOptions.IndexOf(chosenOption), chosenOption.PlayerAction.IsAllin);
 
@@ -411,18 +422,63 @@ public class DrillGame : IDisposable
             solverActionLabel, solverActionColor,
             chosenOptionFreq, accuracy, solverActionEv, chosenOptionEv);
 
-        var scoreMetrics = new DrillDecisionScoringMetrics(accuracy, (double)evaluation.EvBbDiff);
+        var decimalFrequencies = actionFrequencies.Select(BelrirelSolver.FrequencyToDecimal).ToList();
+        var mainActionIndex = decimalFrequencies.IndexOf(decimalFrequencies.Max());
+        var (heroMadeHand, heroDrawHand) = SpotMetricsHelpers.EvaluateHeroHandClasses(heroHand, _gameState?.Board ?? []);
+        var (nonLosingOptionCount, bestVsSecondBestEvDiffBb) = SpotMetricsHelpers.SummarizeOptionEvs(actionEvs);
+        var heroPlayer = _gameState?.Players.FirstOrDefault(p => p.AbsolutePosition == HeroPosition);
+        var bbInChips = _gameState?.BbInChips ?? chosenOption.PlayerAction.BbInChips;
+
+        // The metrics 011's rater and hand scoring read: the hand stack is the sim's starting
+        // stack, the decision stack what the hero has behind at this node.
+        var scoreMetrics = new SpotDecisionMetrics
+        {
+            Street = street,
+            PotSizeBb = (_gameState?.TotalPot ?? 0) / bbInChips,
+            Accuracy = accuracy,
+            RandomNumber = randomNumber,
+            EvDiffBb = evaluation.EvBbDiff,
+            SolverFrequency = chosenOptionFreq,
+            HandStackSizeBb = Configuration.PokerSim.BiggestStack,
+            DecisionStackSizeBb = (heroPlayer?.ChipsInStack ?? 0) / bbInChips,
+            IsMainAction = mainActionIndex == chosenOptionindex,
+            IsRngAction = optionIndex == chosenOptionindex,
+            IsMajorityAction = DecisionRater.FindMajorityPlayIndex(decimalFrequencies) == chosenOptionindex,
+            IsMinorityAction = DecisionRater.FindMinorityPlayIndices(decimalFrequencies).Contains(chosenOptionindex),
+            ActionCount = actionOptions.Count,
+            HasMajorityAction = DecisionRater.FindMajorityPlayIndex(decimalFrequencies) is not null,
+            HasMinorityAction = DecisionRater.FindMinorityPlayIndices(decimalFrequencies).Count > 0,
+            TimeToDecision = TimeSpan.Zero,
+            ChosenActionType = chosenOption.PlayerAction.Type,
+            HeroMadeHandValue = heroMadeHand,
+            HeroDrawHandValue = heroDrawHand,
+            NonLosingOptionCount = nonLosingOptionCount,
+            BestVsSecondBestEvDiffBb = bestVsSecondBestEvDiffBb
+        };
+        evaluation = evaluation with { DecisionRating = DecisionRater.Rate(scoreMetrics).Rating };
+        AddHeroDecision(scoreMetrics, chosenActionLabel, solverActionLabel, evaluation.EvBbDiff,
+            evaluation.Accuracy, chosenOptionFreq < 0.005);
+        return evaluation;
+    }
+
+    /// <summary>
+    /// Records a scored hero decision at the current node: its metrics for the hand score and its
+    /// row in the hand's history.
+    /// </summary>
+    private void AddHeroDecision(SpotDecisionMetrics scoreMetrics, string chosenActionLabel,
+        string solverActionLabel, decimal evDiff, decimal accuracy, bool isIncorrect)
+    {
         _scoringMetrics.Add(scoreMetrics);
 
         DrillHeroAction heroAction = new()
         {
-            NodeId = _currentNode.Id,
+            NodeId = _currentNode!.Id,
             PokerSimId = _history.PokerSimId,
             HeroAction = chosenActionLabel,
             SolverAction = solverActionLabel,
-            EvDiff = evaluation.EvBbDiff,
-            Accuracy = evaluation.Accuracy,
-            IsIncorrect = chosenOptionFreq < 0.005,
+            EvDiff = evDiff,
+            Accuracy = accuracy,
+            IsIncorrect = isIncorrect,
             BoardSnapshot = _gameState?.Board.ToList() ?? [],
             IsFirstAttempt = _previousNode?.Id != _currentNode.Id
         };
@@ -431,7 +487,6 @@ public class DrillGame : IDisposable
             _previousNode = _currentNode;
 
         _history.HeroActions.Add(heroAction);
-        return evaluation;
     }
 
     private DrillGameActionEvaluation CreateDrillGameActionEvaluation(
@@ -493,13 +548,16 @@ public class DrillGame : IDisposable
     /// frequencies [0.2, 0.5, 0.3] and rng 60 give 0.6; the totals are 0.2 and then 0.7, so it
     /// returns 1. A roll of exactly 20 gives 0.2, which returns 0 because the bound is inclusive.
     /// </summary>
+    public static int ChooseActionByRng(IList<decimal> strategy, int rng, RngMode rngMode) =>
+        ChooseAction(strategy, rng, rngMode);
+
     public static int ChooseAction(IList<decimal> strategy, int rng, RngMode rngMode)
     {
         var rngFreq = (decimal)rng / 100;
 
-        // In HighestIsFold mode the roll is mirrored, so rng 60 is read as 0.4. High rolls then
+        // In LowerIsAggressive mode the roll is mirrored, so rng 60 is read as 0.4. High rolls then
         // land on the early options.
-        if (rngMode == RngMode.HighestIsFold)
+        if (rngMode == RngMode.LowerIsAggressive)
             rngFreq = 1 - rngFreq;
 
         decimal sum = strategy.Sum();
@@ -611,13 +669,15 @@ public class DrillGame : IDisposable
         return _dealer.DealCard();
     }
 
-    private async Task<Node> ChooseVillainAction(Node currentNode, CancellationToken token)
+    /// <summary>
+    /// Each option's share of the acting villain's whole range at the node, summing to 1.
+    /// </summary>
+    private async Task<List<decimal>> WeighVillainStrategy(Node currentNode, List<PlayerActionOption> strategy,
+        CancellationToken token)
     {
-        List<PlayerActionOption> strategy = await _belrirelSolver!.GetPlayerStrategy(currentNode.Id, true, token);
-
         // Calculate the relative frequency based on the range frequency and strategy frequency.
         var villainRange =
-            await _belrirelSolver.GetPlayerRangeAtNode((AbsolutePosition)currentNode.ActingPlayerPosition!, currentNode.Id,
+            await _belrirelSolver!.GetPlayerRangeAtNode((AbsolutePosition)currentNode.ActingPlayerPosition!, currentNode.Id,
                 token);
 
         var strategyActionFrequencies = new List<decimal>();
@@ -642,6 +702,14 @@ public class DrillGame : IDisposable
         for (var i = 0; i < strategyActionFrequencies.Count; i++)
             strategyActionFrequencies[i] /= total;
 
+        return strategyActionFrequencies;
+    }
+
+    private async Task<Node> ChooseVillainAction(Node currentNode, CancellationToken token)
+    {
+        List<PlayerActionOption> strategy = await _belrirelSolver!.GetPlayerStrategy(currentNode.Id, true, token);
+        var strategyActionFrequencies = await WeighVillainStrategy(currentNode, strategy, token);
+
         var street = NodeId.GetStreet(currentNode.Id);
         var activePlayers = NodeId.GetActivePlayersAtNode(currentNode.Id, Configuration.PokerSim.TableSize, Configuration.PokerSim.StraddleType);
         var playersWithActions = NodeId.PlayersWithActions(currentNode.Id, Configuration.PokerSim.TableSize, Configuration.PokerSim.StraddleType);
@@ -661,14 +729,14 @@ public class DrillGame : IDisposable
 
         // Next's upper bound is exclusive, so this gives 1 to 100, the scale ChooseAction expects.
         var random = Random.Shared.Next(1, 101);
-        var selectedAction = ChooseAction(strategyActionFrequencies, random, RngMode.LowestIsFold);
+        var selectedAction = ChooseAction(strategyActionFrequencies, random, RngMode.HigherIsAggressive);
         return await _belrirelSolver.GetNode(strategy[selectedAction].NodeId, token);
     }
 
     /// <summary>
     /// Gets remaining villain cards, to display in the vertical slider panel.
     /// </summary>
-    public Dictionary<AbsolutePosition, List<string>> SetRemainingVillainCards()
+    public Dictionary<AbsolutePosition, List<string>> GetRemainingVillainCards()
     {
         Dictionary<AbsolutePosition, List<string>> remainingVillains = new();
         foreach (var (position, cards) in _playersCards)
@@ -687,7 +755,7 @@ public class DrillGame : IDisposable
 
     public DrillHandScoreInfo GetHandScoreInfo(int currentStreak)
     {
-        return DrillScoring.CalculateHandScore(_baseHandicapBbs, _scoringMetrics, currentStreak);
+        return DrillScoring.CalculateHandScore(_scoringMetrics, currentStreak);
     }
 
     public void Dispose()

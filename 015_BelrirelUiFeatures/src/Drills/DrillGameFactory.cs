@@ -9,6 +9,8 @@ using Belrirel.Results;
 using Belrirel.Ui.Data.Models.Drills;
 using Belrirel.Ui.Features.Drills.Agents;
 using Belrirel.Ui.Features.Shared.Services;
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
+using ICloudSimService = Belrirel.Ui.Features.Shared.Services.ICloudSimService;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Shared.Utilities;
 using Microsoft.Extensions.Logging;
@@ -71,8 +73,8 @@ public class DrillGameFactory
         // Re-session resets the rotation state so a fresh session starts a new drill cycle.
         ResetRotation(configurations);
 
-        // HeroVsSims holds one prepared hand ahead; other drills hold three.
-        var queueDepth = drillType == DrillType.HeroVsSims ? 1 : 3;
+        // Leaderboard drills hold one prepared hand ahead; other drills hold three.
+        var queueDepth = drillType == DrillType.Leaderboard ? 1 : 3;
         _gameQueue = new PrefetchQueue<DrillGame, ApiError>(async ct =>
         {
             // configurations must hold at least one entry; an empty list makes this index throw
@@ -115,13 +117,13 @@ public class DrillGameFactory
             catch (SolverLoadException ex)
             {
                 gameResult.Value.Dispose();
-                return new ApiError(ApiErrorKind.Unknown,
+                return new ApiError(ApiErrorKind.Unspecified,
                     "Failed to load the solver for this drill", ex.ApiError?.StatusCode, null, ex);
             }
             catch (Exception ex)
             {
                 gameResult.Value.Dispose();
-                return new ApiError(ApiErrorKind.Unknown,
+                return new ApiError(ApiErrorKind.Unspecified,
                     "An error occurred while preloading a drill", null, null, ex);
             }
 
@@ -146,7 +148,7 @@ public class DrillGameFactory
         // Replay never assigns seats, so the hero must come from the configuration.
         if (configuration.HeroPosition == null)
         {
-            return new ApiError(ApiErrorKind.Unknown,
+            return new ApiError(ApiErrorKind.Unspecified,
                 "Replay configuration must have a hero position pinned");
         }
 
@@ -180,7 +182,7 @@ public class DrillGameFactory
         catch (SolverLoadException ex)
         {
             drillGame.Dispose();
-            return new ApiError(ApiErrorKind.Unknown,
+            return new ApiError(ApiErrorKind.Unspecified,
                 "Failed to load the solver for this drill replay", ex.ApiError?.StatusCode, null, ex);
         }
         catch (OperationCanceledException ex)
@@ -192,7 +194,7 @@ public class DrillGameFactory
         catch (Exception ex)
         {
             drillGame.Dispose();
-            return new ApiError(ApiErrorKind.Unknown,
+            return new ApiError(ApiErrorKind.Unspecified,
                 "An error occurred while preparing the drill replay", null, null, ex);
         }
 
@@ -235,7 +237,7 @@ public class DrillGameFactory
         }
         catch (Exception ex)
         {
-            return new ApiError(ApiErrorKind.Unknown,
+            return new ApiError(ApiErrorKind.Unspecified,
                 "Failed to get next game from prefetch queue", null, null, ex);
         }
     }
@@ -245,11 +247,11 @@ public class DrillGameFactory
         CancellationToken ct = default)
     {
         // Two distinct seat-assignment policies:
-        //   - HeroVsSims switches sim libraries on a cycle and rotates the hero seat across
+        //   - Leaderboard drills switch sim libraries on a cycle and rotates the hero seat across
         //     that library's positions (AssignHeroLeaderboardSeat).
         //   - Other drills fill in whichever of the hero and villain seats the configuration
         //     leaves open, cycling through the seats active at the drill's node.
-        if (drillType == DrillType.HeroVsSims)
+        if (drillType == DrillType.Leaderboard)
         {
             // Only the hero seat is assigned here. This runs before SwitchPokerSimsEveryRound, so
             // on the first hand AssignHeroLeaderboardSeat loads the library itself.
@@ -339,7 +341,7 @@ public class DrillGameFactory
         DrillConfiguration drillGameConfigClone, DrillType drillType)
     {
         // Fetches the library list on every call, so each hand pays a service round-trip.
-        var simLibraries = drillType == DrillType.HeroVsSims
+        var simLibraries = drillType == DrillType.Leaderboard
             ? await _cloudSimService.GetLeaderboardSimLibraries().ConfigureAwait(false)
             : await _cloudSimService.GetSimLibraries().ConfigureAwait(false);
         if (simLibraries.IsError) return simLibraries.Error;
@@ -358,7 +360,7 @@ public class DrillGameFactory
             filteredSims.RemoveAll(p => p.BiggestStack < 6f);
             if (filteredSims.Count == 0)
             {
-                return new ApiError(ApiErrorKind.DataIncompatible,
+                return new ApiError(ApiErrorKind.NotFound,
                     "No compatible poker sims are available in this cloud sim library.");
             }
 
@@ -371,7 +373,7 @@ public class DrillGameFactory
         }
 
         // Covers calls where no sim has yet been drawn on this factory.
-        if (_pokerSim == null) return new ApiError(ApiErrorKind.DataIncompatible, "Poker sim not found.");
+        if (_pokerSim == null) return new ApiError(ApiErrorKind.NotFound, "Poker sim not found.");
 
         // Assign fresh single-entry lists rather than editing in place, because CloneDrillConfig
         // shares PokerSims with the source configuration.
@@ -536,9 +538,9 @@ public class DrillGameFactory
     private static Result<SimLibrary, ApiError> GetSimLibrary(IEnumerable<SimLibrary> libraries,
         Guid simLibraryId)
     {
-        // First library with a matching Id wins; none gives DataIncompatible.
+        // First library with a matching Id wins; none gives NotFound.
         var result = libraries.FirstOrDefault(l => l.Id == simLibraryId);
-        if (result == null) return new ApiError(ApiErrorKind.DataIncompatible, "Sim library ID not found.");
+        if (result == null) return new ApiError(ApiErrorKind.NotFound, "Sim library ID not found.");
 
         return result;
     }

@@ -1,3 +1,4 @@
+using Belrirel.Core.Drills.Models;
 using Poker.Enums;
 
 namespace Belrirel.Ui.Features.Drills;
@@ -5,6 +6,15 @@ namespace Belrirel.Ui.Features.Drills;
 public sealed class DrillGameHistory
 {
     public string StartingNodeId { get; set; } = "r:0";
+
+    /// <summary>
+    /// The node the hand ended at; empty while it is played.
+    /// </summary>
+    public string EndingNodeId { get; set; } = "";
+
+    public Guid SessionId { get; set; }
+
+    public DrillType DrillType { get; set; }
 
     public Guid PokerSimId { get; set; }
 

@@ -1,4 +1,5 @@
 using Belrirel.Core.Drills;
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
 using Belrirel.Ui.Data.Models.Drills;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.Routing.Serialization;
@@ -6,7 +7,7 @@ using Belrirel.Ui.Shared.Routing.Serialization;
 namespace Belrirel.Ui.Features.Drills;
 
 /// <summary>
-/// Only RotationConfigurations and ReplaySnapshot carry RouteIgnore for deserializing. Both are
+/// Only RotationConfigurations and ReplaySnapshot carry RouteIgnore, so neither travels in the URI. Both are
 /// nullable, so code reading this state must handle either being null. A null rotation list means a
 /// single configuration is used.
 /// </summary>
@@ -26,7 +27,7 @@ public class DrillTableRouteState : RouteState
     /// <summary>
     /// The drill configurations for a rotation set. If not set, we default to a single configuration rotation only.
     /// </summary>
-    [RouteIgnore(RouteIgnore.Deserializing)]
+    [RouteIgnore(RouteIgnore.Always)]
     public List<DrillConfiguration>? RotationConfigurations { get; set; }
 
     /// <summary>
@@ -42,6 +43,6 @@ public class DrillTableRouteState : RouteState
     /// <summary>
     /// The replay snapshot to be used for the drill. This is used when replaying a drill from a previous session.
     /// </summary>
-    [RouteIgnore(RouteIgnore.Deserializing)]
+    [RouteIgnore(RouteIgnore.Always)]
     public DrillReplaySnapshot? ReplaySnapshot { get; set; }
 }

@@ -204,7 +204,7 @@ public partial class PlayerInsightsWidgetViewModel : HomeWidgetViewModel
                 maxCount == 0 ? 0.0 : (double)d.BestPlayCount / maxCount)));
     }
 
-    protected override void OnAuthChanged(Constants.AuthState state)
+    protected override void OnAuthChanged(Supabase.Gotrue.Constants.AuthState state)
     {
         // A sign-in change can change IsSubscribed, which switches the period and labels.
         _ = RefreshAsync();

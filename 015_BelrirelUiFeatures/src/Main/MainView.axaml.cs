@@ -314,7 +314,7 @@ public partial class MainView : UserControl
             {
                 const string startupRouteUri = "belrirel://home";
                 // Home is opened first so the questionnaire side panel opens on top of it.
-                await navigator.TryNavigateTo(startupRouteUri);
+                await navigator.TryNavigateTo(startupRouteUri, NavigationPlacement.ReplaceRoot);
 
                 var userId = _userSessionManager.GetUserId();
                 var cachedQuestionnaireStatus = UserConfig.Settings.Onboarding.GetQuestionnaireStatus(userId);
@@ -333,7 +333,7 @@ public partial class MainView : UserControl
                 if (requiresQuestionnaire)
                 {
                     await navigator.TryNavigateTo("belrirel://onboarding-questionnaire",
-                        navigationPlacement: NavigationPlacement.SidePanel);
+                        NavigationPlacement.Push);
                 }
             }
 
@@ -414,7 +414,7 @@ public partial class MainView : UserControl
         // Modes without an action route are ignored.
         if (PromoLinks.ActionRouteFor(mode) is { } url)
         {
-            await navigator.TryNavigateTo(url, navigationPlacement: NavigationPlacement.SidePanel);
+            await navigator.TryNavigateTo(url, NavigationPlacement.Push);
         }
     }
 

@@ -13,7 +13,7 @@ public partial class OnboardingStartupViewModel(
 {
 	private readonly ILauncherService _launcherService = launcherService;
 
-	public override SkrimAction SkrimAction => SkrimAction.DoNothing;
+	public override SkrimAction SkrimAction => SkrimAction.None;
 
 	/// <summary>
 	/// Watching and skipping both close through TryClose, so the result is always true.

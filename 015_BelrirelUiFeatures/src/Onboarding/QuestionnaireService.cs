@@ -6,7 +6,6 @@ using Belrirel.Api.Contracts.Onboarding.Models;
 using Belrirel.Results;
 using Belrirel.Ui.Shared.Clients;
 using Belrirel.Ui.Shared.UserConfiguration;
-using Belrirel.Ui.Shared.UserConfiguration.SettingsSchema;
 using Belrirel.Ui.Utilities;
 using Belrirel.Ui.Utilities.UserSessions;
 
@@ -94,7 +93,7 @@ public class QuestionnaireService : IQuestionnaireService
     // questionnaire id and version are taken from it rather than from the caller. Without one, a
     // Validation error is returned and no request is sent.
     if (CurrentSnapshot is null)
-      return new ApiError(ApiErrorKind.Validation, "No onboarding questionnaire is currently available.");
+      return new ApiError(ApiErrorKind.BadRequest, "No onboarding questionnaire is currently available.");
 
     SaveOnboardingQuestionnaireAnswerRequest requestPayload = new()
     {
@@ -120,7 +119,7 @@ public class QuestionnaireService : IQuestionnaireService
     // The same precondition as SaveAnswerAsync, so a submit always targets the questionnaire
     // version held in CurrentSnapshot.
     if (CurrentSnapshot is null)
-      return new ApiError(ApiErrorKind.Validation, "No onboarding questionnaire is currently available.");
+      return new ApiError(ApiErrorKind.BadRequest, "No onboarding questionnaire is currently available.");
 
     // Each answer is rebuilt with its own list, so the payload holds copies of the caller's
     // selections.

@@ -6,11 +6,9 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Belrirel.AvaloniaControls.Dialogs;
-using Belrirel.Ui.Services.Platform;
 using Belrirel.Ui.Shared.AppStore;
 using Belrirel.Ui.Shared.AppStore.Errors;
 using Belrirel.Ui.Shared.AppStore.Models;
-using Belrirel.Ui.Shared.Infrastructure;
 using Belrirel.Ui.Shared.Paywall;
 using Belrirel.Ui.Shared.PlayStore;
 using Belrirel.Ui.Shared.PlayStore.Models;
@@ -59,9 +57,4 @@ public partial class PaywallViewModel : RequestViewModelBase<bool> {
     /// that tripped the capability check (Personal AI, shared decks, …).
     /// </summary>
     private sealed record SlideGate(string Capability, string FeatureName);
-
-    /// <summary>
-    /// A gate resolved to the paid plan that carries its capability.
-    /// </summary>
-    private sealed record GateUnlock(SlideGate Gate, PlanSelectionItem Plan, bool IsOnlyPlan);
 }

@@ -1,29 +1,19 @@
 using CommunityToolkit.Mvvm.Input;
-using Belrirel.Ui.Services.V2.Backend;
-using Belrirel.Ui.Services;
 using Belrirel.Ui.Shared.AppStore;
 using Belrirel.Ui.Shared.PlayStore;
 using Belrirel.Ui.Shared.PlayStore.Errors;
-using Belrirel.Ui.Shared.Platform;
 using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.Results;
 using Microsoft.Extensions.Logging;
 using Belrirel.Ui.Shared.PlayStore.Models;
-using Belrirel.Api.Contracts.Promotions;
 using Belrirel.Api.Contracts.PlayStore.Models;
 using Belrirel.Api.Contracts.StripePayments;
-using Belrirel.Ui.Features.Auth;
 using Belrirel.Ui.Shared.AppStore.Models;
-using Belrirel.Ui.Services.PlayStore;
 using Belrirel.Ui.Shared.Paywall;
-using Belrirel.Ui.Shared.Promotions;
 using Belrirel.Ui.Shared.StripePayments.Models;
-using Belrirel.Ui.Shared.Flags;
 using Serilog;
 using AccountPlanApi = Belrirel.Api.Contracts.Account.Plans;
 using StripeModels = Belrirel.Ui.Shared.StripePayments.Models;
-using V2CreateCheckoutSessionRequest = Belrirel.Ui.Services.V2.Backend.CreateCheckoutSessionRequest;
-using V2GetLatestPaymentsRequest = Belrirel.Ui.Services.V2.Backend.GetLatestPaymentsRequest;
 using V2SubscriptionTierModel = Belrirel.Ui.Shared.StripePayments.Models.SubscriptionTierModel;
 
 namespace Belrirel.Ui.Features.Paywall;
@@ -34,7 +24,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
     {
         internal async Task<SubscriptionPlansSnapshot?> FetchAndroidSnapshotAsync()
         {
-            var snapshot  = await _self.FetchMobileSnapshot(PaymentPlatform.GooglePlay, false, token);
+            var snapshot  = await _self.FetchMobileSnapshot(PaymentPlatform.Android, false, token);
             // Quotes are retired only while this load still owns the session, so a load that has
             // been superseded does not change the current cards.
             if (snapshot is not null && _self.OwnsLoadSession(session))

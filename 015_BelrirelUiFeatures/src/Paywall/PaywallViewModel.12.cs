@@ -71,7 +71,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
 
     private async Task ConfirmSelectionAsync()
     {
-        if (LaunchMode == Shared.Paywall.PaywallLaunchMode.Switch)
+        if (LaunchMode == Shared.Paywall.PaywallLaunchMode.SwitchToSale)
         {
             // A second confirm after a finished switch only closes the screen.
             if (_switchCompletedThisSession)

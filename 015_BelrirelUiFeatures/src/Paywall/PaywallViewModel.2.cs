@@ -11,7 +11,6 @@ using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.Results;
 using Belrirel.Ui.Shared.Analytics;
 using Belrirel.Ui.Shared.AppStore.Models;
-using Belrirel.Ui.Shared.AppStore.Services;
 using Belrirel.Ui.Shared.Paywall;
 using Belrirel.Ui.Shared.StripePayments.Models;
 using Belrirel.Ui.Utilities.UserSessions;
@@ -23,7 +22,7 @@ namespace Belrirel.Ui.Features.Paywall
     {
         string SaleRenewalPriceDescription(Product product, SubscriptionTierV2? tier, string? salePrice)
         {
-            if (LaunchMode != PaywallLaunchMode.SaleUpselling || salePrice is null)
+            if (LaunchMode != PaywallLaunchMode.TrialWithSale || salePrice is null)
             {
                 return null;
             }
@@ -528,12 +527,12 @@ namespace Belrirel.Ui.Features.Paywall
 
         public Task LoadIosProducts(CancellationToken token = default)
         {
-            return RunCoalescedLoad(PaymentPlatform.Apple, LoadIosProductsCore, token);
+            return RunCoalescedLoad(PaymentPlatform.Ios, LoadIosProductsCore, token);
         }
 
         public Task LoadAndroidProducts(CancellationToken token = default)
         {
-            return RunCoalescedLoad(PaymentPlatform.GooglePlay, LoadAndroidProductsCore, token);
+            return RunCoalescedLoad(PaymentPlatform.Android, LoadAndroidProductsCore, token);
         }
 
         /// <summary>
@@ -750,7 +749,5 @@ namespace Belrirel.Ui.Features.Paywall
         }
 
         #endregion
-
-        PurchaseQuoteAlias CheckoutQuoteOfPlaceholder => default;
     }
 }

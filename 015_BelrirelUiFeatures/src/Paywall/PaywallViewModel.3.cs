@@ -1,29 +1,19 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Belrirel.Api.Contracts.Account.Plans;
-using Belrirel.Api.Contracts.Sales;
 using Belrirel.Api.Contracts.StripePayments;
-using Belrirel.AvaloniaControls.Components.Styling;
 using Belrirel.AvaloniaControls.Dialogs;
-using Belrirel.AvaloniaControls.Dialogs.ViewModels;
 using Belrirel.Results;
-using Belrirel.Ui.Eventing.Context;
 using Belrirel.Ui.Features.Shared.Services;
 using Belrirel.Ui.Features.Shared.Services.Plans;
 using Belrirel.Ui.Shared.Analytics;
 using Belrirel.Ui.Shared.AppStore.Errors;
-using Belrirel.Ui.Shared.AppStore.Interfaces;
 using Belrirel.Ui.Shared.AppStore.Models;
-using Belrirel.Ui.Shared.AppStore.Services;
-using Belrirel.Ui.Shared.Constants;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.Paywall;
 using Belrirel.Ui.Shared.PlayStore;
 using Belrirel.Ui.Shared.PlayStore.Errors;
-using Belrirel.Ui.Shared.PlayStore.Interfaces;
 using Belrirel.Ui.Shared.PlayStore.Models;
-using Belrirel.Ui.Shared.PlayStore.Services;
-using Belrirel.Ui.Shared.StripePayments.Interfaces;
 using Belrirel.Ui.Shared.StripePayments.Models;
 using Poker;
 using System;
@@ -355,7 +345,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             // in between must not slip one offer's price under another's name.
             var tierTerms = OfferTermsOf(trialTierId);
             await TryTrackOfferEventAsync(
-                PaywallAction.StartFreeTrialClicked, displayedSale: StripeSoldUnder(trialTierId));
+                PaywallAction.FreeTrialInitiated, displayedSale: StripeSoldUnder(trialTierId));
             if (!IsCurrentSession(session)) return;
             
             // This check runs after the click is tracked, so a click with no trial tier is still
@@ -395,7 +385,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             var productId = SelectedProductId;
             var terms = OfferTermsOf(productId);
             await TryTrackOfferEventAsync(
-                PaywallAction.StartFreeTrialClicked, displayedSale: SoldUnder(productId));
+                PaywallAction.FreeTrialInitiated, displayedSale: SoldUnder(productId));
             if (!IsCurrentSession(session) || !StillOffers(productId, terms))
                 return;
             await PurchaseSelectedMobileProductCore(productId);
@@ -414,7 +404,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         var session = _sessionId;
         var terms = OfferTermsOf(tierId);
         await TryTrackOfferEventAsync(
-            PaywallAction.StartFreeTrialClicked, displayedSale: StripeSoldUnder(tierId));
+            PaywallAction.FreeTrialInitiated, displayedSale: StripeSoldUnder(tierId));
         if (!IsCurrentSession(session) || !StillOffers(tierId, terms))
             return;
         SelectedProductId = tierId;
@@ -432,7 +422,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         var session = _sessionId;
         var terms = OfferTermsOf(productId);
         await TryTrackOfferEventAsync(
-            PaywallAction.StartFreeTrialClicked, displayedSale: SoldUnder(productId));
+            PaywallAction.FreeTrialInitiated, displayedSale: SoldUnder(productId));
         if (!IsCurrentSession(session) || !StillOffers(productId, terms))
             return;
         
@@ -451,7 +441,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         var session = _sessionId;
         var terms = OfferTermsOf(productId);
         await TryTrackOfferEventAsync(
-            PaywallAction.StartFreeTrialClicked, displayedSale: SoldUnder(productId));
+            PaywallAction.FreeTrialInitiated, displayedSale: SoldUnder(productId));
         if (!IsCurrentSession(session) || !StillOffers(productId, terms))
             return;
         await PurchaseSelectedMobileProductCore(productId);
@@ -662,7 +652,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
     }
 
     public bool IsPlanChangeSession =>
-        LaunchMode is PaywallLaunchMode.PlanChange or PaywallLaunchMode.PlanUpgrade;
+        LaunchMode is PaywallLaunchMode.PlanChange or PaywallLaunchMode.Upgrade;
 
     /// <summary>
     /// The selector needs at least two items, counting an injected current plan, and is never shown

@@ -6,16 +6,9 @@ using Belrirel.Api.Contracts.Account.Models;
 using Belrirel.Api.Contracts.StripePayments;
 using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Paywall;
-using Belrirel.Ui.Shared.Paywall.Checkout;
 using Belrirel.Ui.Shared.PlayStore;
-using Belrirel.Ui.Shared.PlayStore.Services;
-using Belrirel.Ui.Shared.StripePayments.Services;
 using Belrirel.Ui.Features.Shared.Services.Plans;
-using Belrirel.Ui.Shared.Plans.Checkout;
-using Belrirel.Ui.Shared.Plans.Validation;
-using Belrirel.Ui.Shared.Results;
 using Belrirel.Ui.Shared.StripePayments.Models;
-using Belrirel.Ui.Shared.UserSessions.Services;
 using Belrirel.Ui.Shared.AppStore.Models;
 using Belrirel.Ui.Shared.PlayStore.Models;
 using Belrirel.AvaloniaControls.Dialogs;
@@ -50,8 +43,8 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         var replacement = AndroidReplacementTo(id);
         return replacement switch
         {
-            AndroidReplacementBehavior.Charge => GooglePlayFullPriceNotice,
-            AndroidReplacementBehavior.Defer => AppliesAtPeriodEndNotice,
+            AndroidReplacementBehavior.ChargeFullPrice => GooglePlayFullPriceNotice,
+            AndroidReplacementBehavior.Deferred => AppliesAtPeriodEndNotice,
             AndroidReplacementBehavior.WithoutProration => GooglePlayNoChargeNotice,
             _ => null,
         };

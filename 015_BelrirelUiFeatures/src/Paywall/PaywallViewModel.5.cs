@@ -260,8 +260,8 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             : snapshot.SubscriptionStatus == SubscriptionStatus.Active
                 ? snapshot.SubscriptionSource switch
                 {
-                    SubscriptionSource.Ios => PlanManagementProvider.Apple,
-                    SubscriptionSource.Android => PlanManagementProvider.GooglePlay,
+                    SubscriptionSource.AppleAppStore => PlanManagementProvider.AppStore,
+                    SubscriptionSource.GooglePlay => PlanManagementProvider.GooglePlay,
                     _ => PlanManagementProvider.None
                 }
                 : PlanManagementProvider.None;
@@ -274,7 +274,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         {
             PlanManagementProvider.Stripe
                 => "Your subscription needs attention. Open Manage billing in Settings to update it.",
-            PlanManagementProvider.Apple
+            PlanManagementProvider.AppStore
                 => "Your subscription is billed by the App Store. Manage it in your App Store subscriptions.",
             PlanManagementProvider.GooglePlay
                 => "Your subscription is billed by Google Play. Manage it in Google Play subscriptions.",
@@ -308,7 +308,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             case PlanManagementProvider.Stripe:
                 await ChangeStripePlan(productId);
                 return;
-            case PlanManagementProvider.Apple:
+            case PlanManagementProvider.AppStore:
                 await PurchaseIosPlanChange(productId);
                 return;
             case PlanManagementProvider.GooglePlay:
@@ -355,7 +355,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             {
                 SubscriptionCadence.Monthly => $"Switch to Belrirel {planName} Monthly?",
                 SubscriptionCadence.Quarterly => $"Switch to Belrirel {planName} Quarterly?",
-                SubscriptionCadence.Yearly => $"Switch to Belrirel {planName} Yearly?",
+                SubscriptionCadence.Annual => $"Switch to Belrirel {planName} Yearly?",
                 _ => $"Switch to Belrirel {planName}?"
             };
         var confirmationTitle = title;
@@ -370,7 +370,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         {
             return;
         }
-        if (prompt != PromptResult.Affirmative)
+        if (prompt != PromptResult.Accepted)
         {
             CompletePurchaseOperation(in context);
             return;
@@ -501,7 +501,6 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
     /// What a switch DURING a free trial costs. Unmapped never reads free:
     /// the paywall must not claim Stripe's ordering on facts the catalog
     /// cannot prove.
-    internal enum StripeTrialChangeKind { Free, ChargeNow, MayChargeNow }
 
     private StripeChangeTerms? StripeTermsOf(SubscriptionTierModel? target)
     {

@@ -294,7 +294,7 @@ public partial class PaywallViewModel
     /// Sale mode applies only to a default launch.
     /// </summary>
     public bool IsSaleMode => HasFreshSale
-        && LaunchMode == PaywallLaunchMode.Default
+        && LaunchMode == PaywallLaunchMode.Standard
         && (_uniformPromotion is not null || AnyPlanHasSalePrice);
 
     /// <summary>
@@ -304,7 +304,7 @@ public partial class PaywallViewModel
     private bool SellsSaleUnder(PromotionDisplayModel? soldUnder)
         => soldUnder is not null
             && (LaunchMode == PaywallLaunchMode.TrialWithSale
-                || (LaunchMode == PaywallLaunchMode.Default
+                || (LaunchMode == PaywallLaunchMode.Standard
                     && (_uniformPromotion is not null || AnyPlanHasSalePrice)));
 
     /// <summary>Switch launch with a live promotion the user has not yet switched to.</summary>
@@ -453,7 +453,7 @@ public partial class PaywallViewModel
             }
             else
             {
-                return LaunchMode == PaywallLaunchMode.FreshTrial
+                return LaunchMode == PaywallLaunchMode.TrialAtRegularPrice
                     ? Promotion?.TrialCta ?? DefaultFreeTrialCta
                     : DefaultFreeTrialCta;
             }
@@ -466,7 +466,7 @@ public partial class PaywallViewModel
     /// </summary>
     private bool IosCompositionPermitted
         => !IsIosProbe() || (IosCompositionEnabled
-            && _userSessionManager.GetSubscriptionStatus() == SubscriptionStatus.None);
+            && _userSessionManager.GetSubscriptionStatus() == SubscriptionStatus.Free);
 
     // Whether this offer's purchase may compose its sale with its trial.
     private bool CompositionPermittedForOffer(string? offerId)
@@ -568,7 +568,7 @@ public partial class PaywallViewModel
         {
             // A non-default launch, or an account the server found eligible for a trial, never
             // withholds the slide.
-            if (LaunchMode != PaywallLaunchMode.Default || _serverFreeTrialEligible)
+            if (LaunchMode != PaywallLaunchMode.Standard || _serverFreeTrialEligible)
             {
                 return false;
             }
@@ -584,7 +584,7 @@ public partial class PaywallViewModel
     /// the launch mode, the offer's sale price and the account's trial eligibility.
     /// </summary>
     private CheckoutIntentV2 CheckoutIntentFor(string? tierId)
-        => LaunchMode == PaywallLaunchMode.FreshTrial
+        => LaunchMode == PaywallLaunchMode.TrialAtRegularPrice
             ? IsCheckoutTrialEligibleFor(tierId) ? CheckoutIntentV2.Trial : CheckoutIntentV2.None
             : LaunchMode == PaywallLaunchMode.TrialWithSale
                 ? CompositionPermittedForOffer(tierId)

@@ -5,23 +5,17 @@ using CommunityToolkit.Mvvm.Input;
 using Belrirel.Api.Contracts.AppStore;
 using Belrirel.Api.Contracts.PlayStore;
 using Belrirel.Api.Contracts.StripePayments;
-using Belrirel.Api.Contracts.Subscriptions;
 using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.AvaloniaTheme;
 using Belrirel.Core;
 using Belrirel.Results;
 using Belrirel.Ui.Shared.Analytics;
 using Belrirel.Ui.Shared.AppStore.Errors;
-using Belrirel.Ui.Shared.AppStore.Interfaces;
 using Belrirel.Ui.Shared.AppStore.Models;
-using Belrirel.Ui.Shared.Auth.Interfaces;
 using Belrirel.Ui.Shared.Paywall;
 using Belrirel.Ui.Shared.PlayStore.Errors;
-using Belrirel.Ui.Shared.PlayStore.Interfaces;
 using Belrirel.Ui.Shared.PlayStore.Models;
 using Belrirel.Ui.Shared.UserConfiguration;
-using Belrirel.Ui.View.Components.Paywall;
-using Belrirel.Ui.View.Components.Paywall.ProBenefits;
 using Microsoft.Extensions.Logging;
 using Poker;
 using IosPaymentResult = Belrirel.Results.Result<Belrirel.Ui.Shared.AppStore.Errors.IosPurchaseError>;
@@ -316,22 +310,22 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         // With a live promotion, no id is sent.
         if (Promotion == null && _terminalPromotionId is { } retiredPromotionId)
             values["promotion_id"] = retiredPromotionId.ToString();
-        return TryTrackAsync(PaywallAction.SaleSwitchFailed, values, true);
+        return TryTrackAsync(PaywallAction.SwitchFailed, values, true);
     }
 
     /// <summary>
     /// The store accepted a sale purchase and the attach succeeded.
     /// </summary>
     private Task TrackSaleAttachCompletedAsync(PromotionDisplayModel promotion) =>
-        TryTrackOfferEventAsync(PaywallAction.SaleAttachCompleted, promotion,
+        TryTrackOfferEventAsync(PaywallAction.IosSaleAttachCompleted, promotion,
             new Dictionary<string, string> { ["ios_attach_outcome"] = "success" });
 
     /// <summary>
     /// A concluded sale purchase produced no attached entitlement
-    /// (see <see cref="PaywallAction.SaleAttachFailed"/>).
+    /// (see <see cref="PaywallAction.IosSaleAttachFailed"/>).
     /// </summary>
     private Task TrackSaleAttachFailedAsync(string reason, PromotionDisplayModel promotion) =>
-        TryTrackOfferEventAsync(PaywallAction.SaleAttachFailed, promotion,
+        TryTrackOfferEventAsync(PaywallAction.IosSaleAttachFailed, promotion,
             new Dictionary<string, string>
             {
                 ["ios_attach_outcome"] = "failure",
@@ -365,11 +359,11 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         };
         try
         {
-            await _analyticsReporter.ReportPaywallActivity(PaywallAction.SaleSwitchCompleted, context.Reason, values);
+            await _analyticsReporter.ReportPaywallActivity(PaywallAction.SwitchCompleted, context.Reason, values);
         }
         catch (Exception ex)
         {
-            _logger.LogWarning(ex, "Paywall outcome analytics failed for {Action}", PaywallAction.SaleSwitchCompleted);
+            _logger.LogWarning(ex, "Paywall outcome analytics failed for {Action}", PaywallAction.SwitchCompleted);
         }
     }
 
@@ -386,8 +380,8 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
     /// </summary>
     private bool CanDisplaySalePricingUnder(PromotionDisplayModel? promotion) =>
         !_switchTerminal && Live(promotion) is not null
-        && LaunchMode is PaywallLaunchMode.Normal or PaywallLaunchMode.AccountPlanSwitch
-            or PaywallLaunchMode.Downgrade or PaywallLaunchMode.ManageBilling or PaywallLaunchMode.PlanSwitch;
+        && LaunchMode is PaywallLaunchMode.Standard or PaywallLaunchMode.AccountPlanSwitch
+            or PaywallLaunchMode.Downgrade or PaywallLaunchMode.ManageBilling or PaywallLaunchMode.PlanChange;
 
     /// <summary>
     /// The sale the catalog arranges from: the plan switch's promotion, the tier-scoped
@@ -395,7 +389,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
     /// </summary>
     private PromotionDisplayModel? PromotionForLoad(SubscriptionPlansSnapshot? snapshot, SubscriptionTierV2? tier)
     {
-        if (LaunchMode == PaywallLaunchMode.PlanSwitch)
+        if (LaunchMode == PaywallLaunchMode.PlanChange)
         {
             var active = _switchPromotion;
             if (active is null) return null;
@@ -428,7 +422,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         if (promotion is null || !CanDisplaySalePricingUnder(promotion)) return default;
         // The trial lane needs a fresh trial: not a plan switch or plan-change session,
         // server-eligible, no earlier trial, and a product that sells one.
-        var freshTrialEligible = LaunchMode != PaywallLaunchMode.PlanSwitch
+        var freshTrialEligible = LaunchMode != PaywallLaunchMode.PlanChange
             && !IsPlanChangeSession && _serverFreeTrialEligible && !HasUserHadFreeTrial;
         var trialLaneApplies = freshTrialEligible && productSellsTrial;
         return SaleStoreOfferSelector.SelectAndroid(product.BasePlanId, product.Offers,
@@ -468,7 +462,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             var live = Live(offer.Promotion);
             if (live is null || !CanDisplaySalePricingUnder(live)
                 || !_reportedUnlistedSaleOffers.Add((offer.ProductId, offer.OfferId))) continue;
-            _ = TryTrackOfferEventAsync(PaywallAction.SaleUnlistedOfferDetected, live, new Dictionary<string, string>
+            _ = TryTrackOfferEventAsync(PaywallAction.SaleOfferNotListed, live, new Dictionary<string, string>
                 {
                     ["store"] = store,
                     ["product_id"] = offer.ProductId,
@@ -538,7 +532,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         {
             // The notice appears only in a normal launch with plan selection, when the selected
             // plan caps the capability.
-            if (LaunchMode != PaywallLaunchMode.Normal || !CanSelectPlan
+            if (LaunchMode != PaywallLaunchMode.Standard || !CanSelectPlan
                 || GateForSlide(CarouselSelectedIndex) is not { } gate
                 || _planCatalog is not { } catalog
                 || SelectedPlan is not { } current
@@ -546,7 +540,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             // The lowest Rank with full access wins. For example, with Yes on ranks 2 and 3, rank
             // 2 is named and IsOnlyPlan is false, so the text ends without "only".
             var unlocking = AvailablePlans
-                .Where(plan => AccessOf(catalog, plan.Key, gate.Capability) == CapabilityAccess.Yes)
+                .Where(plan => AccessOf(catalog, plan.Key, gate.Capability) == CapabilityAccess.Included)
                 .OrderBy(plan => plan.Rank)
                 .ToList();
             return unlocking.Count > 0 ? new(gate, unlocking[0], unlocking.Count == 1) : null;
@@ -583,8 +577,8 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
     /// <summary>
     /// An empty plan list still shows the star.
     /// </summary>
-    public bool ShowUnlockStar => PlansUnlockingSlide is not { Count: > 0 } unlocking || unlocking.Any(plan => plan.Badge == PlanBadge.Star);
-    public bool ShowUnlockCrown => PlansUnlockingSlide.Any(plan => plan.Badge == PlanBadge.Crown);
+    public bool ShowUnlockStar => PlansUnlockingSlide is not { Count: > 0 } unlocking || unlocking.Any(plan => plan.Badge == PlanBadge.Pro);
+    public bool ShowUnlockCrown => PlansUnlockingSlide.Any(plan => plan.Badge == PlanBadge.Max);
 
     /// <summary>
     /// Plans are known once the catalog is applied, or when session plans are disabled.
@@ -597,7 +591,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         {
             if (!ShowFreeTrialButton || !PlansKnown) return null;
             // With session plans disabled, the chip always names "Pro" with a star.
-            if (!_sessionPlansEnabled) return ("Pro", PlanBadge.Star);
+            if (!_sessionPlansEnabled) return ("Pro", PlanBadge.Pro);
             if (SelectedPlan is not { } plan) return null;
             // Never name a plan on which the slide's capability is capped.
             if (CapabilityOfSlide(CarouselSelectedIndex) is { } capability
@@ -613,8 +607,8 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
     /// </summary>
     public string TrialChipText =>
         SlideTrialPlan is (var name, _) ? $"Free {name} trial" : "";
-    public bool TrialChipShowsStar => SlideTrialPlan is (_, PlanBadge.Star);
-    public bool TrialChipShowsCrown => SlideTrialPlan is (_, PlanBadge.Crown);
+    public bool TrialChipShowsStar => SlideTrialPlan is (_, PlanBadge.Pro);
+    public bool TrialChipShowsCrown => SlideTrialPlan is (_, PlanBadge.Max);
     public bool ShowUnlockChip => PlansKnown && !ShowTrialChip;
     /// <summary>
     /// The chip values are computed, so bindings re-read them only when this raises them.

@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.Ui.Shared.AppStore.Models;
-using Belrirel.Ui.Shared.Identity.Abstractions;
 using Belrirel.Ui.Shared.Paywall;
 using Belrirel.Ui.Shared.StripePayments.Models;
 
@@ -32,77 +31,6 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         OnPropertyChanged(nameof(ShowUnlockCrown));
         RaiseSlideChipChanged();
     }
-
-    [ObservableProperty]
-    public partial List<Product> Products { get; set; }
-
-    // Cross-platform monthly/annual pair surfaced alongside the store-specific Products.
-    // Changes refresh the monthly, annual and uncategorized mobile product views.
-    [ObservableProperty]
-    public partial List<MobilePlanProductDisplay> MobilePlanProducts { get; set; }
-
-    // Cross-platform subscription tiers. Changes re-sync the promotion and the plan change information.
-    [ObservableProperty]
-    public partial List<SubscriptionTierModel> SubscriptionTiers { get; set; }
-
-    [ObservableProperty]
-    public partial bool IsLoading { get; set; }
-
-    // Sentence describing the most recent status event. Every change stops the running transient status.
-    [ObservableProperty]
-    public partial string StatusMessage { get; set; }
-
-    [ObservableProperty]
-    public partial bool IsStatusMessageFading { get; set; }
-
-    [ObservableProperty]
-    public partial bool IsPurchasing { get; set; }
-
-    [ObservableProperty]
-    public partial string ReasonTitle { get; set; }
-
-    [ObservableProperty]
-    public partial string ReasonPitch { get; set; }
-
-    // Selected product ID for purchase
-    [ObservableProperty]
-    public partial string SelectedProductId { get; set; }
-
-    // Whether the user has already had a free trial
-    [ObservableProperty]
-    public partial bool HasUserHadFreeTrial { get; set; }
-
-    // When true, the plan selection sub-state is shown.
-    [ObservableProperty]
-    public partial bool ShowingPlanSelection { get; set; }
-
-    // Currently-displayed product page index for image carousels.
-    [ObservableProperty]
-    public partial int CarouselSelectedIndex { get; set; }
-
-    // Plan catalog.
-    [ObservableProperty]
-    public partial IReadOnlyList<PlanSelectionItem> AvailablePlans { get; set; }
-
-    // Key of the highlighted plan card.
-    [ObservableProperty]
-    public partial string SelectedPlanKey { get; set; }
-
-    // Drives the sale state and the plan sale tags.
-    [ObservableProperty]
-    public partial PaywallLaunchMode LaunchMode { get; set; }
-
-    // Sale schedule. The countdown text and the sale state read this.
-    [ObservableProperty]
-    public partial PromotionDisplayModel Promotion { get; set; }
-
-    // Live sale countdown, refreshed whenever Promotion changes.
-    [ObservableProperty]
-    public partial string CountdownText { get; set; }
-
-    // Whether the showcase carousel is expanded.
-    [ObservableProperty]
-    public partial bool IsShowcaseExpanded { get; set; }
 
     partial void OnMobilePlanProductsChanged(List<MobilePlanProductDisplay> value)
     {

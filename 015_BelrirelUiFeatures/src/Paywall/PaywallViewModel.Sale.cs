@@ -69,7 +69,7 @@ public partial class PaywallViewModel
         // A catalog that names per-plan sales has no uniform sale, even if it also carries a
         // single promotion.
         _uniformPromotion = snapshot.Promotions is null ? snapshot.Promotion : null;
-        _switchPromotion = LaunchMode == PaywallLaunchMode.Switch
+        _switchPromotion = LaunchMode == PaywallLaunchMode.SwitchToSale
             ? snapshot.PromotionForPlan(_userSessionManager.GetPlanKey())
             : null;
         if (_switchPromotion is { } switchPromotion)
@@ -178,7 +178,7 @@ public partial class PaywallViewModel
     /// is raised at most once.
     /// </summary>
     private bool AccountAlreadyHoldsThisSwitch =>
-        LaunchMode == PaywallLaunchMode.Switch
+        LaunchMode == PaywallLaunchMode.SwitchToSale
         && HasFreshSale
         && !_switchTerminal
         && !_switchCompletedThisSession

@@ -235,7 +235,7 @@ public partial class PaywallViewModel
                 }
 
                 var request = new AndroidPurchaseRequest(
-                    display.Id, display.SaleOfferId, display.SaleOfferToken, AndroidReplacementBehavior.NoProration, Belrirel.Ui.Shared.PlayStore.PlayPurchaserId.From(context.UserId));
+                    display.Id, display.SaleOfferId, display.SaleOfferToken, AndroidReplacementBehavior.WithoutProration, Belrirel.Ui.Shared.PlayStore.PlayPurchaserId.From(context.UserId));
                 var purchaseResult = await _androidPaymentService!.PurchaseOffer(
                     request, context.Token, CreatePendingProgress(context));
 
@@ -668,7 +668,7 @@ public partial class PaywallViewModel
         var trialEligible =
             _serverFreeTrialEligible &&
             !HasUserHadFreeTrial &&
-            _userSessionManager.GetSubscriptionStatus() == SubscriptionStatus.NoSubscription;
+            _userSessionManager.GetSubscriptionStatus() == SubscriptionStatus.Free;
         var offerSellsTrial = OfferSellsTrial(productId);
 
         if (!sellsSaleUnder)
@@ -683,7 +683,7 @@ public partial class PaywallViewModel
         // Sale launch mode: composition first, then promotional offer for users without trial
         // eligibility, then the redemption sheet when the offer sells no trial. Otherwise the
         // regular product is bought with the fallback.
-        if (LaunchMode == PaywallLaunchMode.Sale)
+        if (LaunchMode == PaywallLaunchMode.TrialWithSale)
         {
             if (composesSale)
             {

@@ -1,5 +1,6 @@
 using System.Threading;
 using Flurl;
+using Belrirel.Api.Contracts;
 using Belrirel.Api.Contracts.StripePayments;
 using Belrirel.Results;
 using Belrirel.Ui.Shared.Clients;

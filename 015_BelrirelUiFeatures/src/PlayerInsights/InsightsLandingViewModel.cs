@@ -18,7 +18,7 @@ namespace Belrirel.Ui.Features.PlayerInsights;
 /// picks what they want to look at. Each tile carries a couple of at-a-glance stats and opens its
 /// own detailed insights page.
 /// </summary>
-[PageRoute("insights-landing", routeStateType: typeof(RouteState), pageType: typeof(InsightsLandingView))]
+[PageRoute("insights-landing", routeStateType: typeof(RouteState), viewType: typeof(InsightsLandingView))]
 public partial class InsightsLandingViewModel : PageViewModelBase
 {
     private readonly IDrillInsightsService _insightsService;

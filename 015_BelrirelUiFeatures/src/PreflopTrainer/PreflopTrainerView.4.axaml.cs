@@ -52,7 +52,7 @@ public partial class PreflopTrainerView : UserControl
             Converter = BelrirelConverters.CountGreaterThan,
             ConverterParameter = "1",
         });
-        ResponsiveSizing.SetBindClasses(container, ResponsiveSizeClassSetters.Width);
+        ResponsiveSizing.SetBindClasses(container, ResponsiveSizeClassSetters.All);
 
         var itemList = new ListBox
         {

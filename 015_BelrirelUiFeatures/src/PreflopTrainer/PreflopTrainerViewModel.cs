@@ -424,7 +424,7 @@ public partial class PreflopTrainerViewModel : PageViewModelBase
         {
             // Continues only if the paywall reports success and the session now holds a valid
             // subscription.
-            if (!await _paywallService.ShowPaywall(PaywallReason.CustomBuilder) || !_userSessionManager.HasValidSubscription())
+            if (!await _paywallService.ShowPaywall(PaywallReason.CustomDrills) || !_userSessionManager.HasValidSubscription())
                 return;
         }
 
@@ -452,13 +452,13 @@ public partial class PreflopTrainerViewModel : PageViewModelBase
             HeroPosition = null,
             VillainPosition = null,
             // End point: single action
-            EndPoint = DrillEndPoint.SingleAction,
+            EndPoint = DrillEndPoint.FirstAction,
             // Recalc config (preflop-only: no recalc)
             RecalcConfigurationId = null,
             IsForcingRecalcTurns = false,
             IsForcingRecalcRivers = false,
-            // Solver: DrillIntercept for preflop
-            SolverOptions = new Belrirel.Core.Solving.BelrirelSolverOptions { FeatureContext = Belrirel.Core.Shared.BelrirelFeature.DrillIntercept },
+            // Solver: the custom drills feature for preflop
+            SolverOptions = new Belrirel.Core.Solving.BelrirelSolverOptions { FeatureContext = Belrirel.Core.Shared.BelrirelFeature.CustomDrills },
             // Custom hands (empty for preflop trainer)
             PreflopHands = [],
             // Flop filter - no defaults for preflop trainer

@@ -20,7 +20,6 @@ using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.Paywall;
 using Belrirel.Ui.Shared.UserConfiguration;
-using Belrirel.Ui.Shared.ViewModels;
 using Belrirel.Ui.Utilities;
 using Microsoft.Extensions.Logging;
 

@@ -51,11 +51,11 @@ public static class ReportErrorMessage
     /// </summary>
     private static string FromStatus(ApiError error) => error.Kind switch
     {
-        ApiErrorKind.NetworkUnavailable => "Could not reach the server to load this report.",
-        ApiErrorKind.Canceled => "Loading this report was canceled.",
-        ApiErrorKind.Unauthorized or ApiErrorKind.NoConnection => "Sign in to read aggregated reports.",
+        ApiErrorKind.Network => "Could not reach the server to load this report.",
+        ApiErrorKind.ClientCanceled => "Loading this report was canceled.",
+        ApiErrorKind.Authentication or ApiErrorKind.Authorization => "Sign in to read aggregated reports.",
         ApiErrorKind.Forbidden => "An active subscription is required to read aggregated reports.",
-        ApiErrorKind.RateLimited => RateLimited((error.Exception as RateLimitExceededException)?.RetryAfter),
+        ApiErrorKind.RateLimit => RateLimited((error.Exception as RateLimitExceededException)?.RetryAfter),
         _ => error.StatusCode is HttpStatusCode.NotFound
             ? "No aggregated report endpoint answered for this sim (HTTP 404). This server may not have report support deployed."
             : error.StatusCode is { } status
@@ -74,8 +74,8 @@ public static class ReportErrorMessage
     /// <summary>Whether resending can succeed without you changing anything.</summary>
     public static bool IsRetryable(ApiError error) => error.Exception is ReportProblemException problem
         ? problem.Slug is "rate-limited" or "unavailable" or "internal" or "report-version-gone"
-        : error.Kind is ApiErrorKind.NetworkUnavailable or ApiErrorKind.RateLimited
-            || (error.Kind == ApiErrorKind.HttpError && !(error.StatusCode < HttpStatusCode.InternalServerError));
+        : error.Kind is ApiErrorKind.Network or ApiErrorKind.RateLimit
+            || (error.Kind == ApiErrorKind.Server && !(error.StatusCode < HttpStatusCode.InternalServerError));
 
     /// <summary>The underlying detail behind an error.</summary>
     public static string Diagnostic(ApiError error) => error.Exception is ReportProblemException problem

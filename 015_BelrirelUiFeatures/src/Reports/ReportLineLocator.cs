@@ -1,6 +1,7 @@
 using Belrirel.Core.Sims.Models;
 using Poker;
 using Poker.Solvers.UniversalSolver;
+using Poker.Enums;
 
 namespace Belrirel.Ui.Features.Reports;
 

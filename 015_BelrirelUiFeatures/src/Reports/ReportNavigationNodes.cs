@@ -6,6 +6,7 @@ using Belrirel.Ui.Features.SimBrowser.Solving;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
 using Poker;
 using Poker.Enums;
+using Belrirel.Core.Shared;
 using PostflopSimInfo = Belrirel.Core.Sims.Models.PostflopSimInfo;
 using Street = Poker.Enums.Street;
 
@@ -87,7 +88,7 @@ public static class ReportNavigationNodes
             var children = line.Actions
                 .Select(action => (Action: action, Parsed: ReportActions.ParseToken(action.Token, facingBet)))
                 .OrderBy(child => child.Parsed.Type)
-                .ThenBy(child => child.Parsed.SizeChips);
+                .ThenBy(child => child.Parsed.Size);
 
             // Sorting by type and then by size keeps sibling order the same however the report
             // lists the actions.
@@ -171,7 +172,7 @@ public static class ReportNavigationNodes
     public static string? ToLineKey(PostflopSimInfo simInfo, string nodeId)
     {
         // Null when the locator cannot place the id on a report line.
-        var located = ReportLineLocator.Locate(simInfo, nodeId);
+        var located = ReportLineLocator.Locate([simInfo], nodeId);
         return located?.LineKey;
     }
 }

@@ -72,7 +72,7 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
         var routeFactory = new global::Belrirel.Ui.Shared.Routing.IocRouteFactory<TViewModel, TView>(endpoint, this._serviceProvider, typeof(TState));
         // No registration passes aliases, so each route currently answers only to its endpoint
         // name.
-        this.RegisterEndpoint<TState>(endpoint, aliases);
+        this.RegisterEndpoint<TState>(endpoint);
         this.RegisterRouteFactory(routeFactory);
     }
 
@@ -120,10 +120,10 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
         switch (uri.Host)
         {
             case "promo-trial":
-                mode = PaywallLaunchMode.Trial;
+                mode = PaywallLaunchMode.TrialAtRegularPrice;
                 return true;
             case "promo-trial-sale":
-                mode = PaywallLaunchMode.TrialSale;
+                mode = PaywallLaunchMode.TrialWithSale;
                 return true;
             default:
                 return false;

@@ -174,7 +174,7 @@ public static class RouteStateSerializers
 				PropertyMemberName = "Configuration",
 				PropertySchemaName = "configuration",
 			},
-			new RoutePropertyInfo<global::System.Nullable<global::Poker.Enums.PreflopOrPostflop>>
+			new RoutePropertyInfo<global::System.Nullable<global::Belrirel.Core.Drills.PreflopOrPostflop>>
 			{
 				IsPublic = true,
 				IsRequiredInit = false,
@@ -184,8 +184,8 @@ public static class RouteStateSerializers
 				Getter = static o => ((global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsRouteState)o).StartingStreet,
 				Setter = static (o, x) => ((global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsRouteState)o).StartingStreet = x!,
 				TargetType = typeof(global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsRouteState),
-				PropertyType = typeof(global::System.Nullable<global::Poker.Enums.PreflopOrPostflop>),
-				Ignore = global::Belrirel.Ui.Shared.Routing.Serialization.RouteIgnore.WhenDeserializing,
+				PropertyType = typeof(global::System.Nullable<global::Belrirel.Core.Drills.PreflopOrPostflop>),
+				Ignore = global::Belrirel.Ui.Shared.Routing.Serialization.RouteIgnore.Always,
 				IsNullable = false,
 				PropertyMemberName = "StartingStreet",
 				PropertySchemaName = "startingstreet",
@@ -198,10 +198,10 @@ public static class RouteStateSerializers
 	public static RouteTypeInfo DrillTableRouteState = new()
 	{
 		RouteType = typeof(global::Belrirel.Ui.Features.Drills.DrillTableRouteState),
-		ObjectCreatorWithInitializers = static args => new global::Belrirel.Ui.Features.Drills.DrillTableRouteState { DrillType = (global::Belrirel.Core.Drills.DrillType)args[0], Configuration = (global::Belrirel.Ui.Data.Models.Drills.DrillConfiguration)args[1] },
+		ObjectCreatorWithInitializers = static args => new global::Belrirel.Ui.Features.Drills.DrillTableRouteState { DrillType = (global::Belrirel.Core.Drills.Models.DrillType)args[0], Configuration = (global::Belrirel.Ui.Data.Models.Drills.DrillConfiguration)args[1] },
 		Properties =
 		[
-			new RoutePropertyInfo<global::Belrirel.Core.Drills.DrillType>
+			new RoutePropertyInfo<global::Belrirel.Core.Drills.Models.DrillType>
 			{
 				IsPublic = true,
 				IsRequiredInit = false,
@@ -211,7 +211,7 @@ public static class RouteStateSerializers
 				Getter = static o => ((global::Belrirel.Ui.Features.Drills.DrillTableRouteState)o).DrillType,
 				Setter = static (o, x) => ((global::Belrirel.Ui.Features.Drills.DrillTableRouteState)o).DrillType = x!,
 				TargetType = typeof(global::Belrirel.Ui.Features.Drills.DrillTableRouteState),
-				PropertyType = typeof(global::Belrirel.Core.Drills.DrillType),
+				PropertyType = typeof(global::Belrirel.Core.Drills.Models.DrillType),
 				Ignore = global::Belrirel.Ui.Shared.Routing.Serialization.RouteIgnore.Never,
 				IsNullable = false,
 				PropertyMemberName = "DrillType",
@@ -463,7 +463,7 @@ public static class RouteStateSerializers
 				Setter = static (o, x) => ((global::Belrirel.Ui.Features.Routes.States.SimBrowserRouteState)o).CustomSolveId = x!,
 				TargetType = typeof(global::Belrirel.Ui.Features.Routes.States.SimBrowserRouteState),
 				PropertyType = typeof(global::System.Nullable<global::System.Guid>),
-				Ignore = global::Belrirel.Ui.Shared.Routing.Serialization.RouteIgnore.WhenDeserializing,
+				Ignore = global::Belrirel.Ui.Shared.Routing.Serialization.RouteIgnore.Always,
 				IsNullable = false,
 				PropertyMemberName = "CustomSolveId",
 				PropertySchemaName = "customsolveid",

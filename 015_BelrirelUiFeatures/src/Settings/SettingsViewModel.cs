@@ -8,14 +8,12 @@ using Belrirel.Api.Contracts.StripePayments;
 using Belrirel.Api.Contracts.Account.Plans;
 using Belrirel.Api.Contracts.Account.Claims;
 using Belrirel.AvaloniaControls;
-using Belrirel.AvaloniaControls.Extensions;
 using Belrirel.AvaloniaControls.Utilities;
 using Belrirel.Core;
 using Belrirel.Core.Drills;
+using Belrirel.Core.Shared;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Core.Solving;
-using Belrirel.Core.Solving.Products;
-using Belrirel.Core.Solving.Utilities;
 using Belrirel.Results;
 using Belrirel.Ui.Data.Models.Drills;
 using Belrirel.Ui.Features.Account;
@@ -142,7 +140,7 @@ public partial class SettingsViewModel : PageViewModelBase
         SelectedBetSizeMode = AvailableBetSizeModes.FirstOrDefault(x => x == UserConfig.Settings.BetSizeDisplayMode)
             ?? AvailableBetSizeModes.First(x => x.Value == BetSizeDisplayMode.BigBlinds);
         SelectedRngMode = AvailableRngModes.FirstOrDefault(x => x == UserConfig.Settings.RngMode)
-            ?? AvailableRngModes.First(x => x.Value == RngMode.Higher);
+            ?? AvailableRngModes.First(x => x.Value == RngMode.HigherIsAggressive);
         SelectedDrillPace = AvailableDrillPaces.FirstOrDefault(x => x == UserConfig.Settings.Drills.DrillPace)
             ?? AvailableDrillPaces.First(x => x.Value == DrillPace.Relaxed);
         SelectedCardStyle = AvailableCardStyles.FirstOrDefault(x => x.Kind == UserConfig.Settings.CardStyle)
@@ -242,7 +240,7 @@ public partial class SettingsViewModel : PageViewModelBase
                 return "";
             }
             return SubscriptionSource switch {
-                SubscriptionSource.AppStore =>
+                SubscriptionSource.AppleAppStore =>
                     IsSubscriptionFromOtherMobileStore
                         ? "Your plan is billed through the Apple App Store. On an iPhone or iPad, open Settings > your name > Subscriptions > Belrirel Poker, then choose Cancel Subscription or Cancel Free Trial. Use the Apple Account you subscribed with."
                         : "Your plan is billed through Apple. On your iPhone or iPad, open Settings > your name > Subscriptions > Belrirel Poker, then choose Cancel Subscription or Cancel Free Trial. You can also visit account.apple.com. Use the Apple Account you subscribed with.",
@@ -262,8 +260,8 @@ public partial class SettingsViewModel : PageViewModelBase
     }
 
     private bool IsSubscriptionFromOtherMobileStore =>
-        (DeviceSubscriptionStore is SubscriptionSource.AppStore && SubscriptionSource == SubscriptionSource.GooglePlay) ||
-        (DeviceSubscriptionStore is SubscriptionSource.GooglePlay && SubscriptionSource == SubscriptionSource.AppStore);
+        (DeviceSubscriptionStore is SubscriptionSource.AppleAppStore && SubscriptionSource == SubscriptionSource.GooglePlay) ||
+        (DeviceSubscriptionStore is SubscriptionSource.GooglePlay && SubscriptionSource == SubscriptionSource.AppleAppStore);
 
     private Uri? SubscriptionManagementUri {
         get {
@@ -273,7 +271,7 @@ public partial class SettingsViewModel : PageViewModelBase
                 return null;
             }
             return SubscriptionSource switch {
-                SubscriptionSource.AppStore => new Uri("https://apps.apple.com/account/subscriptions"),
+                SubscriptionSource.AppleAppStore => new Uri("https://apps.apple.com/account/subscriptions"),
                 SubscriptionSource.GooglePlay => new Uri("https://play.google.com/store/account/subscriptions"),
                 _ => null
             };
@@ -378,7 +376,7 @@ public partial class SettingsViewModel : PageViewModelBase
             Result<SubscriptionPlansSnapshot, ApiError> read;
             if (plansEnabled)
                 read = await _salesApiClient.GetSubscriptionPlansAsync(
-                    platform, includePlanMetadata: true, token);
+                    platform, includePlans: true, token);
             else
                 read = await _salesApiClient.GetSubscriptionPlansAsync(platform, token);
             var snapshot = ReadSnapshot(read);
@@ -411,7 +409,7 @@ public partial class SettingsViewModel : PageViewModelBase
                 if (!result.IsError) {
                     return result.Value;
                 }
-                if (result.Error.Kind == ApiErrorKind.Cancelled) {
+                if (result.Error.Kind == ApiErrorKind.ClientCanceled) {
                     _logger.LogDebug("Promotion refresh cancelled");
                 }
                 else {
@@ -488,8 +486,8 @@ public partial class SettingsViewModel : PageViewModelBase
 
     public SelectionOption<RngMode>[] AvailableRngModes { get; } =
     [
-        new(RngMode.Higher, "Higher"),
-        new(RngMode.Lower, "Lower")
+        new(RngMode.HigherIsAggressive, "Higher"),
+        new(RngMode.LowerIsAggressive, "Lower")
     ];
 
     [ObservableProperty] private SelectionOption<RngMode>? _selectedRngMode;
@@ -558,7 +556,7 @@ public partial class SettingsViewModel : PageViewModelBase
         RouteNavigatorStatus = "";
         Messenger?.Send(new NavigationUrlMessage(
             NormalizeRouteInput(RouteNavigatorInput),
-            NavigationPlacement.MainWindow,
+            NavigationPlacement.Push,
             DisposeSelfOnNavigate: false));
 
         static string NormalizeRouteInput(string rawRoute) {

@@ -18,11 +18,11 @@ public static class NodeSelectionAlertNotifications
         return (alert switch
         {
             { Kind: NodeNavigationSelectionAlertKind.NeverReached } => ("No solution has been calculated past this node.", NotificationLevel.Info),
-            { Kind: NodeNavigationSelectionAlertKind.EndsHand } => ("This action ends the hand.", NotificationLevel.Emergency),
-            { Kind: NodeNavigationSelectionAlertKind.NeverTaken } => ("This action is never taken by the solver.", NotificationLevel.Emergency),
+            { Kind: NodeNavigationSelectionAlertKind.EndsHand } => ("This action ends the hand.", NotificationLevel.Danger),
+            { Kind: NodeNavigationSelectionAlertKind.NeverTaken } => ("This action is never taken by the solver.", NotificationLevel.Danger),
             { Kind: NodeNavigationSelectionAlertKind.RarelyTaken } => alert.Frequency is { } frequency
-                ? ($"This action is taken only {frequency:P3} of the time.", NotificationLevel.Alert)
-                : ("This action is rarely taken by the solver.", NotificationLevel.Alert),
+                ? ($"This action is taken only {frequency:P3} of the time.", NotificationLevel.Warning)
+                : ("This action is rarely taken by the solver.", NotificationLevel.Warning),
             _ => ((string, NotificationLevel)?)null,
         }) is not var (message, level)
             ? null
@@ -30,7 +30,7 @@ public static class NodeSelectionAlertNotifications
             {
                 Message = message,
                 Level = level,
-                Scope = NotificationScope.General,
+                Scope = NotificationScope.Global,
                 Tag = tag,
             };
     }

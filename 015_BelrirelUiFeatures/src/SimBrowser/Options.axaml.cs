@@ -3,7 +3,6 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Belrirel.Ui.Data;
 using Belrirel.Ui.Data.Models;
-using Belrirel.Ui.Features.SimBrowser.ViewModels;
 using System.Runtime.CompilerServices;
 
 namespace Belrirel.Ui.Features.SimBrowser;

@@ -9,35 +9,21 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Belrirel.Api.Contracts.Notifications.Models;
 using Belrirel.AvaloniaControls;
-using Belrirel.AvaloniaControls.Models;
 using Belrirel.Core.Teltetec;
-using Belrirel.Core.Preflop.Models;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Ui.Features.Teltetec;
-using Belrirel.Ui.Features.Preflop;
-using Belrirel.Ui.Features.Preflop.Models;
-using Belrirel.Ui.Features.Preflop.Services;
-using Belrirel.Ui.Features.PreflopEditing.Services;
 using Belrirel.Ui.Features.Routes.States;
 using Belrirel.Ui.Features.Shared.Messages;
 using Belrirel.Ui.Features.SimResolver;
-using Belrirel.Ui.Features.SimResolver.Models;
 using Belrirel.Ui.Features.SimResolver.Services;
-using Belrirel.Ui.Features.SimResult;
-using Belrirel.Ui.Features.SimResult.Models;
-using Belrirel.Ui.Features.SimResult.Services;
-using Belrirel.Ui.Features.SimResult.Views;
-using Belrirel.Ui.Features.UserConfiguration;
 using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Dialogs;
-using Belrirel.Ui.Shared.Editing;
-using Belrirel.Ui.Shared.Navigation;
 using Belrirel.Ui.Shared.Paywall;
 using Belrirel.Ui.Shared.Routing;
-using Belrirel.Ui.Shared.Settings;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Microsoft.Extensions.DependencyInjection;
 using Poker.Solvers.UniversalSolver;
+using Belrirel.Results;
 using Serilog;
 using System;
 using System.Collections.Concurrent;
@@ -62,7 +48,7 @@ public partial class SimBrowserViewModel
 			{
 				if (error.IsPaywallError())
 				{
-					await _paywallService.ShowPaywall(PaywallRequest.ForError(PaywallReason.AccessPoker, error.Error));
+					await _paywallService.ShowPaywall(PaywallRequest.ForError(PaywallReason.SimBrowser, error.Error));
 				}
 				else
 				{
@@ -135,9 +121,9 @@ public partial class SimBrowserViewModel
 					_interactionService.PushNotification(new Notification
 					{
 						Message = "This custom solve is no longer available. Showing the library sim instead",
-						Scope = NotificationScope.Session,
+						Scope = NotificationScope.Global,
 						Level = NotificationLevel.Warning,
-						Tag = NotificationTag.Preflop
+						Tag = NotificationTag.SimBrowser
 					});
 				}
 
@@ -164,6 +150,6 @@ public partial class SimBrowserViewModel
 		Belrirel.Ui.Features.Shared.Messages.NavigationRequestMessage.SimBrowserFromSpot(
 			PokerSim!.Id,
 			CurrentNodeId,
-			CustomSolveId: ActiveCustomSolve?.SolveId).Send();
+			customSolveId: ActiveCustomSolve?.SolveId).Send();
 	}
 }

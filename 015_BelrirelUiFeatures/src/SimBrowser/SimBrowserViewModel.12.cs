@@ -4,40 +4,23 @@ using System.Globalization;
 using System.Runtime.CompilerServices;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Belrirel.Api.Contracts.Spotreview.V2;
 using Belrirel.AvaloniaControls;
-using Belrirel.AvaloniaControls.Simbrowser;
-using Belrirel.Core.Dto;
 using Belrirel.Core.Shared;
 using Belrirel.Core.Sims;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Core.Solving;
-using Belrirel.Core.Solving.Engine;
 using Belrirel.Results;
 using Belrirel.Ui.Features.Teltetec.TeltetecHandBuilder;
-using Belrirel.Ui.Features.Teltetec.TeltetecViewer.ViewModels;
-using Belrirel.Ui.Features.CurrentAgreement;
-using Belrirel.Ui.Features.EditMode;
 using Belrirel.Ui.Features.Routes.States;
-using Belrirel.Ui.Features.SimBrowser.Oracle;
 using Belrirel.Ui.Features.SimBrowser.Solving;
-using Belrirel.Ui.Features.SimBrowser.UserSettings;
 using Belrirel.Ui.Features.SimResolver.Services;
-using Belrirel.Ui.Shared.Navigation;
-using Belrirel.Ui.Shared.Settings;
 using Belrirel.Ui.Shared.Routing;
-using Belrirel.Ui.Shared.Session;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Data.Entities;
 using Belrirel.Ui.Data.V2Migration;
-using Belrirel.Ui.Features.SimBrowser.Postflop;
 using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Analytics;
-using Belrirel.Ui.Shared.Api;
 using Belrirel.Ui.Shared.Dialogs;
-using Belrirel.Ui.Shared.Poker;
-using Belrirel.Ui.Shared.Prompting;
-using Belrirel.Ui.Shared.Providers;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Poker;
@@ -50,7 +33,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
 {
     #region Methods
 
-    private async Task LoadPokerSimInternal(PokerSim pokerSim, string? nodeId = null, bool forceReload = false, CustomSolve? customSolve = null)
+    private async Task LoadPokerSimInternal(PokerSim pokerSim, string? nodeId = null, bool forceReload = false, CustomSolve? customSolve = null, bool centerTable = false)
     {
         // The guard sits outside the try, so a call that is turned away here never reaches the
         // finally and cannot clear the flag owned by the load already running.
@@ -147,20 +130,20 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             IEnumerable<float> actualPlayerStacks = _gameState.Players.Where(p => p.ChipsInStack > 0).Select(p => p.ChipsInStack);
 
             // Here the builder's hero wins over the review's hero, the reverse of the card choice
-            // above. With neither, the unlocked seat falls back to AbsolutePosition.Hero while
+            // above. With neither, the centered seat falls back to AbsolutePosition.UTG while
             // heroPosition stays null.
             var activeHeroPos = teltetecHandBuilderSession?.HeroPosition
                 ?? _spotReview?.HeroPosition;
 
             await PokerTableModel.SetupTable(PokerSim.TableSize, playerPositionsAndStacks,
-                unlockedPosition: activeHeroPos ?? AbsolutePosition.Hero,
+                centeredPosition: activeHeroPos ?? AbsolutePosition.UTG,
                 actualPlayerStacks, PokerSim.StraddleType, heroPosition: activeHeroPos);
 
             LoadPlayerAvatars();
             if (IsSpotReview)
             {
                 // Prepopulate from the saved review
-                var heroPlayer = PokerTableModel.Players.FirstOrDefault(p => p.Position == _spotReview.HeroPosition);
+                var heroPlayer = PokerTableModel.Players.FirstOrDefault(p => p.AbsolutePosition == _spotReview.HeroPosition);
                 if (heroPlayer is not null)
                 {
                     heroPlayer.SetCards(_spotReview.HeroHand);

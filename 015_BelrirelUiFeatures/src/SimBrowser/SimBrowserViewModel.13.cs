@@ -2,38 +2,19 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Belrirel.AvaloniaControls.SoundPlayer;
-using Belrirel.Core.CoreModels.Actions;
-using Belrirel.Core.CoreModels.Nodes;
-using Belrirel.Core.CoreModels.Sizing;
 using Belrirel.Core.Sims.Interfaces;
 using Belrirel.Core.Sims.Models;
-using Belrirel.Core.Sims.Streets;
 using Belrirel.Core.Solving;
-using Belrirel.Core.Solving.AvailableActions;
-using Belrirel.Poker.Core;
-using Belrirel.Poker.Core.Cards;
-using Belrirel.Ui.Components.CardButton;
-using Belrirel.Ui.Components.ListRow;
-using Belrirel.Ui.Components.PlayerCard;
-using Belrirel.Ui.Components.StatefulControl;
-using Belrirel.Ui.Components.StreetCard;
 using Belrirel.Ui.Features.Routes.States;
 using Belrirel.Ui.Features.Shared;
 using Belrirel.Ui.Features.Shared.Services;
-using Belrirel.Ui.Features.SimBrowser.Compare;
-using Belrirel.Ui.Features.SimBrowser.FindHand;
-using Belrirel.Ui.Features.SimBrowser.Queries;
 using Belrirel.Ui.Features.SimBrowser.Solving;
-using Belrirel.Ui.Features.SimBrowser.TreeNodes;
 using Belrirel.Ui.Features.SimBrowser.TurnReport.Services;
-using Belrirel.Ui.Features.SimPlayer;
 using Belrirel.Ui.Features.SimResolver.Services;
-using Belrirel.Ui.Features.SimResolver.ViewModels;
 using Belrirel.Ui.Features.UserLogin;
 using Belrirel.Ui.Shared.Analytics;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.FeatureFlags;
-using Belrirel.Ui.Shared.Help;
 using Belrirel.Ui.Shared.Launcher;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Utilities;
@@ -121,7 +102,7 @@ namespace Belrirel.Ui.Features.SimBrowser
 
                 // Secondary is "Cancel solve". "Try again" or any other result goes round the loop
                 // again.
-                if (choice == PromptResult.Secondary)
+                if (choice == PromptResult.Rejected)
                 {
                     await AbandonFlopSolve(solve, isEdit, onCurrentSim, browsedAway);
                     return;

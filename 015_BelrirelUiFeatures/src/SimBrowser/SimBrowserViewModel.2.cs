@@ -1,32 +1,23 @@
 using Avalonia.Media;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
+using Belrirel.Core.SimBrowser;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Belrirel.AvaloniaControls;
-using Belrirel.AvaloniaControls.Controls;
 using Belrirel.AvaloniaControls.SoundPlayer;
-using Belrirel.Core.Runtime;
 using Belrirel.Core.Sims.Interfaces;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Results;
-using Belrirel.Ui.Features.LiveSession.SubFeature.ExistingLibrary.Messages;
 using Belrirel.Ui.Features.Reports;
 using Belrirel.Ui.Features.Routes;
 using Belrirel.Ui.Features.Routes.States;
 using Belrirel.Ui.Features.Shared.Messages;
 using Belrirel.Ui.Features.SimBrowser.CustomSolves;
-using Belrirel.Ui.Features.SimBrowser.CustomSolves.Messages;
-using Belrirel.Ui.Features.SimBrowser.SimPack.Messages;
 using Belrirel.Ui.Features.SimBrowser.TurnReport;
 using Belrirel.Ui.Features.SimBrowser.TurnReport.Services;
-using Belrirel.Ui.Features.SimBrowser.TurnReport.ViewModels;
-using Belrirel.Ui.Features.SimResolver.Messages;
-using Belrirel.Ui.Features.SimResolver.Messages.SimResolver.Messages;
 using Belrirel.Ui.Features.SimResolver.Services;
-using Belrirel.Ui.Features.Simulator.SubFeatures.SimResolver.Services;
 using Belrirel.Ui.Features.UserLogin;
-using Belrirel.Ui.Features.UserLogin.Messages;
 using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Analytics;
 using Belrirel.Ui.Shared.FeatureFlags;
@@ -36,11 +27,7 @@ using Belrirel.Ui.Shared.RangeViews;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Shared.UserConfiguration.Configs;
-using Poker.Bots.Jem;
-using Poker.Card;
 using Poker.Enums;
-using Poker.Helpers;
-using Poker.Ranges;
 using Poker.Solvers.UniversalSolver;
 using System;
 using System.Collections.Concurrent;
@@ -51,8 +38,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using static Belrirel.Ui.Utilities.ColorPalettes;
-using PokerSim = Belrirel.AvaloniaControls.PokerSim;
 using NotifyChangeProperty = CommunityToolkit.Mvvm.ComponentModel.NotifyPropertyChangedForAttribute;
 namespace Belrirel.Ui.Features.SimBrowser;
 
@@ -81,7 +66,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             });
             // Started here but awaited in OnRoutePresented, so presentation is not held up by
             // loading.
-            _routeLoading = Initialize(_spotSimId, _spotNodeId, _spotReview, _routeCustomSolveId);
+            _routeLoading = Initialize(null, _spotNodeId, _spotReview, _spotSimId, _routeCustomSolveId);
         }
         return ValueTask.CompletedTask;
     }
@@ -210,9 +195,9 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         // capability lookup.
         _resolverAccess = new SimResolverAccessState(
             ct => _userSessionManager.HasOrganizationMemberRole()
-                ? Task.FromResult(new CapabilityRead(CapabilityAccess.Allowed))
+                ? Task.FromResult(new CapabilityRead(CapabilityAccess.Included, null!))
                 : _paywallService.ReadCapabilityAsync("solver.flops.daily", ct),
-            ct => _paywallService.ShowCapabilityPaywallAsync(PaywallReason.SimResolverDailyLimit, "solver.flops.daily", ct),
+            ct => _paywallService.ShowCapabilityPaywallAsync(PaywallReason.SimResolver, "solver.flops.daily", ct),
             _paywallService.CatchUpLaggingTokenAsync,
             () => (_userSessionManager.GetUserId(), GlobalValues.ActiveApiUri),
             () => IsSimResolverEnabled,
@@ -224,10 +209,10 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             turnReportService,
             logger,
             GoToTurnCard,
-            error => _paywallService.ShowPaywall(PaywallRequest.ForError(PaywallReason.TurnReportDailyLimit, error)));
+            error => _paywallService.ShowPaywall(PaywallRequest.ForError(PaywallReason.TurnReport, error)));
 
         // Create PokerTableModel without auto-reveal cards (controlled by navigation selection)
-        PokerTableModel = new PokerTableModel(soundPlayer: soundPlayer);
+        PokerTableModel = new PokerTableModel(true, UserConfig.Settings.Animation.IsEnabled, soundPlayer);
         Navigation = new NodeNavigationModel
         {
             ShowTooltip = true,
@@ -263,8 +248,8 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         SelectedRoundingFactor = RoundingFactorOptions.FirstOrDefault(x => x == initialRoundingFactor)
                                  ?? RoundingFactorOptions.First();
         // A saved mode of None is shown as Frequency.
-        var initialDisplayMode = UserConfig.Settings.Browser.MatrixDisplayMode == MatrixDisplayMode.None
-            ? MatrixDisplayMode.Frequency
+        var initialDisplayMode = UserConfig.Settings.Browser.MatrixDisplayMode == MatrixDisplayMode.Range
+            ? MatrixDisplayMode.Strategy
             : UserConfig.Settings.Browser.MatrixDisplayMode;
         SelectedMatrixDisplayMode = MatrixDisplayModeOptions.FirstOrDefault(x => x == initialDisplayMode)
                                     ?? MatrixDisplayModeOptions.First();
@@ -347,15 +332,15 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
     [
         new(RangeDisplayHeight.Actual, "Actual"),
         new(RangeDisplayHeight.Normalized, "Normalized"),
-        new(RangeDisplayHeight.Full, "Full height"),
+        new(RangeDisplayHeight.FullHeight, "Full height"),
     ];
 
     public SelectionGroup<RangeDisplayHeight> RangeDisplayHeights { get; } = new();
 
     public SelectionOption<MatrixDisplayMode>[] MatrixDisplayModeOptions { get; } =
     [
-        new(MatrixDisplayMode.Frequency, "Frequency"),
-        new(MatrixDisplayMode.EVs, "EVs"),
+        new(MatrixDisplayMode.Strategy, "Frequency"),
+        new(MatrixDisplayMode.StrategyAndEv, "EVs"),
     ];
 
     public SelectionGroup<MatrixDisplayMode> MatrixDisplayModes { get; } = new();
@@ -374,7 +359,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
     async Task OpenReport()
     {
         // Null checks come first, so the paywall gate only runs when a report could actually open.
-        if (PokerSim == null || Navigator is null || !await PassReportGateAsync(PaywallReason.AggregatedReportDailyLimit))
+        if (PokerSim == null || Navigator is null || !await PassReportGateAsync(PaywallReason.AggregatedReports))
         {
             return;
         }
@@ -537,7 +522,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             return;
         }
 
-        if (!await PassReportGateAsync(PaywallReason.TurnReportDailyLimit))
+        if (!await PassReportGateAsync(PaywallReason.TurnReport))
         {
             return;
         }

@@ -5,64 +5,27 @@ using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Belrirel.AvaloniaControls;
-using Belrirel.AvaloniaControls.Stats;
 using Belrirel.AvaloniaTheme;
-using Belrirel.Api.Contracts.Audit;
 using Belrirel.Api.Contracts.Notifications.Models;
-using Belrirel.Ui.Data.Services;
-using Belrirel.Ui.Features.Routes.Guards;
-using Belrirel.Ui.Features.Routes.Host;
-using Belrirel.Ui.Features.Routes.Navigation;
 using Belrirel.Ui.Features.Routes.States;
-using Belrirel.Ui.Features.Routes.Pages;
-using Belrirel.Ui.Services;
-using Belrirel.Ui.Features.Chat;
-using Belrirel.Ui.Features.Chat.Presentation;
-using Belrirel.Ui.Features.SimBrowser.Heatmaps;
-using Belrirel.Ui.Features.SimBrowser.Ranges;
-using Belrirel.Ui.Features.SimBrowser.ResolveDialog;
-using Belrirel.Ui.Features.SimBrowser.Reports;
-using Belrirel.Ui.Features.SimBrowser.Resolving;
-using Belrirel.Ui.Features.SimBrowser.Audit;
 using Belrirel.Ui.Features.SimBrowser.Solving;
 using Belrirel.Ui.Features.Settings;
 using Belrirel.Ui.Shared.Dialogs;
 using Poker;
 using Poker.Enums;
-using Poker.PokerCompute;
-using Poker.Solvers.FlopTable;
-using Poker.Solvers.FlopTable.Persistence;
-using Poker.Solvers.Nodes;
 using Poker.Solvers;
 using Poker.Solvers.UniversalSolver;
 using Belrirel.Core.Sims.Models;
-using Belrirel.AvaloniaControls.Popups;
-using Belrirel.Api.Contracts.Flags;
-using Belrirel.Api.Contracts.Sessions;
-using Belrirel.Core.Sims.Services;
-using Belrirel.Ui.Features.SimBrowser.Sizing;
-using Belrirel.Ui.Features.Help;
-using Belrirel.Ui.Features.Sessions;
 using Belrirel.Ui.Features.SimResolver;
 using Belrirel.Ui.Features.SimResolver.Services;
-using Belrirel.Ui.Features.SimResolver.Sizing;
 using Belrirel.Ui.Shared.UserConfiguration;
-using Belrirel.Ui.Shared.Navigation;
 using Belrirel.Ui.Shared.Routing;
-using Belrirel.Ui.Shared.Services;
 using Belrirel.Ui.Shared.Utilities;
 using Avalonia.VisualTree;
 using CommunityToolkit.Mvvm.Messaging;
 using CommunityToolkit.Mvvm.Messaging.Messages;
 using Belrirel.Ui.Features.SimBrowser.BoardSolve;
-using Belrirel.Ui.Features.Terminal;
-using Belrirel.Ui.Shared.ViewHosting;
 using Serilog;
-using Belrirel.Api.Contracts.HandSummary;
-using Belrirel.Ui.Features.Routes.Results;
-using Belrirel.Ui.Features.SimResolver.Resolving;
-using Poker.Solvers.FlopTable.Solving;
-using Poker.Solvers.PostFlop;
 
 namespace Belrirel.Ui.Features.SimBrowser;
 
@@ -384,7 +347,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             }
         }
 
-        private async Task<bool> TryBrowseSolve(CustomSolve solve, bool fromRoot = false)
+        private async Task<bool> TryBrowseSolve(CustomSolve solve, bool fromRoot = false, bool restoreRunningRequest = false)
         {
             // These are snapshotted so that a failed route restores the previous solver, chain and
             // board.
@@ -538,37 +501,6 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         public string PlayRandomLastStreetText => CurrentStreet == Street.Turn ? "Play Random Turn" : CurrentStreet == Street.River ? "Play Random River" : "";
         public bool ShowRandomLastStreetDrillOption => CurrentStreet > Street.Flop;
 
-        public async Task Initialize(
-            Guid? pokerSimId = null,
-            string? nodeId = null,
-            SpotReviewContext? spotReview = null,
-            Guid? customSolveId = null)
-        {
-            await LoadSimLibraries();
-
-            await _pageTearlineHost.EnsureLoadedAsync(new SimBrowserRouteState(pokerSimId, nodeId, customSolveId), SecondaryRouteLeaveAll);
-
-            if (spotReview is not null)
-                SetSpotReviewState(spotReview);
-
-            PokerSim? loadedPokerSim = null;
-            // An explicit sim id that is not found yields nothing. It does not fall back to the
-            // remembered sim or the first one.
-            if (pokerSimId is not null)
-                loadedPokerSim = SimLibraries.SelectMany(library => library.PokerSims).FirstOrDefault(pokerSim => pokerSim.Id == pokerSimId.Value);
-            else if (UserConfig.Settings.PreviousPokerSimId is not null)
-                loadedPokerSim = SimLibraries.SelectMany(library => library.PokerSims).FirstOrDefault(pokerSim => pokerSim.Id == UserConfig.Settings.PreviousPokerSimId.Value);
-            else if (SimLibraries.Count > 0 && SimLibraries.First().PokerSims.Count > 0)
-                loadedPokerSim = SimLibraries.First().PokerSims.First();
-
-            if (loadedPokerSim is not null)
-            {
-                // The library is the one that contains the loaded sim, not the one shown before.
-                CurrentLibrary = SimLibraries.FirstOrDefault(library => library.PokerSims.Any(pokerSim => pokerSim.Id == loadedPokerSim.Id));
-                await LoadPokerSimInternal(loadedPokerSim, nodeId, customSolve: SolveDealtAt(customSolveId));
-            }
-        }
-
         [RelayCommand]
         private async Task ShowSimPicker()
         {
@@ -616,122 +548,6 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             await LoadPokerSimInternal(pokerSim);
         }
 
-        /// <summary>
-        /// Any early return below leaves PokerSim null, because it is only assigned after files,
-        /// ranges and the optional node walk succeed. IsLoadingPokerSim is reset in finally, so a
-        /// failed load does not block the next one.
-        /// </summary>
-        private async Task LoadPokerSimInternal(PokerSim pokerSim, string? nodeId = null, bool forceReload = false, CustomSolve? customSolve = null)
-        {
-            // Reopening the sim already shown with no target node does nothing unless forceReload
-            // is set. Loads never overlap.
-            if (IsLoadingPokerSim || (!forceReload && PokerSim?.Id == pokerSim.Id && nodeId is null)) 
-                return;
-            // This must run before the teardown clears ActiveCustomSolve. The active solve is kept
-            // only when its base node is the node being reopened.
-            customSolve ??= ActiveCustomSolve?.BaseNodeId == nodeId ? ActiveCustomSolve : null;
-
-            var loadToken = BeginScopedOp(out var scope);
-            try
-            {
-                IsLoadingPokerSim = true;
-                _solver?.Dispose();
-                _solver = null;
-                Navigation.Dispose();
-                _nodeRequests?.OnNavigationLeft(linePath: []);
-                _audit?.Cancel();
-                ActiveHeatmap = null;
-                PokerSim = null;
-                _librarySolver?.Dispose();
-                _librarySolver = null;
-                ActiveCustomSolve = null;
-                _bridge.Detach();
-                PokerRoom?.Dispose();
-                PokerRoom = null;
-
-                RandomBoardDrill.Reset();
-                RandomLastStreetDrill.Reset();
-                StatsDisplay?.Reset();
-                RangeDisplay?.Reset();
-                RangeSearch?.Reset();
-                TurnReport.Lines.Clear();
-                SimConfigDisplayPatterns.Clear();
-                _pendingArea = null;
-
-                // The name is compared with "BB" removed, together with the table size. When both
-                // match and a node is given, the current board survives the reload.
-                var isSameSim = PokerSimName == pokerSim.Name.Replace("BB", "") && TableSize == (TableSize)pokerSim.TableSize;
-
-                if (!isSameSim || nodeId is null)
-                {
-                    BoardCards = "";
-                    Children[0] = SearchTabBodyPane.Create(Guid.Empty);
-                }
-
-                // A pending resolve board is kept only when the same sim is reloaded.
-                if (!isSameSim || ResolvePendingBoard is null)
-                {
-                    ResolvePendingBoard = null;
-                    ResolvePendingCard = null;
-                    IsShowingResolveCardOverlay = false;
-                }
-
-                if (!isSameSim)
-                {
-                    HeroRange = OopRange = IpRange = IpCallingRange = [];
-                }
-
-                if (!await LoadPokerSim(pokerSim))
-                    return;
-
-                // The default range action picks what opens after loading. With no room it falls
-                // back to Resolver, which opens nothing.
-                var openRoom = (PokerRoom?.SimConfig.RangeBuilderConfig.DefaultAction ?? RangeAction.Resolver) switch
-                {
-                    RangeAction.Preflop => () => RangeDisplay.ToggleRangeDisplay(),
-                    RangeAction.Range => () => RangeDisplay!.DisplayPage_Command.Execute(RangeDisplay.PageIndex),
-                    _ => () => { },
-                };
-                var filterUnopened = PokerRoom?.SimConfig.RangeBuilderConfig.ApplyFilterUnopened ?? true;
-                if (!await LoadSimFilesAndRanges(pokerSim, default, openRoom, filterUnopened))
-                    return;
-
-                if (nodeId is not null)
-                {
-                    // The custom solver has to be in place before GoToNode, so the walk runs on
-                    // the custom tree and not the library tree.
-                    if (customSolve is not null)
-                    {
-                        _solver = CreateCustomSolver(_librarySolver!, customSolve, pokerSim);
-                        ActiveCustomSolve = customSolve;
-                    }
-                    BoardCards = string.Concat(NodeId.GetBoardCards(nodeId));
-                    
-                    await _dispatcher.InvokeNonEvented(() => RangeDisplay?.Request(NavigationItem.Default));
-                    
-                    if (await GoToNode(nodeId))
-                        CompletePendingBrowseSettings();
-                }
-
-                PokerSim = pokerSim;
-                await SavePokerSimConfigToUserSettings();
-
-                await TransitionTo(VisualState.SimLoaded, scope.Token);
-            }
-            catch (Exception ex)
-            {
-                // Only the remembered sim is forgotten on failure. A failing sim that was picked
-                // some other way leaves the settings untouched.
-                await ClearSavedSimOnLoadFailure(pokerSim);
-                await ErrorReporter.ReportAsync(_interactionService, ex, "Failed to load sim", _auditBundles);
-            }
-            finally
-            {
-                IsLoadingPokerSim = false;
-                EndScopedOp(loadToken);
-            }
-        }
-
         /// <summary>Clears a remembered sim that turned out to be unloadable, so the next launch doesn't retry it.</summary>
         private static async Task ClearSavedSimOnLoadFailure(PokerSim pokerSim)
         {
@@ -764,8 +580,8 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
                 {
                     Message = "Failed to launch the spot in Correlation",
                     Level = NotificationLevel.Warning,
-                    Scope = NotificationScope.External,
-                    Tag = NotificationTag.Browser
+                    Scope = NotificationScope.Global,
+                    Tag = NotificationTag.SimBrowser
                 });
             }
         }
@@ -790,9 +606,9 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             _interactionService.PushNotification(new Notification
             {
                 Message = "Range copied to clipboard",
-                Level = NotificationLevel.Message,
-                Scope = NotificationScope.UI,
-                Tag = NotificationTag.Browser
+                Level = NotificationLevel.Info,
+                Scope = NotificationScope.Tag,
+                Tag = NotificationTag.SimBrowser
             });
         }
     }

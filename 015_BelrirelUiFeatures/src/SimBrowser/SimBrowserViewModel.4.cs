@@ -6,14 +6,10 @@ using Belrirel.Core.Solving.Interfaces;
 using Belrirel.AvaloniaControls;
 using Belrirel.AvaloniaControls.RangeViews;
 using Belrirel.AvaloniaControls.Utilities;
-using Belrirel.Ui.Features.Orchestrator;
 using Belrirel.Ui.Features.Shared;
 using Belrirel.Ui.Features.SimBrowser.Solving;
-using BelrirelResult = Belrirel.Results.Result;
-using Belrirel.Ui.Features.SimBrowser.TransitionSpots;
 using Belrirel.Ui.Features.SimResolver;
 using Belrirel.Ui.Features.SimResolver.Services;
-using Belrirel.Ui.Shared.UserConfiguration.Models;
 using Belrirel.Api.Contracts.Notifications.Models;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.Routing;
@@ -40,7 +36,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
     /// being shown; the last is also skipped when displayFinalNode is false. It stops at the first
     /// prefix that fails and returns false, and nodes visited before that point are not undone.
     /// </summary>
-    public async Task<bool> SkipToNode(string nodeId, bool displayFinalNode = true)
+    public async Task<bool> SkipToNode(string nodeId, bool displayFinalNode = true, bool walk = false, bool animate = false)
     {
         var nodeIdSegments = nodeId.Split(":");
         var accumulatedSegments = new List<string>();
@@ -103,7 +99,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             if (await _interactionService.PromptAsync(
                     new PromptChoice("Exit", null, "Cancel"),
                     "Exit custom solve?",
-                    "Changing the standard part of the line leaves your custom solve.") is not PromptResult.Button0)
+                    "Changing the standard part of the line leaves your custom solve.") is not PromptResult.Accepted)
             {
                 return;
             }
@@ -190,7 +186,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
     /// is unavailable offline, the node is not ready while skipping, or the node is still a dead
     /// end after 500 retries.
     /// </summary>
-    public async Task<bool> GoToNode(string nodeId, bool isSkipping = false, int retryAttempt = 0)
+    public async Task<bool> GoToNode(string nodeId, bool isSkipping = false, int retryAttempt = 0, bool skipBranchRestore = false, bool walkToLastAction = false)
     {
         // Abort if another navigation is already in progress
         if (_isNavigatingNode)
@@ -431,7 +427,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
     {
         if (alert.ToNotification(NotificationTag.SimBrowser) is { } notification)
         {
-            _interactionService.PushNotification(notification, NotificationTarget.ActivePage);
+            _interactionService.PushNotification(notification, NotificationTarget.Local);
         }
     }
 
@@ -720,7 +716,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         }
     }
 
-    public BelrirelSolverOptions GetSolverOptions(bool isOnDemand = false)
+    public BelrirelSolverOptions GetSolverOptions(bool isOnDemand = false, bool overridePersistedSolve = true)
     {
         // Standard browsing turns off turn and river recalculation.
         if (!isOnDemand)
@@ -953,5 +949,34 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
                     break;
             }
         }
+    }
+
+    // A custom solve's line that is waiting for its line to come back, with the spot it was opened from
+    private sealed record LineSuspension(string? SpotNodeId);
+    private readonly Dictionary<CustomSolve, LineSuspension> _lineSuspensions = [];
+    private string? _activeCustomSolveTransferedFromSpotNodeId;
+    private string? _lastOnDemandNodeId;
+    private readonly CustomSolveRangeTray _rangeTrayViewModel = new();
+
+    private void CancelLineSuspension(CustomSolve customSolve) => _lineSuspensions.Remove(customSolve);
+
+    private static string BettingHistory(string nodeId) => NodeId.ExtractBettingAction(nodeId);
+
+    /// <summary>The node navigation is about to act from; the navigation row follows it.</summary>
+    private void UseActingNodeId(string nodeId) => Navigation.CurrentNodeId = nodeId;
+
+    /// <summary>A fresh custom-solve root fills the range tray before anything else is shown.</summary>
+    private async Task SeedCustomSolveEditorIfNeeded(GameState gameState)
+    {
+        if (ActiveCustomSolve is { } customSolve && gameState.NodeId == customSolve.BaseNodeId)
+            await _rangeTrayViewModel.PayloadUpdated(gameState);
+    }
+
+    /// <summary>Fills the street rows' pot and stack, and the node's children the rows still lack.</summary>
+    private void UpdateNodeNavigation(GameState gameState)
+    {
+        UpdatePotAndStackFromGameState(gameState);
+        if (_solver is { } solver)
+            _ = AddMissingChildren(solver, gameState.NodeId);
     }
 }

@@ -18,35 +18,25 @@ using Belrirel.AvaloniaControls;
 using Belrirel.AvaloniaControls.Utilities;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Core.Solving.Interfaces;
-using Belrirel.Core.Solving.Models;
 using Belrirel.Results;
 using Belrirel.Ui.Features.Teltetec;
 using Belrirel.Ui.Features.Routes.States;
 using Belrirel.Ui.Features.Settings;
-using Belrirel.Ui.Features.Settings.Views;
 using Belrirel.Ui.Shared.Dialogs;
-using Belrirel.Ui.Shared.Interfaces;
-using Belrirel.Ui.Shared.Models;
-using Belrirel.Ui.Shared.Models.Navigation;
 using Belrirel.Ui.Shared.Routing;
-using Belrirel.Ui.Shared.Session;
-using Belrirel.Ui.Shared.Toasts;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Shared.Utilities;
-using Belrirel.Ui.ViewModels.Dialogs;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Poker;
 using Poker.Enums;
 using Poker.Solvers.UniversalSolver;
 using Serilog.Context;
-using Supabase.Rest.Responses;
-using BetSizeDisplayMode = Belrirel.Ui.Shared.UserConfiguration.BetSizeDisplayMode; using HandFilterMode = Belrirel.AvaloniaControls.HandFilterMode; using UserBetSizeDisplayMode = Belrirel.Core.Solving.Models.UserBetSizeDisplayMode; using Svg = Belrirel.Ui.Resources.Icons.Svg;
+using HandFilterMode = Belrirel.AvaloniaControls.HandFilterMode;
 
 
 namespace Belrirel.Ui.Features.SimBrowser
 {
-    [PageRoute("sim-browser", typeof(SimBrowserRouteState), typeof(SimBrowserView))]
     public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
     {
         private async Task UpdatePlayerEvAndEq(string nodeId)
@@ -148,7 +138,7 @@ namespace Belrirel.Ui.Features.SimBrowser
         private void TogglePlayerEquityHeatmap(AbsolutePosition position)
         {
             // Determine desired mode based on position
-            var desiredMode = position == IpDisplayPosition ? HeatmapMode.EqIp : HeatmapMode.EqOop;
+            var desiredMode = position == IpDisplayPosition ? HeatmapMode.EquityIp : HeatmapMode.EquityOop;
 
             // Toggle ON if off or different mode, OFF if on and same mode
             ActiveHeatmap = ActiveHeatmap == desiredMode ? null : desiredMode;
@@ -175,9 +165,9 @@ namespace Belrirel.Ui.Features.SimBrowser
             var (ipPos, oopPos) = positions.Value;
 
             // Determine which position to compute for
-            var isEquityMode = ActiveHeatmap == HeatmapMode.EqIp || ActiveHeatmap == HeatmapMode.EqOop;
+            var isEquityMode = ActiveHeatmap == HeatmapMode.EquityIp || ActiveHeatmap == HeatmapMode.EquityOop;
             // EvOop and EqOop map to the OOP player; EvIp and EqIp map to IP.
-            var isOopPlayer = ActiveHeatmap == HeatmapMode.EvOop || ActiveHeatmap == HeatmapMode.EqOop;
+            var isOopPlayer = ActiveHeatmap == HeatmapMode.EvOop || ActiveHeatmap == HeatmapMode.EquityOop;
             var playerPosition = isOopPlayer ? oopPos : ipPos;
 
             await ComputeHeatmapAsync(playerPosition, CurrentNodeId, isEquityMode);
@@ -312,8 +302,8 @@ namespace Belrirel.Ui.Features.SimBrowser
                     {
                         Message = "Re-solved lines aren't recalculated for new stack sizes. Reset to beginning",
                         Level = NotificationLevel.Info,
-                        Scope = NotificationScope.Interaction,
-                        Tag = NotificationTag.SearchArgsCorrupt
+                        Scope = NotificationScope.Tag,
+                        Tag = NotificationTag.SimBrowser
                     });
                 }
                 else
@@ -386,8 +376,8 @@ namespace Belrirel.Ui.Features.SimBrowser
             {
                 Message = "Couldn't find similar line. Reset to beginning",
                 Level = NotificationLevel.Info,
-                Scope = NotificationScope.Interaction,
-                Tag = NotificationTag.SearchArgsCorrupt
+                Scope = NotificationScope.Tag,
+                Tag = NotificationTag.SimBrowser
             });
         }
 
@@ -535,14 +525,14 @@ namespace Belrirel.Ui.Features.SimBrowser
                 return;
             }
 
-            var identity = new TeltetecHandBuilder.TeltetecSimIdentity
+            var identity = new Teltetec.TeltetecHandBuilder.TeltetecSimIdentity
             {
                 PokerSimId = PokerSim.Id,
                 SimPackName = CurrentLibrary?.Name ?? SimLibraryShortName,
                 GameFormatName = CurrentLibrary?.GameFormatName ?? string.Empty,
                 TableSize = PokerSim.TableSize,
             };
-            var stakes = new TeltetecHandBuilder.TeltetecStakes
+            var stakes = new Teltetec.TeltetecHandBuilder.TeltetecStakes
             {
                 StraddleType = PokerSim.StraddleType,
                 StartingStacksInBb = PokerSim.StartingStacksInBb,
@@ -575,7 +565,7 @@ namespace Belrirel.Ui.Features.SimBrowser
             {
                 // Only adding needs the solver. Removing works without it.
                 if (_solver == null) return; // adding needs the live strategy tree
-                var strategy = await _solver.GetPlayerStrategy(nodeId, verbose: true, _cts.Token);
+                var strategy = await _solver.GetPlayerStrategy(nodeId, isIncludingChipsOut: true, _cts.Token);
                 await _teltetecHandBuilder.AddDecisionPointAsync(nodeId, strategy);
             }
             else
@@ -593,7 +583,7 @@ namespace Belrirel.Ui.Features.SimBrowser
             if (!IsTeltetecHandBuilderActive)
                 return;
 
-            await _teltetecHandBuilder.EndAsync(abandoned: false);
+            await _teltetecHandBuilder.EndAsync(isCancel: false);
             NotifyTeltetecHandBuilderStateChanged();
             // Runs after EndAsync and the notify, so IsTeltetecHandBuilderActive is already false
             // when RestoreTableCenteringAsync checks it.
@@ -618,7 +608,7 @@ namespace Belrirel.Ui.Features.SimBrowser
             if (!IsTeltetecHandBuilderActive)
                 return;
 
-            await _teltetecHandBuilder.EndAsync(abandoned: true);
+            await _teltetecHandBuilder.EndAsync(isCancel: true);
             NotifyTeltetecHandBuilderStateChanged();
             await RestoreTableCenteringAsync();
         }

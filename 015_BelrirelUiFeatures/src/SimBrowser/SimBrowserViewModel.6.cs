@@ -6,16 +6,10 @@ using Belrirel.Core.Drills;
 using Belrirel.Core.Shared;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Core.Solving;
-using Belrirel.Ui.Analytics.BatchPublishers;
-using Belrirel.Ui.Data.EF;
 using Belrirel.Ui.Data.Models.Drills;
-using Belrirel.Ui.Features.Teltetec.Actions;
 using Belrirel.Ui.Features.Teltetec.TeltetecHandBuilder;
-using Belrirel.Ui.Features.Teltetec.Review;
 using Belrirel.Ui.Features.Drills;
-using Belrirel.Ui.Features.Olivia;
 using Belrirel.Ui.Features.Routes.States;
-using Belrirel.Ui.Features.Sessions;
 using Belrirel.Ui.Features.Settings;
 using Belrirel.Ui.Features.Shared.Messages;
 using Belrirel.Ui.Features.Shared.Services;
@@ -24,20 +18,14 @@ using Belrirel.Ui.Features.SimBrowser.CustomSolves;
 using Belrirel.Ui.Features.SimBrowser.Solving;
 using Belrirel.Ui.Features.SimResolver;
 using Belrirel.Ui.Features.SimResolver.Services;
-using Belrirel.Ui.Features.SimResolver.Strategy;
 using Belrirel.Ui.Features.UserLogin;
-using Belrirel.Ui.Features.UserPreferences;
 using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Analytics;
-using Belrirel.Ui.Shared.Cache;
 using Belrirel.Ui.Shared.Dialogs;
-using Belrirel.Ui.Shared.Focus;
 using Belrirel.Ui.Shared.Launcher;
-using Belrirel.Ui.Shared.Resolution;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.Utilities;
 using Belrirel.Ui.Utilities.UserSessions;
-using Belrirel.Ui.Utilities.UserSessions.Extensions;
 using Poker;
 using Poker.Enums;
 using Poker.Solvers.UniversalSolver;
@@ -163,7 +151,7 @@ public partial class SimBrowserViewModel
     {
         NavigationRequestMessage.DrillTable(new DrillTableRouteState {
             Configuration = drillConfig,
-            DrillType = DrillType.SimBrowser,
+            DrillType = Belrirel.Core.Drills.Models.DrillType.Normal,
         }).Send();
     }
 
@@ -227,7 +215,7 @@ public partial class SimBrowserViewModel
             PokerSims = [PokerSim],
             ForcedNodeId = nodeId,
             HeroPosition = heroPosition,
-            EndPoint = DrillEndPoint.River,
+            EndPoint = DrillEndPoint.HandEnd,
             IsForcingRecalcTurns = false,
             IsForcingRecalcRivers = false,
             PreflopHands = [],
@@ -465,7 +453,7 @@ public partial class SimBrowserViewModel
         var straddle = tableSize == PokerSim?.TableSize ? PokerSim.StraddleType : StraddleType.None;
 
         var seats = gameState.Players.ToDictionary(player => player.AbsolutePosition, player => player.ChipsInStack);
-        await PokerTableModel.SetupTable(tableSize, seats, AbsolutePosition.EP, [], straddle);
+        await PokerTableModel.SetupTable(tableSize, seats, AbsolutePosition.UTG, [], straddle);
 
         // Runs after SetupTable so avatars attach to the rebuilt seats.
         LoadPlayerAvatars();

@@ -5,33 +5,15 @@ using Avalonia.Media.Imaging;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Belrirel.AppShell.Services.Sessions;
-using Belrirel.Ui.App.Services.Auth;
-using Belrirel.Ui.Data.Services.Drive;
-using Belrirel.Ui.Data.Services.UserEntity;
-using Belrirel.Ui.Features.HandBrowser;
-using Belrirel.Ui.Features.HandBrowser.HandHistoryGenerator;
-using Belrirel.Ui.Features.Home.Models.Range;
 using Belrirel.Ui.Features.Routes.States;
-using Belrirel.Ui.Features.SimBrowser.Combos;
-using Belrirel.Ui.Features.SimBrowser.Services;
 using Belrirel.AvaloniaTheme;
 using Belrirel.Ui.Features.SimBrowser.Solving;
 using Belrirel.Ui.Features.SimResolver;
 using Belrirel.Ui.Features.SimResolver.Services;
-using Belrirel.Ui.Features.SpotLibrary;
-using Belrirel.Ui.Features.SpotLibrary.Models.SimLibrary;
 using Belrirel.AvaloniaControls;
-using Belrirel.Ui.Features.SpotLibrary.Services;
-using Belrirel.Ui.SimResolver;
 using Belrirel.Ui.Shared;
-using Belrirel.Ui.Shared.Messaging;
-using Belrirel.Ui.Shared.Pagination;
-using Belrirel.Ui.Shared.Modal;
 using Belrirel.Ui.Shared.Routing;
-using Belrirel.Ui.Shared.ContextMenu.Helpers;
 using Belrirel.Ui.Shared.UserConfiguration;
-using Belrirel.Ui.Shared.Views.Forms;
 using Microsoft.Extensions.Logging;
 using Poker;
 using Poker.Enums;
@@ -40,60 +22,14 @@ using Poker.Solvers.UniversalSolver;
 using Belrirel.Results;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Core.Solving;
-using Belrirel.Ui.Data.Enums;
 using Belrirel.Ui.Shared.Dialogs;
-using Belrirel.Ui.Features.HandBrowser.Services;
 using Serilog;
 using Serilog.Events;
-using SeverityLevel = Sentry.SeverityLevel;
 
 namespace Belrirel.Ui.Features.SimBrowser;
 
 public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
 {
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsLoading))]
-    [NotifyPropertyChangedFor(nameof(LoadingMessage))]
-    [NotifyCanExecuteChangedFor(nameof(ResetLineCommand))]
-    private bool _isInitializing;
-
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsLoading))]
-    [NotifyPropertyChangedFor(nameof(LoadingMessage))]
-    [NotifyCanExecuteChangedFor(nameof(ResetLineCommand))]
-    private bool _isLoadingPokerSim;
-
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsLoading))]
-    [NotifyPropertyChangedFor(nameof(LoadingMessage))]
-    [NotifyCanExecuteChangedFor(nameof(ResetLineCommand))]
-    private bool _isRestoringLine;
-
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsLoading))]
-    [NotifyPropertyChangedFor(nameof(LoadingMessage))]
-    [NotifyCanExecuteChangedFor(nameof(ResetLineCommand))]
-    private bool _isAcquiringCustomSolve;
-
-    // Reading a flop solve's config back from the server after the user re-clicks a submitted one.
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsLoading))]
-    [NotifyPropertyChangedFor(nameof(LoadingMessage))]
-    [NotifyCanExecuteChangedFor(nameof(ResetLineCommand))]
-    private bool _isReadingFlopSolveConfig;
-
-    // Subscription to the flop solve currently on screen; null when no custom sim is watched.
-    private CancellationTokenSource? _flopSolveWatch;
-
-    // Set while a cancel is in flight.
-    private bool _isCancellingFlopSolve;
-
-    [ObservableProperty]
-    private bool _showNavigationLoader;
-
-    [ObservableProperty]
-    private bool _isShowingResolveProgress;
-
     // CONFIG
 
     /// <summary>
@@ -327,7 +263,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         // and the other player gets the column name.
         return solve!.LineRoot.Setup.Players.ToDictionary(
             player => Enum.Parse<AbsolutePosition>(player.Position),
-            player => player.IsOutOfPosition ? names.Value.RowName : names.Value.ColumnName);
+            player => player.IsOutOfPosition ? names.Value.Oop : names.Value.Ip);
     }
 
     private void ApplySeatNames(CustomSolve solve)
@@ -408,8 +344,8 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         try
         {
             var node = await solver.GetNode(nodeId, token);
-            // Only activity nodes are folded into the display.
-            if (node.Type != NodeType.Activity)
+            // Only decision nodes are folded into the display.
+            if (node.Type != NodeType.Decision)
                 return;
 
             var gameState = await solver.GetGameState(node, _playersCards, token);
@@ -463,7 +399,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         FlopSolveView view,
         CancellationToken token)
     {
-        FlopSolveStatus?.Update(view, message: null);
+        FlopSolveStatus?.Update(view, reading: null);
 
         // The token is checked after waiting, because the watch may have been cancelled during the
         // wait.
@@ -531,7 +467,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             new PromptChoice("Cancel solve", null, "Keep solving"),
             "Cancel this solve?",
             "It stops on the server, and you return to the library sim.");
-        if (choice != PromptResult.Primary)
+        if (choice != PromptResult.Accepted)
             return;
 
         // The flag covers only the server call, and the finally block always resets it.

@@ -1,21 +1,13 @@
 using CommunityToolkit.Mvvm.ComponentModel;
+using Belrirel.Core.SimBrowser;
 using CommunityToolkit.Mvvm.Input;
-using Poker.Configuration.Enums;
-using Poker.Configuration.Records;
-using Poker.Configuration.Records.Collections;
-using Poker.Configuration.SolverParameters.Enums;
-using Poker.Constants;
 using Poker.Enums;
-using Poker.Records;
-using Poker.Solvers.Flop;
 using Poker.Solvers.UniversalSolver;
 using Belrirel.AvaloniaControls;
 using Belrirel.Ui.Features.Routes.States;
 using Belrirel.Ui.Features.SimResolver.Services;
-using Belrirel.Ui.Shared.Extensions;
 using Belrirel.Ui.Shared.RangeViews;
 using Belrirel.Ui.Shared.Routing;
-using Belrirel.Ui.Shared.Styling;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Microsoft.Extensions.DependencyInjection;
 using System.Collections.Generic;
@@ -24,36 +16,8 @@ using System.Threading.Tasks;
 
 namespace Belrirel.Ui.Features.SimBrowser;
 
-[PageRoute("sim-browser", typeof(SimBrowserRouteState), typeof(SimBrowserView))]
 public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
 {
-    [ObservableProperty]
-    public partial float? OopEv { get; set; }
-
-    [ObservableProperty]
-    public partial double? IpEquity { get; set; }
-
-    [ObservableProperty]
-    public partial double? OopEquity { get; set; }
-
-    [ObservableProperty]
-    public partial HeatmapMode? ActiveHeatmap { get; set; }
-
-    [ObservableProperty]
-    public required partial SelectionOption<RangeDisplayHeight> SelectedRangeDisplayHeight { get; set; }
-
-    [ObservableProperty]
-    public required partial SelectionOption<MatrixDisplayMode> SelectedMatrixDisplayMode { get; set; }
-
-    [ObservableProperty]
-    public required partial SelectionOption<int> SelectedRoundingFactor { get; set; }
-
-    [ObservableProperty]
-    public partial FlopSolveStatusModel? FlopSolveStatus { get; set; }
-
-    [ObservableProperty]
-    public partial bool IsAwaitingFlopSolveStrategy { get; set; }
-
     /// <summary>
     /// Runs on every change, including the change to null when a custom solve is cleared. Only a
     /// non-null solve closes the turn heatmap.
@@ -129,14 +93,14 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         RangeDisplayHeights.SetSelection(value);
         // An option without a value stores Fill, so the saved setting always holds a concrete
         // height.
-        var sizeMode = value.ValueOrFallback(RangeDisplayHeight.Fill);
+        var sizeMode = value.ValueOrFallback(RangeDisplayHeight.FullHeight);
         UserConfig.Settings.Browser.RangeDisplayHeight = sizeMode;
     }
 
     partial void OnSelectedMatrixDisplayModeChanged(SelectionOption<MatrixDisplayMode> value)
     {
         MatrixDisplayModes.SetSelection(value);
-        var displayMode = value.ValueOrFallback(MatrixDisplayMode.Default);
+        var displayMode = value.ValueOrFallback(MatrixDisplayMode.Strategy);
         UserConfig.Settings.Browser.MatrixDisplayMode = displayMode;
 
         RangeDisplay?.SetPreferredMatrixDisplayMode(displayMode);
@@ -151,192 +115,4 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         UserConfig.Settings.Browser.StrategyRoundingFactor = factor;
         RangeDisplay?.UpdateRounding(factor);
     }
-
-    [RelayCommand]
-    private async Task OpenReport()
-    {
-        // The card set takes precedence. The flop solution's board is used only when the card set
-        // string is null, and both are null without a game state.
-        var templateCards = _gameState?.Cardset.ToString() ??
-                            _gameState?.FlopSolution?.Board.ToString();
-
-        RtReport report;
-        // With no game state, or with a custom solve, the report comes from the range display. If
-        // that has none, a single strategy page is built instead.
-        if (_gameState is null || _gameState.IsCustomSolve)
-        {
-            report = RangeDisplay?.ReportDisplayState?.Report
-                .GetRtReport(templateToCards: templateCards) ?? RtReportBuilder
-                .Create(templateCards: templateCards)
-                .AddPage(ReportPageType.Strategy)
-                .Build();
-        }
-        else
-        {
-            var report1 = _gameState.GenerateRtReport();
-            report1.TemplateToCards = templateCards;
-            report = report1;
-        }
-
-        // Load report into resolvers report viewer
-        _reportViewer?.LoadReport(report);
-        _reportViewer?.ShowDialog();
-    }
-
-    [RelayCommand]
-    private async Task OpenTurnReport()
-    {
-        // Guard: heatmap must be computed before we can export
-        if (TurnHeatmap is not { IsOpen: true, ComputedResult: not null } heatmap)
-            return;
-
-        var report = heatmap.ToRtReport();
-        _reportViewer?.LoadReport(report);
-        _reportViewer?.ShowDialog();
-    }
-
-    [RelayCommand]
-    private async Task NewCustomSolve()
-    {
-        // The heatmap is closed here because setting ActiveCustomSolve to null does not close it.
-        // That setter also re-runs the custom solve change handler with null, which unlocks the
-        // navigation root.
-        Navigation.Clear();
-        RangeDisplay?.ExitRangeView();
-        TurnHeatmap.Close();
-        ActiveCustomSolve = null;
-        await LoadSimulation(CurrentSimulation);
-    }
-
-    [RelayCommand]
-    private async Task ShowSimPicker()
-    {
-        _simPicker?.ShowModal();
-    }
-
-    [RelayCommand]
-    private async Task LaunchExternalSimBrowser()
-    {
-        _gameState?.LaunchSimBrowser();
-    }
-
-    [RelayCommand]
-    private async Task CopyRange()
-    {
-        var rangeStrategy = RangeDisplay?.RangeStrategy;
-        if (rangeStrategy == null)
-            return;
-            
-        await ClipboardService.SetTextAsync(rangeStrategy);
-    }
-
-    [RelayCommand]
-    private async Task GoToNodeFromUi(string? nodeId)
-    {
-        if (nodeId is not null)
-            await Navigation.GoToNodeFromUiAsync(nodeId);
-    }
-
-    [RelayCommand(CanExecute = nameof(CanResetLine))]
-    private async Task ResetLine()
-    {
-        // The reset target is the custom root when one is set, and otherwise the simulation root.
-        // CanResetLine disables the command once the current node already equals this target.
-        var rootNodeId = _customRootNodeId ?? SimConstants.ROOT_NODE_ID;
-        await Navigation.GoToNodeFromUiAsync(rootNodeId);
-    }
-
-    private bool CanResetLine() => CurrentNodeId != (_customRootNodeId ?? SimConstants.ROOT_NODE_ID);
-
-    [RelayCommand]
-    private void ShowSelectionAlert(NodeNavigationSelectionAlert? alert)
-    {
-        if (alert is null) return;
-        DataErrorAlert.Show(alert.Title, alert.Message);
-    }
-
-    [RelayCommand]
-    private void DismissResolveProgress() => IsResolveInProgress = false;
-
-    [RelayCommand(CanExecute = nameof(CanRetryResolve))]
-    private async Task RetryResolve() => await RunResolveInternal();
-
-    [RelayCommand]
-    private void HideBetSizingWizard() => HideBetSizingWizardModal();
-
-    [RelayCommand]
-    private async Task RunResolve()
-    {
-        // The resolve runs only with exactly five input cards. Any other count, or null, does
-        // nothing.
-        if (InputCards?.Count == 5)
-        {
-            await RunResolveInternal(showDataSourcePrompt: true);
-        }
-    }
-
-    [RelayCommand]
-    private void ChooseRandomResolveCard() => ApplyRandomInputCardIfRequested();
-
-    [RelayCommand]
-    private void TogglePlayerEvHeatmap(AbsolutePosition player)
-    {
-        // Clicking the player whose EV heatmap is already showing turns it off. Clicking any other
-        // player or metric switches to EV for this player.
-        bool isActive = ActiveHeatmap is { } mode && mode is var (m, p) && m == HeatmapMetric.Ev && p == player;
-
-        if (isActive)
-        {
-            ActiveHeatmap = null;
-        }
-        else
-        {
-            ActiveHeatmap = (HeatmapMetric.Ev, player);
-        }
-    }
-
-    [RelayCommand]
-    private void TogglePlayerEquityHeatmap(AbsolutePosition player)
-    {
-        // Both Equity and AllInEquity count as active for this player. Clicking while all-in
-        // equity is shown therefore clears the heatmap instead of switching it to plain equity.
-        bool isActive = ActiveHeatmap is { } mode && mode is var (m, p) && p == player && m is var metric &&
-                        metric is HeatmapMetric.Equity or HeatmapMetric.AllInEquity;
-        if (isActive)
-        {
-            ActiveHeatmap = null;
-        }
-        else
-        {
-            ActiveHeatmap = (HeatmapMetric.Equity, player);
-        }
-    }
-
-    [RelayCommand]
-    private void ActionLabelClicked(int index) => OnActionLabelClicked(index);
-
-    [RelayCommand]
-    private void SuitFilterUpdated(ICollection<string> filter) => SetSuitFilter(filter);
-
-    [RelayCommand]
-    private void UpdateSelectedHandCategories((List<MadeHandValue> MadeHands, List<DrawHandValue> DrawHands, HandFilterMode HandFilterMode) args)
-        => UpdateActiveHandCategoryFilterStates(args.MadeHands, args.DrawHands, args.HandFilterMode);
-
-    [RelayCommand(CanExecute = nameof(CanOpenStackSizeSelector))]
-    private async Task OpenStackSizeSelector() => await ShowStackSizeSelectorModalAsync();
-
-    [RelayCommand]
-    private void ClearSelectedComboGroup() => RangeDisplayState?.ClearComboGroupSelection();
-
-    [RelayCommand]
-    private async Task CreateTeltetec() => await ToggleTeltetecModeAsync();
-
-    [RelayCommand]
-    private async Task ToggleTeltetecDecisionPoint(string nodeId) => await ToggleTeltetecDecisionPointAsync(nodeId);
-
-    [RelayCommand]
-    private async Task CompleteTeltetecHand() => await CompleteTeltetecHandAsync();
-
-    [RelayCommand]
-    private async Task CancelTeltetecHand() => CancelTeltetecMode();
 }

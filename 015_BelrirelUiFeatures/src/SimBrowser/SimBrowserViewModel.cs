@@ -2,11 +2,9 @@ using Avalonia.Media;
 using Avalonia.Svg.Skia;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
+using Belrirel.Core.SimBrowser;
 using CommunityToolkit.Mvvm.Input;
 using Belrirel.AvaloniaControls;
-using Belrirel.Ui.Shared.Enums;
-using Belrirel.AvaloniaControls.EquityDisplay;
-using Belrirel.Api.Contracts.Subscriptions.DTOs;
 using Belrirel.Ui.Features.SimResolver;
 using Belrirel.Ui.Features.SimResolver.Services;
 using Belrirel.Core.Sims.Interfaces;
@@ -14,9 +12,7 @@ using Belrirel.Core.Sims.Models;
 using Belrirel.Ui.Shared.Analytics;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Features.Shared.Messages;
-using Belrirel.Ui.Services;
 using Belrirel.Ui.Shared.Launcher;
-using Belrirel.Ui.Shared.Models;
 using Belrirel.Ui.Shared.RangeViews;
 using Belrirel.Ui.Shared.Routing;
 using Microsoft.Extensions.Logging;
@@ -36,8 +32,6 @@ using Belrirel.Ui.Utilities;
 using Belrirel.Ui.Utilities.UserSessions;
 using Belrirel.Ui.Features.Routes.States;
 using Belrirel.Ui.Features.SimBrowser.Solving;
-using Belrirel.Ui.Shared.Profile;
-using Belrirel.Ui.Features.SimResolver.Services.Strategy;
 using Belrirel.Ui.Features.Shared.Services;
 using Belrirel.Ui.Features.UserLogin;
 using System.Net.Http;
@@ -87,7 +81,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
     private SimResolverSetup? _lastCustomSolveSetup;
     private CustomSolve?      _lastCustomSolveContinues;
     
-    private (IReadOnlyList<NodeNavigationNode> Preflop, IReadOnlyList<NodeNavigationNode> Flop, IReadOnlyList<NodeNavigationNode> Turn)? _spotStreetNodes;
+    private (IReadOnlyList<NodeNavigationNode> Flop, IReadOnlyList<NodeNavigationNode> Turn, IReadOnlyList<NodeNavigationNode> River)? _spotStreetNodes;
     
     /// <summary>Set once during cleanup; blocks all navigation callbacks from reaching the tree.</summary>
     private bool _isReleased;
@@ -334,7 +328,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         _teltetecHandBuilder.Current?.Decisions.Select(d => d.NodeId).ToList()
         ?? new List<string>();
 
-    public override NotificationTag? ClaimTag => NotificationTag.NewSimBrowser_Resolve;
+    public override NotificationTag? ClaimTag => NotificationTag.SimBrowser;
     
     /// <summary>
     /// When this returns true, the compiler treats _spotSimId, _spotNodeId and _spotReview as

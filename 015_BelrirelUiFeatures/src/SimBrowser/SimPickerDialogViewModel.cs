@@ -22,7 +22,7 @@ public sealed partial class SimPickerDialogViewModel : RequestViewModelBase<Poke
         SimLibrary? library,
         PokerSim? pokerSim,
         CustomSolvesListModel? customSolves,
-        bool opensOnCustomSolves,
+        bool allowLoad,
         Func<Task<bool>>? acquireCustomSolves = null)
     {
         Title = "Choose your Pack";
@@ -45,7 +45,7 @@ public sealed partial class SimPickerDialogViewModel : RequestViewModelBase<Poke
 
         // The dialog opens on custom solves only when a list was supplied; otherwise it starts on
         // packs.
-        IsShowingCustomSolves = opensOnCustomSolves && customSolves is not null;
+        IsShowingCustomSolves = allowLoad && customSolves is not null;
 
         Closed += (_, _) =>
         {

@@ -54,7 +54,7 @@ internal sealed partial class SimResolverAccessState : ObservableObject
     /// <summary>
     /// Gets a value indicating whether the resolver is scenario-limited.
     /// </summary>
-    public bool IsLocked => Access == CapabilityAccess.ScenarioLimited;
+    public bool IsLocked => Access == CapabilityAccess.Excluded;
 
     /// <summary>
     /// Refreshes once the owning view first appears.
@@ -135,7 +135,7 @@ internal sealed partial class SimResolverAccessState : ObservableObject
 
         // Any access other than ScenarioLimited, including Unknown from a failed read, skips the
         // paywall.
-        if (read.Access != CapabilityAccess.ScenarioLimited)
+        if (read.Access != CapabilityAccess.Excluded)
         {
             return await CatchUpAsync(operation, read);
         }
@@ -163,7 +163,7 @@ internal sealed partial class SimResolverAccessState : ObservableObject
         // The plan is read again, and the attempt succeeds only if it is no longer
         // scenario-limited.
         var next = await FollowLatestAsync(operation, ReadAsync(operation));
-        if (!Valid(operation) || !next.Accepted || next.Access == CapabilityAccess.ScenarioLimited)
+        if (!Valid(operation) || !next.Accepted || next.Access == CapabilityAccess.Excluded)
         {
             return false;
         }

@@ -1,14 +1,9 @@
 using System.ComponentModel.DataAnnotations;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Belrirel.Core.Abstractions;
 using Belrirel.Core.Solving;
 using Belrirel.Core.Solving.Interfaces;
-using Belrirel.Ui.Features.Launchpad;
-using Belrirel.Ui.Shared.Extensions;
 using Poker.Enums;
-using Poker.Parsing;
-using Poker.Solver.SolveNode.Interfaces;
 
 namespace Belrirel.Ui.Features.SimResolver;
 public sealed partial class CustomSizeSolveViewModel : ObservableValidator

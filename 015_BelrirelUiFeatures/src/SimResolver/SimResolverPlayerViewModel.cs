@@ -81,6 +81,9 @@ public sealed partial class SimResolverPlayerViewModel : ObservableObject
     public bool IsProfileCustom => Profile != SolverProfile.Gto;
 
     /// <summary>An editable range is unset: shown and empty until one is assigned.</summary>
+    /// <summary>The player's range is set.</summary>
+    public bool IsRangeDefined => RangePercent is not null;
+
     public bool IsRangeUnset => IsRangeEditable && !IsRangeDefined;
 
     /// <summary>The range is unset and cannot be assigned.</summary>

@@ -1,6 +1,7 @@
 using Belrirel.Ui.Features.SimResolver;
 using Avalonia.Controls;
 using Avalonia.Input;
+using Avalonia.Interactivity;
 
 namespace Belrirel.Ui.Features.SimResolver;
 

@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.Input;
 using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.Ui.Features.SimResolver.Services;
 using Belrirel.Ui.Shared.Dialogs;
-using Solver.Poker;
 
 namespace Belrirel.Ui.Features.SimResolver;
 

@@ -38,6 +38,8 @@ public partial class AddTeltetecDecisionViewModel : RequestViewModelBase<Teltete
         return _teltetecDecision;
     }
 
+    private bool CanConfirm() => RandomNumber.HasValue && !string.IsNullOrWhiteSpace(QuickHit);
+
     [RelayCommand(CanExecute = nameof(CanConfirm))]
     private async Task Confirm()
     {

@@ -71,6 +71,8 @@ public partial class TeltetecChatMessage : ObservableObject
 
     public int HandNumber { get; }
 
+    public bool HasRating => Rating.HasValue;
+
     public bool IsPrompt => Kind == TeltetecChatMessageKind.Prompt;
 
     public bool IsFromUser => Kind == TeltetecChatMessageKind.UserAction;
@@ -168,4 +170,11 @@ public partial class TeltetecChatMessage : ObservableObject
     {
         return !string.IsNullOrWhiteSpace(NormalizeDisplayText(text));
     }
+}
+
+public enum TeltetecChatMessageKind
+{
+    Prompt,
+    UserAction,
+    CoachFeedback
 }

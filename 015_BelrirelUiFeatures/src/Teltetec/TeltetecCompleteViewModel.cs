@@ -136,3 +136,10 @@ public partial class TeltetecCompleteViewModel : RequestViewModelBase<TeltetecCo
         ResultShareText = TeltetecResultTextFormatter.Build(TeltetecNumber, PublishDate, TotalScore, HandDecisions, ShareUrl);
     }
 }
+
+public enum TeltetecCompleteDecision
+{
+    GoToSummary,
+    Replay,
+    ChooseTeltetec
+}

@@ -89,7 +89,7 @@ namespace Belrirel.Ui.Features.Teltetec
         // Callers that pass no recompute context get null for such rows.
         private static DecisionRating? PreferStored(DecisionRating? storedRating, DecisionRating? fallback)
         {
-            if (storedRating is { } stored && stored != DecisionRating.Undefined)
+            if (storedRating is { } stored && stored != DecisionRating.Unrated)
                 return stored;
 
             return fallback;
@@ -116,16 +116,16 @@ namespace Belrirel.Ui.Features.Teltetec
                     : 1f;
                 var ctx = new TeltetecRatingContext(
                     Street: street,
-                    PotBb: TeltetecRater.TotalPotBb(nodeId, hand),
-                    BoardCards: [.. NodeId.GetBoardCards(nodeId)],
+                    PotSizeBb: TeltetecRater.TotalPotBb(nodeId, hand),
+                    Board: [.. NodeId.GetBoardCards(nodeId)],
                     HeroHand: hand.HeroHand,
-                    HeroStackBb: bbInChips,
-                    EffStackBb: bbInChips);
+                    HandStackSizeBb: bbInChips,
+                    DecisionStackSizeBb: bbInChips);
 
-                // Undefined maps to null so PreferStored treats it the same as a failed recompute.
+                // Unrated maps to null so PreferStored treats it the same as a failed recompute.
                 return TeltetecRater.Rate(heroDecision, chosenOption, ctx).Rating switch
                 {
-                    DecisionRating.Undefined => null,
+                    DecisionRating.Unrated => null,
                     var rating => rating
                 };
             }
@@ -148,7 +148,7 @@ namespace Belrirel.Ui.Features.Teltetec
             // AllIn has no ActionType enum value, so routing it through Enum.TryParse would silently
             // drop the special card styling.
             if (verb.Replace("-", "").Equals("allin", StringComparison.OrdinalIgnoreCase))
-                return PokerActionStyler.GetActionColor(ActionType.Bet, 0, isAllIn: true);
+                return PokerActionStyler.GetActionColor(ActionType.Bet, 0, isAllin: true);
 
             if (!Enum.TryParse<ActionType>(verb, true, out var actionType))
                 return DefaultActionColor;

@@ -166,9 +166,9 @@ public class TeltetecGame(TeltetecQuiz teltetecQuiz, ILogger<TeltetecGame> logge
             score // rngAcc: what the user proved
         );
 
-        // If rating throws, the answer is still returned as Unknown with no matches, and the error
+        // If rating throws, the answer is still returned as Unrated with no matches, and the error
         // is only logged.
-        RngDecisionRating combined = new(DecisionRating.Unknown, []);
+        RngDecisionRating combined = new(DecisionRating.Unrated, []);
         try
         {
             combined = TeltetecRater.Rate(heroDecisionNode, chosenActionOption, ratingContext);
@@ -236,8 +236,8 @@ public class TeltetecGame(TeltetecQuiz teltetecQuiz, ILogger<TeltetecGame> logge
                 AbsolutePosition = position,
                 ChipsInStack = chipsInStack,
                 ChipsOut = chipsOut,
-                IsDealer = (noOfPlayers == 2 && position == AbsolutePosition.BTN_or_SB)
-                || position == AbsolutePosition.DEALER,
+                IsDealer = (noOfPlayers == 2 && position == AbsolutePosition.SB)
+                || position == AbsolutePosition.BTN,
                 IsActingPlayer = actingPlayerPosition == position,
                 Cards = cards
             });
@@ -254,9 +254,9 @@ public class TeltetecGame(TeltetecQuiz teltetecQuiz, ILogger<TeltetecGame> logge
 
         if (heroDecision != null)
         {
-            // LessRescalling shows the number as is; other modes show 100 minus it, so 30 becomes
+            // HigherIsAggressive shows the number as is; other modes show 100 minus it, so 30 becomes
             // 70.
-            randomNumber = UserConfig.Settings.RngMode == RngMode.LessRescalling ? heroDecision.RandomNumber : 100 - heroDecision.RandomNumber;
+            randomNumber = UserConfig.Settings.RngMode == RngMode.HigherIsAggressive ? heroDecision.RandomNumber : 100 - heroDecision.RandomNumber;
         }
 
         _gameState = new TeltetecGameState

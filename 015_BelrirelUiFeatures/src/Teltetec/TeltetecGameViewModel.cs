@@ -22,7 +22,6 @@ using Belrirel.Ui.Utilities;
 using Belrirel.Ui.Utilities.UserSessions;
 using Belrirel.Ui.Shared.Launcher;
 using Belrirel.Ui.Shared.Analytics;
-using Belrirel.Ui.Shared.Lessons;
 using Belrirel.Core.Scoring;
 using Microsoft.Extensions.Logging;
 using Poker;
@@ -354,7 +353,7 @@ public partial class TeltetecGameViewModel : PageViewModelBase, IRouteHydrator
 		if (result.IsError)
 		{
 			// A cancelled request closes the page without an alert.
-			if (result.Error.Kind != ApiErrorKind.RequestCanceled)
+			if (result.Error.Kind != ApiErrorKind.ClientCanceled)
 			{
 				await _interactionService.AlertAsync(
 					"Error",
@@ -485,7 +484,7 @@ public partial class TeltetecGameViewModel : PageViewModelBase, IRouteHydrator
 				_teltetecHand.HeroPosition,
 				initialPot,
 				_teltetecHand.StraddleType,
-				heroPositionForDotColor: _teltetecHand.HeroPosition
+				heroPosition: _teltetecHand.HeroPosition
 			);
 
 			await LoadPlayerAvatarsAndUsernames();
@@ -1166,4 +1165,11 @@ public partial class TeltetecGameViewModel : PageViewModelBase, IRouteHydrator
 		if (result)
 			Close();
 	}
+}
+
+public enum TeltetecMobileChatState
+{
+	Hidden,
+	Collapsed,
+	Expanded
 }

@@ -25,9 +25,9 @@ using System.Threading.Tasks;
 namespace Belrirel.Ui.Features.Teltetec;
 
 [PageRoute(
-    routeTypeId: "teltetec-home",
-    stateType: typeof(TeltetecHomeRouteState),
-    dataTemplateType: typeof(TeltetecHomeView)
+    endpoint: "teltetec-home",
+    routeStateType: typeof(TeltetecHomeRouteState),
+    viewType: typeof(TeltetecHomeView)
 )]
 public partial class TeltetecHomeViewModel :
     PageViewModelBase,
@@ -160,7 +160,7 @@ public partial class TeltetecHomeViewModel :
             var cardlesResult = await UpdateCardlesListsFromServer();
             if (cardlesResult.IsError)
             {
-                if (cardlesResult.Error.Kind == ApiErrorKind.NetworkError)
+                if (cardlesResult.Error.Kind == ApiErrorKind.Network)
                     await _interactionService.AlertAsync("Error", "Could not retrieve Cardles from the server because of a network connectivity issue");
                 else
                 {
@@ -208,10 +208,10 @@ public partial class TeltetecHomeViewModel :
     private async Task<Result<ApiError>> UpdateCardlesListsFromServer()
     {
         var cardlesResult = await _teltetecManager.GetCardles(
-            beforeOrOnDate: null,
-            afterOrOnDate: null,
+            before: null,
+            after: null,
             limit: null,
-            includeStreakInfo: true,
+            useLocalTime: true,
             token: _cts.Token);
         if (cardlesResult.IsError)
             return cardlesResult.Error;
@@ -343,7 +343,7 @@ public partial class TeltetecHomeViewModel :
 
             if (!await _paywallService.ShowPaywall(new PaywallRequest(
                 PaywallReason.TeltetecArchive,
-                PaywallLaunchMode.Gate,
+                PaywallLaunchMode.Standard,
                 "teltetec.archive",
                 false,
                 false)))
@@ -547,7 +547,7 @@ public partial class TeltetecHomeViewModel :
             var teltetecQuizResult = await _teltetecManager.GetTeltetec(teltetecId, true, _cts.Token);
             if (teltetecQuizResult.IsError)
             {
-                if (teltetecQuizResult.Error.Kind == ApiErrorKind.NetworkError)
+                if (teltetecQuizResult.Error.Kind == ApiErrorKind.Network)
                     await _interactionService.AlertAsync("Error", "Could not retrieve the Teltetec from the server because of a network connectivity issue");
                 else
                 {
@@ -785,10 +785,10 @@ public partial class TeltetecHomeViewModel :
         // Pull the +/-1 day window so the re-anchored completion dates of the newly completed teltetec and
         // its neighbor come down too, matching what initial load reconciles. One fetch covers both.
         var cardlesResult = await _teltetecManager.GetCardles(
-            beforeOrOnDate: publishDate.AddDays(-1),
-            afterOrOnDate: publishDate.AddDays(1),
+            after: publishDate.AddDays(-1),
+            before: publishDate.AddDays(1),
             limit: null,
-            includeStreakInfo: false,
+            useLocalTime: false,
             token: _cts.Token);
 
         if (cardlesResult.IsError)

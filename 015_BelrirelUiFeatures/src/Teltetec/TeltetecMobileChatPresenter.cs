@@ -11,14 +11,8 @@ using Belrirel.AvaloniaTheme;
 
 namespace Belrirel.Ui.Features.Teltetec
 {
-    public class TeltetecMobileChatPresenter : UserControl
+    public partial class TeltetecMobileChatPresenter : UserControl
     {
-        [System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.2.1.0")]
-        internal Avalonia.Controls.UserControl root;
-
-        [System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.2.1.0")]
-        internal Avalonia.Controls.Grid CollapsedPreviewLayout;
-
         public static readonly StyledProperty<bool> IsShowingExpandedChatProperty =
             AvaloniaProperty.Register<TeltetecMobileChatPresenter, bool>(nameof(IsShowingExpandedChat));
 
@@ -107,19 +101,6 @@ namespace Belrirel.Ui.Features.Teltetec
         {
             get => GetValue(CollapseChatCommandProperty);
             set => SetValue(CollapseChatCommandProperty, value);
-        }
-        [System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.2.1.0")]
-        [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-        public void InitializeComponent(bool loadXaml = true)
-        {
-            if (loadXaml)
-            {
-                AvaloniaXamlLoader.Load(this);
-            }
-
-            var nameScope = this.FindNameScope();
-            root = nameScope?.Find<Avalonia.Controls.UserControl>("root")!;
-            CollapsedPreviewLayout = nameScope?.Find<Avalonia.Controls.Grid>("CollapsedPreviewLayout")!;
         }
     }
 }

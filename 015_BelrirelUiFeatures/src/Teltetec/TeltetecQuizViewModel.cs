@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Belrirel.Ui.Shared.Teltetec;
-using Belrirel.Ui.Shared.Teltetec.Models;
 
 namespace Belrirel.Ui.Features.Teltetec;
 

@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using Belrirel.Api.Contracts.Teltetec.Models;
-using Belrirel.Api.Contracts.Enums;
 using Belrirel.Core.Scoring;
 using Belrirel.Core.Solving;
-using Belrirel.Core.Ranges;
 using Poker.Enums;
 using Poker.Extensions;
 using Poker.Solvers.UniversalSolver;
@@ -98,7 +96,7 @@ public static class TeltetecRater
 
         // Preflop adds every player's ante to the street chips, so 2.5 plus 6 antes of 0.1 gives
         // 3.1; later streets add the main pot instead.
-        return street == Street.PreFlop
+        return street == Street.Preflop
             ? currentStreetChips + ante * numPlayers
             : mainPotBb + currentStreetChips;
     }

@@ -50,16 +50,16 @@ public static class TeltetecResultTextFormatter
     {
         switch (rating)
         {
-            case DecisionRating.Good1:
-            case DecisionRating.Good2:
-            case DecisionRating.Good3:
+            case DecisionRating.Brilliant:
+            case DecisionRating.Best:
+            case DecisionRating.Excellent:
                 return "✅\uFE0F";
-            case DecisionRating.Ok:
+            case DecisionRating.Good:
                 return "🆗\uFE0F";
-            case DecisionRating.Mixed:
+            case DecisionRating.Inaccuracy:
                 return "⚠\uFE0F";
-            case DecisionRating.Bad1:
-            case DecisionRating.Bad2:
+            case DecisionRating.Mistake:
+            case DecisionRating.Blunder:
                 return "❌\uFE0F";
         }
 

@@ -268,18 +268,18 @@ public partial class LoginViewModel : RequestViewModelBase<bool>
 
         var result = await _loginService.SignInWithSolvovanAsync(Email, Password);
 
-        await result.Match(onSuccess: async () =>
+        await result.Match(success: async () =>
         {
             // The service result is wrapped as a plain success so that HandleLoginResult runs the
             // shared post-login steps: analytics, purchase linking, saving the email and closing.
             await HandleLoginResult(Result<LoginError>.Success(), "email");
-        }, onError: error =>
+        }, failure: error =>
         {
             IsLoggedIn = false;
 
             // Any other error kind leaves SolvovanMessage empty, because it was cleared before the
             // request.
-            if (error.Kind == LoginErrorKind.InvalidCredentialsOrInternalError)
+            if (error.Kind == LoginErrorKind.InvalidCredentials)
             {
                 SolvovanMessage = "Invalid email or password. Please try again.";
             }
@@ -504,7 +504,7 @@ public partial class LoginViewModel : RequestViewModelBase<bool>
                         {
                             Message = message;
                             await _interactionService.AlertAsync(
-                                "Subscription not linked", message, isConfirmationOnly: false, default(RequestPriority));
+                                "Subscription not linked", message, isError: false, default(RequestPriority));
                         }
                         else
                         {
@@ -525,14 +525,13 @@ public partial class LoginViewModel : RequestViewModelBase<bool>
                         var message = error.GetUserMessage();
                         RestoreStatusMessage = message;
 
-                        // Only these two Android kinds raise the alert. Every other kind just sets
-                        // the message.
-                        if (error.Kind is Shared.PlayStore.Errors.AndroidLinkSubscriptionErrorKind.PurchaseLinkedToAnotherAccount
-                            or Shared.PlayStore.Errors.AndroidLinkSubscriptionErrorKind.AlreadySubscribedOnDifferentAccount)
+                        // Only a purchase owned by another account raises the alert. Every other
+                        // kind just sets the message.
+                        if (error.Kind is global::Belrirel.Ui.Shared.PlayStore.Errors.AndroidLinkSubscriptionErrorKind.OwnershipConflict)
                         {
                             Message = message;
                             await _interactionService.AlertAsync(
-                                "Subscription not linked", message, isConfirmationOnly: false, default(RequestPriority));
+                                "Subscription not linked", message, isError: false, default(RequestPriority));
                         }
                         else
                         {

@@ -1,3 +1,5 @@
+using Poker.Solvers.UniversalSolver;
+
 namespace Belrirel.Core.Drills.Agents;
 
 /// <summary>
@@ -11,6 +13,14 @@ public interface IDrillAgent
 }
 
 /// <summary>
-/// The options on offer at the decision.
+/// The options on offer at the decision. For an opponent's seat it also carries the node, the
+/// sim's strategy there, each option's weight over the opponent's range (parallel to Options) and
+/// the table settings the opponent behaviour rules read.
 /// </summary>
-public sealed record DrillAgentDecisionContext(IReadOnlyList<DrillStrategyOption> Options);
+public sealed record DrillAgentDecisionContext(IReadOnlyList<DrillStrategyOption> Options)
+{
+    public Node? Node { get; init; }
+    public List<PlayerActionOption> Strategy { get; init; } = [];
+    public List<decimal> Weights { get; init; } = [];
+    public OpponentBehaviorContext Behavior { get; init; }
+}

@@ -22,6 +22,7 @@ using Belrirel.Ui.Utilities;
 using Microsoft.Extensions.DependencyInjection;
 using Serilog;
 using Serilog.Events;
+using OpenTelemetry.Trace;
 
 namespace Belrirel.Ui;
 
@@ -101,7 +102,15 @@ public class App(
                     classic.Exit += OnExit;
                     classic.ShutdownRequested += OnShutdownRequested;
                     splashWindow.Show();
-                    // The desktop path ends here. Nothing below runs for a classic lifetime.
+                    // The desktop path runs the same bootstrap and setup phases as the single-view
+                    // path below, then shows the main window in place of the splash.
+                    var mainWindow = new MainWindow();
+                    mainWindow.MainContent.Child = await RunSetupPhase(splashWindow.SplashView, await RunBootstrapPhase(
+                        ServiceRegistry.BuildBootstrapProvider().GetRequiredService<BootstrapManager>(), splashWindow.SplashView));
+                    mainWindow.DataContext = mainWindow.MainContent.Child?.DataContext;
+                    classic.MainWindow = mainWindow;
+                    ActivateMainWindow();
+                    splashWindow.Close();
                     return;
                 }
             }
@@ -116,14 +125,14 @@ public class App(
             var decorator = new Decorator { Child = splashView };
             single.MainView = decorator;
 
-            var bootstrapManager = new BootstrapManager();
+            var bootstrapProvider = ServiceRegistry.BuildBootstrapProvider();
+            var bootstrapManager = bootstrapProvider.GetRequiredService<BootstrapManager>();
 
             if (GlobalValues.IsHeadlessTesting)
             {
                 // A HeadlessUnitTestSession supplies its own synchronization
                 // context, so `await` would attempt to marshall the results back onto that thread.
                 // GetAwaiter/GetResult avoids the async state machine for this headless test path.
-                var bootstrapProvider = ServiceRegistry.BuildBootstrapProvider();
                 var bootstrapContext = FetchHeadlessBootstrapContext(bootstrapProvider);
 
                 // Task.Run keeps setup off the test session's synchronization context, and
@@ -231,8 +240,8 @@ public class App(
         rootPresentationScope.Initialize(
             mainViewScope.Owner,
             rootPresentationFactory,
-            rootServiceScope: null,   // app-owned universal services
-            serviceProvider: Ioc.Default);
+            serviceScope: null!,   // app-owned universal services
+            provider: Ioc.Default);
         
         var setupManager = appServiceProvider.GetRequiredService<ISetupManager>();
         Log.Information("Running setup");
@@ -283,7 +292,7 @@ public class App(
     private async Task FatalSplashExit(SplashScreenView splashView)
     {
         Log.Fatal("Single view setup ended prematurely with {Status} on {Platform}",
-            splashView.Status, GlobalValues.Platform);
+            splashView.Status, Environment.OSVersion.Platform);
 
         // The first delay leaves the current splash status visible, and the second shows the exit
         // message. Together they hold the splash for about 4 s before the process exits.

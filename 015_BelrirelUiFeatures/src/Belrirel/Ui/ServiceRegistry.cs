@@ -47,6 +47,7 @@ using Belrirel.Ui.Shared.Features;
 using Belrirel.Ui.Shared.FeatureFlags;
 using Belrirel.Ui.Shared.Launcher;
 using Belrirel.Ui.Shared.Paywall;
+using Belrirel.Ui.Shared.Setup;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Shared.UserConfiguration.Configs;
 using Belrirel.Ui.Shared.Utilities;
@@ -137,6 +138,16 @@ public static partial class ServiceRegistry
         services.AddSingleton<ClientSettingsService>();
         services.AddSingleton<MachineIdProvider>();
         services.AddSingleton<FeatureFlagClient>();
+    }
+
+    /// <summary>
+    /// A provider with only the bootstrap services, built before the app services exist.
+    /// </summary>
+    public static IServiceProvider BuildBootstrapProvider()
+    {
+        var services = new ServiceCollection();
+        AddBootstrapServices(services);
+        return services.BuildServiceProvider();
     }
 
     /// <summary>
@@ -283,6 +294,10 @@ public static partial class ServiceRegistry
                 )
             );
         });
+
+        // Setup runs the local database update through IFeatureService.
+        services.AddTransient<ILocalDatabaseUpdateService, LocalDatabaseUpdateService>();
+        services.AddTransient<ISetupManager, SetupManager>();
 
         // These four calls only add registrations. Nothing is resolved yet, so their order does
         // not matter.

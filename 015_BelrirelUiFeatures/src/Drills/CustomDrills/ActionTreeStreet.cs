@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using Belrirel.AvaloniaControls.Utilities;
+using Belrirel.Core.Shared;
 using Belrirel.Core.Sims.Interfaces;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
 using Microsoft.Extensions.DependencyInjection;
 using Poker;
-using Poker.Rulesets;
 using Poker.Solvers.UniversalSolver;
 using Poker.Enums;
 
@@ -64,7 +64,8 @@ public sealed class ActionTreeStreet
                 lastAction.Amount,
                 stakes.BigBlind,
                 lastAction.PercentOfPot,
-                betSizeDisplayMode: betSizeDisplayMode);
+                Street.Preflop,
+                betSizeDisplayMode);
             steps.Add(new ActionTreeStep
             {
                 Text = $"{position} {ActionTreeStep.Describe(lastAction.Type, sizedText)}",

@@ -254,7 +254,7 @@ public partial class CustomDrillSetupState : ObservableObject, IDisposable
         // Postflop bets and raises show percent of pot, e.g. PercentOfPot 0.75 → " 75% pot".
         // Otherwise chips are shown over the big blind in chips, e.g. 250 / 100 → " 2.5bb", and
         // only when the blind is above zero. Other actions show no size.
-        var size = action is ActionType.BetPot or ActionType.Raise
+        var size = action is ActionType.Bet or ActionType.Raise
             ? (node.Street != Street.Preflop && node.PercentOfPot is { } pct)
                 ? $" {pct * 100f:0}% pot"
                 : node is { ChipAmount: { } chipAmount, BbInChips: > 0 }
@@ -390,16 +390,16 @@ public partial class CustomDrillSetupState : ObservableObject, IDisposable
 
     private void PushLineNotification(string message)
     {
-        // Session scope with the setup-configuration tag.
+        // Global scope with the drills tag.
         _interactionService.PushNotification(
             new Notification
             {
                 Message = message,
-                Level = NotificationLevel.Information,
-                Scope = NotificationScope.Session,
-                Tag = NotificationTag.DrillSetupConfiguration
+                Level = NotificationLevel.Info,
+                Scope = NotificationScope.Global,
+                Tag = NotificationTag.Drills
             },
-            NotificationTarget.Notifications);
+            NotificationTarget.Local);
     }
 
     /// <summary>
@@ -442,9 +442,9 @@ public partial class CustomDrillSetupState : ObservableObject, IDisposable
         DrillEndpointSelection.SetOptions(Enum.GetValues<DrillEndPoint>());
         DrillEndpointSelection.SetSelection(SelectedDrillEndpoint);
         OpponentPreflopBehaviorSelection.SetOptions([
-            OpponentPreflopBehavior.Normal,
-            OpponentPreflopBehavior.Solved,
-            OpponentPreflopBehavior.Cold
+            OpponentPreflopBehavior.Realistic,
+            OpponentPreflopBehavior.ForcePreflopHeroDecision,
+            OpponentPreflopBehavior.ReducedFolding
         ]);
         OpponentPreflopBehaviorSelection.SetSelection(SelectedOpponentPreflopBehavior);
 
@@ -508,7 +508,7 @@ public partial class CustomDrillSetupState : ObservableObject, IDisposable
             RecalcConfigurationId = null,
             IsForcingRecalcTurns = false,
             IsForcingRecalcRivers = false,
-            SolverOptions = new BelrirelSolverOptions {FeatureContext = BelrirelFeature.Drilling},
+            SolverOptions = new BelrirelSolverOptions {FeatureContext = BelrirelFeature.CustomDrills},
             PreflopHands = [.. SelectedHands],
             FlopFilter = FlopFilter
         };
@@ -1492,7 +1492,7 @@ public partial class CustomDrillSetupState : ObservableObject, IDisposable
     /// The drill endpoint combo-box selections
     /// </summary>
     [ObservableProperty]
-    public partial DrillEndPoint SelectedDrillEndpoint { get; set; } = DrillEndPoint.Flop;
+    public partial DrillEndPoint SelectedDrillEndpoint { get; set; } = DrillEndPoint.StreetEnd;
 
     public SelectionGroup<DrillEndPoint> DrillEndpointSelection { get; } = new();
 
@@ -1524,7 +1524,7 @@ public partial class CustomDrillSetupState : ObservableObject, IDisposable
     /// The opponent's preflop behavior
     /// </summary>
     [ObservableProperty]
-    public partial OpponentPreflopBehavior SelectedOpponentPreflopBehavior { get; set; } = OpponentPreflopBehavior.Cold;
+    public partial OpponentPreflopBehavior SelectedOpponentPreflopBehavior { get; set; } = OpponentPreflopBehavior.ReducedFolding;
 
     public SelectionGroup<OpponentPreflopBehavior> OpponentPreflopBehaviorSelection { get; } = new();
 

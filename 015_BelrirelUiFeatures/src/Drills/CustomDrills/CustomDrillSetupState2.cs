@@ -9,6 +9,7 @@ using Belrirel.Ui.Shared.UserConfiguration;
 using Microsoft.Extensions.Logging;
 using Poker;
 using Poker.Enums;
+using Belrirel.Core.Drills;
 using Poker.Solvers;
 using Poker.Solvers.UniversalSolver;
 using Serilog;
@@ -62,7 +63,7 @@ public partial class CustomDrillSetupState
         {
             var node = await _navigation.GetNodeAsync(nodeId, token);
             // Only action nodes load a next street.
-            if (node.Type != NodeType.Action)
+            if (node.Type != NodeType.Decision)
             {
                 return;
             }
@@ -209,7 +210,7 @@ public partial class CustomDrillSetupState
     {
         if (SelectedStartingAction is null)
         {
-            return new BelrirelError("Starting Action is required");
+            return new BelrirelError("Starting Action is required", null, null);
         }
         if (SelectedStartingAction == "Any")
         {
@@ -248,7 +249,7 @@ public partial class CustomDrillSetupState
         {
             if (!(SelectedHeroPosition?.HasValue == true))
             {
-                return new BelrirelError("Hero Position is required");
+                return new BelrirelError("Hero Position is required", null, null);
             }
             var actions = PokerHelper
                 .GetAbsolutePositions(_simLibrary.TableSize, _simLibrary.StraddleType);
@@ -282,7 +283,7 @@ public partial class CustomDrillSetupState
             });
 
         return commonPostflopLine is null
-            ? new BelrirelError("Could not find any sims for this setup.")
+            ? new BelrirelError("Could not find any sims for this setup.", null, null)
             : commonPostflopLine.PreflopLine + ":FLOP";
     }
 
@@ -369,7 +370,7 @@ public partial class CustomDrillSetupState
                 using var segmentCts = new CancellationTokenSource(TimeSpan.FromSeconds(30));
                 var parentNode = await _navigation.GetNodeAsync(currentNodeId, segmentCts.Token);
                 
-                if (parentNode.Type != NodeType.Action)
+                if (parentNode.Type != NodeType.Decision)
                 {
                     continue;
                 }

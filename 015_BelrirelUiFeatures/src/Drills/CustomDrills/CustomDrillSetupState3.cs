@@ -40,7 +40,7 @@ public partial class CustomDrillSetupState
                 : PokerSims.FirstOrDefault(s => s.Id == configPokerSimId);
             if (SelectedPokerSim is null)
             {
-                return new ApiError(ApiErrorKind.InvalidParameter, "Poker Sim ID not found.");
+                return new ApiError(ApiErrorKind.BadRequest, "Poker Sim ID not found.");
             }
 
             // The pack may have changed since the configuration was saved (a re-download might
@@ -49,7 +49,7 @@ public partial class CustomDrillSetupState
             if (!StartingStreetSelection.Options.Any(option => option.Equals(config.PreflopOrPostflop)))
             {
                 return new ApiError(
-                    ApiErrorKind.InvalidParameter,
+                    ApiErrorKind.BadRequest,
                     $"This drill starts {config.PreflopOrPostflop.ToString().ToLowerInvariant()}, " +
                     $"which the selected pack no longer offers.");
             }
@@ -91,11 +91,11 @@ public partial class CustomDrillSetupState
             ForcedNodeId = "r:0",
             HeroPosition = null,
             VillainPosition = null,
-            EndPoint = DrillEndPoint.Flop,
+            EndPoint = DrillEndPoint.StreetEnd,
             RecalcConfigurationId = null,
             IsForcingRecalcTurns = false,
             IsForcingRecalcRivers = false,
-            SolverOptions = new BelrirelSolverOptions {FeatureContext = BelrirelFeature.Drilling}
+            SolverOptions = new BelrirelSolverOptions {FeatureContext = BelrirelFeature.CustomDrills}
         };
     }
 }

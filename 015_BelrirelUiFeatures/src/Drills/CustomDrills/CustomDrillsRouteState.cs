@@ -1,6 +1,7 @@
 using Belrirel.Ui.Data.Models.Drills;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.Routing.Serialization;
+using Belrirel.Core.Drills;
 using Poker.Enums;
 
 namespace Belrirel.Ui.Features.Drills.CustomDrills;
@@ -16,6 +17,6 @@ public class CustomDrillsRouteState : RouteState
     public required DrillConfiguration Configuration { get; init; }
 
     // Optional override for drill starting street
-    [RouteIgnore(RouteIgnore.Restore)]
+    [RouteIgnore(RouteIgnore.Always)]
     public PreflopOrPostflop? StartingStreet { get; set; }
 }

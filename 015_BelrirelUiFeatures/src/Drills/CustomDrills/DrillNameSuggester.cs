@@ -2,6 +2,7 @@ using Belrirel.Core.Sims.Models;
 using Belrirel.Ui.Data.Models.Drills;
 using Belrirel.Ui.Features.SimPicker;
 using Poker.Enums;
+using Belrirel.Core.Drills;
 
 namespace Belrirel.Ui.Features.Drills.CustomDrills;
 

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Belrirel.AvaloniaControls;
-using Belrirel.AvaloniaControls.Flops;
 using Belrirel.Core.Drills;
 using Poker;
 using System;

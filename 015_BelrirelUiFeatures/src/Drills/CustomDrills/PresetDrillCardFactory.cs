@@ -1,3 +1,4 @@
+using Belrirel.Core.Drills;
 using Belrirel.Core.Drills.Models;
 using Belrirel.Core.Shared;
 using Belrirel.Core.Shared.Models;
@@ -37,16 +38,16 @@ public static class PresetDrillCardFactory
     {
         return new List<PresetDrillCard>
         {
-            CreatePresetCard(SimConfigs.Spin10Bb, "Preflop Against BTN Raise 10bbs Deep", AbsolutePosition.BB, AbsolutePosition.BTN, "r:0:b2000:f", DrillEndPoint.EndOfStreet),
-            CreatePresetCard(SimConfigs.Spin20Bb, "Preflop Against BTN Raise 20bbs Deep", AbsolutePosition.BB, AbsolutePosition.BTN, "r:0:b2000:f", DrillEndPoint.EndOfStreet)
+            CreatePresetCard(SimConfigs.Spin10Bb, "Preflop Against BTN Raise 10bbs Deep", AbsolutePosition.BB, AbsolutePosition.BTN, "r:0:b2000:f", DrillEndPoint.StreetEnd),
+            CreatePresetCard(SimConfigs.Spin20Bb, "Preflop Against BTN Raise 20bbs Deep", AbsolutePosition.BB, AbsolutePosition.BTN, "r:0:b2000:f", DrillEndPoint.StreetEnd)
         };
     }
 
     /// <summary>
     /// villain is null for spots with no single opponent, and the description then names only the
-    /// hero. endPoint defaults to Showdown; the spin presets pass EndOfStreet.
+    /// hero. endPoint defaults to HandEnd; the spin presets pass StreetEnd.
     /// </summary>
-    public static PresetDrillCard CreatePresetCard(SimConfig simConfig, string title, AbsolutePosition hero, AbsolutePosition? villain, string nodeId, DrillEndPoint endPoint = DrillEndPoint.Showdown)
+    public static PresetDrillCard CreatePresetCard(SimConfig simConfig, string title, AbsolutePosition hero, AbsolutePosition? villain, string nodeId, DrillEndPoint endPoint = DrillEndPoint.HandEnd)
     {
         string description = villain.HasValue
             ? $"Hero ({hero}) vs Villain ({villain.Value})"

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Belrirel.Ui.Data.Models.Drills;
 using Poker.Enums;
+using Belrirel.Core.Drills;
 
 namespace Belrirel.Ui.Features.Drills.CustomDrills;
 

@@ -1,4 +1,4 @@
-using Belrirel.Core.Drills;
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
 using Belrirel.Ui.Data.Models.Drills;
 
 namespace Belrirel.Ui.Features.Drills.Messages;

@@ -19,7 +19,7 @@ public static class DrillConfigurationMapper
         SimLibraryId = config.SimLibraryId,
         PokerSimIds = [.. config.PokerSimIds],
         ForcedNodeId = config.ForcedNodeId,
-        IsPostflop = config.PreflopOrPostflop == Poker.Enums.PreflopOrPostflop.Postflop,
+        IsPostflop = config.PreflopOrPostflop == Belrirel.Core.Drills.PreflopOrPostflop.Postflop,
         HeroPosition = config.HeroPosition,
         VillainPosition = config.VillainPosition,
         EndPoint = config.EndPoint,
@@ -36,7 +36,7 @@ public static class DrillConfigurationMapper
         SimLibraryId = config.SimLibraryId,
         PokerSimIds = [.. config.PokerSimIds],
         ForcedNodeId = config.ForcedNodeId,
-        IsPostflop = config.PreflopOrPostflop == Poker.Enums.PreflopOrPostflop.Postflop,
+        IsPostflop = config.PreflopOrPostflop == Belrirel.Core.Drills.PreflopOrPostflop.Postflop,
         HeroPosition = config.HeroPosition,
         VillainPosition = config.VillainPosition,
         EndPoint = config.EndPoint,
@@ -65,16 +65,16 @@ public static class DrillConfigurationMapper
         target.CreatedOn = dto.CreatedOn;
         target.UpdatedOn = dto.UpdatedOn;
         target.Name = dto.Name;
-        // Always set to CANONICAL, whatever the local row held.
-        target.SimStorageLocation = Belrirel.Core.Shared.StorageLocation.CANONICAL;
+        // Always set to Cloud, whatever the local row held.
+        target.SimStorageLocation = Belrirel.Core.Shared.StorageLocation.Cloud;
         target.SimLibraryId = dto.SimLibraryId;
         target.PokerSimIds = [.. dto.PokerSimIds];
         target.ForcedNodeId = dto.ForcedNodeId;
         // The contract carries only a bool, so any value other than Postflop goes out as false and
         // comes back as Preflop.
         target.PreflopOrPostflop = dto.IsPostflop
-            ? Poker.Enums.PreflopOrPostflop.Postflop
-            : Poker.Enums.PreflopOrPostflop.Preflop;
+            ? Belrirel.Core.Drills.PreflopOrPostflop.Postflop
+            : Belrirel.Core.Drills.PreflopOrPostflop.Preflop;
         target.HeroPosition = dto.HeroPosition;
         target.VillainPosition = dto.VillainPosition;
         target.EndPoint = dto.EndPoint;

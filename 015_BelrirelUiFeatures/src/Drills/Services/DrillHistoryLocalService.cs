@@ -59,11 +59,11 @@ public class DrillHistoryLocalService : IDrillHistoryLocalService
             .ConfigureAwait(false);
     }
 
-    public async Task MarkHandsSyncedAsync(IReadOnlyList<(Guid localId, Guid serverId)> handIdMappings)
+    public async Task MarkHandsSyncedAsync(IReadOnlyList<(Guid LocalId, Guid ServerId)> handIdMappings)
     {
         await using var db = await _dbContextFactory.CreateDbContextAsync().ConfigureAwait(false);
 
-        var localIds = handIdMappings.Select(m => m.localId).ToList();
+        var localIds = handIdMappings.Select(m => m.LocalId).ToList();
         var hands = await db.DrillHandHistories
             .Where(h => localIds.Contains(h.Id))
             .ToListAsync()
@@ -71,7 +71,7 @@ public class DrillHistoryLocalService : IDrillHistoryLocalService
 
         // A duplicate localId in the mappings makes ToDictionary throw before anything is saved.
         // Ids with no local row are ignored.
-        var mappingDict = handIdMappings.ToDictionary(m => m.localId, m => m.serverId);
+        var mappingDict = handIdMappings.ToDictionary(m => m.LocalId, m => m.ServerId);
 
         foreach (var hand in hands)
         {

@@ -27,7 +27,7 @@ public sealed class DrillHistorySeedService : IDrillHistorySeedService
         ["Raise 2.5bb", "Raise 7.5bb", "Call", "Fold", "Check", "Bet 33%", "Bet 75%", "All-in"];
 
     private static readonly AbsolutePosition[] _positions =
-        [AbsolutePosition.BTN, AbsolutePosition.SB, AbsolutePosition.BB, AbsolutePosition.CO, AbsolutePosition.MP];
+        [AbsolutePosition.BTN, AbsolutePosition.SB, AbsolutePosition.BB, AbsolutePosition.CO, AbsolutePosition.HJ];
 
     private static readonly char[] _ranks = ['A', 'K', 'Q', 'J', 'T', '9', '8', '7', '6', '5', '4', '3', '2'];
     private static readonly char[] _suits = ['s', 'h', 'd', 'c'];
@@ -238,9 +238,9 @@ public sealed class DrillHistorySeedService : IDrillHistorySeedService
     private static (DecisionRating rating, decimal accuracy, decimal evDiff) RandomDecisionOutcome(Random rng)
     {
         var roll = rng.NextDouble();
-        // The cumulative thresholds give Optimal 55 percent, Excellent 25 percent, Inaccuracy 13
+        // The cumulative thresholds give Best 55 percent, Excellent 25 percent, Inaccuracy 13
         // percent and Blunder 7 percent of decisions.
-        if (roll < 0.55) return (DecisionRating.Optimal, 1.0m, 0m);
+        if (roll < 0.55) return (DecisionRating.Best, 1.0m, 0m);
         if (roll < 0.80) return (DecisionRating.Excellent, Round2(0.85 + rng.NextDouble() * 0.15), Round2(rng.NextDouble() * 0.25));
         if (roll < 0.93) return (DecisionRating.Inaccuracy, Round2(0.60 + rng.NextDouble() * 0.20), Round2(0.20 + rng.NextDouble() * 0.60));
         return (DecisionRating.Blunder, Round2(rng.NextDouble() * 0.40), Round2(0.50 + rng.NextDouble() * 1.50));

@@ -209,13 +209,13 @@ public class DrillHistorySyncService : IDrillHistorySyncService
                     synced.Add((hand.Id, outcome.ServerHandId));
                     stored++;
                     break;
-                case DrillHandSubmitOutcome.AlreadyOnServer:
+                case DrillHandSubmitOutcome.AlreadyStored:
                     synced.Add((hand.Id, outcome.ServerHandId));
                     alreadyOnServer++;
                     break;
                 // The server no longer keeps this hand, so the local copy is removed rather than
                 // uploaded again.
-                case DrillHandSubmitOutcome.DeletedOnServer:
+                case DrillHandSubmitOutcome.AlreadyDeleted:
                     deletedServerSide.Add(hand.Id);
                     break;
                 // An outcome this code does not know is treated like no answer, and the hand stays

@@ -231,7 +231,7 @@ public sealed partial class DrillDayDetailViewModel : ObservableObject
         // Best and Perfect both count as best play, so 3 of 4 scored gives "75% Best". A hand with
         // nothing scored shows 0%.
         var bestPlay = scored.Count > 0
-            ? (double)scored.Count(d => d.Rating is DecisionRating.Best or DecisionRating.Perfect) / scored.Count
+            ? (double)scored.Count(d => d.Rating is DecisionRating.Best or DecisionRating.Excellent) / scored.Count
             : 0.0;
         // Retries count every rejected or continued decision, scored or not.
         var retries = hand.Decisions.Count(d => d.State is DrillDecisionState.Rejected or DrillDecisionState.Continued);

@@ -1,6 +1,5 @@
 using Avalonia.Controls;
 using Avalonia.Media;
-using Belrirel.Ui.Shared.Views;
 
 namespace Belrirel.Ui.Features.PlayerInsights.Drills;
 

@@ -57,15 +57,15 @@ public sealed partial class DrillInsightsService : IDrillInsightsService
         // Math.Round rounds halves to even, so 0.625 gives 62, not 63. TrendDelta stays on the
         // 0..1 scale of AvgAccuracy, not in percent points.
         return new DrillInsightsPerformanceSummary(
-            AccuracyPercent: (int)Math.Round(current.AvgAccuracy * 100),
+            Score: (int)Math.Round(current.AvgAccuracy * 100),
             TrendDelta: trendDelta,
-            ScenarioCount: current.Count,
-            BestRate: bestRate,
-            AvgEvLossBb: current.AvgEvLoss,
+            DrillCount: current.Count,
+            BestPlayRate: bestRate,
+            EvLossBb: current.AvgEvLoss,
             StreakDays: CountStreak(days.Select(DateOnly.FromDateTime), today));
     }
 
-    // Share (0..1) of first-attempt decisions within [start, end] rated Correct or Perfect,
+    // Share (0..1) of first-attempt decisions within [start, end] rated a best play,
     // or 0 when the range has no first-attempt decisions.
     private static async Task<double> BestRateAsync(LocalDbContext db, DateOnly start, DateOnly end, CancellationToken token)
     {
@@ -94,7 +94,7 @@ public sealed partial class DrillInsightsService : IDrillInsightsService
             return 0;
 
         int best = await firstAttempts
-            .CountAsync(d => d.ActionRating == DecisionRating.Correct || d.ActionRating == DecisionRating.Perfect, token)
+            .CountAsync(d => d.ActionRating == DecisionRating.Brilliant || d.ActionRating == DecisionRating.Best || d.ActionRating == DecisionRating.Excellent, token)
             .ConfigureAwait(false);
 
         // For example, 18 best of 24 first attempts gives 0.75.
@@ -142,8 +142,7 @@ public sealed partial class DrillInsightsService : IDrillInsightsService
 
         // Retries are left out, so only a first answer counts towards accuracy.
         double accuracy = firstAttempts.Count > 0
-            ? (double)firstAttempts.Count(d => d.ActionRating == DecisionRating.Correct
-                                              || d.ActionRating == DecisionRating.Perfect) / firstAttempts.Count
+            ? (double)firstAttempts.Count(d => IsBestPlay(d.ActionRating)) / firstAttempts.Count
             : 0;
 
         // Each hand weighs equally, however many decisions it has. The guard is needed because
@@ -153,9 +152,9 @@ public sealed partial class DrillInsightsService : IDrillInsightsService
             : 0;
 
         DrillInsightsDaySummary daySummary = new(
-            FirstAttemptAccuracy: accuracy,
+            BestPlayRate: accuracy,
             DrillCount: hands.Count,
-            AvgEvLossBb: avgEvLoss);
+            EvLossBb: avgEvLoss);
 
         // A single EF query returns multiple hands per session; group them into one
         // DrillInsightsSessionStat per SessionId.

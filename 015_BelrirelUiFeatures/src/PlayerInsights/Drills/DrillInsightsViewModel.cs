@@ -2,15 +2,12 @@ using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using Belrirel.Api.Contracts.Hands;
 using Belrirel.Ui.Features.Shared.Messages;
 using Belrirel.Ui.Features.Shared.Services;
 using Belrirel.Ui.Shared.Dialogs;
-using Belrirel.Ui.Shared.Navigation;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Shared.UserConfiguration.Configs;
-using Belrirel.Ui.Shared.Views;
 using Microsoft.Extensions.Logging;
 
 namespace Belrirel.Ui.Features.PlayerInsights.Drills;

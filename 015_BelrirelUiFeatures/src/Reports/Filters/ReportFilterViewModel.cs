@@ -54,8 +54,8 @@ public sealed partial class ReportFilterViewModel : ObservableObject
         MidCards = RankOptions();
         LowCards = RankOptions();
         Made = [.. Enum.GetValues<ReportMadeCategory>().Select(value => Watch(new ReportCategoryOption<ReportMadeCategory>(value, ReportCategoryLabels.For(value)), hand: true))];
-        // None is not offered as a draw option.
-        Draw = [.. Enum.GetValues<ReportDrawCategory>().Where(value => value != ReportDrawCategory.None)
+        // NotInRange is not offered as a draw option.
+        Draw = [.. Enum.GetValues<ReportDrawCategory>().Where(value => value != ReportDrawCategory.NotInRange)
             .Select(value => Watch(new ReportCategoryOption<ReportDrawCategory>(value, ReportCategoryLabels.For(value)), hand: true))];
         RebuildPresets();
     }
@@ -314,7 +314,7 @@ public sealed partial class ReportFilterViewModel : ObservableObject
         if (option is null || !option.IsRemovable) return;
         var choice = await _interaction.PromptAsync(
             new PromptChoice("Delete", null, "Cancel"), "Delete Preset", $"Filter preset '{option.Label}' will be permanently removed");
-        if (choice != PromptResult.Primary) return;
+        if (choice != PromptResult.Accepted) return;
         // The list is rebuilt only when the store reports the preset was removed.
         if (_store.Remove(option.Preset.Id)) RebuildPresets();
     }

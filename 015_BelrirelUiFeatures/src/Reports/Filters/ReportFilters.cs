@@ -72,25 +72,25 @@ public sealed record ReportFilterPreset(
     [
         new("dryAceHigh", "Dry A-high", new ReportBoardFilterState
         {
-            Pairing = [ReportBoardPairing.Unpaired],
-            Tone = [ReportBoardTone.Rainbow],
-            HighCards = [14],
-            Connectivity = [ReportBoardConnectivity.Disconnected],
+            Pairing = new HashSet<ReportBoardPairing> { ReportBoardPairing.Unpaired },
+            Tone = new HashSet<ReportBoardTone> { ReportBoardTone.Rainbow },
+            HighCards = new HashSet<int> { 14 },
+            Connectivity = new HashSet<ReportBoardConnectivity> { ReportBoardConnectivity.Disconnected },
         }, true),
         new("wetMiddling", "Wet middling", new ReportBoardFilterState
         {
-            Pairing = [ReportBoardPairing.Unpaired],
-            HighCards = [11, 10, 9],
-            Connectivity = [ReportBoardConnectivity.Connected],
+            Pairing = new HashSet<ReportBoardPairing> { ReportBoardPairing.Unpaired },
+            HighCards = new HashSet<int> { 11, 10, 9 },
+            Connectivity = new HashSet<ReportBoardConnectivity> { ReportBoardConnectivity.Connected },
         }, true),
         new("lowPaired", "Low paired", new ReportBoardFilterState
         {
-            Pairing = [ReportBoardPairing.Paired],
-            HighCards = [9, 8, 7, 6, 5, 4, 3, 2],
+            Pairing = new HashSet<ReportBoardPairing> { ReportBoardPairing.Paired },
+            HighCards = new HashSet<int> { 9, 8, 7, 6, 5, 4, 3, 2 },
         }, true),
         new("monotone", "Monotone", new ReportBoardFilterState
         {
-            Tone = [ReportBoardTone.Monotone],
+            Tone = new HashSet<ReportBoardTone> { ReportBoardTone.Monotone },
         }, true),
     ];
 }

@@ -101,7 +101,7 @@ public class CloudFlopReportService : ICloudFlopReportService
         if (selection.IsEmpty)
         {
             return Task.FromResult<Result<FlopReportHandAggResponse, ApiError>>(new ApiError(
-                ApiErrorKind.Validation,
+                ApiErrorKind.BadRequest,
                 "A hand aggregation needs a made category, a draw category or at least one combo"));
         }
 
@@ -237,7 +237,7 @@ public class CloudFlopReportService : ICloudFlopReportService
 
             using var request = ApiHttpRequestBuilder.Build(endpoint, HttpMethod.Get);
 
-            using var response = await httpClient.HttpClient
+            using var response = await httpClient
                 .SendAsync(request, ct)
                 .ConfigureAwait(false);
 
@@ -261,34 +261,34 @@ public class CloudFlopReportService : ICloudFlopReportService
         }
         catch (HttpRequestException httpEx)
         {
-            return new ApiError(ApiErrorKind.Network, httpEx.Message, exception: httpEx);
+            return new ApiError(ApiErrorKind.Network, httpEx.Message, Exception: httpEx);
         }
         catch (OperationCanceledException ocEx) when (ct.IsCancellationRequested)
         {
             // Only the caller's token counts as cancellation. Any other cancellation, such as an
             // HttpClient timeout, falls to the next clause as a network error, so this filtered
             // clause has to stay above it.
-            return new ApiError(ApiErrorKind.Cancelled, ocEx.Message, exception: ocEx);
+            return new ApiError(ApiErrorKind.ClientCanceled, ocEx.Message, Exception: ocEx);
         }
         catch (OperationCanceledException ocEx)
         {
-            return new ApiError(ApiErrorKind.Network, ocEx.Message, exception: ocEx);
+            return new ApiError(ApiErrorKind.Network, ocEx.Message, Exception: ocEx);
         }
         catch (TimeoutRejectedException timeoutEx)
         {
-            return new ApiError(ApiErrorKind.Network, timeoutEx.Message, exception: timeoutEx);
+            return new ApiError(ApiErrorKind.Network, timeoutEx.Message, Exception: timeoutEx);
         }
         catch (BrokenCircuitException circuitEx)
         {
-            return new ApiError(ApiErrorKind.Network, circuitEx.Message, exception: circuitEx);
+            return new ApiError(ApiErrorKind.Network, circuitEx.Message, Exception: circuitEx);
         }
         catch (JsonException jsonEx)
         {
-            return new ApiError(ApiErrorKind.Serialization, jsonEx.Message, exception: jsonEx);
+            return new ApiError(ApiErrorKind.Serialization, jsonEx.Message, Exception: jsonEx);
         }
         catch (Exception ex)
         {
-            return new ApiError(ApiErrorKind.Unknown, ex.Message, exception: ex);
+            return new ApiError(ApiErrorKind.Unspecified, ex.Message, Exception: ex);
         }
     }
 
@@ -316,7 +316,7 @@ public class CloudFlopReportService : ICloudFlopReportService
         var body = await response.Content.ReadAsStringAsync(ct).ConfigureAwait(false);
         var (slug, detail) = ReportProblem.Parse(body);
 
-        var error = response.ToError(detail);
+        var error = StatusCodeMapper.ToError(response, detail);
         // Without a problem type the plain status error is returned, and IsVersionGone can never
         // match it.
         if (slug is null)
@@ -326,10 +326,8 @@ public class CloudFlopReportService : ICloudFlopReportService
 
         // The status error's own exception becomes the inner one. The problem's detail is used
         // when present, otherwise the status error's details.
-        return error with
-        {
-            Exception = new ReportProblemException(slug, detail ?? error.Details, ParseRetryAfter(response.Headers.RetryAfter), error.Exception)
-        };
+        return new ApiError(error.Kind, error.Details, error.StatusCode, error.InnerError,
+            new ReportProblemException(slug, detail ?? error.Details, ParseRetryAfter(response.Headers.RetryAfter), error.Exception));
     }
 
     private static bool IsVersionGone(ApiError error) =>

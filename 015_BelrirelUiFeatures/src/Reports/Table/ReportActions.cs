@@ -10,6 +10,7 @@ using Belrirel.AvaloniaControls.Utilities;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
 
 using Poker.Enums;
+using Belrirel.Core.Shared;
 
 namespace Belrirel.Ui.Features.Reports.Table
 {
@@ -20,7 +21,7 @@ namespace Belrirel.Ui.Features.Reports.Table
     /// </summary>
     public static class ReportActions
     {
-        public static IReadOnlyList<ReportAction> ForLine(ReportLine line, int chipsPerBigBlind = 100, int allInChips = 0, BetSizeDisplayMode betSizeDisplayMode = BetSizeDisplayMode.MultipleOfPot)
+        public static IReadOnlyList<ReportAction> ForLine(ReportLine line, int chipsPerBigBlind = 100, int allInChips = 0, BetSizeDisplayMode betSizeDisplayMode = BetSizeDisplayMode.PercentOfPot)
         {
             bool facingBet = FacesABet(line.Key);
             var sizing = new Sizing(chipsPerBigBlind, allInChips, line.PotChips, line.Key, betSizeDisplayMode);

@@ -8,6 +8,8 @@ using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
 using Poker;
 using Poker.Solvers.UniversalSolver;
+using Belrirel.Core.Shared;
+using Belrirel.Core.SimBrowser;
 
 namespace Belrirel.Ui.Features.Reports.Table;
 
@@ -29,7 +31,7 @@ public static class ReportRangeModel
         FlopReportDetailResponse detail, ReportLine line,
         IReadOnlyList<ReportAction> actions, bool forOop, float bbInChips,
         int actionIndex = -1, bool showEv = false,
-        BetSizeDisplayMode betSizeDisplayMode = BetSizeDisplayMode.BetSize)
+        BetSizeDisplayMode betSizeDisplayMode = BetSizeDisplayMode.Bbs)
     {
         // Reach is widened into the full combo layout up front because every later map, product
         // and group weight indexes it by engine combo.
@@ -54,7 +56,7 @@ public static class ReportRangeModel
             ? actions.Select(action => action.Color).ToList()
             : new List<Color>();
         return new PlayerRangeDisplayModel(
-            forLine ? showEv ? MatrixDisplayMode.EV : MatrixDisplayMode.ActionFreq : MatrixDisplayMode.Weights,
+            forLine ? showEv ? MatrixDisplayMode.StrategyAndEv : MatrixDisplayMode.Strategy : MatrixDisplayMode.Range,
             betSizeDisplayMode, bbInChips, comboGroupWeights, comboWeights,
             strategy, actionColors, TextBrush())
         {

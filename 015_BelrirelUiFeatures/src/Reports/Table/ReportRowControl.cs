@@ -369,7 +369,7 @@ public sealed class ReportRowControl : Control
 			var suit = SuitOf(row.Board[i * 2 + 1]);
 			using var state = context.PushRenderOptions(new RenderOptions { EdgeMode = EdgeMode.Antialias });
 			using var card = context.PushTransform(Matrix.CreateTranslation(left, top));
-			renderer.RenderFront(context, value, suit, PokerCardSize.Small, CardWidth, CardHeight);
+			renderer.RenderFront(context, value, suit, PokerCardSize.Mini, CardWidth, CardHeight);
 		}
 	}
 
@@ -422,7 +422,7 @@ public sealed class ReportRowControl : Control
 	/// </summary>
 	private static FormattedText Build(string text, IBrush? brush, FontWeight weight, double fontSize) =>
 		new(text, System.Globalization.CultureInfo.InvariantCulture, FlowDirection.LeftToRight,
-			new Typeface(GlobalFonts.Montserrat, FontStyle.Normal, weight, FontStretch.Normal),
+			new Typeface(Belrirel.AvaloniaTheme.GlobalFonts.Montserrat, FontStyle.Normal, weight, FontStretch.Normal),
 			fontSize, brush ?? Brushes.White);
 
 	/// <summary>
@@ -430,9 +430,9 @@ public sealed class ReportRowControl : Control
 	/// </summary>
 	private static PokerCardSuit SuitOf(char suit) => char.ToLowerInvariant(suit) switch
 	{
-		'c' => PokerCardSuit.Clubs,
-		'd' => PokerCardSuit.Diamonds,
-		'h' => PokerCardSuit.Hearts,
-		_ => PokerCardSuit.Spades,
+		'c' => PokerCardSuit.Club,
+		'd' => PokerCardSuit.Diamond,
+		'h' => PokerCardSuit.Heart,
+		_ => PokerCardSuit.Spade,
 	};
 }

@@ -1,5 +1,4 @@
 using System;
-using Belrirel.AvaloniaTheme.Data;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.Routing.Serialization;
 

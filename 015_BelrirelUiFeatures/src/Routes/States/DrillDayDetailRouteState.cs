@@ -1,4 +1,3 @@
-using Belrirel.AvaloniaTheme.Data;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.Routing.Serialization;
 

@@ -49,7 +49,7 @@ public class SimBrowserRouteState : RouteState
     /// Not restored when a route is deserialized, so a revived route always starts with
     /// CustomSolveId null.
     /// </summary>
-    [RouteIgnore(RouteIgnore.Deserialization)]
+    [RouteIgnore(RouteIgnore.Always)]
     public Guid? CustomSolveId { get; set; }
 
     /// <summary>

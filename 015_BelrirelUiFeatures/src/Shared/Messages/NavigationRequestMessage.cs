@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using Belrirel.AvaloniaControls;
+using Belrirel.Core.Drills;
 using Belrirel.Ui.Data.Models.Drills;
 using Belrirel.Ui.Features.Drills;
 using Belrirel.Ui.Features.Drills.CustomDrills;
@@ -40,7 +41,7 @@ public class NavigationRequestMessage
     public static NavigateBackToRootMessage Home => new();
 
     public static NavigationRequestMessage TeltetecHome(TeltetecHomeRouteState state)
-        => new("teltetec-home", state, NavigationPlacement.Tab);
+        => new("teltetec-home", state, NavigationPlacement.ReplaceRoot);
 
     /// <summary>
     /// Same route and state as TeltetecHome. Only the placement changes, to show it inline beside
@@ -48,21 +49,21 @@ public class NavigationRequestMessage
     /// </summary>
     public static NavigationRequestMessage TeltetecHomeFromInsights(TeltetecHomeRouteState state)
         => TeltetecHome(state)
-            .WithPlacement(NavigationPlacement.HorizontalInline);
+            .WithPlacement(NavigationPlacement.Push);
 
     /// <summary>
     /// Replaces the finished game page inline rather than stacking a new one.
     /// </summary>
     public static NavigationRequestMessage TeltetecHomeAfterGame(TeltetecHomeRouteState state)
         => TeltetecHome(state)
-            .WithPlacement(NavigationPlacement.HorizontalInlineReplace);
+            .WithPlacement(NavigationPlacement.ReplaceHistory);
 
     public static NavigationRequestMessage TeltetecGame(TeltetecGameRouteState state)
-        => new("teltetec", state, NavigationPlacement.HorizontalInline);
+        => new("teltetec", state, NavigationPlacement.Push);
 
-    public static NavigationRequestMessage Settings => new("settings", new(), NavigationPlacement.ExternalWindow);
+    public static NavigationRequestMessage Settings => new("settings", new(), NavigationPlacement.ReplaceRoot);
 
-    public static NavigationRequestMessage DrillsLanding => new("drills", new(), NavigationPlacement.Toast);
+    public static NavigationRequestMessage DrillsLanding => new("drills", new(), NavigationPlacement.ReplaceRoot);
     /// <summary>
     /// A null library id is passed through unchanged in the route state.
     /// </summary>
@@ -71,67 +72,67 @@ public class NavigationRequestMessage
         new LeaderboardDrillsRouteState
         {
             SimLibraryId = simLibraryId
-        }, NavigationPlacement.Tab);
+        }, NavigationPlacement.ReplaceRoot);
     public static NavigationRequestMessage CustomDrillsLanding =>
-        new("custom-drills-landing", new(), NavigationPlacement.Toast);
+        new("custom-drills-landing", new(), NavigationPlacement.ReplaceRoot);
     public static NavigationRequestMessage CustomDrillBuilder(PreflopOrPostflop? startingStreet = null) => new(
         "custom-drills", 
         new CustomDrillsRouteState
         {
             StartingStreet = startingStreet
         },
-        NavigationPlacement.HorizontalInline);
+        NavigationPlacement.Push);
 
     public static NavigationRequestMessage CustomDrillBuilder(DrillConfiguration config) => new(
         "custom-drills",
         new CustomDrillsRouteState { Configuration = config },
-        NavigationPlacement.HorizontalInline);
+        NavigationPlacement.Push);
 
     public static NavigationRequestMessage PreflopTrainer => new(
         "preflop-trainer",
         new(),
-        NavigationPlacement.HorizontalInline);
+        NavigationPlacement.Push);
 
     public static NavigationRequestMessage Blitz => new(
         "blitz",
         new(),
-        NavigationPlacement.HorizontalInline);
+        NavigationPlacement.Push);
 
     /// <summary>
     /// The only factory here other than SimBrowserFromSpot that sets PreferExternalWindow.
     /// </summary>
-    public static NavigationRequestMessage DrillTable(DrillTableRouteState state) => new("drill", state, NavigationPlacement.HorizontalInline, true);
+    public static NavigationRequestMessage DrillTable(DrillTableRouteState state) => new("drill", state, NavigationPlacement.Push, true);
 
     /// <summary>
     /// Uses an empty SimBrowserRouteState, so no sim or node is preselected.
     /// </summary>
-    public static NavigationRequestMessage SimBrowser => new("sim-browser", new SimBrowserRouteState(), NavigationPlacement.Tab);
+    public static NavigationRequestMessage SimBrowser => new("sim-browser", new SimBrowserRouteState(), NavigationPlacement.ReplaceRoot);
 
-    public static NavigationRequestMessage InsightsLanding => new( "insights-landing", new(), NavigationPlacement.HorizontalInline);
+    public static NavigationRequestMessage InsightsLanding => new( "insights-landing", new(), NavigationPlacement.Push);
 
     public static NavigationRequestMessage DrillInsights => new(
         "insights-drills",
         new(),
-        NavigationPlacement.HorizontalInline);
+        NavigationPlacement.Push);
 
     public static NavigationRequestMessage DrillHistoryInsights => new(
         "insights-drill-history",
         new(),
-        NavigationPlacement.HorizontalInline);
+        NavigationPlacement.Push);
 
     public static NavigationRequestMessage TeltetecHistoryInsights => new(
     "insights-teltetec-history",
     new(),
-    NavigationPlacement.HorizontalInline);
+    NavigationPlacement.Push);
 
     public static NavigationRequestMessage DrillDayDetail(DrillDayDetailRouteState state) => new(
         "insights-drill-day",
         state,
-        NavigationPlacement.HorizontalInline);
+        NavigationPlacement.Push);
 
     public static NavigationRequestMessage AggregatedReport(Guid pokerSimId, string nodeId) => new("aggregated-report",
         new AggregatedReportRouteState { PokerSimId = pokerSimId, NodeId = nodeId },
-        NavigationPlacement.HorizontalInline);
+        NavigationPlacement.Push);
 
     /// <summary>
     /// Both optional arguments may be null. Opens in an external window and also sets
@@ -147,7 +148,7 @@ public class NavigationRequestMessage
             {
                 CustomSolveId = customSolveId
             }, 
-            NavigationPlacement.ExternalWindow, true);
+            NavigationPlacement.Push, true);
 
     public NavigationRequestMessage(
         string endpoint,

@@ -6,13 +6,6 @@ using Belrirel.Results;
 using Belrirel.Ui.Shared.Clients;
 using Belrirel.Ui.Utilities;
 using System.Net.Http.Json;
-using Belrirel.Api.Contracts.Decisions.Models;
-using Belrirel.Api.Contracts.Decisions;
-using Belrirel.Ui.Shared.Services;
-using Belrirel.Api.Contracts.Definitions.Models;
-using Belrirel.Api.Contracts.Definitions;
-using Belrirel.Api.Contracts.Solutions.Models;
-using Belrirel.Api.Contracts.Solutions;
 using Flurl;
 
 namespace Belrirel.Ui.Features.Shared.Services;
@@ -31,8 +24,8 @@ public class CloudDrillConfigurationService(IHttpClientFactory httpClientFactory
         // Query keys come from the request contract's property names, for example
         // "?Cursor=abc&PageSize=50". Renaming those properties changes what is sent.
         var url = "v2/drills/configurations/changes"
-            .SetQueryParam(nameof(ChangesPageRequest.Cursor), cursor)
-            .SetQueryParam(nameof(ChangesPageRequest.PageSize), pageSize);
+            .SetQueryParam(nameof(ChangesRequest.Cursor), cursor)
+            .SetQueryParam(nameof(ChangesRequest.PageSize), pageSize);
 
         // The request is disposed when the method returns, after the response has been read.
         using var reqMsg = ApiHttpRequestBuilder.Build(url, HttpMethod.Get);
@@ -117,7 +110,7 @@ public class CloudDrillConfigurationService(IHttpClientFactory httpClientFactory
         using var reqMsg = ApiHttpRequestBuilder.Build(url, HttpMethod.Delete);
 
         // SendAsync parses no response body, so only success or an ApiError comes back.
-        var result = await httpClientFactory.CreateAuthenticatedClient().SendAsync(reqMsg, ct)
+        var result = await httpClientFactory.CreateAuthenticatedClient().SendForResultAsync(reqMsg, ct)
             .ConfigureAwait(false);
 
         return result;

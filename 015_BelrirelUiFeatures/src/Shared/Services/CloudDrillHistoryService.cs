@@ -75,6 +75,6 @@ public class CloudDrillHistoryService(IHttpClientFactory httpClientFactory) : IC
         using var reqMsg = ApiHttpRequestBuilder.Build(url, HttpMethod.Delete);
 
         // Only success or failure comes back. No response body is deserialized for a delete.
-        return await this._httpClientFactory.CreateAuthenticatedClient().SendAsync(reqMsg, ct).ConfigureAwait(false);
+        return await this._httpClientFactory.CreateAuthenticatedClient().SendForResultAsync(reqMsg, ct).ConfigureAwait(false);
     }
 }

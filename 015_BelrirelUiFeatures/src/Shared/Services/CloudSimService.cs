@@ -197,13 +197,13 @@ public class CloudSimService : ICloudSimService
         }
         catch (HttpRequestException ex)
         {
-            return new ApiError(ApiErrorKind.Network, ex.Message, ex: ex);
+            return new ApiError(ApiErrorKind.Network, ex.Message, Exception: ex);
         }
         catch (OperationCanceledException ex)
         {
             // An HttpClient timeout also surfaces here as a TaskCanceledException, so it is
             // reported as Canceled rather than Network.
-            return new ApiError(ApiErrorKind.Canceled, ex.Message, ex: ex);
+            return new ApiError(ApiErrorKind.ClientCanceled, ex.Message, Exception: ex);
         }
 
         using (response)
@@ -283,11 +283,11 @@ public class CloudSimService : ICloudSimService
                                 return await OpenLucFileSourceFromUrl(downloadUrl, token).ConfigureAwait(false);
                             }
                             logger.LogError("SSE: job completed but no download URL was provided");
-                            return new ApiError(ApiErrorKind.Unknown,
+                            return new ApiError(ApiErrorKind.Unspecified,
                                 "On-demand solve completed but the server did not provide a download URL");
                         case "failed":
                             logger.LogError("SSE: job failed: {Error}", evt.Error);
-                            return new ApiError(ApiErrorKind.Unknown,
+                            return new ApiError(ApiErrorKind.Unspecified,
                                 evt.Error ?? "On-demand solve failed");
                         default:
                             logger.LogWarning("SSE: unrecognized event status '{Status}'", evt.Status);
@@ -297,7 +297,7 @@ public class CloudSimService : ICloudSimService
 
                 // Stream ended without a terminal event — surface as Unknown.
                 logger.LogError("SSE stream ended after {LineCount} lines without a result", lineCount);
-                return new ApiError(ApiErrorKind.Unknown,
+                return new ApiError(ApiErrorKind.Unspecified,
                     "On-demand solve stream ended without a result");
             }
             catch (HttpRequestException ex)
@@ -305,17 +305,17 @@ public class CloudSimService : ICloudSimService
                 // Mid-stream transport errors map to the same kinds as send failures, with the
                 // line count logged for context.
                 logger.LogWarning(ex, "SSE stream failed with HttpRequestException after {LineCount} lines", lineCount);
-                return new ApiError(ApiErrorKind.Network, ex.Message, ex: ex);
+                return new ApiError(ApiErrorKind.Network, ex.Message, Exception: ex);
             }
             catch (IOException ex)
             {
                 logger.LogWarning(ex, "SSE stream failed with IOException after {LineCount} lines", lineCount);
-                return new ApiError(ApiErrorKind.Network, ex.Message, ex: ex);
+                return new ApiError(ApiErrorKind.Network, ex.Message, Exception: ex);
             }
             catch (OperationCanceledException ex)
             {
                 logger.LogInformation(ex, "SSE stream canceled after {LineCount} lines", lineCount);
-                return new ApiError(ApiErrorKind.Canceled, ex.Message, ex: ex);
+                return new ApiError(ApiErrorKind.ClientCanceled, ex.Message, Exception: ex);
             }
         }
     }

@@ -59,7 +59,7 @@ public sealed class CloudSyncGate : ICloudSyncGate
     /// Whether the app is connected to a real cloud database, as opposed to scratch mode.
     /// </summary>
     private static bool IsCloudEnvironmentAllowed =>
-        GlobalValues.CurrentApiEnvironment is ApiEnvironment.Development
+        GlobalValues.CurrentApiEnvironment is ApiEnvironment.Staging
             or ApiEnvironment.Production
         || GlobalValues.IsProductionDatabaseInUse;
 }

@@ -9,8 +9,6 @@ using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Features.Routes;
 using Belrirel.Ui.Shared.Routing;
-using Belrirel.Ui.Shared.Routing.Targets;
-using Belrirel.Ui.Shared.Dialogs.Messages;
 using Belrirel.Ui.Features.Drills;
 using Belrirel.Ui.Features.Shared.Messages;
 using Belrirel.Ui.Features.SimBrowser;
@@ -104,21 +102,21 @@ public class InteractionService : IInteractionService
     /// <inheritdoc/>
     public bool PushNotification(
         Notification notification,
-        NotificationTarget target = NotificationTarget.Default)
+        NotificationTarget target = NotificationTarget.Local)
     {
-        // An owner is required for every target, so Broadcast and ActiveWindow also throw when the
+        // An owner is required for every target, so Any and ActiveWindow also throw when the
         // local scope has none.
         if (_localPresentationScope.Owner == null)
         {
             throw new InvalidOperationException("Request failed: Unable to locate the local page scope");
         }
 
-        // Broadcast reaches the router as a null scope, and any unlisted target value falls back
+        // Any reaches the router as a null scope, and any unlisted target value falls back
         // to the local scope.
         IPresentationScope? broadcastScope = target switch
         {
-            NotificationTarget.Default => _localPresentationScope,
-            NotificationTarget.Broadcast => null,
+            NotificationTarget.Local => _localPresentationScope,
+            NotificationTarget.Any => null,
             NotificationTarget.ActiveWindow => _notificationRouter.FindActiveWindowOwner(),
             _ => _localPresentationScope,
         };
@@ -126,7 +124,7 @@ public class InteractionService : IInteractionService
         return _notificationRouter.PushNotification(
             notification,
             broadcastScope,
-            flashToast: true);
+            isLocal: true);
     }
 
     /// <inheritdoc/>
@@ -209,7 +207,7 @@ public class InteractionService : IInteractionService
         if (router != null)
         {
             NavigationResult result = await router
-                .TryDirectNavigateTo(new DirectRouteModel(view, viewModel));
+                .TryDirectNavigateTo(new DirectRouteModel(view, viewModel), NavigationPlacement.ReplaceRoot);
 
             Task? presentedTask = result.PresentedTask;
 
@@ -269,7 +267,7 @@ public class InteractionService : IInteractionService
 
         DirectRouteModel route = new(view, viewModel);
         // Unlike ShowWindowFor, navigation here is awaited, so a failure reaches the caller.
-        await window.NavigateTo(route);
+        await window.NavigateTo(route, NavigationPlacement.ReplaceRoot);
 
         return viewModel;
     }

@@ -1,6 +1,7 @@
 using Avalonia.Controls;
 using Avalonia.Platform.Storage;
 using Belrirel.Ui.Shared;
+using Belrirel.Ui.Shared.Launcher;
 
 namespace Belrirel.Ui.Features.Shared.Services;
 

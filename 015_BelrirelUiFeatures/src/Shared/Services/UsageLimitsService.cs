@@ -2,7 +2,6 @@ using Belrirel.Api.Contracts;
 using Belrirel.Api.Contracts.UsageLimits;
 using Belrirel.Results;
 using Belrirel.Ui.Shared.Clients;
-using Belrirel.Ui.Shared.Models;
 using Belrirel.Ui.Utilities;
 
 namespace Belrirel.Ui.Features.Shared.Services;

@@ -218,31 +218,31 @@ public sealed class FlopSolveSimBrowserSolver : ISimBrowserSolver
             }
 
             playerEvData.Add(new GamePlayer(
-                Position: position.ToString(),
-                AbsolutePosition: position,
-                RangeCombos: combos,
-                RangeCombosGroups: groups,
-                Strategy: strategy,
-                ChipsInHand: node.PlayerStacks.GetValueOrDefault(position),
-                ChipsInFrontOfPlayer: node.PlayersChipsOut.GetValueOrDefault(position),
-                ActionIsOnPlayer: position == AbsolutePosition.BB ||
+                name: position.ToString(),
+                position: position,
+                comboRange: combos,
+                comboGroupRange: groups,
+                strategy: strategy,
+                chipsInStack: node.PlayerStacks.GetValueOrDefault(position),
+                chipsOut: node.PlayersChipsOut.GetValueOrDefault(position),
+                isDealer: position == AbsolutePosition.BB ||
                     (!_positions.Contains(AbsolutePosition.BB) && position == AbsolutePosition.SB),
-                IsFacingPlay: isActing,
-                CardsInHand: seatInHand ? playersCards.GetValueOrDefault(position) ?? PlaceholderCards : []));
+                isActingPlayer: isActing,
+                cards: seatInHand ? playersCards.GetValueOrDefault(position) ?? PlaceholderCards : []));
         }
 
         var lastAction = view.Navigation?.LastAction;
         return new GameState(
-            Id: node.Id,
-            Players: playerEvData,
-            Board: node.Board,
-            MainPot: node.MainPot,
-            TotalPot: node.TotalPot,
-            ActingPlayer: node.ActingPlayerPosition,
-            Type: node.Type,
-            LastActedSeat: lastAction is null ? null : ToClientSeat(lastAction.Position),
-            LastAction: lastAction is null ? null : node.PlayerAction ?? ToPlayerAction(lastAction, view.Node.BbInChips),
-            BbInChips: view.Node.BbInChips);
+            nodeId: node.Id,
+            players: playerEvData,
+            board: node.Board,
+            mainPot: node.MainPot,
+            totalPot: node.TotalPot,
+            actingPlayerPos: node.ActingPlayerPosition,
+            nodeType: node.Type,
+            lastActingPlayer: lastAction is null ? null : ToClientSeat(lastAction.Position),
+            lastAction: lastAction is null ? null! : node.PlayerAction ?? ToPlayerAction(lastAction, view.Node.BbInChips),
+            bbInChips: view.Node.BbInChips);
     }
     #endregion
 
@@ -292,6 +292,31 @@ public sealed class FlopSolveSimBrowserSolver : ISimBrowserSolver
             : [];
     }
     #endregion
+
+    public async Task<(GameState GameState, PlayLineFromNodeResult Status)?> GetNodeAsync(string nodeId, CancellationToken token = default) =>
+        IsSolveNode(nodeId)
+            ? (await GetGameState(await GetNode(nodeId, token), [], token), PlayLineFromNodeResult.Found)
+            : await _librarySolver.GetNodeAsync(nodeId, token);
+
+    /// <summary>The API serves a solve's nodes on read, so they are always ready.</summary>
+    public IsReadyCheck IsNodeReady(string nodeId) =>
+        IsSolveNode(nodeId) ? IsReadyCheck.Ready : _librarySolver.IsNodeReady(nodeId);
+
+    public Task<CalculationState> IsNodeCalculatedInMemoryAsync(string nodeId, out bool isRecalculating)
+    {
+        isRecalculating = false;
+        return IsSolveNode(nodeId)
+            ? Task.FromResult(CalculationState.Calculated)
+            : _librarySolver.IsNodeCalculatedInMemoryAsync(nodeId, out isRecalculating);
+    }
+
+    /// <summary>A solve's nodes come from the API.</summary>
+    public bool IsOfflineReady(string nodeId) => !IsSolveNode(nodeId) && _librarySolver.IsOfflineReady(nodeId);
+
+    public Task<bool> EnsureNodeCachedAsync(string parentPackPath, string infosetDir) =>
+        _librarySolver.EnsureNodeCachedAsync(parentPackPath, infosetDir);
+
+    public GameState? GetPausedOnDemandState(string nodeId) => _librarySolver.GetPausedOnDemandState(nodeId);
 
     public void Dispose() { }
 
@@ -383,7 +408,7 @@ public sealed class FlopSolveSimBrowserSolver : ISimBrowserSolver
     private async Task<SolverNodeResponse> FetchNode(string nodeId, CancellationToken token)
     {
         var result = await _service.GetNodeAsync(Solve.SolveId, ToApiNodeId(nodeId), token);
-        return Remember(nodeId, Unwrap(result, nodeId, SolverLoadOperation.NodeData));
+        return Remember(nodeId, Unwrap(result, nodeId, SolverLoadOperation.PostflopSim));
     }
 
     /// <summary>Remembers a read as of the spot's serving snapshot, keyed by the client's ids.</summary>
@@ -629,25 +654,25 @@ public sealed class FlopSolveSimBrowserSolver : ISimBrowserSolver
     private static NodeType ToNodeType(string kind) => kind switch
     {
         "decision" => NodeType.Decision,
-        "split" => NodeType.Split,
+        "split" => NodeType.Chance,
         _ => NodeType.Terminal
     };
 
     /// <summary>An action on the API's scale — its exact chip amount when the leg had one.</summary>
     private static PlayerAction ToPlayerAction(ActionOptionView action, float bbInChips) => new(
         type: Enum.Parse<ActionType>(action.ActionType, true),
-        amountInChips: action.AmountChips,
+        amount: action.AmountChips,
         bbInChips: bbInChips,
         percentOfPot: action.PercentOfPot,
-        isAllIn: action.IsAllIn);
+        isAllin: action.IsAllIn);
 
     /// <summary>The last-acted entry, in the client's scale (the API's never carries an exact amount).</summary>
     private static PlayerAction ToPlayerAction(LastActionView action, float bbInChips) => new(
         type: Enum.Parse<ActionType>(action.ActionType, true),
-        amountInChips: action.AmountBb * bbInChips,
+        amount: action.AmountBb * bbInChips,
         bbInChips: bbInChips,
         percentOfPot: 0f,
-        isAllIn: false);
+        isAllin: false);
 
     /// <summary>A node's data as the consoles' weights and combo → group weights, in the API's one range order.</summary>
     private static (Dictionary<string, float> Combos, Dictionary<string, float> Groups) MapRange(SolverNodeData data)
@@ -709,12 +734,12 @@ public sealed class FlopSolveSimBrowserSolver : ISimBrowserSolver
     #endregion
 
     #region Failures
-    private T Unwrap<T>(Result<T, ApiError> result, string nodeId, SolverLoadOperation operation = SolverLoadOperation.NodeData)
+    private T Unwrap<T>(Result<T, ApiError> result, string nodeId, SolverLoadOperation operation = SolverLoadOperation.PostflopSim)
     {
         if (!result.IsError)
             return result.Value;
         // Cancellation aborts like a library solve — never a load failure.
-        if (result.Error.Kind == ApiErrorKind.Cancelled)
+        if (result.Error.Kind == ApiErrorKind.ClientCanceled)
             throw new OperationCanceledException(result.Error.Details);
         throw LoadFailure(nodeId, result.Error, operation);
     }
@@ -732,13 +757,13 @@ public sealed class FlopSolveSimBrowserSolver : ISimBrowserSolver
 
     /// <summary>A recalculation that was submitted but never answered.</summary>
     private SolverLoadException RecalcFailure(string nodeId) =>
-        LoadFailure(nodeId, new ApiError(ApiErrorKind.Unknown, "Couldn't solve this spot. Try again."), RecalcOperation(nodeId));
+        LoadFailure(nodeId, new ApiError(ApiErrorKind.Unspecified, "Couldn't solve this spot. Try again."), RecalcOperation(nodeId));
 
     /// <summary>The recalculation operation a node's street calls for.</summary>
     private static SolverLoadOperation RecalcOperation(string nodeId) =>
-        NodeId.GetStreet(nodeId) == Street.Preflop
-            ? SolverLoadOperation.CashOutRoad
-            : SolverLoadOperation.BoardRoad;
+        NodeId.GetStreet(nodeId) == Street.River
+            ? SolverLoadOperation.RiverRecalc
+            : SolverLoadOperation.TurnRecalc;
     #endregion
 
     /// <summary>One spot's two seats — the out-of-position one named for what the API calls it, then the other.</summary>

@@ -9,6 +9,8 @@ using Belrirel.Ui.Features.SimBrowser.TurnReport.Services;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
 using Poker.Enums;
+using Belrirel.Core.Shared;
+using Poker;
 
 namespace Belrirel.Ui.Features.SimBrowser.TurnReport;
 
@@ -134,7 +136,7 @@ public static class TurnHeatmapFormat
         // The mode's word goes in only when both sides have classes. With one side empty, the
         // other stands alone.
         var classes = made.Length > 0 && draw.Length > 0
-            ? $"{made} {(filter.Mode == HandFilterMode.With ? "with" : "or")} {draw}"
+            ? $"{made} {(filter.Mode == HandFilterMode.And ? "with" : "or")} {draw}"
             : made.Length > 0 ? made : draw;
         // With no class picked the caption is empty, not a bare ", every turn card".
         return classes.Length == 0 ? "" : $"{char.ToUpperInvariant(classes[0])}{classes[1..]}, every turn card";

@@ -16,6 +16,7 @@ using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Shared.UserConfiguration.Options;
 using Microsoft.Extensions.Logging;
 using Poker.Enums;
+using Belrirel.Core.Shared;
 namespace Belrirel.Ui.Features.SimBrowser.TurnReport;
 public sealed partial class TurnHeatmapViewModel : ObservableObject, IDisposable
 {
@@ -769,7 +770,7 @@ public sealed partial class TurnHeatmapViewModel : ObservableObject, IDisposable
         catch (Exception ex)
         {
             _logger.LogError(ex, "Turn report failed for node {NodeId}", nodeId);
-            result = new ApiError(ApiErrorKind.Unexpected, "The turn heat map could not be loaded.", Exception: ex);
+            result = new ApiError(ApiErrorKind.Unspecified, "The turn heat map could not be loaded.", Exception: ex);
         }
         finally
         {
@@ -779,7 +780,7 @@ public sealed partial class TurnHeatmapViewModel : ObservableObject, IDisposable
                 _inFlight.Remove(key);
         }
 
-        if (result.IsError && result.Error.Kind == ApiErrorKind.Cancelled)
+        if (result.IsError && result.Error.Kind == ApiErrorKind.ClientCanceled)
         {
             UpdateLoadingFlags();
             return;
@@ -810,7 +811,7 @@ public sealed partial class TurnHeatmapViewModel : ObservableObject, IDisposable
         for (var attempt = 0; ; attempt++)
         {
             var result = await _service.GetTurnReportAsync(pokerSimId, nodeId, include, ct);
-            if (!result.IsError || result.Error.Kind != ApiErrorKind.Busy || attempt >= BusyRetries)
+            if (!result.IsError || result.Error.Kind != ApiErrorKind.RateLimit || attempt >= BusyRetries)
                 return result;
 
             // Uses the server's RetryAfter when the error carries a RateLimitExceededException,
@@ -829,7 +830,7 @@ public sealed partial class TurnHeatmapViewModel : ObservableObject, IDisposable
             }
             catch (OperationCanceledException)
             {
-                return new ApiError(ApiErrorKind.Cancelled, "Canceled");
+                return new ApiError(ApiErrorKind.ClientCanceled, "Canceled");
             }
         }
     }
@@ -855,7 +856,7 @@ public sealed partial class TurnHeatmapViewModel : ObservableObject, IDisposable
     {
         // Forbidden responses and plan refusals get the paywall, like ProRequired, instead of an
         // inline error.
-        if (error.Kind == ApiErrorKind.ProRequired
+        if (error.Kind == ApiErrorKind.Authorization
             || error.StatusCode is HttpStatusCode.Forbidden
             || PlanRefusals.IsPlanRefusal(error))
         {
@@ -867,8 +868,8 @@ public sealed partial class TurnHeatmapViewModel : ObservableObject, IDisposable
 
         var message = error.Kind switch
         {
-            ApiErrorKind.Offline => "The turn heat map could not be reached. Check your connection and try again.",
-            ApiErrorKind.Busy => "The server is busy building turn heat maps. Try again in a moment.",
+            ApiErrorKind.Network => "The turn heat map could not be reached. Check your connection and try again.",
+            ApiErrorKind.RateLimit => "The server is busy building turn heat maps. Try again in a moment.",
             _ when error.StatusCode is HttpStatusCode.NotFound => "This line has no stored turn data.",
             _ => string.IsNullOrWhiteSpace(error.Details) || error.Details == "Unexpected HTTP error encountered"
                 ? "The turn heat map could not be loaded."

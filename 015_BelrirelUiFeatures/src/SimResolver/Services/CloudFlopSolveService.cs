@@ -5,6 +5,7 @@ using System.Text.Json;
 using Belrirel.Results;
 using Belrirel.Ui.Shared.Clients;
 using Belrirel.Ui.Utilities;
+using Belrirel.Ui.Features.Sims.Services;
 
 namespace Belrirel.Ui.Features.SimResolver.Services;
 
@@ -65,7 +66,7 @@ public sealed class CloudFlopSolveService : IFlopSolveService, ISolveNodeService
         // the next submit.
         _unanswered = (payload, solveId);
 
-        var client = _httpClientFactory.CreateAuthenticatedNoRetryClient();
+        var client = _httpClientFactory.CreateAuthenticatedClient();
 
         try
         {
@@ -74,8 +75,8 @@ public sealed class CloudFlopSolveService : IFlopSolveService, ISolveNodeService
                 HttpMethod.Post,
                 new SubmitFlopSolveRequest(solveId, config),
                 FlopSolveJsonContext.Default.SubmitFlopSolveRequest,
-                ApiRetry.Idempotent);
-            using var response = await client.HttpClient.SendAsync(request, ct).ConfigureAwait(false);
+                ApiRetry.Default);
+            using var response = await client.SendAsync(request, ct).ConfigureAwait(false);
             // The body is read before the attempt is cleared, so a drop while reading it still
             // counts as unanswered.
             var body = await response.Content.ReadAsStringAsync(ct).ConfigureAwait(false);
@@ -99,7 +100,7 @@ public sealed class CloudFlopSolveService : IFlopSolveService, ISolveNodeService
                 setup.SourcePokerSimId,
                 setup.Board,
                 setup,
-                rootNodeId: view.RootNodeId);
+                ApiRootNodeId: view.RootNodeId);
             // Only a new spot takes its seats from the response. Other solves keep the seats
             // CustomSolve was built with.
             if (setup.IsNewSpot)

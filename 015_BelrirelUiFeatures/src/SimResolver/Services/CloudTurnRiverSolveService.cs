@@ -1,4 +1,3 @@
-using Belrirel.Api.Contracts.Solver;
 using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Http;
@@ -7,9 +6,9 @@ using Belrirel.Results;
 using Belrirel.Ui.Features.SimResolver;
 using Belrirel.Ui.Shared.Clients;
 using Belrirel.Ui.Utilities;
-using Belrirel.Core.SolverApi;
 using Belrirel.Core.Solving;
 using Poker.Enums;
+using Belrirel.Ui.Features.Sims.Services;
 
 namespace Belrirel.Ui.Features.SimResolver.Services;
 
@@ -45,7 +44,7 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
     {
         var config = FlopSolveConfigMapper.TryCreateTurnRiver(setup, out var refusal);
         if (config is null)
-            throw Failure(setup, new ApiError(ApiErrorKind.PreconditionFailed, refusal));
+            throw Failure(setup, new ApiError(ApiErrorKind.BadRequest, refusal));
 
         // Arm order matters: a flop solve is matched before the street test. A turn continuation
         // submits under the id the parent serves now, not its original id, and keeps the parent's
@@ -65,7 +64,7 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
         var view = await SolveToEndAsync(setup, request, parent, ct).ConfigureAwait(false);
 
         var solve = new CustomSolve(view.Id, setup.StartStreet, setup.BaseNodeId, setup.SourcePokerSimId,
-            setup.Board, setup, Continues: continues, RootNodeId: view.RootNodeId);
+            setup.Board, setup, Continues: continues, ApiRootNodeId: view.RootNodeId);
         // Keyed by the first view's id, which stays the caller's SolveId even after renewals
         // change ApiId.
         _solves[solve.SolveId] = new SolveEntry(solve, request, view, parent);
@@ -182,7 +181,7 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
         while (view.Status != "completed")
         {
             if (view.Status == "failed")
-                throw Failure(setup, new ApiError(ApiErrorKind.ServerError, view.Error ?? FailureMessage));
+                throw Failure(setup, new ApiError(ApiErrorKind.Server, view.Error ?? FailureMessage));
 
             // Any status other than completed or failed waits. The delay comes from the server's
             // hint and the last poll error.
@@ -196,7 +195,7 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
             if (!polled.IsError) { view = polled.Value; cause = null; failedPolls = 0; continue; }
 
             // A cancelled poll ends the solve as cancellation, not as a solve failure.
-            if (polled.Error.Kind == ApiErrorKind.Cancelled)
+            if (polled.Error.Kind == ApiErrorKind.ClientCanceled)
                 throw new OperationCanceledException(polled.Error.Details, ct);
             // PollAgain takes the failure count by ref and decides whether this error ends
             // polling. The error then shapes the next delay.
@@ -216,7 +215,7 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
         var (id, error) = await RenewAsync(parent, goneParentId, ct).ConfigureAwait(false);
         // RenewAsync returns either an id or an error, so the fallback only covers the nullable
         // type.
-        return id ?? throw Failure(setup, error ?? new ApiError(ApiErrorKind.ServerError, FailureMessage));
+        return id ?? throw Failure(setup, error ?? new ApiError(ApiErrorKind.Server, FailureMessage));
     }
 
     /// <summary>
@@ -226,12 +225,12 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
     private async Task<(TurnRiverSolveView? View, string? PrerequisiteNodeId)> PostAsync(
         SimResolverSetup setup, TurnRiverSolveSubmitRequest request, CancellationToken ct)
     {
-        var client = _httpClientFactory.CreateAuthenticatedNoRetryClient();
+        var client = _httpClientFactory.CreateAuthenticatedClient();
         try
         {
             using var httpRequest = ApiHttpRequestBuilder.BuildWithJsonContent(
                 SolvesPath, HttpMethod.Post, request, TurnRiverSolveJsonContext.Default.TurnRiverSolveSubmitRequest);
-            using var response = await client.HttpClient.SendAsync(httpRequest, ct).ConfigureAwait(false);
+            using var response = await client.SendAsync(httpRequest, ct).ConfigureAwait(false);
             var body = await response.Content.ReadAsStringAsync(ct).ConfigureAwait(false);
             if (!response.IsSuccessStatusCode)
             {
@@ -256,11 +255,11 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
         }
         catch (Exception ex) when (ex is HttpRequestException or OperationCanceledException)
         {
-            throw Failure(setup, new ApiError(ApiErrorKind.NetworkError, FailureMessage, null, null, ex));
+            throw Failure(setup, new ApiError(ApiErrorKind.Network, FailureMessage, null, null, ex));
         }
         catch (JsonException ex)
         {
-            throw Failure(setup, new ApiError(ApiErrorKind.SchemaViolation, FailureMessage, null, null, ex));
+            throw Failure(setup, new ApiError(ApiErrorKind.Serialization, FailureMessage, null, null, ex));
         }
     }
 
@@ -280,7 +279,7 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
         var submission = Unwrap(setup, await spot.SubmitRecalcAsync(spotId, turnNodeId, ct).ConfigureAwait(false));
         // A submission without a job cannot be awaited, so it counts as a failed solve.
         if (submission.Job is not { } job)
-            throw Failure(setup, new ApiError(ApiErrorKind.ServerError, FailureMessage));
+            throw Failure(setup, new ApiError(ApiErrorKind.Server, FailureMessage));
 
         await spot.AwaitRecalcAsync(spotId, job, error => Failure(setup, error), ct).ConfigureAwait(false);
     }
@@ -292,7 +291,7 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
     {
         if (result.IsError)
         {
-            if (result.Error.Kind == ApiErrorKind.Cancelled)
+            if (result.Error.Kind == ApiErrorKind.ClientCanceled)
                 throw new OperationCanceledException(result.Error.Details);
             throw Failure(setup, result.Error);
         }
@@ -305,7 +304,7 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
     private static SolverLoadException Failure(SimResolverSetup setup, ApiError error) =>
         new(error.Details, error)
         {
-            Operation = setup.StartStreet == Street.River ? SolverLoadOperation.RiverSolve : SolverLoadOperation.TurnSolve,
+            Operation = setup.StartStreet == Street.River ? SolverLoadOperation.RiverRecalc : SolverLoadOperation.TurnRecalc,
             NodeId = setup.BaseNodeId,
             PokerSimId = setup.SourcePokerSimId,
         };

@@ -42,28 +42,3 @@ internal sealed class FlopSolveProblem
 
     public string? SolveStatus { get; init; }
 }
-
-/// <summary>
-/// Прогресс решения: фаза, exploitabilityPct, elapsedSeconds и признак live-стратегии.
-/// </summary>
-internal sealed class FlopSolveProgressView
-{
-    /// <summary>
-    /// Starts empty, so a payload without "phase" gives an empty string, never null.
-    /// </summary>
-    public string Phase { get; init; } = string.Empty;
-
-    public double? ExploitabilityPct { get; init; }
-
-    public double? ElapsedSeconds { get; init; }
-
-    /// <summary>
-    /// Reads as false when the JSON omits it.
-    /// </summary>
-    public bool LiveStrategy { get; init; }
-}
-
-/// <summary>
-/// Рейк: процент и необязательный потолок в больших блайндах.
-/// </summary>
-internal sealed record FlopSolveRake(double Pct, double? CapBb);

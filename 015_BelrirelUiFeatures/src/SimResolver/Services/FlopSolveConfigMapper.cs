@@ -63,7 +63,7 @@ public static class FlopSolveConfigMapper
     /// Rebuilds a flop spot from a saved configuration, for another edit. Null when it cannot
     /// be trusted.
     /// </summary>
-    public static SimResolverSetup? TryCreateSetup(FlopSolveConfig config, string sourceName, Guid newSpotPokerSimId)
+    public static SimResolverSetup? TryCreateSetup(FlopSolveConfig config, string sourceName, Guid fallbackSimId)
     {
         // Anything from another version, a board without exactly three cards, a player missing a
         // field, or a fractional bet cap is rejected. ToAdvanced casts the caps to int, so 2.5
@@ -81,7 +81,7 @@ public static class FlopSolveConfigMapper
         // Without a stored origin, the spot takes the caller's new id and the "r:0" node.
         return new SimResolverSetup(
             sourceName,
-            config.Sim?.PokerSimId ?? newSpotPokerSimId,
+            config.Sim?.PokerSimId ?? fallbackSimId,
             config.Sim?.NodeId ?? "r:0",
             Street.Flop,
             string.Concat(PokerHelper.SortCards(config.Board)),

@@ -1,7 +1,5 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using Belrirel.Ui.Data.Sims;
-using Belrirel.Ui.Features.SimResolver.Models;
 using Poker;
 using Poker.Enums;
 

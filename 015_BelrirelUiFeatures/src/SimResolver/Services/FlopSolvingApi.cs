@@ -1,7 +1,6 @@
 using System.Net.Http.Json;
 using System.Text.Json;
 using Belrirel.Api.Contracts;
-using Belrirel.Api.Contracts.DTOs;
 
 namespace Belrirel.Ui.Features.SimResolver.Services;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Belrirel.Api.Contracts.Solving;
 using Poker.Solvers.LucFiles;
 
 namespace Belrirel.Ui.Features.SimResolver.Services;

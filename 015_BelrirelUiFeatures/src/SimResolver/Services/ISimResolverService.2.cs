@@ -1,6 +1,5 @@
 using Belrirel.Core.Solving.Interfaces;
 using Poker.Enums;
-using Poker.Models;
 
 namespace Belrirel.Ui.Features.SimResolver.Services;
 

@@ -101,24 +101,24 @@ public sealed class SimPackResolverService : ISimResolverService
     {
         var players = new[] { (name: oop, isOop: true), (name: ip, isOop: false) }
             .Select(player => new SimResolverPlayerSetup(
-                Name: player.name,
+                Position: player.name,
                 IsOutOfPosition: player.isOop,
-                Range: null,
-                RangeHands: [],
+                RangePercent: null,
+                Hands: [],
                 Streets: remembered.Streets(player.isOop, Street.Flop),
-                HandDistribution: null,
+                RangeWeights: null,
                 Incentives: null
             ))
             .ToList();
 
         return new SimResolverSetup(
             SourceName: sourceName,
-            SimId: simId,
+            SourcePokerSimId: simId,
             DealNodeId: NewSpotDealNodeId,
             StartStreet: Street.Flop,
-            StartingBoard: "",
-            StartingPot: pot,
-            StartingStacks: effectiveStack,
+            Board: "",
+            Pot: pot,
+            EffectiveStack: effectiveStack,
             Players: players,
             Advanced: remembered.Advanced
         );
@@ -170,24 +170,24 @@ public sealed class SimPackResolverService : ISimResolverService
             // Weights follow ComboGroupOrder, and a group absent from the range weighs 0.
             var weights = PokerHelper.ComboGroupOrder.Select(group => (double)range.GetValueOrDefault(group)).ToList();
             players.Add(new(
-                Name: position.ToString(),
+                Position: position.ToString(),
                 IsOutOfPosition: position == oop,
-                Range: SolverRange.Percent(weights),
-                RangeHands: SolverRange.Hands(weights),
+                RangePercent: SolverRange.Percent(weights),
+                Hands: SolverRange.Hands(weights),
                 Streets: streetSizes(position),
-                HandDistribution: weights,
+                RangeWeights: weights,
                 Incentives: incentives(position)
             ));
         }
 
         return new(
             SourceName: sourceName,
-            SimId: simId,
+            SourcePokerSimId: simId,
             DealNodeId: dealNodeId,
             StartStreet: (Street)(NodeId.GetStreet(dealNodeId.AsSpan()) + 1),
-            StartingBoard: string.Join("", NodeId.GetBoardCards(dealNodeId)),
-            StartingPot: spotNode.TotalPot / bbInChips,
-            StartingStacks: Math.Min(spotNode.PlayerStacks[oop], spotNode.PlayerStacks[ip]) / bbInChips,
+            Board: string.Join("", NodeId.GetBoardCards(dealNodeId)),
+            Pot: spotNode.TotalPot / bbInChips,
+            EffectiveStack: Math.Min(spotNode.PlayerStacks[oop], spotNode.PlayerStacks[ip]) / bbInChips,
             Players: players,
             Advanced: advanced
         );

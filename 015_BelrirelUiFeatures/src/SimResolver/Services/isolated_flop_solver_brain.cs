@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Belrirel.Poker;
 
 namespace Belrirel.Ui.Features.SimResolver.Services;
 

@@ -23,6 +23,12 @@ public static partial class WizardSteps
         };
     }
 
+    /// <summary>The requirements of a step that are still missing, in the step's own order.</summary>
+    public static IReadOnlyList<WizardRequirement> MissingFor(WizardStep step, IReadOnlyCollection<WizardRequirement> missing)
+    {
+        return RequirementsOf(step).Where(missing.Contains).ToList();
+    }
+
     /// <summary>
     /// Whether a step reads its entries from the defaults, so it stays open until the wizard
     /// has passed it even when the missing requirements say nothing.

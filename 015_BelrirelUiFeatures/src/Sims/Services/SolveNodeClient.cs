@@ -9,6 +9,7 @@ using Belrirel.Ui.Shared.Clients;
 using Belrirel.Ui.Utilities;
 using Polly.CircuitBreaker;
 using Polly.Timeout;
+using Belrirel.Ui.Features.SimResolver.Services;
 
 namespace Belrirel.Ui.Features.Sims.Services;
 
@@ -95,9 +96,9 @@ internal sealed class SolveNodeClient(
                 HttpMethod.Post,
                 new FlopSolveRecalcRequest(nodeId, NodeInclude),
                 FlopSolveJsonContext.Default.FlopSolveRecalcRequest,
-                ApiRetry.No
+                ApiRetry.None
             );
-            using var response = await httpClientFactory.CreateAuthenticatedNoRetryClient().HttpClient
+            using var response = await httpClientFactory.CreateAuthenticatedClient()
                 .SendAsync(request, ct)
                 .ConfigureAwait(false);
             // The body is read before the status check because both the refusal details and the
@@ -125,7 +126,7 @@ internal sealed class SolveNodeClient(
         }
         catch (OperationCanceledException ex) when (ct.IsCancellationRequested)
         {
-            return new ApiError(ApiErrorKind.Cancelled, ex.Message, null, null, ex);
+            return new ApiError(ApiErrorKind.ClientCanceled, ex.Message, null, null, ex);
         }
         catch (Exception ex) when (ex is HttpRequestException or OperationCanceledException)
         {
@@ -133,7 +134,7 @@ internal sealed class SolveNodeClient(
         }
         catch (JsonException ex)
         {
-            return new ApiError(ApiErrorKind.Deserialization, RecalcFailureMessage, null, null, ex);
+            return new ApiError(ApiErrorKind.Serialization, RecalcFailureMessage, null, null, ex);
         }
     }
 
@@ -173,7 +174,7 @@ internal sealed class SolveNodeClient(
             {
                 case "failed":
                     throw failure(new ApiError(
-                        ApiErrorKind.Unknown,
+                        ApiErrorKind.Unspecified,
                         job.Error ?? RecalcFailureMessage
                     ));
             }
@@ -195,7 +196,7 @@ internal sealed class SolveNodeClient(
             if (read.Error.StatusCode is HttpStatusCode.NotFound)
                 return null;
             // Cancellation surfaces as an exception here, not as a failed solve.
-            if (read.Error.Kind == ApiErrorKind.Cancelled)
+            if (read.Error.Kind == ApiErrorKind.ClientCanceled)
                 throw new OperationCanceledException(read.Error.Details, ct);
             if (!PollAgain(read.Error, ref failedPolls))
                 throw failure(read.Error);
@@ -242,7 +243,7 @@ internal sealed class SolveNodeClient(
             var remembered = _reads.GetValueOrDefault(path);
             if (remembered is not null)
                 request.Headers.TryAddWithoutValidation("If-None-Match", remembered.ETag);
-            using var response = await client.HttpClient
+            using var response = await client
                 .SendAsync(request, ct)
                 .ConfigureAwait(false);
 
@@ -273,7 +274,7 @@ internal sealed class SolveNodeClient(
             if (value is null)
             {
                 return new ApiError(
-                    ApiErrorKind.Deserialization,
+                    ApiErrorKind.Serialization,
                     "Received invalid response from server",
                     response.StatusCode
                 );
@@ -287,7 +288,7 @@ internal sealed class SolveNodeClient(
         catch (OperationCanceledException ex) when (ct.IsCancellationRequested)
         {
             return new ApiError(
-                ApiErrorKind.Cancelled,
+                ApiErrorKind.ClientCanceled,
                 ex.Message,
                 null,
                 null,
@@ -311,7 +312,7 @@ internal sealed class SolveNodeClient(
         catch (JsonException ex)
         {
             return new ApiError(
-                ApiErrorKind.Deserialization,
+                ApiErrorKind.Serialization,
                 ex.Message,
                 null,
                 null,
@@ -339,7 +340,7 @@ internal sealed class SolveNodeClient(
     /// Network and Unavailable kinds, plus any 5xx status, count as transient.
     /// </summary>
     static bool IsTransientPollFailure(ApiError error) =>
-        error.Kind is ApiErrorKind.Network or ApiErrorKind.Unavailable ||
+        error.Kind is ApiErrorKind.Network or ApiErrorKind.Server ||
         error.StatusCode is { } status && (int)status >= 500;
 
     void Remember(string path, HttpResponseMessage response, object value)

@@ -27,7 +27,7 @@ public class TeltetecManager
     /// <summary>
     /// Null date or limit arguments add no query parameter, so the server applies its own defaults.
     /// </summary>
-    public async Task<Result<GetCardlesResponse, ApiError>> GetCardles(DateOnly? after = null, DateOnly? before = null, int? limit = null, bool useLocalTime = true, CancellationToken ct = default)
+    public async Task<Result<GetCardlesResponse, ApiError>> GetCardles(DateOnly? after = null, DateOnly? before = null, int? limit = null, bool useLocalTime = true, CancellationToken token = default)
     {
         Flurl.Url url = $"v2/cardles"
             .SetQueryParam("after", after?.ToString("O"))
@@ -41,7 +41,7 @@ public class TeltetecManager
         using var reqMsg = ApiHttpRequestBuilder.Build(url, HttpMethod.Get);
 
         var result = await _httpClientFactory.CreateAuthenticatedClient()
-            .RequestJsonAsync(reqMsg, BelrirelApiJsonContext.Default.GetCardlesResponse, ct)
+            .RequestJsonAsync(reqMsg, BelrirelApiJsonContext.Default.GetCardlesResponse, token)
             .ConfigureAwait(false);
 
         return result;
@@ -93,7 +93,7 @@ public class TeltetecManager
         using var request = ApiHttpRequestBuilder.BuildWithJsonContent(url, HttpMethod.Post, payload, BelrirelApiJsonContext.Default.SubmitTeltetecAnswerRequest);
 
         var result = await _httpClientFactory.CreateAuthenticatedClient()
-            .SendAsync(request, token)
+            .SendResultAsync(request, token)
             .ConfigureAwait(false);
 
         if (result.IsSuccess) _teltetecCache.Invalidate(answer.TeltetecId);
@@ -117,7 +117,7 @@ public class TeltetecManager
         using var request = ApiHttpRequestBuilder.BuildWithJsonContent((string)url, HttpMethod.Post, payload, BelrirelApiJsonContext.Default.SubmitTeltetecResultRequest);
 
         var result = await _httpClientFactory.CreateAuthenticatedClient()
-            .SendAsync(request, token)
+            .SendResultAsync(request, token)
             .ConfigureAwait(false);
 
         // Evicts the cached quiz so a reload reflects the submitted result.

@@ -40,9 +40,6 @@ public sealed class TeltetecDecisionSummary
         // The first option whose NodeId matches wins; with no match the action reads "(unknown)".
         TeltetecActionOption? correct = decision.ActionOptions.FirstOrDefault(o => o.NodeId == decision.CorrectNodeId);
         if (correct is null) return "(unknown)";
-        // The street comes from the decision's own NodeId, and the action text is formatted for
-        // that street.
-        Poker.Enums.Street street = Poker.Solvers.UniversalSolver.NodeId.GetStreet(decision.NodeId.AsSpan());
-        return correct.Action.ToString(street);
+        return correct.Action.ToString();
     }
 }

@@ -10,6 +10,7 @@ using Belrirel.Api.Contracts.Teltetec.Models;
 using Belrirel.Core.Drills;
 using Belrirel.Core.Shared;
 using Belrirel.Core.Solving;
+using Belrirel.Ui.Features.Drills;
 using Belrirel.Ui.Shared.Dialogs;
 using Poker;
 using Poker.Enums;
@@ -143,7 +144,7 @@ public class TeltetecHandBuilder(IInteractionService interactionService)
             return;
         }
 
-        var choose = DrillGame.ChooseActionByRng(frequencies, result.RandomNumber!.Value, RngMode.OneToHundred);
+        var choose = DrillGame.ChooseAction(frequencies, result.RandomNumber!.Value, RngMode.HigherIsAggressive);
         // The returned index is valid for strategy because frequencies was filled in the same
         // order.
         var correctNodeId = strategy[choose].NodeId;
@@ -196,7 +197,7 @@ public class TeltetecHandBuilder(IInteractionService interactionService)
         }
 
         var exportPreview = _interactionService.CreateRequestMediator<ExportTeltetecHandViewModel>();
-        exportPreview.Mode = isCancel ? ExportTeltetecHandMode.ConfirmCancel : ExportTeltetecHandMode.Preview;
+        exportPreview.Mode = isCancel ? ExportTeltetecHandMode.Cancel : ExportTeltetecHandMode.Export;
         exportPreview.Name = Current.Name;
         exportPreview.GameType = Current.Identity.GameFormatName;
         exportPreview.SimPackName = Current.Identity.SimPackName;

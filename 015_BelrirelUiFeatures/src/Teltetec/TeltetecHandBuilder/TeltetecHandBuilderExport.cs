@@ -6,8 +6,6 @@ using Avalonia.Controls;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Threading;
-using Belrirel.AvaloniaControls.Inputs;
-using Belrirel.AvaloniaTheme.Tokens;
 using Poker.Enums;
 using System.Collections.ObjectModel;
 using System.Text.Json.Serialization;
@@ -15,7 +13,6 @@ using System.Threading.Tasks;
 using Avalonia.Layout;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Belrirel.AvaloniaControls.Controls;
 using Belrirel.Ui.Features.Teltetec.TeltetecHandBuilder;
 
 namespace Belrirel.Ui.Features.Teltetec.TeltetecHandBuilder;
@@ -154,4 +151,10 @@ internal sealed class ToExportTeltetecActionOption
     public float RaiseMultiplierSize { get; init; }
     public bool IsAllIn { get; init; }
     public float Frequency { get; init; }
+}
+
+public enum ExportTeltetecHandMode
+{
+    Export,
+    Cancel
 }

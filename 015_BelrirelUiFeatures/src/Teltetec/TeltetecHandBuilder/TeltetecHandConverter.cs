@@ -37,7 +37,7 @@ internal static class TeltetecHandConverter
             Name = session.Name,
             SimId = session.Identity.PokerSimId,
             StartingStacks = session.Stakes.StartingStacksInBb.ToList(),
-            EndNodeId = lastExternalNodeId.ConvertNodeIdToBbs(session.Stakes.PreflopBbInChips, session.Stakes.PostflopBbInChips),
+            EndNodeId = NodeId.ConvertNodeIdToBbs(lastExternalNodeId, session.Stakes.PreflopBbInChips, session.Stakes.PostflopBbInChips),
             ExternalEndNodeId = lastExternalNodeId,
             // Blinds and ante are derived from the actual chip amounts, in big blinds.
             StraddleType = session.Stakes.StraddleType.ToString().ToLowerInvariant(),
@@ -56,8 +56,8 @@ internal static class TeltetecHandConverter
     {
         return new ToExportTeltetecDecision
         {
-            NodeId =  decision.NodeId.ConvertNodeIdToBbs(session.Stakes.PreflopBbInChips, session.Stakes.PostflopBbInChips),
-            CorrectNodeId = decision.CorrectNodeId.ConvertNodeIdToBbs(session.Stakes.PreflopBbInChips, session.Stakes.PostflopBbInChips),
+            NodeId =  NodeId.ConvertNodeIdToBbs(decision.NodeId, session.Stakes.PreflopBbInChips, session.Stakes.PostflopBbInChips),
+            CorrectNodeId = NodeId.ConvertNodeIdToBbs(decision.CorrectNodeId, session.Stakes.PreflopBbInChips, session.Stakes.PostflopBbInChips),
             RandomNumber = decision.RandomNumber ?? 0,
             Intro = decision.Intro,
             QuickHit = decision.QuickHit,
@@ -71,7 +71,7 @@ internal static class TeltetecHandConverter
     {
         return new ToExportTeltetecActionOption
         {
-            NodeId = option.NodeId.ConvertNodeIdToBbs(session.Stakes.PreflopBbInChips, session.Stakes.PostflopBbInChips),
+            NodeId = NodeId.ConvertNodeIdToBbs(option.NodeId, session.Stakes.PreflopBbInChips, session.Stakes.PostflopBbInChips),
             ActionType = option.Action.Type,
             // The action's amount is in chips; it is exported in big blinds.
             AmountInBb = option.Action.Amount / option.Action.BbInChips,

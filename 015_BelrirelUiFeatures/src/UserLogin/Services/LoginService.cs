@@ -547,7 +547,7 @@ public class LoginService(
     try
     {
       var authenticatedClient = this._httpClientFactory.CreateAuthenticatedClient();
-      var response = await authenticatedClient.HttpClient.PostAsync("api/v1/report-platform", null).ConfigureAwait(false);
+      var response = await authenticatedClient.PostAsync("api/v1/report-platform", null).ConfigureAwait(false);
       if (!response.IsSuccessStatusCode)
       {
         this._logger.LogWarning("Platform report failed with status {StatusCode}", response.StatusCode);

@@ -1,7 +1,6 @@
 using System.Security.Cryptography;
 
 using Belrirel.Ui.Features.UserLogin.Models;
-using Belrirel.Ui.Features.UserLogin.Routes;
 using Belrirel.Ui.Shared.Clients;
 using Belrirel.Ui.Shared.Logging;
 using Belrirel.Ui.Shared.Utilities;

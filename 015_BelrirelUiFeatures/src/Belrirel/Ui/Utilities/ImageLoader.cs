@@ -98,7 +98,7 @@ public class ImageLoader
         {
             return File.OpenRead(localPath);
         }
-        var response = await _httpClientFactory.CreateAnonymousClient().HttpClient.GetAsync(url, token).ConfigureAwait(false);
+        var response = await _httpClientFactory.CreateAnonymousClient().GetAsync(url, token).ConfigureAwait(false);
         if (!response.IsSuccessStatusCode)
         {
             return null;

@@ -16,7 +16,7 @@ public static class MemoryCacheExtensions
             {
                 return item;
             }
-            return new ApiError(ApiErrorKind.InternalClientError, $"Cache '{key}' did not contain a value of type {typeof(TItem)}");
+            return new ApiError(ApiErrorKind.Logic, $"Cache '{key}' did not contain a value of type {typeof(TItem)}");
         }
 
         // The factory gets the entry before Value is set, so it can set expiration or size. A hit

@@ -29,10 +29,38 @@ public class NetworkDebugHandler : DelegatingHandler
         }
     }
 
+    /// <summary>
+    /// Adds a fixed delay to every request while on.
+    /// </summary>
+    public static bool IsLatencyEnabled { get; set; }
+
+    private static readonly TimeSpan SimulatedLatency = TimeSpan.FromSeconds(2);
+
     protected override async Task<HttpResponseMessage> SendAsync(
         HttpRequestMessage request,
         CancellationToken cancellationToken)
     {
+        if (IsFailureEnabled)
+        {
+            return new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable) { RequestMessage = request };
+        }
+
+        if (IsLatencyEnabled || IsStoppageEnabled)
+        {
+            // A held request waits until stoppage is turned off (its delay source is cancelled)
+            // or the caller gives up.
+            using var delay = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+            _pendingLatencyDelays.Add(delay);
+            try
+            {
+                await Task.Delay(IsStoppageEnabled ? Timeout.InfiniteTimeSpan : SimulatedLatency, delay.Token).ConfigureAwait(false);
+            }
+            catch (OperationCanceledException) when (!cancellationToken.IsCancellationRequested)
+            {
+                // Released by turning stoppage off.
+            }
+        }
+
         return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
     }
 

@@ -251,7 +251,7 @@ public sealed class PlanAccessService : IPlanAccess, IInvalidatableCache
         {
             // Refreshed: a comparison that can be out of date by a months-old cached response is
             // worse than one that was never there, because it acts.
-            var result = await _salesApiClient.GetSubscriptionPlansAsync(platform, forceRefresh: true);
+            var result = await _salesApiClient.GetSubscriptionPlansAsync(platform, includePlans: true, CancellationToken.None);
             // An unsuccessful result and an exception both leave catalog null, which starts the
             // back-off below.
             if (result.IsSuccess)

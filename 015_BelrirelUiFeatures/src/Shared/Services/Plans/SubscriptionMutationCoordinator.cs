@@ -501,10 +501,10 @@ public sealed class SubscriptionMutationCoordinator
 
         // The current tier means the change already took effect. A matching pending change means
         // it is scheduled for billing.
-        if (string.Equals(plan.CurrentTierId, tierId, StringComparison.Ordinal)) return SubscriptionMutationOutcome.AccountChange;
+        if (string.Equals(plan.CurrentTierId, tierId, StringComparison.Ordinal)) return SubscriptionMutationOutcome.Changed;
 
         return string.Equals(plan.PendingChange?.TierId, tierId, StringComparison.Ordinal)
-            ? SubscriptionMutationOutcome.BillingChange
+            ? SubscriptionMutationOutcome.Scheduled
             : null;
     }
 

@@ -102,7 +102,7 @@ public sealed class SubscriptionMutationsClient : ISubscriptionMutationsClient
 			HttpMethod.Post,
 			body,
 			bodyTypeInfo,
-			ApiRetry.InteractiveRequest);
+			ApiRetry.None);
 		request.Options.Set(AccessTokenHandler.ExpectedUserIdKey, expectedUserId);
 
 		// No retry: an answer is either one of this operation or an error, and neither is an

@@ -58,7 +58,7 @@ public sealed class CloudTurnReportService : ITurnReportService
     try
     {
       using var request = ApiHttpRequestBuilder.Build(endpoint, HttpMethod.Get);
-      using var response = await kapper.HttpClient.SendAsync(request, ct).ConfigureAwait(false);
+      using var response = await kapper.SendAsync(request, ct).ConfigureAwait(false);
 
       if (!response.IsSuccessStatusCode)
       {
@@ -76,38 +76,38 @@ public sealed class CloudTurnReportService : ITurnReportService
       // A literal JSON null body deserializes to null instead of throwing.
       if (result is null)
       {
-        return new ApiError(ApiErrorKind.InvalidResponse, "Received invalid response from server", response.StatusCode);
+        return new ApiError(ApiErrorKind.Serialization, "Received invalid response from server", response.StatusCode);
       }
 
       return result;
     }
     catch (HttpRequestException exc)
     {
-      return new ApiError(ApiErrorKind.NetworkError, exc.Message, Exception: exc);
+      return new ApiError(ApiErrorKind.Network, exc.Message, Exception: exc);
     }
     catch (OperationCanceledException exc) when (ct.IsCancellationRequested)
     {
-      return new ApiError(ApiErrorKind.Cancelled, exc.Message, Exception: exc);
+      return new ApiError(ApiErrorKind.ClientCanceled, exc.Message, Exception: exc);
     }
     catch (OperationCanceledException exc)
     {
-      return new ApiError(ApiErrorKind.NetworkError, exc.Message, Exception: exc);
+      return new ApiError(ApiErrorKind.Network, exc.Message, Exception: exc);
     }
     catch (TimeoutRejectedException exc)
     {
-      return new ApiError(ApiErrorKind.NetworkError, exc.Message, Exception: exc);
+      return new ApiError(ApiErrorKind.Network, exc.Message, Exception: exc);
     }
     catch (BrokenCircuitException exc)
     {
-      return new ApiError(ApiErrorKind.NetworkError, exc.Message, Exception: exc);
+      return new ApiError(ApiErrorKind.Network, exc.Message, Exception: exc);
     }
     catch (System.Text.Json.JsonException exc)
     {
-      return new ApiError(ApiErrorKind.InvalidResponse, exc.Message, Exception: exc);
+      return new ApiError(ApiErrorKind.Serialization, exc.Message, Exception: exc);
     }
     catch (Exception exc)
     {
-      return new ApiError(ApiErrorKind.Unknown, exc.Message, Exception: exc);
+      return new ApiError(ApiErrorKind.Unspecified, exc.Message, Exception: exc);
     }
   }
 

@@ -1,4 +1,3 @@
-using Belrirel.Ui.Infrastructure.Services;
 using Poker;
 
 namespace Belrirel.Ui.Features.SimBrowser.TurnReport.Services;

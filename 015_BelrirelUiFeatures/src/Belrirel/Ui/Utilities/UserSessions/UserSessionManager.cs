@@ -113,7 +113,7 @@ public class UserSessionManager(
 		catch (Exception e)
 		{
 			_logger.LogError(e, "Could not initialize user session for undetermined reason");
-			return new ApiError(ApiErrorKind.Undetermined, "Could not initialize user session", null, null, e);
+			return new ApiError(ApiErrorKind.Unspecified, "Could not initialize user session", null, null, e);
 		}
 	}
 
@@ -149,7 +149,7 @@ public class UserSessionManager(
 		catch (Exception e)
 		{
 			_logger.LogError(e, "Failed to switch Supabase environment to {Url}", supabaseUrl);
-			return new ApiError(ApiErrorKind.Undetermined, "Failed to switch API environment", null, null, e);
+			return new ApiError(ApiErrorKind.Unspecified, "Failed to switch API environment", null, null, e);
 		}
 	}
 
@@ -248,13 +248,13 @@ public class UserSessionManager(
 		}
 		catch (Exception e)
 		{
-			return new ApiError(ApiErrorKind.Unauthorized, "Failed to sign in.", exception: e);
+			return new ApiError(ApiErrorKind.Authentication, "Failed to sign in.", Exception: e);
 		}
 	}
 
 	public async Task<Result<ApiError>> LogInAnonymously(CancellationToken cancellationToken = default)
 	{
-		return new ApiError(ApiErrorKind.Unauthorized, "Anonymous login is not allowed");
+		return new ApiError(ApiErrorKind.Authentication, "Anonymous login is not allowed");
 	}
 
 	public Task Logout(CancellationToken cancellationToken = default)
@@ -516,7 +516,7 @@ public class UserSessionManager(
 	/// Virtual so reads with derived state, which answer without a token of their own, can stand in for them
 	/// </remarks>
 	public virtual SubscriptionStatus GetSubscriptionStatus()
-		=> ParseMemberName(GetAppMetadata()?.SubscriptionStatus, SubscriptionStatus.None);
+		=> ParseMemberName(GetAppMetadata()?.SubscriptionStatus, SubscriptionStatus.Free);
 
 	/// <summary>
 	/// Whether the signed-in user's subscription grants access to the app
@@ -580,7 +580,7 @@ public class UserSessionManager(
 				HttpMethod.Put,
 				request,
 				BelrirelApiJsonContext.Default.UpdateUsernameRequest,
-				apiRetry: ApiRetry.NoRetry);
+				retry: ApiRetry.None);
 
 			var httpClient = _httpClientFactory.CreateAuthenticatedClient();
 			var result = await httpClient.RequestJsonAsync(
@@ -634,7 +634,7 @@ public class UserSessionManager(
 				HttpMethod.Put,
 				request,
 				BelrirelApiJsonContext.Default.UpdateAvatarRequest,
-				apiRetry: ApiRetry.NoRetry);
+				retry: ApiRetry.None);
 
 			var httpClient = _httpClientFactory.CreateAuthenticatedClient();
 			var result = await httpClient.RequestJsonAsync(
@@ -690,13 +690,13 @@ public class UserSessionManager(
 		{
 			if (SupabaseClient.Auth.CurrentSession is null)
 			{
-				return new ApiError(ApiErrorKind.Unauthorized, "No active session to refresh");
+				return new ApiError(ApiErrorKind.Authentication, "No active session to refresh");
 			}
 
 			RefreshAttempts += 1;
 			if (await SupabaseClient.Auth.RefreshSession().ConfigureAwait(false) is null)
 			{
-				return new ApiError(ApiErrorKind.Unauthorized, "Failed to refresh token");
+				return new ApiError(ApiErrorKind.Authentication, "Failed to refresh token");
 			}
 
 			// A successful refresh, automatic or not, ends any cooldown left by an earlier
@@ -712,7 +712,7 @@ public class UserSessionManager(
 			// late refresh answer is dropped rather than installed in a session that has moved on. Whatever token that session has leads on from there.
 			_logger.LogInformation("Discarded a token refresh: the session changed while it was out");
 
-			return new ApiError(ApiErrorKind.Unauthorized, "The session changed while it was being refreshed", exception: superseded);
+			return new ApiError(ApiErrorKind.Authentication, "The session changed while it was being refreshed", Exception: superseded);
 		}
 		catch (GotrueException gte)
 		{
@@ -724,7 +724,7 @@ public class UserSessionManager(
 				case var _ when gte.StatusCode is 400: // equivalent to BadRequest
 					// Server explicitly returned 400+: {"error":"invalid_grant","error_description":"Invalid refresh token"}
 					await ForceLogout("Could not refresh token: expired or invalid refresh token", gte).ConfigureAwait(false);
-					return new ApiError(ApiErrorKind.Unauthorized, "Token refresh failed. Please log in again.", exception: gte);
+					return new ApiError(ApiErrorKind.Authentication, "Token refresh failed. Please log in again.", Exception: gte);
 			}
 
 			_logger.LogError(gte, "Could not refresh token due to Supabase error");
@@ -735,10 +735,10 @@ public class UserSessionManager(
 			                   && await ForceLogoutIfRefreshIsHopeless().ConfigureAwait(false);
 			if (forcedLogout)
 			{
-				return new ApiError(ApiErrorKind.Unauthorized,
-					"Your session has expired. Please log in again.", exception: gte);
+				return new ApiError(ApiErrorKind.Authentication,
+					"Your session has expired. Please log in again.", Exception: gte);
 			}
-			return new ApiError(ApiErrorKind.Undetermined, "Could not refresh token due to server error", exception: gte);
+			return new ApiError(ApiErrorKind.Unspecified, "Could not refresh token due to server error", Exception: gte);
 		}
 		catch (TimeoutRejectedException tre)
 		{
@@ -746,15 +746,15 @@ public class UserSessionManager(
 
 			if (await ForceLogoutIfRefreshIsHopeless().ConfigureAwait(false))
 			{
-				return new ApiError(ApiErrorKind.Unauthorized,
-					"Your session has expired. Please log in again.", exception: tre);
+				return new ApiError(ApiErrorKind.Authentication,
+					"Your session has expired. Please log in again.", Exception: tre);
 			}
-			return new ApiError(ApiErrorKind.Undetermined, "Token refresh timed out", exception: tre);
+			return new ApiError(ApiErrorKind.Unspecified, "Token refresh timed out", Exception: tre);
 		}
 		catch (Exception e)
 		{
 			_logger.LogError(e, "Failed to refresh token");
-			return new ApiError(ApiErrorKind.Undetermined, "Failed to refresh token", exception: e);
+			return new ApiError(ApiErrorKind.Unspecified, "Failed to refresh token", Exception: e);
 		}
 	}
 
@@ -813,7 +813,7 @@ public class UserSessionManager(
 	/// At most one refresh is under way per user manager at a time: concurrent calls wait on it
 	/// after a refresh that fails, automatic refresh stays quiet for <see cref="FailedRefreshCooldown"/>
 	/// </remarks>
-	public virtual async ValueTask<bool> EnsureUnexpiredSessionAsync(CancellationToken cancellationToken)
+	public virtual async ValueTask<bool> EnsureUnexpiredSessionAsync(CancellationToken cancellationToken = default)
 	{
 		if (SupabaseClient.Auth.CurrentSession is null)
 		{

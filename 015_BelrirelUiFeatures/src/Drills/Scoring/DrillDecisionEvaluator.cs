@@ -1,6 +1,7 @@
 using Belrirel.Core.Drills;
 using Belrirel.Core.Shared;
 using Belrirel.Core.Solving;
+using Belrirel.Ui.Features.Drills;
 using Poker;
 using Poker.Enums;
 using Poker.Solvers.UniversalSolver;
@@ -36,9 +37,9 @@ public static class DrillDecisionEvaluator
 	{
 		var heroHand = input.HeroHand;
 		var nodeId = input.ChosenOptionNodeId;
-		// Only Realistic and HigherIsAggressive draw on the random number; every other mode scores
-		// by highest frequency and leaves accuracy null.
-		var usesRng = input.RngMode is RngMode.Realistic or RngMode.HigherIsAggressive;
+		// Both modes draw on the random number; a mode without one would score by highest
+		// frequency and leave accuracy null.
+		var usesRng = input.RngMode is RngMode.LowerIsAggressive or RngMode.HigherIsAggressive;
 		if (usesRng && input.RandomNumber is null)
 		{
 			throw new ArgumentNullException(nameof(input), $"RandomNumber is required when RngMode is {input.RngMode}.");

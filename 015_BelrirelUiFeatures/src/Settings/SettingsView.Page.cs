@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace Belrirel.Ui.Features.Settings;
+
+public partial class SettingsView : UserControl
+{
+    public SettingsView()
+    {
+        InitializeComponent();
+    }
+}

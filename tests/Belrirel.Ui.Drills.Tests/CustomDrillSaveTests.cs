@@ -1,0 +1,90 @@
+using Belrirel.Api.Contracts.Drills;
+using Belrirel.Api.Contracts.Drills.Models;
+using Belrirel.Api.Contracts.Sync;
+using Belrirel.Results;
+using Belrirel.Ui.Data;
+using Belrirel.Ui.Data.Models.Drills;
+using Belrirel.Ui.Features.Drills.CustomDrills;
+using Belrirel.Ui.Features.Drills.Services;
+using Belrirel.Ui.Features.Shared.Services;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Logging.Abstractions;
+using Poker.Enums;
+
+namespace Belrirel.Ui.Drills.Tests;
+
+sealed class TempDbFactory : IDbContextFactory<LocalDbContext>, IDisposable
+{
+    readonly string _dir = Directory.CreateTempSubdirectory("belrirel-drills-").FullName;
+
+    public LocalDbContext CreateDbContext() => new(new DbContextOptionsBuilder<LocalDbContext>()
+        .UseSqlite($"Data Source={Path.Combine(_dir, "local.db")}").Options);
+
+    public void Dispose()
+    {
+        SqliteConnection.ClearAllPools();
+        Directory.Delete(_dir, true);
+    }
+}
+
+/// <summary>
+/// Uploads allowed, downloads off, one signed-in user; the cloud keeps what it is sent.
+/// </summary>
+sealed class UploadOnlyCloud : ICloudDrillConfigurationService, ICloudSyncGate, ICurrentUserIdProvider
+{
+    public List<CreateDrillConfigurationRequest> Created { get; } = [];
+    public Guid ServerId { get; } = Guid.NewGuid();
+
+    public bool CanUpload(CloudSyncFeature feature) => true;
+    public bool CanDownload(CloudSyncFeature feature) => false;
+    public string UserId => "user-1";
+
+    public Task<Result<CreateDrillConfigurationResponse, ApiError>> CreateDrillConfigurationAsync(CreateDrillConfigurationRequest request, CancellationToken ct = default)
+    {
+        Created.Add(request);
+        return Task.FromResult<Result<CreateDrillConfigurationResponse, ApiError>>(
+            new CreateDrillConfigurationResponse(ServerId, DateTime.UtcNow, DateTime.UtcNow));
+    }
+
+    public Task<Result<ChangesPage<DrillConfigurationDto>, ApiError>> GetConfigurationChangesAsync(string cursor, int pageSize, CancellationToken ct = default) => throw new NotSupportedException();
+    public Task<Result<DrillConfigurationDto, ApiError>> GetDrillConfigurationAsync(Guid configurationId, CancellationToken ct = default) => throw new NotSupportedException();
+    public Task<Result<UpdateDrillConfigurationResponse, ApiError>> UpdateDrillConfigurationAsync(Guid configurationId, UpdateDrillConfigurationRequest request, CancellationToken ct = default) => throw new NotSupportedException();
+    public Task<Result<ApiError>> DeleteDrillConfigurationAsync(Guid configurationId, CancellationToken ct = default) => throw new NotSupportedException();
+}
+
+public class CustomDrillSaveTests
+{
+    [Fact]
+    public async Task SavedDrillIsStoredUnsyncedThenUploadedAndMarkedSynced()
+    {
+        using var db = new TempDbFactory();
+        await using (var context = db.CreateDbContext())
+            await context.Database.MigrateAsync();
+        var configuration = new DrillConfiguration { PokerSimIds = [Guid.NewGuid()], HeroPosition = AbsolutePosition.BTN };
+
+        var save = new SaveCustomDrillViewModel(db, configuration, " BTN vs BB ");
+        await save.SaveDrillCommand.ExecuteAsync(null);
+
+        Assert.True(save.RequestResult);
+        await using (var context = db.CreateDbContext())
+        {
+            var stored = await context.DrillConfigs.SingleAsync();
+            Assert.Equal("BTN vs BB", stored.Name);
+            Assert.False(stored.IsSynced);
+        }
+
+        var cloud = new UploadOnlyCloud();
+        var result = await new DrillConfigurationSyncService(db, cloud, cloud, cloud,
+            NullLogger<DrillConfigurationSyncService>.Instance).SyncAsync();
+
+        Assert.Equal(1, result.PushedCount);
+        Assert.Equal(configuration.Id, Assert.Single(cloud.Created).ClientConfigId);
+        await using (var context = db.CreateDbContext())
+        {
+            var stored = await context.DrillConfigs.SingleAsync();
+            Assert.True(stored.IsSynced);
+            Assert.Equal(cloud.ServerId, stored.ServerConfigId);
+        }
+    }
+}

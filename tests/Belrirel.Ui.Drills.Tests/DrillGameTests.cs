@@ -1,0 +1,143 @@
+using Belrirel.Core.Drills;
+using Belrirel.Core.Drills.Models;
+using Belrirel.Core.Scoring;
+using Belrirel.Core.Shared;
+using Belrirel.Core.Sims.Models;
+using Belrirel.Core.Solving;
+using Belrirel.Results;
+using Belrirel.Ui.Features.Drills;
+using Belrirel.Ui.Features.Drills.Agents;
+using Belrirel.Ui.Features.Shared.Services;
+using Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.UserConfiguration;
+using Microsoft.Extensions.Logging.Abstractions;
+using Poker.Enums;
+using Poker.Solvers.LucFiles;
+using Poker.Solvers.UniversalSolver;
+
+namespace Belrirel.Ui.Drills.Tests;
+
+sealed class MemorySource(byte[] data) : ILucFileSource
+{
+    public Task<long> GetLengthAsync(CancellationToken token = default) => Task.FromResult((long)data.Length);
+
+    public Task<byte[]> ReadRangeAsync(long start, long endExclusive, CancellationToken token = default) =>
+        Task.FromResult(data[(int)start..(int)endExclusive]);
+}
+
+/// <summary>
+/// The cloud side of the sims: serves one preflop sim file.
+/// </summary>
+sealed class CloudSims(Guid preflopId, byte[] file) : ICloudSimService
+{
+    public Task<Result<ILucFileSource, ApiError>> OpenPreflopSource(Guid preflopSimInfoId, CancellationToken token = default) =>
+        Task.FromResult<Result<ILucFileSource, ApiError>>(preflopSimInfoId == preflopId
+            ? new MemorySource(file)
+            : new ApiError(ApiErrorKind.Unspecified, "no such sim"));
+
+    public Task<Result<SimLibrary[], ApiError>> GetSimLibraries(CancellationToken token = default) => throw new NotSupportedException();
+    public Task<Result<SimLibrary[], ApiError>> GetLeaderboardSimLibraries(CancellationToken token = default) => throw new NotSupportedException();
+    public Task<Result<ILucFileSource, ApiError>> OpenPostflopSource(Guid simInfoId, string board, BelrirelFeature? featureContext = null, CancellationToken token = default) => throw new NotSupportedException();
+    public Task<Result<byte[], ApiError>> GetRiverSolveData(RiverSolveInfo riverSolveInfo, CancellationToken token = default) => throw new NotSupportedException();
+    public Task<Result<ILucFileSource, ApiError>> SubmitRecalcAndOpenSource(Belrirel.Api.Contracts.Sims.RecalcRequest request, Action<float>? onProgress = null, CancellationToken token = default) => throw new NotSupportedException();
+}
+
+public class DrillGameTests
+{
+    /// <summary>
+    /// Heads-up LUC preflop sim, stacks 1000, blinds 5/10: SB always raises to 30 (EV 20 chips)
+    /// and never folds (EV 0); BB then calls.
+    /// </summary>
+    static byte[] PreflopSim()
+    {
+        var data = new MemoryStream();
+        var w = new BinaryWriter(data);
+        var offsets = new List<(string Id, long Offset)>();
+        void Node(string id, byte type, Action? decision = null)
+        {
+            offsets.Add((id, data.Position));
+            w.Write(type); w.Write(15);
+            decision?.Invoke();
+        }
+        void Floats(float value) { for (int i = 0; i < 169; i++) w.Write(value); }
+        void Option(string id, ActionType type, float amount, float frequency, float ev)
+        {
+            w.Write(id); w.Write((byte)type); w.Write(amount); Floats(frequency); Floats(ev);
+        }
+        Node("r:0", 0, () =>
+        {
+            w.Write((byte)AbsolutePosition.SB); Floats(1); w.Write(2);
+            Option("r:0:f", ActionType.Fold, 0, 0, 0);
+            Option("r:0:b30", ActionType.Raise, 30, 1, 20);
+        });
+        Node("r:0:f", 2);
+        Node("r:0:b30", 0, () =>
+        {
+            w.Write((byte)AbsolutePosition.BB); Floats(1); w.Write(1);
+            Option("r:0:b30:c", ActionType.Call, 30, 1, 0);
+        });
+        Node("r:0:b30:c", 1);
+        long end = data.Position;
+
+        var index = new MemoryStream();
+        var i = new BinaryWriter(index);
+        foreach (int n in new[] { 1, 0, 15, 2, 1000, 1000, 10, 5, 0 }) i.Write(n);
+        i.Write(0f); i.Write(0); i.Write((int)StraddleType.None); i.Write(offsets.Count);
+        for (int n = 0; n < offsets.Count; n++)
+        {
+            i.Write(offsets[n].Id); i.Write(offsets[n].Offset);
+            i.Write((int)((n + 1 < offsets.Count ? offsets[n + 1].Offset : end) - offsets[n].Offset));
+        }
+        return [.. data.ToArray(), .. index.ToArray(), .. BitConverter.GetBytes((int)index.Length)];
+    }
+
+    [Fact]
+    public async Task HeroIsAskedAtTheSimNodeAndRightAndWrongAnswersAreScored()
+    {
+        // The action colours come from the user's settings, which the program loads at start.
+        UserConfig.Settings = new UserSettings();
+        var preflopId = Guid.NewGuid();
+        var sim = new PokerSim
+        {
+            Id = Guid.NewGuid(), TableSize = 2, StartingStacksInBb = [100], StorageLocation = StorageLocation.Cloud,
+            PreflopSimInfo = new PreflopSimInfo
+            {
+                Id = preflopId, StorageLocation = StorageLocation.Cloud, FileType = SimFileType.LucPre,
+                TableSize = 2, SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100],
+            },
+        };
+        var configuration = new DrillGameConfiguration
+        {
+            PokerSim = sim, PokerSimId = sim.Id, HeroPosition = AbsolutePosition.SB, SolverOptions = new BelrirelSolverOptions(),
+        };
+        using var game = new DrillGame(DrillType.Normal, configuration,
+            new SimManagerFactory(new CloudSims(preflopId, PreflopSim())), NullLogger.Instance,
+            RngMode.HigherIsAggressive, Guid.NewGuid());
+        game.SetAgent(AbsolutePosition.SB, new InteractiveDrillAgent());
+        game.SetAgent(AbsolutePosition.BB, new OpponentDrillAgent(new OpponentDrillBehavior()));
+
+        await game.StartGame(default);
+        var ask = Assert.IsType<DrillStep.AgentToAct>(await game.StepAsync(default));
+        Assert.Equal((AbsolutePosition.SB, "r:0"), (ask.Position, ask.State.NodeId));
+        Assert.Equal(2, game.GetHeroHand().Count(card => card != "Xx"));
+        var (fold, raise) = (ask.Context.Options[0], ask.Context.Options[1]);
+
+        var right = await game.EvaluateHeroDecisionAsync(raise, 50, ask.RngMode, TimeSpan.Zero, default);
+        Assert.Equal(1m, right.Accuracy);
+        Assert.Equal(0m, right.EvBbDiff);
+        Assert.Equal(DecisionRating.Best, right.DecisionRating);
+
+        var wrong = await game.EvaluateHeroDecisionAsync(fold, 50, ask.RngMode, TimeSpan.Zero, default);
+        Assert.Equal(0m, wrong.Accuracy);
+        Assert.Equal(2m, wrong.EvBbDiff);
+        Assert.Equal(DecisionRating.Blunder, wrong.DecisionRating);
+
+        game.RecordHeroDecision(right);
+        game.RecordHeroDecision(wrong);
+        await game.CommitDecisionAsync(fold, default);
+        Assert.Equal(DrillHandEndReason.HeroFolded, Assert.IsType<DrillStep.HandEnded>(await game.StepAsync(default)).Reason);
+        var score = game.GetHandScoreInfo(currentStreak: 0);
+        Assert.Equal(2d, score.EvDiff);
+        Assert.Equal(0.2d, score.Handicap, 6);
+    }
+}
