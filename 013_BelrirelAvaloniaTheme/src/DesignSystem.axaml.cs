@@ -31,12 +31,12 @@ public partial class DesignTheme : Avalonia.Styling.Styles
             root.Children.Add(background);
             background.Name = "PART_Background";
             nameScope.Register("PART_Background", background);
-            background.Bind(Layoutable.MinHeightProperty, new TemplateBinding(Layoutable.MinHeightProperty).ProvideValue());
-            background.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty).ProvideValue());
-            background.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty).ProvideValue());
-            background.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty).ProvideValue());
-            background.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty).ProvideValue());
-            background.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty).ProvideValue());
+            background[!Layoutable.MinHeightProperty] = new TemplateBinding(Layoutable.MinHeightProperty);
+            background[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+            background[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+            background[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+            background[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+            background[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
 
             StackPanel stackPanel = new StackPanel();
             background.Child = stackPanel;
@@ -56,29 +56,29 @@ public partial class DesignTheme : Avalonia.Styling.Styles
             {
                 Converter = ObjectConverters.IsNotNull
             }.ProvideValue());
-            prefixTextBlock.Bind(TextBlock.TextProperty, new TemplateBinding(SelectChip.PrefixProperty).ProvideValue());
+            prefixTextBlock[!TextBlock.TextProperty] = new TemplateBinding(SelectChip.PrefixProperty);
 
             TextBlock placeholderTextBlock = new TextBlock();
             stackPanel.Children.Add(placeholderTextBlock);
             placeholderTextBlock.Name = "PlaceholderTextBlock";
             nameScope.Register("PlaceholderTextBlock", placeholderTextBlock);
             placeholderTextBlock.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
-            placeholderTextBlock.Bind(TextBlock.ForegroundProperty, new TemplateBinding(ComboBox.PlaceholderForegroundProperty).ProvideValue());
+            placeholderTextBlock[!TextBlock.ForegroundProperty] = new TemplateBinding(ComboBox.PlaceholderForegroundProperty);
             // The placeholder shows only while nothing is selected. The content presenter next to
             // it shows the selected item instead.
             placeholderTextBlock.Bind(Visual.IsVisibleProperty, new TemplateBinding(ComboBox.SelectionBoxItemProperty)
             {
                 Converter = ObjectConverters.IsNull
             }.ProvideValue());
-            placeholderTextBlock.Bind(TextBlock.TextProperty, new TemplateBinding(ComboBox.PlaceholderTextProperty).ProvideValue());
+            placeholderTextBlock[!TextBlock.TextProperty] = new TemplateBinding(ComboBox.PlaceholderTextProperty);
 
             ContentControl contentPresenter = new ContentControl();
             stackPanel.Children.Add(contentPresenter);
             contentPresenter.Name = "ContentPresenter";
             nameScope.Register("ContentPresenter", contentPresenter);
             contentPresenter.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
-            contentPresenter.Bind(ContentControl.ContentProperty, new TemplateBinding(ComboBox.SelectionBoxItemProperty).ProvideValue());
-            contentPresenter.Bind(ContentControl.ContentTemplateProperty, new TemplateBinding(ComboBox.SelectionBoxItemTemplateProperty).ProvideValue());
+            contentPresenter[!ContentControl.ContentProperty] = new TemplateBinding(ComboBox.SelectionBoxItemProperty);
+            contentPresenter[!ContentControl.ContentTemplateProperty] = new TemplateBinding(ComboBox.SelectionBoxItemTemplateProperty);
 
             Path dropDownGlyph = new Path();
             stackPanel.Children.Add(dropDownGlyph);
@@ -103,7 +103,7 @@ public partial class DesignTheme : Avalonia.Styling.Styles
             root.Children.Add(popup);
             popup.Name = "PART_Popup";
             nameScope.Register("PART_Popup", popup);
-            popup.Bind(Layoutable.MaxHeightProperty, new TemplateBinding(ComboBox.MaxDropDownHeightProperty).ProvideValue());
+            popup[!Layoutable.MaxHeightProperty] = new TemplateBinding(ComboBox.MaxDropDownHeightProperty);
             // The popup follows render transforms applied to its placement target.
             popup.SetValue(Popup.InheritsTransformProperty, true, BindingPriority.Template);
             // Clicking outside closes the list. The two-way binding below writes that back as
@@ -150,14 +150,14 @@ public partial class DesignTheme : Avalonia.Styling.Styles
 
             ScrollViewer scrollViewer = new ScrollViewer();
             clipBorder.Child = scrollViewer;
-            scrollViewer.Bind(ScrollViewer.HorizontalScrollBarVisibilityProperty, new TemplateBinding(ScrollViewer.HorizontalScrollBarVisibilityProperty).ProvideValue());
-            scrollViewer.Bind(ScrollViewer.VerticalScrollBarVisibilityProperty, new TemplateBinding(ScrollViewer.VerticalScrollBarVisibilityProperty).ProvideValue());
+            scrollViewer[!ScrollViewer.HorizontalScrollBarVisibilityProperty] = new TemplateBinding(ScrollViewer.HorizontalScrollBarVisibilityProperty);
+            scrollViewer[!ScrollViewer.VerticalScrollBarVisibilityProperty] = new TemplateBinding(ScrollViewer.VerticalScrollBarVisibilityProperty);
 
             ItemsPresenter itemsPresenter = new ItemsPresenter();
             scrollViewer.Content = itemsPresenter;
             itemsPresenter.Name = "PART_ItemsPresenter";
             nameScope.Register("PART_ItemsPresenter", itemsPresenter);
-            itemsPresenter.Bind(ItemsPresenter.ItemsPanelProperty, new TemplateBinding(ItemsControl.ItemsPanelProperty).ProvideValue());
+            itemsPresenter[!ItemsPresenter.ItemsPanelProperty] = new TemplateBinding(ItemsControl.ItemsPanelProperty);
 
             return root;
         }

@@ -4,6 +4,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Data;
+using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
@@ -45,16 +46,16 @@ namespace Belrirel.AvaloniaTheme {
                 nameScope.Register("PART_Track", track);
                 // The PART_ names are the ones the slider looks up after the template is applied,
                 // so renaming them cuts the track and buttons loose from the control.
-                track.Bind(Track.IsDirectionReversedProperty, new TemplateBinding(Slider.IsDirectionReversedProperty).ProvideValue());
-                track.Bind(Track.MaximumProperty, new TemplateBinding(RangeBase.MaximumProperty).ProvideValue());
-                track.Bind(Track.MinimumProperty, new TemplateBinding(RangeBase.MinimumProperty).ProvideValue());
+                track[!Track.IsDirectionReversedProperty] = new TemplateBinding(Slider.IsDirectionReversedProperty);
+                track[!Track.MaximumProperty] = new TemplateBinding(RangeBase.MaximumProperty);
+                track[!Track.MinimumProperty] = new TemplateBinding(RangeBase.MinimumProperty);
                 // Orientation is fixed rather than bound, so this template always lays out
                 // horizontally.
                 track.SetValue(Track.OrientationProperty, Orientation.Horizontal, BindingPriority.Template);
                 // Two-way, so dragging the thumb writes the new value back to the slider.
-                track.Bind(Track.ValueProperty, new TemplateBinding(RangeBase.ValueProperty) {
+                track[!Track.ValueProperty] = new TemplateBinding(RangeBase.ValueProperty) {
                             Mode = BindingMode.TwoWay,
-                }.ProvideValue());
+                };
 
                 var decreaseButton = new RepeatButton();
                 decreaseButton.BeginInit();
@@ -66,7 +67,7 @@ namespace Belrirel.AvaloniaTheme {
                 decreaseButton.SetValue(Layoutable.HeightProperty, 5d, BindingPriority.Template);
                 // The filled part before the thumb takes the foreground colour, and the rest takes
                 // the background.
-                decreaseButton.Bind(TemplatedControl.BackgroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty).ProvideValue());
+                decreaseButton[!TemplatedControl.BackgroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
                 decreaseButton.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
                 SetTheme(decreaseButton, "BelrirelSliderTrackPiece", serviceProvider);
                 decreaseButton.EndInit();
@@ -77,7 +78,7 @@ namespace Belrirel.AvaloniaTheme {
                 increaseButton.Name = "PART_IncreaseButton";
                 nameScope.Register("PART_IncreaseButton", increaseButton);
                 increaseButton.SetValue(Layoutable.HeightProperty, 5d, BindingPriority.Template);
-                increaseButton.Bind(TemplatedControl.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty).ProvideValue());
+                increaseButton[!TemplatedControl.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
                 increaseButton.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
                 SetTheme(increaseButton, "BelrirelSliderTrackPiece", serviceProvider);
                 increaseButton.EndInit();

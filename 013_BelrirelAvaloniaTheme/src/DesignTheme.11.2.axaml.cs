@@ -18,7 +18,6 @@ using Avalonia.Media.Immutable;
 using Avalonia.Styling;
 using Svg;
 using Svg.Model;
-using Svg.Model.Services;
 using Svg.Transforms;
 using Belrirel.AvaloniaTheme;
 
@@ -148,19 +147,5 @@ public partial class DesignTheme : Styles
         textStyle.Setters.Add(new Setter(TextBlock.FontSizeProperty, fontSize));
         textStyle.Setters.Add(new Setter(TextBlock.FontWeightProperty, FontWeight.SemiBold));
         return textStyle;
-    }
-
-    /// <summary>
-    /// Looks in this Styles' resources first, then the application's. A missing key throws, so a
-    /// typo fails while the theme is being built. The value is read once, so later resource changes
-    /// don't reach these setters, unlike the DynamicResourceExtension ones.
-    /// </summary>
-    private object? FindStaticResource(string key)
-    {
-        if (this.TryGetResource(key, null, out var value))
-            return value;
-        if (Application.Current is { } application && application.TryGetResource(key, null, out value))
-            return value;
-        throw new KeyNotFoundException($"Static resource '{key}' not found.");
     }
 }

@@ -22,11 +22,11 @@ namespace Belrirel.AvaloniaTheme
             // Each registered name must match the element's Name so template lookups find the same
             // part.
             scope.Register("PART_Border", border);
-            border.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
-            border.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-            border.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-            border.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-            border.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
+            border[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+            border[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+            border[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+            border[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+            border[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
 
             var dockPanel = new DockPanel { Name = "PART_DockPanel" };
             border.Child = dockPanel;
@@ -45,7 +45,7 @@ namespace Belrirel.AvaloniaTheme
             // The resource observable re-applies the brush when the resource changes, such as on a
             // theme switch.
             title.Bind(TextBlock.ForegroundProperty, title.GetResourceObservable("BrushGreyscale050"));
-            title.Bind(TextBlock.TextProperty, new TemplateBinding(SelectionToggleCard.TitleProperty));
+            title[!TextBlock.TextProperty] = new TemplateBinding(SelectionToggleCard.TitleProperty);
 
             var description = new TextBlock { Name = "PART_Description" };
             textPanel.Children.Add(description);
@@ -53,8 +53,8 @@ namespace Belrirel.AvaloniaTheme
             description.Bind(TextBlock.ForegroundProperty, description.GetResourceObservable("BrushGreyscale200"));
             // Hidden only while Description is null; an empty string still counts as set and keeps
             // the row visible.
-            description.Bind(Visual.IsVisibleProperty, new TemplateBinding(SelectionToggleCard.DescriptionProperty) { Converter = ObjectConverters.IsNotNull });
-            description.Bind(TextBlock.TextProperty, new TemplateBinding(SelectionToggleCard.DescriptionProperty));
+            description[!Visual.IsVisibleProperty] = new TemplateBinding(SelectionToggleCard.DescriptionProperty) { Converter = ObjectConverters.IsNotNull };
+            description[!TextBlock.TextProperty] = new TemplateBinding(SelectionToggleCard.DescriptionProperty);
 
             var contentPresenter = new ContentPresenter { Name = "PART_ContentPresenter" };
             // Added last and without a dock side, so with DockPanel's default LastChildFill it
@@ -62,12 +62,12 @@ namespace Belrirel.AvaloniaTheme
             // role instead.
             dockPanel.Children.Add(contentPresenter);
             scope.Register("PART_ContentPresenter", contentPresenter);
-            contentPresenter.Bind(ContentPresenter.HorizontalContentAlignmentProperty, new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty));
-            contentPresenter.Bind(ContentPresenter.VerticalContentAlignmentProperty, new TemplateBinding(ContentControl.VerticalContentAlignmentProperty));
-            contentPresenter.Bind(ContentPresenter.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-            contentPresenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-            contentPresenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
-            contentPresenter.Bind(ContentPresenter.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+            contentPresenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
+            contentPresenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
+            contentPresenter[!ContentPresenter.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+            contentPresenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
+            contentPresenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
+            contentPresenter[!ContentPresenter.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
             contentPresenter.TextWrapping = TextWrapping.Wrap;
             contentPresenter.UseLayoutRounding = false;
 

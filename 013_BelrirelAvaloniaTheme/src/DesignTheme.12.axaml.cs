@@ -7,7 +7,6 @@ using Avalonia.Media;
 using Avalonia.Rendering;
 using Avalonia.Styling;
 using System;
-using Svg.Controls.Skia;
 
 namespace Belrirel.AvaloniaTheme
 {

@@ -198,17 +198,17 @@ namespace Belrirel.AvaloniaTheme
                 // Registering the names lets the theme's Template() selectors and name lookups
                 // find these parts.
                 scope.Register("PART_ContentPresenter", root);
-                property.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.PaddingProperty, new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty).ProvideValue());
-                property.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.HorizontalContentAlignmentProperty, new TemplateBinding(global::Avalonia.Controls.ContentControl.HorizontalContentAlignmentProperty).ProvideValue());
-                property.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.VerticalContentAlignmentProperty, new TemplateBinding(global::Avalonia.Controls.ContentControl.VerticalContentAlignmentProperty).ProvideValue());
+                property[!global::Avalonia.Controls.Presenters.ContentPresenter.PaddingProperty] = new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty);
+                property[!global::Avalonia.Controls.Presenters.ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(global::Avalonia.Controls.ContentControl.HorizontalContentAlignmentProperty);
+                property[!global::Avalonia.Controls.Presenters.ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(global::Avalonia.Controls.ContentControl.VerticalContentAlignmentProperty);
                 // The button's Background, border and corner radius are drawn by the presenter,
                 // since the template has no separate background border.
-                property.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.BackgroundProperty, new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty).ProvideValue());
-                property.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.BorderBrushProperty, new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BorderBrushProperty).ProvideValue());
-                property.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.BorderThicknessProperty, new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty).ProvideValue());
-                property.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.ContentProperty, new TemplateBinding(global::Avalonia.Controls.ContentControl.ContentProperty).ProvideValue());
-                property.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.ContentTemplateProperty, new TemplateBinding(global::Avalonia.Controls.ContentControl.ContentTemplateProperty).ProvideValue());
-                property.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.CornerRadiusProperty, new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.CornerRadiusProperty).ProvideValue());
+                property[!global::Avalonia.Controls.Presenters.ContentPresenter.BackgroundProperty] = new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty);
+                property[!global::Avalonia.Controls.Presenters.ContentPresenter.BorderBrushProperty] = new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BorderBrushProperty);
+                property[!global::Avalonia.Controls.Presenters.ContentPresenter.BorderThicknessProperty] = new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty);
+                property[!global::Avalonia.Controls.Presenters.ContentPresenter.ContentProperty] = new TemplateBinding(global::Avalonia.Controls.ContentControl.ContentProperty);
+                property[!global::Avalonia.Controls.Presenters.ContentPresenter.ContentTemplateProperty] = new TemplateBinding(global::Avalonia.Controls.ContentControl.ContentTemplateProperty);
+                property[!global::Avalonia.Controls.Presenters.ContentPresenter.CornerRadiusProperty] = new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.CornerRadiusProperty);
 
                 global::Avalonia.Controls.Border root1 = new global::Avalonia.Controls.Border();
                 panel.Children.Add(root1);
@@ -217,7 +217,7 @@ namespace Belrirel.AvaloniaTheme
                 scope.Register("PART_StateOverlay", root1);
                 // The overlay uses the same corner radius as the presenter, so its tint follows
                 // the rounded or pill shape and stays inside it.
-                border.Bind(global::Avalonia.Controls.Border.CornerRadiusProperty, new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.CornerRadiusProperty).ProvideValue());
+                border[!global::Avalonia.Controls.Border.CornerRadiusProperty] = new TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.CornerRadiusProperty);
                 // The overlay covers the whole button. Without this it would take pointer input
                 // meant for the button and its content.
                 border.SetValue(global::Avalonia.Input.InputElement.IsHitTestVisibleProperty, false, BindingPriority.Template);

@@ -31,7 +31,7 @@ public partial class DesignTheme : Styles
         // With no adorner, the focus-visible border brush is the only keyboard focus cue.
         theme.Add(new Setter(Control.FocusAdornerProperty, null));
         theme.Add(new Setter(Visual.ClipToBoundsProperty, false));
-        theme.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<ActionRow>(BuildActionRowTemplate)));
+        theme.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<ActionRow>((_, scope) => BuildActionRowTemplate(new ThemeServices(this), scope))));
 
         var pointerOver = new Style(s => s.Nesting().Class(":pointerover"));
         pointerOver.Add(new Setter(TemplatedControl.BackgroundProperty, FindStaticResource("BrushActionCardSurface")));
@@ -97,12 +97,4 @@ public partial class DesignTheme : Styles
 
         return theme;
     }
-
-    /// <summary>
-    /// Looks the key up once, when the theme is built, and gives null if it is missing. Setters fed
-    /// by it keep that value and do not follow later resource or theme-variant changes, unlike the
-    /// DynamicResourceExtension setters.
-    /// </summary>
-    private object? FindStaticResource(string key) =>
-        TryGetResource(key, null, out var value) ? value : null;
 }

@@ -11,7 +11,6 @@ using Avalonia.Media;
 using Avalonia.Layout;
 using Avalonia.Input;
 using Avalonia.Styling;
-using IxbeTo;
 
 namespace Belrirel.AvaloniaTheme
 {
@@ -20,15 +19,15 @@ namespace Belrirel.AvaloniaTheme
         private Control BuildActionRowTemplate(IServiceProvider services, INameScope scope)
         {
             var root = new Border();
-            root.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
-            root.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-            root.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-            root.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
+            root[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+            root[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+            root[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+            root[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
             // Bound to the resource rather than read once, so the shadow follows theme or resource
             // changes. Template priority matches what a XAML template sets, so local values and
             // style triggers still win.
             root.Bind(Border.BoxShadowProperty, root.GetResourceObservable("Elevation3"), BindingPriority.Template);
-            root.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
+            root[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
 
             var layout = new Grid();
             root.Child = layout;
@@ -66,7 +65,7 @@ namespace Belrirel.AvaloniaTheme
             scope.Register("PART_Icon", icon);
             icon.SetValue(Layoutable.WidthProperty, 20d, BindingPriority.Template);
             icon.SetValue(Layoutable.HeightProperty, 20d, BindingPriority.Template);
-            icon.Bind(Avalonia.Svg.Skia.Svg.PathProperty, new TemplateBinding(ActionRow.IconSourceProperty));
+            icon[!Avalonia.Svg.Skia.Svg.PathProperty] = new TemplateBinding(ActionRow.IconSourceProperty);
 
             var textStack = new StackPanel();
             layout.Children.Add(textStack);
@@ -87,23 +86,23 @@ namespace Belrirel.AvaloniaTheme
             title.Classes.Add("h5");
             title.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
             title.Bind(TextBlock.ForegroundProperty, title.GetResourceObservable("BrushGreyscale050"), BindingPriority.Template);
-            title.Bind(TextBlock.TextProperty, new TemplateBinding(ActionRow.TitleProperty));
+            title[!TextBlock.TextProperty] = new TemplateBinding(ActionRow.TitleProperty);
 
             var badge = new ContentPresenter();
             titleRow.Children.Add(badge);
             badge.Name = "PART_Badge";
             scope.Register("PART_Badge", badge);
             badge.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
-            badge.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ActionRow.BadgeProperty));
+            badge[!ContentPresenter.ContentProperty] = new TemplateBinding(ActionRow.BadgeProperty);
             // Hidden whenever Badge is null, so an empty presenter takes no space beside the
             // title.
-            badge.Bind(Visual.IsVisibleProperty, new TemplateBinding(ActionRow.BadgeProperty) { Converter = ObjectConverters.IsNotNull });
+            badge[!Visual.IsVisibleProperty] = new TemplateBinding(ActionRow.BadgeProperty) { Converter = ObjectConverters.IsNotNull };
 
             var description = new TextBlock();
             textStack.Children.Add(description);
             description.Classes.Add("body-small");
             description.Bind(TextBlock.ForegroundProperty, description.GetResourceObservable("BrushGreyscale200"), BindingPriority.Template);
-            description.Bind(TextBlock.TextProperty, new TemplateBinding(ActionRow.DescriptionProperty));
+            description[!TextBlock.TextProperty] = new TemplateBinding(ActionRow.DescriptionProperty);
             // Wrapping takes effect only because column 1 limits the stack's width.
             description.SetValue(TextBlock.TextWrappingProperty, TextWrapping.Wrap, BindingPriority.Template);
 

@@ -80,6 +80,11 @@ namespace Belrirel.AvaloniaTheme
             resources["BelrirelMenuChevron"] = StreamGeometry.Parse("M2,2 L8,8 L2,14");
             resources["BelrirelMenuKeyGestureConverter"] = new Avalonia.Controls.Converters.PlatformKeyGestureConverter();
             resources[typeof(MenuItem)] = d.Build_200(services);
+            resources["AccordionToggleButtonTheme"] = BuildAccordionToggleTheme();
+            resources[typeof(ActionRow)] = BuildActionRowTheme();
+            resources[typeof(SelectionRadioCard)] = BuildSelectionRadioCardTheme();
+            resources[typeof(BorderlessButton)] = BuildButtonTheme();
+            resources[typeof(ComboBoxItem)] = XamlClosure_4.Build_120(services);
         }
 
         private static readonly Uri SheetBase = new("avares://Belrirel.AvaloniaTheme/src/");

@@ -29,32 +29,6 @@ namespace Belrirel.AvaloniaTheme
             return new SolidColorBrush { Color = value };
         }
 
-        private SolidColorBrush CreateInfo600Brush() => CreateColorBrush("ColorInfo600");
-
-        private SolidColorBrush CreateInfo500Brush() => CreateColorBrush("ColorInfo500");
-
-        private SolidColorBrush CreateInfo400Brush() => CreateColorBrush("ColorInfo400");
-
-        private SolidColorBrush CreateInfo300Brush() => CreateColorBrush("ColorInfo300");
-
-        private SolidColorBrush CreateInfo200Brush() => CreateColorBrush("ColorInfo200");
-
-        private SolidColorBrush CreateInfo100Brush() => CreateColorBrush("ColorInfo100");
-
-        private SolidColorBrush CreateInfo050Brush() => CreateColorBrush("ColorInfo050");
-
-        private SolidColorBrush CreateTeltetecCheckBrush() => CreateColorBrush("ColorTeltetecCheck");
-
-        private SolidColorBrush CreateTeltetecBet1Brush() => CreateColorBrush("ColorTeltetecBet1");
-
-        private SolidColorBrush CreateTeltetecBet2Brush() => CreateColorBrush("ColorTeltetecBet2");
-
-        private SolidColorBrush CreateTeltetecBet3Brush() => CreateColorBrush("ColorTeltetecBet3");
-
-        private SolidColorBrush CreateTeltetecFoldBrush() => CreateColorBrush("ColorTeltetecFold");
-
-        private SolidColorBrush CreateTeltetecRaiseBrush() => CreateColorBrush("ColorTeltetecRaise");
-
         private static LinearGradientBrush CreatePurpleShineGradientBrush()
         {
             // Relative points (0,0) to (1,0) run the gradient left to right across the filled

@@ -166,15 +166,15 @@ namespace Belrirel.AvaloniaTheme
                 // The presenter must be registered in the name scope under the same name it is
                 // given, because PART_ lookups and the named selectors both depend on it.
                 scope.Register("PART_ContentPresenter", presenter);
-                AvaloniaObjectExtensions.Bind(presenter, ContentPresenter.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
-                AvaloniaObjectExtensions.Bind(presenter, ContentPresenter.HorizontalContentAlignmentProperty, new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty));
-                AvaloniaObjectExtensions.Bind(presenter, ContentPresenter.VerticalContentAlignmentProperty, new TemplateBinding(ContentControl.VerticalContentAlignmentProperty));
+                presenter[!ContentPresenter.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+                presenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
+                presenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
                 // Binding Background through here lets the item's Background show on the presenter
                 // until a state style overrides it.
-                AvaloniaObjectExtensions.Bind(presenter, ContentPresenter.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-                AvaloniaObjectExtensions.Bind(presenter, ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-                AvaloniaObjectExtensions.Bind(presenter, ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
-                AvaloniaObjectExtensions.Bind(presenter, ContentPresenter.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+                presenter[!ContentPresenter.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+                presenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
+                presenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
+                presenter[!ContentPresenter.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
                 return presenter;
             }
         }
