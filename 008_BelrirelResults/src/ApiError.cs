@@ -31,4 +31,7 @@ public sealed record ApiError(ApiErrorKind Kind,
 {
     public ApiErrorKind Kind { get; } = Kind;
     public HttpStatusCode? StatusCode { get; } = StatusCode;
+
+    /// <summary>A message the server sent to be shown to the user as is; null when it sent none.</summary>
+    public string? ServerDisplayMessage { get; init; }
 }

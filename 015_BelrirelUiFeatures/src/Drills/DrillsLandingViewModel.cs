@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using Belrirel.Ui.Features.Shared.Messages;
 using Belrirel.Ui.Shared.FeatureFlags;
+using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Utilities.UserSessions;
 using CommunityToolkit.Mvvm.Input;
 
@@ -10,6 +11,7 @@ namespace Belrirel.Ui.Features.Drills;
 /// The drills section's landing page (route "drills"): one card per drill mode, each opening its
 /// own route.
 /// </summary>
+[PageRoute("drills", typeof(RouteState), typeof(DrillsLandingView))]
 public partial class DrillsLandingViewModel : PageViewModelBase
 {
     private readonly UserSessionManager _userSessionManager;

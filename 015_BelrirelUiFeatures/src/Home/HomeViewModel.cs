@@ -69,7 +69,9 @@ public partial class HomeViewModel : PageViewModelBase
         TeltetecWidgetViewModel teltetecWidgetViewModel,
         PracticeWidgetViewModel practiceWidgetViewModel,
         LeaderboardWidgetViewModel leaderboardWidgetViewModel,
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel builds (README: Left out of the build)
         PlayerInsightsWidgetViewModel playerInsightsWidgetViewModel,
+#endif
         BlitzWidgetViewModel blitzWidgetViewModel,
         IMessenger messenger,
         UserSessionManager userSessionManager,
@@ -93,10 +95,12 @@ public partial class HomeViewModel : PageViewModelBase
         Widgets.Add(leaderboardWidgetViewModel);
         Widgets.Add(practiceWidgetViewModel);
 
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel builds (README: Left out of the build)
         if (UserConfig.Settings.Experimental.ArePlayerInsightsEnabled)
         {
             Widgets.Add(playerInsightsWidgetViewModel);
         }
+#endif
 
         if (blitzWidgetViewModel.IsBlitzEnabled)
         {
@@ -206,7 +210,7 @@ public partial class HomeViewModel : PageViewModelBase
             Level = NotificationLevel.Info,
             Pinned = true,
             CanDismiss = true,
-            Scope = NotificationScope.Page,
+            Scope = NotificationScope.Tag,
             Tag = NotificationTag.Update
         };
         
@@ -294,14 +298,14 @@ public partial class HomeViewModel : PageViewModelBase
         {
             switch (feature.Feature)
             {
-                case FreeLimitedFeature.Drills:
+                case FreeLimitedFeature.LeaderboardDrills:
                 {
                     DrillsLimit = feature.Limit;
                     DrillsUsed = feature.Used;
                     DrillsRemaining = feature.Remaining;
                     break;
                 }
-                case FreeLimitedFeature.Sims:
+                case FreeLimitedFeature.SimBrowserPostflopSims:
                 {
                     SimsLimit = feature.Limit;
                     SimsUsed = feature.Used;

@@ -103,7 +103,7 @@ public partial class LeaderboardWidgetViewModel : HomeWidgetViewModel
     {
 		// Counts down locally, not below zero, and only when a count is shown, which is never for
 		// subscribers.
-		if (FreeDrillsRemaining.HasValue && message.Type == Core.Drills.DrillType.Leaderboard)
+		if (FreeDrillsRemaining.HasValue && message.Type == Core.Drills.Models.DrillType.Leaderboard)
 			FreeDrillsRemaining = Math.Max(0, FreeDrillsRemaining.Value - 1);
     }
 
@@ -120,7 +120,7 @@ public partial class LeaderboardWidgetViewModel : HomeWidgetViewModel
 	private void OnDrillSessionClosed(object recipient, DrillSessionClosedMessage message)
 	{
 		// Reacts only to leaderboard drills on the currently selected board.
-		if (!IsInitialized || SelectedLeaderboard?.Id != message.SimLibraryId || message.DrillType != Core.Drills.DrillType.Leaderboard)
+		if (!IsInitialized || SelectedLeaderboard?.Id != message.SimLibraryId || message.DrillType != Core.Drills.Models.DrillType.Leaderboard)
 			return;
 
         // Pushes the scheduled refresh back, since this refresh covers it.

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
+using Belrirel.Core.Drills;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Ui.Data.Models.Drills;
 using Belrirel.Ui.Features.Drills;
@@ -103,7 +104,7 @@ public partial class PracticeWidgetViewModel : HomeWidgetViewModel
         var drillMessageRouteState = new DrillTableRouteState
         {
             Configuration = drillConfig,
-            DrillType = Core.Drills.DrillType.CUSTOM
+            DrillType = Core.Drills.Models.DrillType.Normal
         };
 
         NavigationRequestMessage.DrillTable(drillMessageRouteState)

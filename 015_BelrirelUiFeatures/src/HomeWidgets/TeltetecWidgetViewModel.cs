@@ -79,7 +79,7 @@ public partial class TeltetecWidgetViewModel : HomeWidgetViewModel
             {
                 var date = today.AddDays(-i);
                 var label = _dayLabels[(int)date.DayOfWeek];
-                return new TeltetecCalendarDayDisplayModel(date, label, false, false, 0, 0, 0, false, false, DailyStreakKind.Default);
+                return new TeltetecCalendarDayDisplayModel(date, label, false, false, 0, 0, 0, false, false, DailyStreakKind.Unknown);
             })
             .ToList();
         WeekDays = new ObservableCollection<TeltetecCalendarDayDisplayModel>(_emptyDays);
@@ -234,7 +234,7 @@ public partial class TeltetecWidgetViewModel : HomeWidgetViewModel
 
         try
         {
-            var result = await _teltetecManager.GetTeltetec(id, true);
+            var result = await _teltetecManager.GetTeltetec(id, true, CancellationToken.None);
             if (result.IsError)
             {
                 _logger.LogWarning(result.Error.Exception, "Failed to load Teltetec {TeltetecId} topic for widget", id);
@@ -441,16 +441,16 @@ public partial class TeltetecWidgetViewModel : HomeWidgetViewModel
                 IsStreakBreaker: completion?.IsStreakBreak ?? false,
                 IsStreakBreakRecoverable: completion is CalendarDayInfo c && c.IsStreakBreakRecoverable,
                 Appearance: date > today
-                    ? DailyStreakKind.Future
+                    ? DailyStreakKind.Unavailable
                     : isRecoveryDay
-                        ? DailyStreakKind.RecoveryAvailable
+                        ? DailyStreakKind.Reminder
                         : isCompleted
-                            ? DailyStreakKind.Completed
+                            ? DailyStreakKind.Complete
                             : completion is CalendarDayInfo c1 && c1.IsStreakBreakRecoverable
-                                ? DailyStreakKind.Recoverable
+                                ? DailyStreakKind.AtRisk
                                 : completion is CalendarDayInfo c2 && c2.IsStreakBreak
                                     ? DailyStreakKind.Broken
-                                    : DailyStreakKind.Default);
+                                    : DailyStreakKind.Unknown);
 
             WeekDays.Add(weekDay);
         }

@@ -465,6 +465,7 @@ public partial class MainView : UserControl
                     throw new InvalidOperationException("Interaction service is not yet available");
                 }
 
+#if PENDING_FEATURES // waits until DrillTableViewModel, SimBrowserViewModel build (README: Left out of the build)
                 if (message.RouteModel is { Endpoint: "drill" } and { State: DrillTableRouteState drillState })
                 {
                     await _interactionService.ShowWindowFor<DrillTableViewModel>(vm => vm.Rehydrate(drillState).AsTask());
@@ -487,6 +488,7 @@ public partial class MainView : UserControl
                     }
                 }
                 else
+#endif
                 {
                     throw new NotSupportedException(
                         $"External windows are not supported for '{message.RouteModel.Endpoint}'");

@@ -184,7 +184,7 @@ public partial class MainViewModel : PageViewModelBase
             // and a failed load also keeps the previous image.
             if(state is AuthState.SignedIn or AuthState.UserUpdated or AuthState.TokenRefreshed)
             {
-                Avatar = await _imageLoader.LoadImage(_userSessionManager.GetAvatarPath());
+                Avatar = await _imageLoader.LoadImage(_userSessionManager.GetAvatarPath(), CancellationToken.None);
             }
             else if(state == AuthState.SignedOut)
             {

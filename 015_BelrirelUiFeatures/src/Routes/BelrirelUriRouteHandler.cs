@@ -38,16 +38,23 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
     [global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
     private void RegisterRoutes()
     {
+#if PENDING_FEATURES // waits until BlitzViewModel, TeltetecGameViewModel, TeltetecHomeViewModel, CustomDrillsLandingViewModel, CustomDrillsViewModel build (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Blitz.BlitzViewModel, global::Belrirel.Ui.Features.Blitz.BlitzView, global::Belrirel.Ui.Shared.Routing.RouteState>("blitz");
         this.RegisterRoute<global::Belrirel.Ui.Features.Teltetec.TeltetecGameViewModel, global::Belrirel.Ui.Features.Teltetec.TeltetecGameView, global::Belrirel.Ui.Features.Routes.States.TeltetecGameRouteState>("teltetec");
         this.RegisterRoute<global::Belrirel.Ui.Features.Teltetec.TeltetecHomeViewModel, global::Belrirel.Ui.Features.Teltetec.TeltetecHomeView, global::Belrirel.Ui.Features.Routes.States.TeltetecHomeRouteState>("teltetec-home");
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("custom-drills-landing");
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsViewModel, global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsView, global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsRouteState>("custom-drills");
+#endif
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.DrillsLandingViewModel, global::Belrirel.Ui.Features.Drills.DrillsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("drills");
+#if PENDING_FEATURES // waits until DrillTableViewModel, LeaderboardDrillsViewModel build (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.DrillTableViewModel, global::Belrirel.Ui.Features.Drills.DrillTableView, global::Belrirel.Ui.Features.Drills.DrillTableRouteState>("drill");
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsView, global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsRouteState>("drills-lb");
+#endif
         this.RegisterRoute<global::Belrirel.Ui.Features.Home.HomeViewModel, global::Belrirel.Ui.Features.Home.HomeView, global::Belrirel.Ui.Shared.Routing.RouteState>("home");
+#if PENDING_FEATURES // waits until OnboardingQuestionnaireViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, global::Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireView, global::Belrirel.Ui.Shared.Routing.RouteState>("onboarding-questionnaire");
+#endif
+#if PENDING_FEATURES // waits until TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel, DrillHistoryInsightsViewModel, DrillInsightsViewModel, InsightsLandingViewModel, PreflopTrainerViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-teltetec-history");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageView, global::Belrirel.Ui.Features.Routes.States.DrillDayDetailRouteState>("insights-drill-day");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-drill-history");
@@ -55,8 +62,13 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, global::Belrirel.Ui.Features.PlayerInsights.InsightsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-landing");
         this.RegisterRoute<global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerView, global::Belrirel.Ui.Shared.Routing.RouteState>("preflop-trainer");
         this.RegisterRoute<global::Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, global::Belrirel.Ui.Features.Reports.AggregatedReportPageView, global::Belrirel.Ui.Features.Routes.States.AggregatedReportRouteState>("aggregated-report");
+#endif
+#if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Settings.SettingsViewModel, global::Belrirel.Ui.Features.Settings.SettingsView, global::Belrirel.Ui.Shared.Routing.RouteState>("settings");
+#endif
+#if PENDING_FEATURES // waits until SimBrowserViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.SimBrowser.SimBrowserViewModel, global::Belrirel.Ui.Features.SimBrowser.SimBrowserView, global::Belrirel.Ui.Features.Routes.States.SimBrowserRouteState>("sim-browser");
+#endif
         this.RegisterRoute<global::Belrirel.Ui.Features.UserLogin.LoginViewModel, global::Belrirel.Ui.Features.UserLogin.LoginView, global::Belrirel.Ui.Shared.Routing.RouteState>("login");
     }
 
@@ -86,6 +98,7 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
 
         // Drill spot links are checked before promo hosts, so a URI that DrillSpotSpec accepts
         // never reaches the promo lookup.
+#if PENDING_FEATURES // waits until DrillSpotSpec, DrillSpotLauncher build (README: Left out of the build)
         if (DrillSpotSpec.IsDrillSpot(uri))
         {
             // Launchers are resolved per link from the service provider, not held by the handler.
@@ -95,6 +108,7 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
             Avalonia.Threading.Dispatcher.UIThread.Post(() => _ = launcher.LaunchAsync(uri));
             return true;
         }
+#endif
 
         if (TryGetPromoLaunchMode(uri, out var mode))
         {

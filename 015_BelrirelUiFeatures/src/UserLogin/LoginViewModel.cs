@@ -578,7 +578,7 @@ public partial class LoginViewModel : RequestViewModelBase<bool>
                 }
                 else
                 {
-                    RestoreStatusMessage = validationResponse.ExpiresAt.HasValue
+                    RestoreStatusMessage = validationResponse.ExpirationDate.HasValue
                         ? "Your subscription expired. Log in to continue."
                         : "No active purchases found to restore.";
                 }

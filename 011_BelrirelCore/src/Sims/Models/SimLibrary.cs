@@ -18,6 +18,8 @@ public class SimLibrary
     public string Name { get; set; } = null!;
     public string ShortName { get; set; } = "";
     public string Description { get; set; } = "";
+    /// <summary>The name shown on leaderboards; when blank, Name is shown.</summary>
+    public string? LeaderboardName { get; set; }
     public StorageLocation StorageLocation { get; set; }
     public AbsolutePosition? HeroPosition { get; set; }
     public int TableSize { get; set; }

@@ -205,11 +205,15 @@ public static partial class ServiceRegistry
         services.AddScoped<SessionExpiredPrompt>();
         services.AddScoped<ISimManagerFactory, SimManagerFactory>();
         services.AddScoped<ISimManager, SimManager>();
+#if PENDING_FEATURES // waits until CloudSimService builds (README: Left out of the build)
         services.AddScoped<ICloudSimService, CloudSimService>();
+#endif
         services.AddScoped<ICloudDrillService, CloudDrillService>();
         services.AddScoped<ICloudFlopReportService, CloudFlopReportService>();
         services.AddScoped<ITurnReportService, CloudTurnReportService>();
+#if PENDING_FEATURES // waits until AggregatedReportViewModel builds (README: Left out of the build)
         services.AddTransient<AggregatedReportViewModel>();
+#endif
         // Both stores read user settings once, at first resolution, and keep those instances
         // afterwards.
         services.AddSingleton<ReportPresetStore>(_ => new ReportPresetStore(UserConfig.Settings.Reports));
@@ -315,9 +319,11 @@ public static partial class ServiceRegistry
     [Transient(typeof(UserBannerView))]
     [Transient(typeof(HomeView))]
     [Transient(typeof(LoginView))]
+#if PENDING_FEATURES // waits until TeltetecHomeView, TeltetecGameView, TeltetecCompleteView build (README: Left out of the build)
     [Transient(typeof(TeltetecHomeView))]
     [Transient(typeof(TeltetecGameView))]
     [Transient(typeof(TeltetecCompleteView))]
+#endif
     [Transient(typeof(CloseTeltetecView))]
     [Transient(typeof(TeltetecExplanationDialogView))]
     [Transient(typeof(TeltetecDecisionReview))]
@@ -325,16 +331,27 @@ public static partial class ServiceRegistry
     [Transient(typeof(PromptView))]
     [Transient(typeof(ContentDialogView))]
 
+#if PENDING_FEATURES // waits until SettingsView builds (README: Left out of the build)
     [Transient(typeof(SettingsView))]
+#endif
+#if PENDING_FEATURES // waits until SimBrowserView, DrillTableView build (README: Left out of the build)
     [Transient(typeof(SimBrowserView))]
     [Transient(typeof(DrillTableView))]
+#endif
     [Transient(typeof(DrillsLandingView))]
+#if PENDING_FEATURES // waits until BlitzView, LeaderboardDrillsView build (README: Left out of the build)
     [Transient(typeof(BlitzView))]
     [Transient(typeof(LeaderboardDrillsView))]
+#endif
+#if PENDING_FEATURES // waits until CustomDrillsLandingView builds (README: Left out of the build)
     [Transient(typeof(CustomDrillsLandingView))]
+#endif
+#if PENDING_FEATURES // waits until CustomDrillsView, FlopFilterView build (README: Left out of the build)
     [Transient(typeof(CustomDrillsView))]
     [Transient(typeof(FlopFilterView))]
+#endif
     [Transient(typeof(SaveCustomDrillView))]
+#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
     [Transient(typeof(FinalizeStepView))]
@@ -352,23 +369,33 @@ public static partial class ServiceRegistry
     [Transient(typeof(BoardCardsDialogView))]
     [Transient(typeof(SizeListDialogView))]
     [Transient(typeof(DrillPosthandView))]
+#endif
     [Transient(typeof(PaywallView))]
+#if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)
     [Transient(typeof(DrillSummaryView))]
+#endif
     [Transient(typeof(StackSizeSelectorView))]
     [Transient(typeof(AvatarPickerView))]
     [Transient(typeof(AccountDeletionView))]
     [Transient(typeof(OnboardingStartupView))]
+#if PENDING_FEATURES // waits until OnboardingQuestionnaireView builds (README: Left out of the build)
     [Transient(typeof(OnboardingQuestionnaireView))]
+#endif
+#if PENDING_FEATURES // waits until PreflopTrainerView builds (README: Left out of the build)
     [Transient(typeof(PreflopTrainerView))]
+#endif
 
     [Transient(typeof(CreateTeltetecHandView))]
     [Transient(typeof(AddTeltetecDecisionView))]
     [Transient(typeof(ExportTeltetecHandView))]
+#if PENDING_FEATURES // waits until TeltetecHandJsonView builds (README: Left out of the build)
     [Transient(typeof(TeltetecHandJsonView))]
+#endif
     [Transient(typeof(TeltetecWidgetView))]
     [Transient(typeof(BlitzWidgetView))]
     [Transient(typeof(PracticeWidgetView))]
     [Transient(typeof(LeaderboardWidgetView))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, InsightsLandingView, TeltetecHistoryInsightsView, DrillInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, DrillDayDetailView, AggregatedReportPageView build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetView))]
     [Transient(typeof(InsightsLandingView))]
     [Transient(typeof(TeltetecHistoryInsightsView))]
@@ -377,6 +404,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillDayDetailPageView))]
     [Transient(typeof(DrillDayDetailView))]
     [Transient(typeof(AggregatedReportPageView))]
+#endif
     private static partial void AddViews(IServiceCollection services);
 
     /// <summary>
@@ -387,38 +415,59 @@ public static partial class ServiceRegistry
     [Transient(typeof(MainViewModel))]
     [Transient(typeof(HomeViewModel))]
     [Transient(typeof(LoginViewModel))]
+#if PENDING_FEATURES // waits until TeltetecHomeViewModel, TeltetecGameViewModel, TeltetecCompleteViewModel build (README: Left out of the build)
     [Transient(typeof(TeltetecHomeViewModel))]
     [Transient(typeof(TeltetecGameViewModel))]
     [Transient(typeof(TeltetecCompleteViewModel))]
+#endif
     [Transient(typeof(CloseTeltetecViewModel))]
 
+#if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
     [Transient(typeof(SettingsViewModel))]
+#endif
+#if PENDING_FEATURES // waits until SimBrowserViewModel, DrillTableViewModel build (README: Left out of the build)
     [Transient(typeof(SimBrowserViewModel))]
     [Transient(typeof(DrillTableViewModel))]
+#endif
     [Transient(typeof(DrillsLandingViewModel))]
+#if PENDING_FEATURES // waits until BlitzViewModel, LeaderboardDrillsViewModel build (README: Left out of the build)
     [Transient(typeof(BlitzViewModel))]
     [Transient(typeof(LeaderboardDrillsViewModel))]
+#endif
+#if PENDING_FEATURES // waits until CustomDrillsLandingViewModel builds (README: Left out of the build)
     [Transient(typeof(CustomDrillsLandingViewModel))]
+#endif
+#if PENDING_FEATURES // waits until CustomDrillsViewModel builds (README: Left out of the build)
     [Transient(typeof(CustomDrillsViewModel))]
+#endif
     [Transient(typeof(FlopFilterViewModel))]
     [Transient(typeof(SaveCustomDrillViewModel))]
+#if PENDING_FEATURES // waits until PaywallViewModel, DrillSummaryViewModel build (README: Left out of the build)
     [Transient(typeof(PaywallViewModel))]
     [Transient(typeof(DrillSummaryViewModel))]
+#endif
     [Transient(typeof(StackSizeSelectorViewModel))]
     [Transient(typeof(AvatarPickerViewModel))]
     [Transient(typeof(AccountDeletionViewModel))]
     [Transient(typeof(OnboardingStartupViewModel))]
+#if PENDING_FEATURES // waits until OnboardingQuestionnaireViewModel builds (README: Left out of the build)
     [Transient(typeof(OnboardingQuestionnaireViewModel))]
+#endif
+#if PENDING_FEATURES // waits until PreflopTrainerViewModel builds (README: Left out of the build)
     [Transient(typeof(PreflopTrainerViewModel))]
+#endif
 
     [Transient(typeof(CreateTeltetecHandViewModel))]
     [Transient(typeof(AddTeltetecDecisionViewModel))]
     [Transient(typeof(ExportTeltetecHandViewModel))]
+#if PENDING_FEATURES // waits until TeltetecHandJsonViewModel builds (README: Left out of the build)
     [Transient(typeof(TeltetecHandJsonViewModel))]
+#endif
     [Transient(typeof(TeltetecWidgetViewModel))]
     [Transient(typeof(BlitzWidgetViewModel))]
     [Transient(typeof(PracticeWidgetViewModel))]
     [Transient(typeof(LeaderboardWidgetViewModel))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, InsightsLandingViewModel, TeltetecHistoryInsightsViewModel, DrillInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetViewModel))]
     [Transient(typeof(InsightsLandingViewModel))]
     [Transient(typeof(TeltetecHistoryInsightsViewModel))]
@@ -427,6 +476,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillDayDetailViewModel))]
     [Transient(typeof(DrillDayDetailPageViewModel))]
     [Transient(typeof(AggregatedReportPageViewModel))]
+#endif
     private static partial void AddViewModels(IServiceCollection services);
 
     [Singleton(typeof(UserSessionManager))]
@@ -448,13 +498,17 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillGameFactory))]
     [Transient(typeof(LoginService), typeof(ILoginService))]
     [Transient(typeof(PaywallService))]
+#if PENDING_FEATURES // waits until DrillSpotLauncher builds (README: Left out of the build)
     [Transient(typeof(DrillSpotLauncher))]
+#endif
     [Transient(typeof(PromoLinkLauncher))]
     [Transient(typeof(SalesApiClient), typeof(ISalesApiClient))]
     [Transient(typeof(AccountPlanService), typeof(IAccountPlanService))]
     [Transient(typeof(SubscriptionMutationsClient), typeof(ISubscriptionMutationsClient))]
+#if PENDING_FEATURES // waits until DrillInsightsService, TeltetecInsightsService build (README: Left out of the build)
     [Transient(typeof(DrillInsightsService), typeof(IDrillInsightsService))]
     [Transient(typeof(TeltetecInsightsService), typeof(ITeltetecInsightsService))]
+#endif
     [Transient(typeof(DrillHistorySeedService), typeof(IDrillHistorySeedService))]
     private static partial void AddServices(IServiceCollection services);
 

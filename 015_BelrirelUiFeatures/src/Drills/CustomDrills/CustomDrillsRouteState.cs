@@ -10,11 +10,11 @@ namespace Belrirel.Ui.Features.Drills.CustomDrills;
 public class CustomDrillsRouteState : RouteState
 {
     /// <summary>
-    /// Kept out of route serialization, so required forces it to be supplied whenever the state is
-    /// built.
+    /// Kept out of route serialization; null when the builder starts without a configuration
+    /// (CustomDrillBuilder(startingStreet)).
     /// </summary>
     [RouteIgnore]
-    public required DrillConfiguration Configuration { get; init; }
+    public DrillConfiguration? Configuration { get; init; }
 
     // Optional override for drill starting street
     [RouteIgnore(RouteIgnore.Always)]

@@ -147,6 +147,7 @@ public class InteractionService : IInteractionService
 
         // These are exact type matches, so a subclass of either view model takes the plain window
         // branch, without a router.
+#if PENDING_FEATURES // waits until SimBrowserViewModel, DrillTableViewModel build (README: Left out of the build)
         if (typeof(TViewModel) == typeof(SimBrowserViewModel))
         {
             SimBrowserWindow simBrowserWindow;
@@ -174,6 +175,7 @@ public class InteractionService : IInteractionService
             window = drillTableWindow;
         }
         else
+#endif
         {
             (window, viewModel, view) =
                 CreateBasicScopedWindow<TViewModel, Window>();

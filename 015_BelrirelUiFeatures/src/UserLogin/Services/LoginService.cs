@@ -61,7 +61,7 @@ public class LoginService(
 
       // The partner check runs first. A Supabase session is created with the same email and
       // password only after it passes, so both must accept the credentials.
-      var authResult = await anonymousClient.SendAsync(request).ConfigureAwait(false);
+      var authResult = await anonymousClient.SendResultAsync(request).ConfigureAwait(false);
       if (authResult.IsError)
       {
         return ToSolvovanLoginError(authResult.Error);
@@ -81,7 +81,7 @@ public class LoginService(
       // Fire-and-forget: the report never delays or fails sign-in, and it catches its own
       // exceptions, so the discarded task does not fault.
       _ = this.ReportPlatformAsync();
-      return Result.Success();
+      return Result<LoginError>.Success();
     }
     catch (Exception ex)
     {
@@ -142,7 +142,7 @@ public class LoginService(
       await this._sessionManager.LogInAnonymously().ConfigureAwait(false);
 
       _ = this.ReportPlatformAsync();
-      return Result.Success();
+      return Result<LoginError>.Success();
     }
     catch (Exception ex)
     {
@@ -205,7 +205,7 @@ public class LoginService(
       }
 
       await this._sessionManager.SupabaseClient.Auth.SetSession(session.AccessToken, session.RefreshToken).ConfigureAwait(false);
-      return Result.Success();
+      return Result<LoginError>.Success();
     }
     catch (Exception ex)
     {
@@ -277,7 +277,7 @@ public class LoginService(
           return exchangeResult;
         }
 
-        return Result.Success();
+        return Result<LoginError>.Success();
       }
 
       // Check if user cancelled - return UserCancelled error type
@@ -355,7 +355,7 @@ public class LoginService(
             await context.Response.OutputStream.WriteAsync(successBuffer, token).ConfigureAwait(false);
             context.Response.Close();
 
-            return Result.Success();
+            return Result<LoginError>.Success();
           }
         }
       }
@@ -385,6 +385,7 @@ public class LoginService(
     }
   }
 
+#if PENDING_FEATURES // waits until BrowserStorage.GetWindowOrigin, BrowserStorage.WaitForOAuthBroadcastAsync build (001; README: Left out of the build)
   /// <summary>
   /// Gets the redirect URL for browser-based OAuth (WASM).
   /// </summary>
@@ -445,7 +446,7 @@ public class LoginService(
         if (!string.IsNullOrEmpty(data.AccessToken) && !string.IsNullOrEmpty(data.RefreshToken))
         {
           await this._sessionManager.SupabaseClient.Auth.SetSession(data.AccessToken, data.RefreshToken).ConfigureAwait(false);
-          return Result.Success();
+          return Result<LoginError>.Success();
         }
 
         if (!string.IsNullOrEmpty(data.Code))
@@ -472,6 +473,7 @@ public class LoginService(
       return LoginError.OAuthFlowFailed("OAuth sign-in failed", ex);
     }
   }
+#endif
 
   /// <summary>
   /// Exchanges native OAuth tokens (iOS/Android) for Supabase session.
@@ -529,7 +531,7 @@ public class LoginService(
         }
       }
 
-      return Result.Success();
+      return Result<LoginError>.Success();
     }
     catch (Exception ex)
     {

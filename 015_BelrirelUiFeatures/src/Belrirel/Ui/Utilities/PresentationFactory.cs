@@ -47,11 +47,16 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<AlertViewModel, AlertView>();
         RegisterViewFactory<PromptViewModel, PromptView>();
         RegisterViewFactory<ContentDialogViewModel, ContentDialogView>();
+#if PENDING_FEATURES // waits until TeltetecCompleteView builds (README: Left out of the build)
         RegisterViewFactory<TeltetecCompleteViewModel, TeltetecCompleteView>();
+#endif
         RegisterViewFactory<CloseTeltetecViewModel, CloseTeltetecView>();
         RegisterViewFactory<TeltetecExplanationDialogViewModel, TeltetecExplanationDialogView>();
+#if PENDING_FEATURES // waits until FlopFilterView builds (README: Left out of the build)
         RegisterViewFactory<FlopFilterViewModel, FlopFilterView>();
+#endif
         RegisterViewFactory<SaveCustomDrillViewModel, SaveCustomDrillView>();
+#if PENDING_FEATURES // waits until PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView, PaywallViewModel build (README: Left out of the build)
         RegisterViewFactory<PreflopHandsDialogViewModel, PreflopHandsDialogView>();
         RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
         RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
@@ -66,36 +71,50 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
         RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
+#endif
         RegisterViewFactory<AvatarPickerViewModel, AvatarPickerView>();
         RegisterViewFactory<AccountDeletionViewModel, AccountDeletionView>();
+#if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)
         RegisterViewFactory<DrillSummaryViewModel, DrillSummaryView>();
+#endif
         RegisterViewFactory<StackSizeSelectorViewModel, StackSizeSelectorView>();
         RegisterViewFactory<OnboardingStartupViewModel, OnboardingStartupView>();
         RegisterViewFactory<CreateTeltetecHandViewModel, CreateTeltetecHandView>();
         RegisterViewFactory<AddTeltetecDecisionViewModel, AddTeltetecDecisionView>();
         RegisterViewFactory<ExportTeltetecHandViewModel, ExportTeltetecHandView>();
+#if PENDING_FEATURES // waits until TeltetecHandJsonView builds (README: Left out of the build)
         RegisterViewFactory<TeltetecHandJsonViewModel, TeltetecHandJsonView>();
+#endif
         RegisterViewFactory<TeltetecWidgetViewModel, TeltetecWidgetView>();
         RegisterViewFactory<BlitzWidgetViewModel, BlitzWidgetView>();
         RegisterViewFactory<PracticeWidgetViewModel, PracticeWidgetView>();
         RegisterViewFactory<LeaderboardWidgetViewModel, LeaderboardWidgetView>();
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetView builds (README: Left out of the build)
         RegisterViewFactory<PlayerInsightsWidgetViewModel, PlayerInsightsWidgetView>();
+#endif
     }
 
     [GeneratedCode("Belrirel.Ui.Generators.PageRouteGenerator", "1.0.0.0")]
     [ExcludeFromCodeCoverage]
     private void RegisterRouteViewFactories()
     {
+#if PENDING_FEATURES // waits until BlitzView, TeltetecGameView, TeltetecHomeView, CustomDrillsLandingView, CustomDrillsView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecGameViewModel, TeltetecGameView>();
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecHomeViewModel, TeltetecHomeView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, CustomDrillsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsViewModel, CustomDrillsView>();
+#endif
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillsLandingViewModel, DrillsLandingView>();
+#if PENDING_FEATURES // waits until DrillTableView, LeaderboardDrillsView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillTableViewModel, DrillTableView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, LeaderboardDrillsView>();
+#endif
         RegisterViewFactory<Belrirel.Ui.Features.Home.HomeViewModel, HomeView>();
+#if PENDING_FEATURES // waits until OnboardingQuestionnaireViewModel builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, OnboardingQuestionnaireView>();
+#endif
+#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView, DrillHistoryInsightsView, DrillInsightsView, InsightsLandingView, PreflopTrainerView, AggregatedReportPageView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, TeltetecHistoryInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, DrillDayDetailPageView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, DrillHistoryInsightsView>();
@@ -103,9 +122,19 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, InsightsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, PreflopTrainerView>();
         RegisterViewFactory<Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, AggregatedReportPageView>();
+#endif
+#if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Settings.SettingsViewModel, SettingsView>();
+#endif
+#if PENDING_FEATURES // waits until SimBrowserView builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.SimBrowser.SimBrowserViewModel, SimBrowserView>();
+#endif
         RegisterViewFactory<Belrirel.Ui.Features.UserLogin.LoginViewModel, LoginView>();
+    }
+
+    private void RegisterViewFactory<TViewModel, TView>() where TView : Control
+    {
+        _locator[typeof(TViewModel)] = () => _serviceProvider.GetRequiredService<TView>();
     }
 
     public TView CreateView<TView>() where  TView : class
