@@ -12,6 +12,7 @@ public static class PokerCardSizes
 	public static readonly Dictionary<PokerCardSize, Point> Size = new()
 	{
 		[PokerCardSize.Mini] = new Point(15, 23),
+		[PokerCardSize.Small] = new Point(24, 34),
 		[PokerCardSize.Medium] = new Point(32, 45),
 		[PokerCardSize.Portrait] = new Point(32, 45),
 		[PokerCardSize.Normal] = new Point(46, 65),
@@ -27,6 +28,7 @@ public static class PokerCardSizes
 	public static readonly Dictionary<PokerCardSize, double> CornerSize = new()
 	{
 		[PokerCardSize.Mini] = 2,
+		[PokerCardSize.Small] = 3,
 		[PokerCardSize.Medium] = 4,
 		[PokerCardSize.Portrait] = 4,
 		[PokerCardSize.Normal] = 8,

@@ -39,6 +39,7 @@ namespace Belrirel.AvaloniaTheme
             {
                 resources.Add("Brush" + ((string)key)[5..], new SolidColorBrush((Color)color!));
             }
+            resources.Add("GradientPurple1", CreatePurpleShineGradientBrush());
 
             // Assigned once after filling, so the styles see the complete set instead of a
             // dictionary that is still growing.

@@ -4,6 +4,7 @@ using System.Text.Json.Serialization.Metadata;
 using Belrirel.Results;
 using Polly.CircuitBreaker;
 using Polly.RateLimiting;
+using Serilog;
 
 namespace Belrirel.Ui.Shared.Clients;
 
@@ -16,6 +17,7 @@ public static class HttpClientFactoryExtensions
     public const string AuthenticatedClientName = "BelrirelAuthenticated";
     public const string AnonymousClientName = "BelrirelAnonymous";
     public const string AuthenticatedNoRetryClientName = "BelrirelAuthenticatedNoRetry";
+    public const string AuthenticatedStreamingClientName = "BelrirelAuthenticatedStreaming";
 
     public static HttpClient CreateAuthenticatedClient(this IHttpClientFactory factory)
         => factory.CreateClient(AuthenticatedClientName);
@@ -28,6 +30,13 @@ public static class HttpClientFactoryExtensions
 
     public static HttpClient CreateAnonymousClient(this IHttpClientFactory factory)
         => factory.CreateClient(AnonymousClientName);
+
+    /// <summary>
+    /// Without the retry handler and the client timeout, for responses read as a stream for as
+    /// long as the caller's token allows.
+    /// </summary>
+    public static AuthenticatedStreamingClient CreateAuthenticatedStreamingClient(this IHttpClientFactory factory)
+        => new(factory.CreateClient(AuthenticatedStreamingClientName));
 
     public static Task<Result<T, ApiError>> RequestJsonAsync<T>(
         this HttpClient client, HttpRequestMessage request, JsonTypeInfo<T> typeInfo, CancellationToken token = default)
@@ -48,6 +57,24 @@ public static class HttpClientFactoryExtensions
     {
         var result = await RequestJsonAsync<bool>(client, request, (_, _) => ValueTask.FromResult(true), token).ConfigureAwait(false);
         return result.IsError ? result.Error : Result<ApiError>.Success();
+    }
+
+    /// <summary>
+    /// The raw response body, with the same errors as RequestJsonAsync; with retryLog a failure is
+    /// also written to the log.
+    /// </summary>
+    public static async Task<Result<byte[], ApiError>> RequestBytesAsync(
+        this HttpClient client, HttpRequestMessage request, bool retryLog = false, CancellationToken token = default)
+    {
+        var result = await RequestJsonAsync<byte[]>(client, request, async (stream, ct) =>
+        {
+            using var buffer = new MemoryStream();
+            await stream.CopyToAsync(buffer, ct).ConfigureAwait(false);
+            return buffer.ToArray();
+        }, token).ConfigureAwait(false);
+        if (retryLog && result.IsError)
+            Log.Warning("{Method} {Uri} failed: {Kind} {Details}", request.Method, request.RequestUri, result.Error.Kind, result.Error.Details);
+        return result;
     }
 
     private static async Task<Result<T, ApiError>> RequestJsonAsync<T>(
@@ -94,3 +121,8 @@ public static class HttpClientFactoryExtensions
         }
     }
 }
+
+/// <summary>
+/// The streaming API client, to send with HttpCompletionOption.ResponseHeadersRead.
+/// </summary>
+public sealed record AuthenticatedStreamingClient(HttpClient HttpClient);

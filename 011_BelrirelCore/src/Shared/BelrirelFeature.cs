@@ -9,6 +9,7 @@ namespace Belrirel.Core.Shared
         SimBrowser,
         CustomDrills,
         LeaderboardDrills,
-        NodeNavigation
+        NodeNavigation,
+        Trainer
     }
 }

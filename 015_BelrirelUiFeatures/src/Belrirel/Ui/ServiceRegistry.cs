@@ -205,9 +205,7 @@ public static partial class ServiceRegistry
         services.AddScoped<SessionExpiredPrompt>();
         services.AddScoped<ISimManagerFactory, SimManagerFactory>();
         services.AddScoped<ISimManager, SimManager>();
-#if PENDING_FEATURES // waits until CloudSimService builds (README: Left out of the build)
-        services.AddScoped<ICloudSimService, CloudSimService>();
-#endif
+        services.AddScoped<Belrirel.Ui.Features.Shared.Services.ICloudSimService, CloudSimService>();
         services.AddScoped<ICloudDrillService, CloudDrillService>();
         services.AddScoped<ICloudFlopReportService, CloudFlopReportService>();
         services.AddScoped<ITurnReportService, CloudTurnReportService>();
