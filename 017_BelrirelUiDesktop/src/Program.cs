@@ -2,6 +2,11 @@ using Avalonia;
 using System;
 using Avalonia;
 using System;
+using Belrirel.AvaloniaControls.SoundPlayer;
+using Belrirel.Ui.Desktop.Services;
+using Belrirel.Ui.Shared;
+using Belrirel.Ui.Shared.StripePayments;
+using Microsoft.Extensions.DependencyInjection;
 using Velopack;
 
 namespace Belrirel.Ui.Desktop;
@@ -17,6 +22,15 @@ sealed class Program
         // VELOPACK
         VelopackApp.Build().Run();
 
+        // SINGLE INSTANCE: a second launch wakes the running copy and exits
+        using var singleInstance = new SingleInstanceService();
+        if (!singleInstance.TryAcquireLock())
+        {
+            singleInstance.SignalExistingInstance();
+            return;
+        }
+        singleInstance.StartListening(App.ActivateMainWindow);
+
         // AVALONIA
         BuildAvaloniaApp()
             .StartWithClassicDesktopLifetime(args);
@@ -30,7 +44,12 @@ sealed class Program
                 GC.KeepAlive(typeof(Avalonia.Svg.Skia.SvgImageExtension).Assembly);
                 GC.KeepAlive(typeof(Avalonia.Svg.Skia.Svg).Assembly);
 
-        return AppBuilder.Configure<App>()
+        return AppBuilder.Configure(() => new App(services =>
+            {
+                services.AddTransient<IAppUpdateService, DesktopAppUpdateService>();
+                services.AddScoped<IStripePaymentsService, DesktopStripePaymentsService>();
+                services.AddScoped<ISoundPlayer, MediaPlayerSoundPlayer>();
+            }))
             .UsePlatformDetect()
             .WithInterFont()
             .LogToTrace();

@@ -1,3 +1,5 @@
+using Belrirel.Core.Subscription;
+using Belrirel.Ui.Utilities.UserSessions;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
 using Supabase.Gotrue;
@@ -83,7 +85,7 @@ namespace Belrirel.Ui.Desktop.Auth
         public bool IsLoggedIn => _gotrueClient.CurrentUser?.IsAnonymous == false && _gotrueClient.CurrentSession != null;
         public bool IsAnonymous => _gotrueClient.CurrentUser?.IsAnonymous ?? false;
 
-        private void HandleAuthChanged(IGotrueClient<User, Session> sender, Constants.AuthState statechanged)
+        private void HandleAuthChanged(IGotrueClient<User, Session> sender, Supabase.Gotrue.Constants.AuthState statechanged)
         {
             WeakReferenceMessenger.Default.Send(new UserAuthChangedMessage(statechanged));
         }

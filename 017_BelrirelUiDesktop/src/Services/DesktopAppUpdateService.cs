@@ -61,7 +61,7 @@ internal class DesktopAppUpdateService : IAppUpdateService
 
             // The update is only applied once this process exits, which is why the UI lifetime is
             // shut down next.
-            await manager.WaitExitThenApplyUpdatesAsync(newVersion).ConfigureAwait(false);
+            manager.WaitExitThenApplyUpdates(newVersion.TargetFullRelease);
 
             // Shutdown must run on the UI thread; the awaits above use ConfigureAwait(false) and
             // may resume elsewhere.

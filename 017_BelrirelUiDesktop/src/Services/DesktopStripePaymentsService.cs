@@ -71,8 +71,8 @@ public class DesktopStripePaymentsService : IStripePaymentsService
                 CancelUrl = "http://127.0.0.1:5824/checkout-cancel"
             };
 
-            using var request =
-                ApiHttpRequestBuilder.BuildWithJsonContent("/v1/payments/checkout", HttpMethod.Post, pack);
+            using var request = ApiHttpRequestBuilder.Build("/v1/payments/checkout", HttpMethod.Post);
+            request.Content = JsonContent.Create(pack);
             var res = await _httpClientFactory
                 .CreateAuthenticatedClient()
                 .RequestJsonAsync<CheckoutReponse>(request, token).ConfigureAwait(false);

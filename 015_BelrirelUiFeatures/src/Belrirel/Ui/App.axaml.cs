@@ -104,10 +104,11 @@ public class App(
                     splashWindow.Show();
                     // The desktop path runs the same bootstrap and setup phases as the single-view
                     // path below, then shows the main window in place of the splash.
-                    var mainWindow = new MainWindow();
-                    mainWindow.MainContent.Child = await RunSetupPhase(splashWindow.SplashView, await RunBootstrapPhase(
+                    // The main window is made after bootstrap, which loads the settings its title reads.
+                    var mainView = await RunSetupPhase(splashWindow.SplashView, await RunBootstrapPhase(
                         ServiceRegistry.BuildBootstrapProvider().GetRequiredService<BootstrapManager>(), splashWindow.SplashView));
-                    mainWindow.DataContext = mainWindow.MainContent.Child?.DataContext;
+                    var mainWindow = new MainWindow { DataContext = mainView?.DataContext };
+                    mainWindow.MainContent.Child = mainView;
                     classic.MainWindow = mainWindow;
                     ActivateMainWindow();
                     splashWindow.Close();
