@@ -1,11 +1,14 @@
-using System.IdentityModel.Tokens.Jwt;
-using System.Net.Http.Headers;
-using System.Net.Http.Json;
 using System.Text.Json;
-using Belrirel.Api.Contracts;
-using Belrirel.Api.Contracts.Account.Claims;
 using Belrirel.Api.Contracts.Drills;
 using Belrirel.Api.Server;
+using Belrirel.Ui;
+using Belrirel.Ui.Features.Shared.Services;
+using Belrirel.Ui.Features.Startup;
+using Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.UserConfiguration;
+using Belrirel.Ui.Shared.Clients;
+using Belrirel.Ui.Utilities.UserSessions;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Belrirel.Api.Server.Tests;
 
@@ -17,26 +20,30 @@ public class ApiServerTests
         var store = Directory.CreateTempSubdirectory().FullName;
         await using var app = ApiServer.Build(["--urls", "http://127.0.0.1:0", "--StoreDirectory", store]);
         await app.StartAsync();
-        using var http = new HttpClient { BaseAddress = new Uri(app.Urls.First() + "/") };
 
-        // As the program does: client settings first, then sign-in where they point.
-        var settings = await http.GetFromJsonAsync<JsonElement>("v2/app/client-settings");
+        // As the program joins its services: user settings point at the API, bootstrap reads the
+        // client settings there, and the app services are built from that snapshot.
+        UserConfig.Settings = new UserSettings();
+        UserConfig.Settings.Server.BaseUri = new Uri(app.Urls.First() + "/");
+        var clientSettings = (await ServiceRegistry.BuildBootstrapProvider().GetRequiredService<ClientSettingsService>().FetchSettingsAsync()).Value;
+        var services = new ServiceCollection();
+        ServiceRegistry.AddAppServices(services, new BootstrapContext
+        {
+            Environment = clientSettings.Environment, SupabaseUrl = clientSettings.SupabaseUrl, SupabaseAnonKey = clientSettings.SupabaseAnonKey,
+        });
+        var provider = services.BuildServiceProvider();
+
         var account = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "accounts.json"))).RootElement[0];
-        var supabase = new Supabase.Client(settings.GetProperty("supabaseUrl").GetString()!, settings.GetProperty("supabaseAnonKey").GetString()!);
-        var session = await supabase.Auth.SignInWithPassword(account.GetProperty("email").GetString()!, account.GetProperty("password").GetString()!);
+        var session = provider.GetRequiredService<UserSessionManager>();
+        Assert.True((await session.Login(account.GetProperty("email").GetString()!, account.GetProperty("password").GetString()!)).IsSuccess);
+        Assert.True(session.IsLoggedIn);
+        Assert.False(session.HasValidSubscription());
 
-        var claim = new JwtSecurityTokenHandler().ReadJwtToken(session!.AccessToken).Claims.First(c => c.Type == "app_metadata").Value;
-        var metadata = JsonSerializer.Deserialize<BelrirelAppMetadata>(claim)!;
-        Assert.False(BelrirelAppMetadata.GrantsAccess(Enum.Parse<Belrirel.Api.Contracts.Account.Models.SubscriptionStatus>(metadata.SubscriptionStatus!)));
-
-        http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", session.AccessToken);
-        var created = await (await http.PostAsJsonAsync("v2/drills/configurations",
-                new CreateDrillConfigurationRequest { Name = "SB opens", PreflopHands = ["AKo"] }, BelrirelApiJsonContext.Default.CreateDrillConfigurationRequest))
-            .Content.ReadFromJsonAsync(BelrirelApiJsonContext.Default.CreateDrillConfigurationResponse);
-        var page = await http.GetFromJsonAsync("v2/drills/configurations/changes?PageSize=50", BelrirelApiJsonContext.Default.ChangesPageDrillConfigurationDto);
-        var saved = Assert.Single(page!.Items);
-        Assert.Equal((created!.Id, "SB opens", "AKo"), (saved.Id, saved.Name, saved.PreflopHands.Single()));
-        var next = await http.GetFromJsonAsync($"v2/drills/configurations/changes?Cursor={page.NextCursor}", BelrirelApiJsonContext.Default.ChangesPageDrillConfigurationDto);
-        Assert.Empty(next!.Items);
+        var drills = provider.GetRequiredService<ICloudDrillConfigurationService>();
+        var created = await drills.CreateDrillConfigurationAsync(new CreateDrillConfigurationRequest { Name = "SB opens", PreflopHands = ["AKo"] });
+        var page = (await drills.GetConfigurationChangesAsync("", 50)).Value;
+        var saved = Assert.Single(page.Items);
+        Assert.Equal((created.Value.Id, "SB opens", "AKo"), (saved.Id, saved.Name, saved.PreflopHands.Single()));
+        Assert.Empty((await drills.GetConfigurationChangesAsync(page.NextCursor, 50)).Value.Items);
     }
 }
