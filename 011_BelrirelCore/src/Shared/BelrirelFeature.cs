@@ -10,6 +10,9 @@ namespace Belrirel.Core.Shared
         CustomDrills,
         LeaderboardDrills,
         NodeNavigation,
-        Trainer
+        Trainer,
+        DrillRunner,
+        DrillTrainer,
+        Report
     }
 }

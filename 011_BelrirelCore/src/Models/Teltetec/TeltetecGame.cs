@@ -104,8 +104,8 @@ public class TeltetecGame(TeltetecQuiz teltetecQuiz)
             .ToString(1f);
         var chosenActionString = chosenActionOption.Action.ToString(1f);
         double answerScore = heroDecisionNode.CorrectNodeId == nodeId ? 1 : 
-            BelrirelSolver.CalcRngAccuracy(heroDecisionNode.ActionOptions.Select(o => o.Frequency).ToList(), 
-                chosenActionIndex, heroDecisionNode.RandomNumber, rngMode);
+            Solving.BelrirelSolver.CalcRngAccuracy(heroDecisionNode.ActionOptions.Select(o => o.Frequency).ToList(), 
+                chosenActionIndex, heroDecisionNode.RandomNumber, (Shared.RngMode)rngMode);
         _scores.Add(answerScore);
         return new TeltetecAnswerEvaluation(chosenActionString, correctActionString, answerScore, heroDecisionNode.Explanation);
     }
