@@ -43,6 +43,9 @@ public class PokerCard : Control
 
 	public static readonly StyledProperty<Animation?> RevealAnimationProperty = AvaloniaProperty.Register<PokerCard, Animation?>(nameof(RevealAnimation));
 
+	/// <summary>How long the flip takes; zero keeps the default one-second flip.</summary>
+	public static readonly StyledProperty<TimeSpan> RevealDurationProperty = AvaloniaProperty.Register<PokerCard, TimeSpan>(nameof(RevealDuration));
+
 	public static readonly StyledProperty<ICardRenderer> RendererProperty = AvaloniaProperty.Register<PokerCard, ICardRenderer>(nameof(Renderer));
 
 	protected Task? _revealTask;
@@ -57,6 +60,9 @@ public class PokerCard : Control
 		CardProperty.Changed.AddClassHandler<PokerCard>((card, args) => card.OnCardChanged(args));
 		PokerCardSizeProperty.Changed.AddClassHandler<PokerCard>((card, args) => card.OnCardSizeChanged(args));
 		IsShowingCardsProperty.Changed.AddClassHandler<PokerCard>((card, args) => card.OnIsShowingCardsChanged(args));
+		RevealDurationProperty.Changed.AddClassHandler<PokerCard>((card, args) => card.RevealAnimation = card.RevealDuration > TimeSpan.Zero
+			? AnimationFactory.SpinY(0, 180, false, card.RevealDuration, new CircularEaseInOut(), FillMode.Backward)
+			: _defaultRevealAnimation);
 	}
 
 	/// <summary>
@@ -107,6 +113,12 @@ public class PokerCard : Control
 	{
 		get => GetValue(RevealAnimationProperty);
 		set => SetValue(RevealAnimationProperty, value);
+	}
+
+	public TimeSpan RevealDuration
+	{
+		get => GetValue(RevealDurationProperty);
+		set => SetValue(RevealDurationProperty, value);
 	}
 
 	public ICardRenderer Renderer

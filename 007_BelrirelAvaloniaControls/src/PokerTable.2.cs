@@ -140,10 +140,18 @@ public partial class PokerTable : UserControl, IPokerTableAnimator
         {
             oldModel.DisconnectAnimator();
             _isAnimatorConnected = false;
+            oldModel.PropertyChanged -= OnSubscribedModelChanged;
+            _subscribedModel = null;
         }
 
         if (e.NewValue is PokerTableModel newModel)
         {
+            // The table shows the model's seats and board and follows its state.
+            _subscribedModel = newModel;
+            Players = newModel.Players;
+            BoardCards = newModel.Board;
+            newModel.PropertyChanged += OnSubscribedModelChanged;
+            OnSubscribedModelChanged(newModel, null);
             newModel.ConnectAnimator(this);
             _isAnimatorConnected = true;
 
@@ -154,6 +162,24 @@ public partial class PokerTable : UserControl, IPokerTableAnimator
                 await ProcessAnimationQueueAsync();
             }
         }
+    }
+
+    private void OnSubscribedModelChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs? e)
+    {
+        if (_subscribedModel is not { } model)
+        {
+            return;
+        }
+
+        TotalPot = model.TotalPot;
+        MainPot = model.MainPot;
+        DealerButtonSeatPosition = model.DealerButtonSeatPosition;
+        SeatCount = model.TableSize;
+        ShouldAnimate = model.AnimationsEnabled;
+        ShouldPlaySound = model.SoundsEnabled;
+        IsNewBoard = model.IsNewHand;
+        StraddleState = model.StraddleState;
+        Cts = model.Cts;
     }
 
     /// <summary>

@@ -177,12 +177,10 @@ namespace Belrirel.AvaloniaControls {
                                 : _landscapeResources;
             Resources.MergedDictionaries.Add(resources);
 
-            // Each seat maps to a left/top pair read from the active orientation's resources, so
-            // index 0 is Player1. Every key must exist and hold a double; a missing key or a
-            // non-double value throws here.
-            _dealerButtonCoordinates = DealerButtonCoordinateResourceKeys
-                                       .Select(x => new Point((double)resources[x.Item1]!, (double)resources[x.Item2]!))
-                                       .ToArray();
+            // The active orientation's seat profile places the pods, chip stacks and the dealer
+            // button's spot for each seat (index 0 is Player1); the key must exist.
+            _seatGeometry = new TableSeatGeometry((TableSeatProfile)resources["SeatProfile"]!);
+            ApplySeatGeometry();
             // On the first orientation the button starts at the origin point rather than at a
             // seat. After that it is moved straight to the current seat's coordinate in the new
             // layout, so DealerButtonSeatPosition must be within 0 to 9.

@@ -23,6 +23,8 @@ public partial class PokerTablePlayer : ObservableObject
     [ObservableProperty]
     private AbsolutePosition? _absolutePosition;
 
+    [NotifyPropertyChangedFor(nameof(HasStatus))]
+    [NotifyPropertyChangedFor(nameof(StatusText))]
     [NotifyPropertyChangedFor(nameof(StackText))]
     [ObservableProperty]
     private float _currentStack;
@@ -36,10 +38,12 @@ public partial class PokerTablePlayer : ObservableObject
     [ObservableProperty]
     private bool _isDealer;
 
+    [NotifyPropertyChangedFor(nameof(HasTimer))]
     [NotifyPropertyChangedFor(nameof(ShowTimer))]
     [ObservableProperty]
     private bool _isActing;
 
+    [NotifyPropertyChangedFor(nameof(HasTimer))]
     [NotifyPropertyChangedFor(nameof(ShowTimer))]
     [ObservableProperty]
     private double _timerDuration;
@@ -56,14 +60,19 @@ public partial class PokerTablePlayer : ObservableObject
     [ObservableProperty]
     private ObservableCollection<string> _cards = [];
 
+    [NotifyPropertyChangedFor(nameof(HasCards))]
     [ObservableProperty]
     private bool _wasDealtIn;
 
+    [NotifyPropertyChangedFor(nameof(HasStatus))]
+    [NotifyPropertyChangedFor(nameof(StatusText))]
+    [NotifyPropertyChangedFor(nameof(HasCards))]
     [NotifyPropertyChangedFor(nameof(StackText))]
     [NotifyPropertyChangedFor(nameof(AreCardsVisible))]
     [ObservableProperty]
     private bool _hasFolded;
 
+    [NotifyPropertyChangedFor(nameof(HasCards))]
     [NotifyPropertyChangedFor(nameof(AreCardsVisible))]
     [ObservableProperty]
     private bool _keepsCardsVisibleAfterFold;
@@ -74,15 +83,19 @@ public partial class PokerTablePlayer : ObservableObject
     [ObservableProperty]
     private bool _isHero;
 
+    [NotifyPropertyChangedFor(nameof(RevealDuration))]
     [ObservableProperty]
     private TimeSpan _cardRevealDuration;
 
+    [NotifyPropertyChangedFor(nameof(AvatarImage))]
     [ObservableProperty]
     private Bitmap? _avatar;
 
+    [NotifyPropertyChangedFor(nameof(IsFirstCardVisible))]
     [ObservableProperty]
     private bool _hasReceivedCard1;
 
+    [NotifyPropertyChangedFor(nameof(IsSecondCardVisible))]
     [ObservableProperty]
     private bool _hasReceivedCard2;
 
@@ -106,6 +119,24 @@ public partial class PokerTablePlayer : ObservableObject
     {
         get { return TimerDuration > 0 && IsActing; }
     }
+
+    /// <summary>Folded or all-in: the pod shows <see cref="StatusText"/> in place of the stack.</summary>
+    public bool HasStatus => HasFolded || CurrentStack <= 0.001;
+
+    public string StatusText => StackText;
+
+    public bool HasTimer => ShowTimer;
+
+    public Bitmap? AvatarImage => Avatar;
+
+    /// <summary>A dealt-in player's cards show unless they were folded away.</summary>
+    public bool HasCards => WasDealtIn && AreCardsVisible;
+
+    public bool IsFirstCardVisible => HasReceivedCard1;
+
+    public bool IsSecondCardVisible => HasReceivedCard2;
+
+    public TimeSpan RevealDuration => CardRevealDuration;
 
     /// <summary>
     /// Whether the player's face-down cards should be shown on the table.

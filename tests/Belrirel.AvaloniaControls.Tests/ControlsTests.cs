@@ -1,9 +1,13 @@
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
 using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.AvaloniaControls.SoundPlayer;
 using Belrirel.Ui.Shared.Dialogs;
+using Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.UserConfiguration;
 using CommunityToolkit.Mvvm.Input;
+using Microsoft.Extensions.DependencyInjection;
 using Poker.Enums;
 
 namespace Belrirel.AvaloniaControls.Tests;
@@ -26,6 +30,33 @@ public class ControlsTests
         Assert.Equal(AbsolutePosition.BTN, table.Players[table.DealerButtonSeatPosition].AbsolutePosition);
         Assert.Equal("FOLDED", table.Players.Single(p => p.AbsolutePosition == AbsolutePosition.CO).Username);
         Assert.All(table.Players.Where(p => p.WasDealtIn), p => Assert.True(p.HasReceivedCard2));
+    }
+
+    [AvaloniaFact]
+    public void Poker_table_places_six_players_pods_at_distinct_seats_on_the_table()
+    {
+        UserConfig.Settings ??= new UserSettings();
+        var model = new PokerTableModel(false, false, new NullSoundPlayer());
+        var table = new PokerTable { TableModel = model };
+        var scope = new PresentationScope();
+        scope.Initialize(table, null!, null!, new ServiceCollection().AddSingleton<ISoundPlayer>(new NullSoundPlayer()).BuildServiceProvider());
+        var window = new Window { Width = 1240, Height = 800, Content = table };
+        PresentationScope.SetScope(window, scope);
+        window.Show();
+        var stacks = new[] { AbsolutePosition.SB, AbsolutePosition.BB, AbsolutePosition.UTG, AbsolutePosition.HJ, AbsolutePosition.CO, AbsolutePosition.BTN }
+            .ToDictionary(p => p, _ => 100f);
+
+        _ = model.SetupTable(6, stacks, AbsolutePosition.BTN, [0.5f, 1f]);
+        Dispatcher.UIThread.RunJobs();
+
+        var canvas = table.FindControl<Canvas>("TableCanvas")!;
+        var pods = Enumerable.Range(1, 10).Select(i => table.FindControl<PlayerPod>($"PlayerPod{i}")!).ToList();
+        var seats = pods.Take(6).Select(p => new Avalonia.Point(CanvasPosition.GetCenterX(p)!.Value, CanvasPosition.GetCenterY(p)!.Value)).ToList();
+        Assert.All(pods.Take(6), (p, i) => Assert.True(p.IsVisible && p.Player == model.Players[i] && p.Player.WasDealtIn));
+        Assert.All(pods.Skip(6), p => Assert.False(p.IsVisible));
+        Assert.Equal(6, seats.Distinct().Count());
+        Assert.All(seats, s => Assert.True(s.X > 0 && s.X < canvas.Width && s.Y > 0 && s.Y < canvas.Height));
+        Assert.Equal(seats.Max(s => s.Y), seats[0].Y);
     }
 
     [AvaloniaFact]
