@@ -14,6 +14,7 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
 using Avalonia.Threading;
+using Path = Avalonia.Controls.Shapes.Path;
 
 using Belrirel.AvaloniaControls;
 using Belrirel.AvaloniaTheme;
@@ -40,7 +41,7 @@ public partial class NodeNavigation : UserControl
     /// <summary>
     /// Builds the strip in code. Resources must be added before CreateNodeItemsControl runs,
     /// because it reads the item and panel templates by key. The grid takes Model as its
-    /// DataContext, so plain paths such as "FlopCards" or "SelectFlopCommand" resolve against the
+    /// DataContext, so plain paths such as "FlopCards" or "FlopClickedCommand" resolve against the
     /// model. SelfBinding paths resolve against this control. The columns run: preflop 0, then
     /// border and nodes for flop 1–2, turn 3–4 and river 5–6, then the spinner 7. A street border
     /// uses "!!" on a count or length, so zero hides that street.
@@ -81,20 +82,20 @@ public partial class NodeNavigation : UserControl
         PART_ScrollViewer.Content = grid;
 
         // Preflop
-        PreflopItemsControl = CreateNodeItemsControl("PreflopItemsControl", 0, "PreflopNodes", new Thickness(0));
+        PreflopItemsControl = CreateNodeItemsControl("PreflopItemsControl", 0, "PreflopParentDisplayNodes", new Thickness(0));
         PreflopItemsControl.Bind(IsVisibleProperty, new Binding("!IsPreflopHidden"));
         nameScope.Register("PreflopItemsControl", PreflopItemsControl);
         grid.Children.Add(PreflopItemsControl);
 
         // Flop
         var flopGrid = new Grid { RowDefinitions = new RowDefinitions("*,Auto,*,Auto,Auto") };
-        flopGrid.Children.Add(CreateBoardText(0, "FlopPot", "Pot: {0}"));
+        flopGrid.Children.Add(CreateBoardText(0, "FlopPotSize", "Pot: {0}"));
 
         var flopCards = new ItemsControl { ClipToBounds = false };
         flopCards.Bind(ItemsControl.ItemsSourceProperty, new Binding("FlopCards"));
         flopCards.SetValue(ItemsControl.ItemsPanelProperty, BuildFlopCardsPanelTemplate());
         flopCards.SetValue(ItemsControl.ItemTemplateProperty, BuildFlopCardTemplate());
-        flopGrid.Children.Add(CreateStreetButton("SelectFlopCommand", flopCards));
+        flopGrid.Children.Add(CreateStreetButton("FlopClickedCommand", flopCards));
 
         flopGrid.Children.Add(CreateBoardText(2, "FlopSpr", "SPR: {0}"));
 
@@ -124,7 +125,6 @@ public partial class NodeNavigation : UserControl
             HorizontalAlignment = HorizontalAlignment.Right,
             VerticalAlignment = VerticalAlignment.Top,
             Content = "avares://Belrirel.AvaloniaTheme/Assets/Icons/edit-pencil.svg",
-            MinHitTargetSize = 44,
         };
         nameScope.Register("EditFlopSolveButton", EditFlopSolveButton);
         Grid.SetRow(EditFlopSolveButton, 0);
@@ -139,14 +139,14 @@ public partial class NodeNavigation : UserControl
         nameScope.Register("FlopBorder", FlopBorder);
         grid.Children.Add(FlopBorder);
 
-        FlopItemsControl = CreateNodeItemsControl("FlopItemsControl", 2, "FlopNodes", new Thickness(10, 0, 0, 0));
+        FlopItemsControl = CreateNodeItemsControl("FlopItemsControl", 2, "FlopParentDisplayNodes", new Thickness(10, 0, 0, 0));
         nameScope.Register("FlopItemsControl", FlopItemsControl);
         grid.Children.Add(FlopItemsControl);
 
         // Turn
         var turnGrid = new Grid { RowDefinitions = new RowDefinitions("*,Auto,*,Auto") };
-        turnGrid.Children.Add(CreateBoardText(0, "TurnPot", "Pot: {0}"));
-        turnGrid.Children.Add(CreateStreetButton("SelectTurnCommand", CreateBoardCard("TurnCard")));
+        turnGrid.Children.Add(CreateBoardText(0, "TurnPotSize", "Pot: {0}"));
+        turnGrid.Children.Add(CreateStreetButton("TurnClickedCommand", CreateBoardCard("TurnCard")));
         turnGrid.Children.Add(CreateBoardText(2, "TurnSpr", "SPR: {0}"));
 
         var heatmapIcon = new Path
@@ -182,21 +182,21 @@ public partial class NodeNavigation : UserControl
         nameScope.Register("TurnBorder", TurnBorder);
         grid.Children.Add(TurnBorder);
 
-        TurnItemsControl = CreateNodeItemsControl("TurnItemsControl", 4, "TurnNodes", new Thickness(10, 0, 0, 0));
+        TurnItemsControl = CreateNodeItemsControl("TurnItemsControl", 4, "TurnParentDisplayNodes", new Thickness(10, 0, 0, 0));
         nameScope.Register("TurnItemsControl", TurnItemsControl);
         grid.Children.Add(TurnItemsControl);
 
         // River
         var riverGrid = new Grid { RowDefinitions = new RowDefinitions("*,Auto,*") };
-        riverGrid.Children.Add(CreateBoardText(0, "RiverPot", "Pot: {0}"));
-        riverGrid.Children.Add(CreateStreetButton("SelectRiverCommand", CreateBoardCard("RiverCard")));
+        riverGrid.Children.Add(CreateBoardText(0, "RiverPotSize", "Pot: {0}"));
+        riverGrid.Children.Add(CreateStreetButton("RiverClickedCommand", CreateBoardCard("RiverCard")));
         riverGrid.Children.Add(CreateBoardText(2, "RiverSpr", "SPR: {0}"));
 
         RiverBorder = CreateStreetBorder("RiverBorder", 5, "IsRiverCustomSolveStart", "!!RiverCard.Length", riverGrid);
         nameScope.Register("RiverBorder", RiverBorder);
         grid.Children.Add(RiverBorder);
 
-        RiverItemsControl = CreateNodeItemsControl("RiverItemsControl", 6, "RiverNodes", new Thickness(10, 0, 0, 0));
+        RiverItemsControl = CreateNodeItemsControl("RiverItemsControl", 6, "RiverParentDisplayNodes", new Thickness(10, 0, 0, 0));
         nameScope.Register("RiverItemsControl", RiverItemsControl);
         grid.Children.Add(RiverItemsControl);
 
