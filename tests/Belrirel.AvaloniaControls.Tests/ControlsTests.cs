@@ -1,6 +1,7 @@
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.AvaloniaControls.SoundPlayer;
 using Belrirel.Ui.Shared.Dialogs;
@@ -75,7 +76,7 @@ public class ControlsTests
         Assert.Empty(layer.Children);
     }
 
-    [Fact]
+    [AvaloniaFact]
     public void Selecting_a_child_node_raises_it_and_a_dead_one_only_alerts()
     {
         var call = Node("r:0:c", ActionType.Call, Node("r:0:c:x", ActionType.Check));
@@ -90,9 +91,15 @@ public class ControlsTests
         };
 
         model.PreflopNodes = [root, call, fold, call.Children[0]];
-        var children = model.PreflopParentDisplayNodes.Single().Children;
-        model.SelectChildNodeCommand.Execute(children.Single(c => c.NodeId == "r:0:f"));
-        model.SelectChildNodeCommand.Execute(children.Single(c => c.NodeId == "r:0:c"));
+        var view = new NodeNavigation { Model = model };
+        new Window { Content = view }.Show();
+        Dispatcher.UIThread.RunJobs();
+        var buttons = view.GetVisualDescendants().OfType<Button>().Where(b => b.Classes.Contains("child-node")).ToList();
+        foreach (var id in new[] { "r:0:f", "r:0:c" })
+        {
+            var button = buttons.Single(b => ((ChildNodeDisplay)b.DataContext!).NodeId == id);
+            button.Command!.Execute(button.CommandParameter);
+        }
 
         Assert.Equal(["r:0:c"], selected);
         Assert.Equal(NodeNavigationSelectionAlertKind.NeverReached, Assert.Single(alerts).Kind);
