@@ -2,7 +2,6 @@ using Avalonia.Controls;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Belrirel.Ui.Shared.BetSizing;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Api.Contracts.Notifications.Models;
 
@@ -59,8 +58,8 @@ namespace Belrirel.AvaloniaControls
                 Title = "Maximum 3 sizes per action",
                 Message = "Remove a size before adding another.",
                 Level = NotificationLevel.Warning,
-                Scope = NotificationScope.Modal,
-                Tag = NotificationTag.Modal,
+                Scope = NotificationScope.Global,
+                Tag = NotificationTag.SimBrowser,
                 ExpiresAtUtc = DateTimeOffset.UtcNow.AddSeconds(6),
             };
             interactions.PushNotification(notification, default(NotificationTarget));
