@@ -1,9 +1,14 @@
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.AvaloniaControls.SoundPlayer;
 using Belrirel.Ui.Shared.Dialogs;
+using Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.UserConfiguration;
 using CommunityToolkit.Mvvm.Input;
+using Microsoft.Extensions.DependencyInjection;
 using Poker.Enums;
 
 namespace Belrirel.AvaloniaControls.Tests;
@@ -29,6 +34,33 @@ public class ControlsTests
     }
 
     [AvaloniaFact]
+    public void Poker_table_places_six_players_pods_at_distinct_seats_on_the_table()
+    {
+        UserConfig.Settings ??= new UserSettings();
+        var model = new PokerTableModel(false, false, new NullSoundPlayer());
+        var table = new PokerTable { TableModel = model };
+        var scope = new PresentationScope();
+        scope.Initialize(table, null!, null!, new ServiceCollection().AddSingleton<ISoundPlayer>(new NullSoundPlayer()).BuildServiceProvider());
+        var window = new Window { Width = 1240, Height = 800, Content = table };
+        PresentationScope.SetScope(window, scope);
+        window.Show();
+        var stacks = new[] { AbsolutePosition.SB, AbsolutePosition.BB, AbsolutePosition.UTG, AbsolutePosition.HJ, AbsolutePosition.CO, AbsolutePosition.BTN }
+            .ToDictionary(p => p, _ => 100f);
+
+        _ = model.SetupTable(6, stacks, AbsolutePosition.BTN, [0.5f, 1f]);
+        Dispatcher.UIThread.RunJobs();
+
+        var canvas = table.FindControl<Canvas>("TableCanvas")!;
+        var pods = Enumerable.Range(1, 10).Select(i => table.FindControl<PlayerPod>($"PlayerPod{i}")!).ToList();
+        var seats = pods.Take(6).Select(p => new Avalonia.Point(CanvasPosition.GetCenterX(p)!.Value, CanvasPosition.GetCenterY(p)!.Value)).ToList();
+        Assert.All(pods.Take(6), (p, i) => Assert.True(p.IsVisible && p.Player == model.Players[i] && p.Player.WasDealtIn));
+        Assert.All(pods.Skip(6), p => Assert.False(p.IsVisible));
+        Assert.Equal(6, seats.Distinct().Count());
+        Assert.All(seats, s => Assert.True(s.X > 0 && s.X < canvas.Width && s.Y > 0 && s.Y < canvas.Height));
+        Assert.Equal(seats.Max(s => s.Y), seats[0].Y);
+    }
+
+    [AvaloniaFact]
     public async Task Dialog_shown_through_the_layer_returns_the_chosen_result()
     {
         var layer = new DialogHostLayer();
@@ -44,7 +76,7 @@ public class ControlsTests
         Assert.Empty(layer.Children);
     }
 
-    [Fact]
+    [AvaloniaFact]
     public void Selecting_a_child_node_raises_it_and_a_dead_one_only_alerts()
     {
         var call = Node("r:0:c", ActionType.Call, Node("r:0:c:x", ActionType.Check));
@@ -59,9 +91,15 @@ public class ControlsTests
         };
 
         model.PreflopNodes = [root, call, fold, call.Children[0]];
-        var children = model.PreflopParentDisplayNodes.Single().Children;
-        model.SelectChildNodeCommand.Execute(children.Single(c => c.NodeId == "r:0:f"));
-        model.SelectChildNodeCommand.Execute(children.Single(c => c.NodeId == "r:0:c"));
+        var view = new NodeNavigation { Model = model };
+        new Window { Content = view }.Show();
+        Dispatcher.UIThread.RunJobs();
+        var buttons = view.GetVisualDescendants().OfType<Button>().Where(b => b.Classes.Contains("child-node")).ToList();
+        foreach (var id in new[] { "r:0:f", "r:0:c" })
+        {
+            var button = buttons.Single(b => ((ChildNodeDisplay)b.DataContext!).NodeId == id);
+            button.Command!.Execute(button.CommandParameter);
+        }
 
         Assert.Equal(["r:0:c"], selected);
         Assert.Equal(NodeNavigationSelectionAlertKind.NeverReached, Assert.Single(alerts).Kind);
