@@ -10,6 +10,7 @@ namespace Belrirel.Core.Shared
         CustomDrills,
         LeaderboardDrills,
         NodeNavigation,
-        Trainer
+        Trainer,
+        DrillRunner,
     }
 }

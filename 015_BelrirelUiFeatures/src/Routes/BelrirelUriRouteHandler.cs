@@ -63,9 +63,7 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
         this.RegisterRoute<global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerView, global::Belrirel.Ui.Shared.Routing.RouteState>("preflop-trainer");
         this.RegisterRoute<global::Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, global::Belrirel.Ui.Features.Reports.AggregatedReportPageView, global::Belrirel.Ui.Features.Routes.States.AggregatedReportRouteState>("aggregated-report");
 #endif
-#if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Settings.SettingsViewModel, global::Belrirel.Ui.Features.Settings.SettingsView, global::Belrirel.Ui.Shared.Routing.RouteState>("settings");
-#endif
 #if PENDING_FEATURES // waits until SimBrowserViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.SimBrowser.SimBrowserViewModel, global::Belrirel.Ui.Features.SimBrowser.SimBrowserView, global::Belrirel.Ui.Features.Routes.States.SimBrowserRouteState>("sim-browser");
 #endif

@@ -138,7 +138,7 @@ public partial class SettingsViewModel : PageViewModelBase
         // A stored value that is missing from the options falls back to a fixed default. Each
         // assignment here also writes back to UserConfig through its change handler.
         SelectedBetSizeMode = AvailableBetSizeModes.FirstOrDefault(x => x == UserConfig.Settings.BetSizeDisplayMode)
-            ?? AvailableBetSizeModes.First(x => x.Value == BetSizeDisplayMode.BigBlinds);
+            ?? AvailableBetSizeModes.First(x => x.Value == BetSizeDisplayMode.Bbs);
         SelectedRngMode = AvailableRngModes.FirstOrDefault(x => x == UserConfig.Settings.RngMode)
             ?? AvailableRngModes.First(x => x.Value == RngMode.HigherIsAggressive);
         SelectedDrillPace = AvailableDrillPaces.FirstOrDefault(x => x == UserConfig.Settings.Drills.DrillPace)
@@ -191,7 +191,7 @@ public partial class SettingsViewModel : PageViewModelBase
     /// loaded.
     /// </summary>
     internal PaymentPlatform? DevicePaymentPlatform { get; init; } =
-        PlanManagement.DevicePlatform();
+        PlanManagement.DevicePlatform(isIos: false, isAndroid: false, isStripePlatform: true);
 
     internal SubscriptionSource? DeviceSubscriptionStore { get; init; }
 
@@ -292,7 +292,7 @@ public partial class SettingsViewModel : PageViewModelBase
     private static SubscriptionSource CurrentPlatformSubscriptionSource =>
         SubscriptionSource.Stripe;
 
-    private static PaymentPlatform CurrentPaymentPlatform => PaymentPlatform.Web;
+    private static PaymentPlatform CurrentPaymentPlatform => PaymentPlatform.Stripe;
 
     private void ScheduleSwitchExpiry(PromotionDisplayModel? promotion) {
         // Only one expiry timer exists at a time. The timer for a replaced or cleared promotion is
@@ -433,7 +433,7 @@ public partial class SettingsViewModel : PageViewModelBase
         try {
             await _paywallService.ShowPaywall(
                 PaywallReason.ManageSubscription,
-                PaywallLaunchMode.Switch,
+                PaywallLaunchMode.SwitchToSale,
                 _cts?.Token ?? CancellationToken.None);
             await UpdateUser();
         }
@@ -479,7 +479,7 @@ public partial class SettingsViewModel : PageViewModelBase
     public SelectionOption<BetSizeDisplayMode>[] AvailableBetSizeModes { get; } =
     [
         new(BetSizeDisplayMode.PercentOfPot, "Percent of pot"),
-        new(BetSizeDisplayMode.BigBlinds, "Big Blinds")
+        new(BetSizeDisplayMode.Bbs, "Big Blinds")
     ];
 
     [ObservableProperty] private SelectionOption<BetSizeDisplayMode>? _selectedBetSizeMode;
@@ -556,8 +556,7 @@ public partial class SettingsViewModel : PageViewModelBase
         RouteNavigatorStatus = "";
         Messenger?.Send(new NavigationUrlMessage(
             NormalizeRouteInput(RouteNavigatorInput),
-            NavigationPlacement.Push,
-            DisposeSelfOnNavigate: false));
+            NavigationPlacement.Push));
 
         static string NormalizeRouteInput(string rawRoute) {
             var trimmed = rawRoute.Trim();
@@ -620,15 +619,15 @@ public partial class SettingsViewModel : PageViewModelBase
                 FeatureContext = Belrirel.Core.Shared.BelrirelFeature.DrillRunner
             },
             HeroPosition = snapshot.HeroPosition,
-            EndPoint = DrillEndPoint.Streets,
+            EndPoint = DrillEndPoint.HandEnd,
             ForcedNodeId = snapshot.StartingNodeId
         };
 
         var routeState = new DrillTableRouteState {
-            DrillType = DrillType.Standard,
+            DrillType = Belrirel.Core.Drills.Models.DrillType.Normal,
             Configuration = configuration,
             OpponentDrillBehavior = new OpponentDrillBehavior {
-                Preflop = OpponentPreflopBehavior.GtoPreflopBaseline
+                Preflop = OpponentPreflopBehavior.Realistic
             },
             ReplaySnapshot = snapshot
         };
@@ -786,7 +785,7 @@ public partial class SettingsViewModel : PageViewModelBase
             "Changing the API server will log you out and close the app. Continue?"
         );
 
-        if (decision != PromptResult.Yes) {
+        if (decision != PromptResult.Accepted) {
             // The flag keeps the restored selection from starting a second server-change prompt.
             _suppressServerChange = true;
             SelectedServer = oldValue;
@@ -1140,7 +1139,7 @@ public partial class SettingsViewModel : PageViewModelBase
             "This will switch to the production server, log you out, and close the app. Continue?"
         );
 
-        if (decision != PromptResult.Yes) {
+        if (decision != PromptResult.Accepted) {
             return;
         }
 
@@ -1165,7 +1164,7 @@ public partial class SettingsViewModel : PageViewModelBase
             $"This replaces the '{GlobalValues.DbAudience.ToSlug()}' database with a copy of your production data and migrates it. The app will close, and you must restart it for the change to take effect. Continue?"
         );
 
-        if (decision != PromptResult.Yes) {
+        if (decision != PromptResult.Accepted) {
             return;
         }
 
@@ -1376,8 +1375,8 @@ public partial class SettingsViewModel : PageViewModelBase
         PlanChangeOutcome.EarlierChangeAccepted earlier,
         PlanAction requestedAction) =>
         SubscriptionChangeMessages.ForEarlierChange(
-            earlier,
-            fallback: requestedAction == PlanAction.Cancel
+            earlier, targetPlanName: null,
+            nextStep: requestedAction == PlanAction.Cancel
                 ? "Your cancellation was not sent. Review your plan, then choose Cancel again if you still want to cancel."
                 : "Your request to keep your current plan was not sent. Review your plan, then choose Keep my current plan again if you still want to continue.");
 
@@ -1687,7 +1686,7 @@ public partial class SettingsViewModel : PageViewModelBase
 
             var token = _cts?.Token ?? CancellationToken.None;
             await _paywallService.ShowPaywall(
-                new PaywallRequest(PaywallReason.ManageSubscription, PaywallLaunchMode.Change), token);
+                new PaywallRequest(PaywallReason.ManageSubscription, PaywallLaunchMode.PlanChange), token);
             await RefreshPlanAsync();
         }
         catch (OperationCanceledException)
@@ -1713,7 +1712,7 @@ public partial class SettingsViewModel : PageViewModelBase
             new PromptChoice("Cancel plan", null, "Keep plan"),
             "Cancel your plan?",
             $"Your plan ends at the end of the billing period.{endsText}");
-        if (decision != PromptResult.Yes || !IsStillRequester(requester))
+        if (decision != PromptResult.Accepted || !IsStillRequester(requester))
         {
             return;
         }

@@ -18,6 +18,12 @@ public enum SubscriptionStatus
     Canceled,
     Paused,
     Trialing,
+    Valid,
+    ValidCancel,
+    TrialingLicense,
+    TrialingLicenseWithCancel,
+    Inactive,
+    Invalid,
 }
 
 /// <summary>

@@ -329,9 +329,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(PromptView))]
     [Transient(typeof(ContentDialogView))]
 
-#if PENDING_FEATURES // waits until SettingsView builds (README: Left out of the build)
     [Transient(typeof(SettingsView))]
-#endif
 #if PENDING_FEATURES // waits until SimBrowserView, DrillTableView build (README: Left out of the build)
     [Transient(typeof(SimBrowserView))]
     [Transient(typeof(DrillTableView))]
@@ -420,9 +418,7 @@ public static partial class ServiceRegistry
 #endif
     [Transient(typeof(CloseTeltetecViewModel))]
 
-#if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
     [Transient(typeof(SettingsViewModel))]
-#endif
 #if PENDING_FEATURES // waits until SimBrowserViewModel, DrillTableViewModel build (README: Left out of the build)
     [Transient(typeof(SimBrowserViewModel))]
     [Transient(typeof(DrillTableViewModel))]

@@ -123,9 +123,7 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, PreflopTrainerView>();
         RegisterViewFactory<Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, AggregatedReportPageView>();
 #endif
-#if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Settings.SettingsViewModel, SettingsView>();
-#endif
 #if PENDING_FEATURES // waits until SimBrowserView builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.SimBrowser.SimBrowserViewModel, SimBrowserView>();
 #endif
