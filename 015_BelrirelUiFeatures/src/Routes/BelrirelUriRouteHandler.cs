@@ -51,9 +51,7 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsView, global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsRouteState>("drills-lb");
 #endif
         this.RegisterRoute<global::Belrirel.Ui.Features.Home.HomeViewModel, global::Belrirel.Ui.Features.Home.HomeView, global::Belrirel.Ui.Shared.Routing.RouteState>("home");
-#if PENDING_FEATURES // waits until OnboardingQuestionnaireViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, global::Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireView, global::Belrirel.Ui.Shared.Routing.RouteState>("onboarding-questionnaire");
-#endif
 #if PENDING_FEATURES // waits until TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel, DrillHistoryInsightsViewModel, DrillInsightsViewModel, InsightsLandingViewModel, PreflopTrainerViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-teltetec-history");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageView, global::Belrirel.Ui.Features.Routes.States.DrillDayDetailRouteState>("insights-drill-day");

@@ -49,5 +49,25 @@ namespace Belrirel.Ui.Shared.UserConfiguration.Configs
                 UpdatedOn = DateTimeOffset.UtcNow
             };
         }
+
+        [ObservableProperty]
+        public partial Dictionary<string, bool> PostOnboardingUpsellShownByUserId { get; set; } = new();
+
+        public bool GetPostOnboardingUpsellShown(string userId)
+        {
+            return !string.IsNullOrWhiteSpace(userId)
+                   && PostOnboardingUpsellShownByUserId.GetValueOrDefault(userId);
+        }
+
+        public void SetPostOnboardingUpsellShown(string userId)
+        {
+            if (string.IsNullOrWhiteSpace(userId))
+            {
+                return;
+            }
+
+            PostOnboardingUpsellShownByUserId[userId] = true;
+            OnPropertyChanged(nameof(PostOnboardingUpsellShownByUserId));
+        }
     }
 }

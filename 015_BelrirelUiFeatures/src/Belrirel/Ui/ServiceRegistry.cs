@@ -374,9 +374,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(AvatarPickerView))]
     [Transient(typeof(AccountDeletionView))]
     [Transient(typeof(OnboardingStartupView))]
-#if PENDING_FEATURES // waits until OnboardingQuestionnaireView builds (README: Left out of the build)
     [Transient(typeof(OnboardingQuestionnaireView))]
-#endif
 #if PENDING_FEATURES // waits until PreflopTrainerView builds (README: Left out of the build)
     [Transient(typeof(PreflopTrainerView))]
 #endif
@@ -444,9 +442,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(AvatarPickerViewModel))]
     [Transient(typeof(AccountDeletionViewModel))]
     [Transient(typeof(OnboardingStartupViewModel))]
-#if PENDING_FEATURES // waits until OnboardingQuestionnaireViewModel builds (README: Left out of the build)
     [Transient(typeof(OnboardingQuestionnaireViewModel))]
-#endif
 #if PENDING_FEATURES // waits until PreflopTrainerViewModel builds (README: Left out of the build)
     [Transient(typeof(PreflopTrainerViewModel))]
 #endif

@@ -111,9 +111,7 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, LeaderboardDrillsView>();
 #endif
         RegisterViewFactory<Belrirel.Ui.Features.Home.HomeViewModel, HomeView>();
-#if PENDING_FEATURES // waits until OnboardingQuestionnaireViewModel builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, OnboardingQuestionnaireView>();
-#endif
 #if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView, DrillHistoryInsightsView, DrillInsightsView, InsightsLandingView, PreflopTrainerView, AggregatedReportPageView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, TeltetecHistoryInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, DrillDayDetailPageView>();
