@@ -14,4 +14,7 @@ public static partial class BrowserStorage
 
     [JSImport("globalThis.localStorage.setItem")]
     public static partial void SetItem(string key, string value);
+
+    [JSImport("globalThis.localStorage.removeItem")]
+    public static partial void RemoveItem(string key);
 }
