@@ -329,9 +329,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(PromptView))]
     [Transient(typeof(ContentDialogView))]
 
-#if PENDING_FEATURES // waits until SettingsView builds (README: Left out of the build)
     [Transient(typeof(SettingsView))]
-#endif
 #if PENDING_FEATURES // waits until SimBrowserView, DrillTableView build (README: Left out of the build)
     [Transient(typeof(SimBrowserView))]
     [Transient(typeof(DrillTableView))]
@@ -376,9 +374,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(AvatarPickerView))]
     [Transient(typeof(AccountDeletionView))]
     [Transient(typeof(OnboardingStartupView))]
-#if PENDING_FEATURES // waits until OnboardingQuestionnaireView builds (README: Left out of the build)
     [Transient(typeof(OnboardingQuestionnaireView))]
-#endif
 #if PENDING_FEATURES // waits until PreflopTrainerView builds (README: Left out of the build)
     [Transient(typeof(PreflopTrainerView))]
 #endif
@@ -420,9 +416,7 @@ public static partial class ServiceRegistry
 #endif
     [Transient(typeof(CloseTeltetecViewModel))]
 
-#if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
     [Transient(typeof(SettingsViewModel))]
-#endif
 #if PENDING_FEATURES // waits until SimBrowserViewModel, DrillTableViewModel build (README: Left out of the build)
     [Transient(typeof(SimBrowserViewModel))]
     [Transient(typeof(DrillTableViewModel))]
@@ -448,9 +442,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(AvatarPickerViewModel))]
     [Transient(typeof(AccountDeletionViewModel))]
     [Transient(typeof(OnboardingStartupViewModel))]
-#if PENDING_FEATURES // waits until OnboardingQuestionnaireViewModel builds (README: Left out of the build)
     [Transient(typeof(OnboardingQuestionnaireViewModel))]
-#endif
 #if PENDING_FEATURES // waits until PreflopTrainerViewModel builds (README: Left out of the build)
     [Transient(typeof(PreflopTrainerViewModel))]
 #endif
