@@ -29,6 +29,7 @@ namespace Belrirel.AvaloniaTheme
 
             AddPalette(resources);
             AddGameColors(resources);
+            AddRatingColors(resources);
             AddShadows(resources);
             AddSpacing(resources);
             AddCheckBoxGeometry(resources);
@@ -46,7 +47,7 @@ namespace Belrirel.AvaloniaTheme
             Resources = resources;
 
             // The sheets written in markup, each included once.
-            foreach (var sheet in new[] { "DesignTheme.axaml", "DesignTheme.2.axaml", "DesignTheme.3.axaml", "DesignTheme.4.axaml", "BelrirelTheme/Constrols/DesignTheme.axaml" })
+            foreach (var sheet in new[] { "DesignTheme.axaml", "DesignTheme.2.axaml", "DesignTheme.3.axaml", "DesignTheme.4.axaml", "DesignTheme.xaml", "BelrirelTheme/Constrols/DesignTheme.axaml" })
             {
                 Add(new StyleInclude(SheetBase) { Source = new Uri(SheetBase, sheet) });
             }
@@ -86,6 +87,23 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(SelectionRadioCard)] = BuildSelectionRadioCardTheme();
             resources[typeof(BorderlessButton)] = BuildButtonTheme();
             resources[typeof(ComboBoxItem)] = XamlClosure_4.Build_120(services);
+            resources["BelrirelComboBoxChevron"] = Builders.CreateChevronGeometry();
+            resources[typeof(RadioButton)] = __Build_RadioButton();
+            resources["TableCellBorderBrush"] = CreateTableCellBorderBrush(services);
+            resources["RatingBrilliantBrush"] = CreateRatingBrilliantBrush(services);
+            resources["RatingBrilliantBackgroundBrush"] = CreateRatingBrilliantBackgroundBrush(services);
+            resources["RatingBestBrush"] = CreateRatingBestBrush(services);
+            resources["RatingBestBackgroundBrush"] = CreateRatingBestBackgroundBrush(services);
+            resources["RatingGoodBrush"] = CreateRatingGoodBrush(services);
+            resources["RatingGoodBackgroundBrush"] = CreateRatingGoodBackgroundBrush(services);
+            resources["RatingInaccuracyBrush"] = CreateRatingInaccuracyBrush(services);
+            resources["RatingInaccuracyBackgroundBrush"] = CreateRatingInaccuracyBackgroundBrush(services);
+            resources["RatingMistakeBrush"] = CreateRatingMistakeBrush(services);
+            resources["RatingMistakeBackgroundBrush"] = CreateRatingMistakeBackgroundBrush(services);
+            resources["RatingBlunderBrush"] = CreateRatingBlunderBrush(services);
+            resources["RatingBlunderBackgroundBrush"] = CreateRatingBlunderBackgroundBrush(services);
+            resources["RatingUnratedBrush"] = CreateRatingUnratedBrush(services);
+            resources["RatingUnratedBackgroundBrush"] = CreateRatingUnratedBackgroundBrush(services);
         }
 
         private static readonly Uri SheetBase = new("avares://Belrirel.AvaloniaTheme/src/");
@@ -212,6 +230,29 @@ namespace Belrirel.AvaloniaTheme
             resources.Add("ColorTeltetecBet3", Color.FromUInt32(0xFF817FFF));
             resources.Add("ColorTeltetecFold", Color.FromUInt32(0xFF7CDEFF));
             resources.Add("ColorTeltetecRaise", Color.FromUInt32(0xFFFFA273));
+        }
+
+        /// <summary>
+        /// Decision-rating colours from the palette, worst to best along the red-yellow-green scale;
+        /// the blunder and mistake backgrounds are dark enough for light text, the others light.
+        /// </summary>
+        private static void AddRatingColors(ResourceDictionary resources)
+        {
+            resources.Add("RatingBlunderColor", resources["ColorError400"]);
+            resources.Add("RatingBlunderBackgroundColor", resources["ColorError500"]);
+            resources.Add("RatingMistakeColor", resources["ColorOrange500"]);
+            resources.Add("RatingMistakeBackgroundColor", resources["ColorOrange700"]);
+            resources.Add("RatingInaccuracyColor", resources["ColorWarning500"]);
+            resources.Add("RatingInaccuracyBackgroundColor", resources["ColorWarning300"]);
+            resources.Add("RatingGoodColor", resources["ColorSuccess500"]);
+            resources.Add("RatingGoodBackgroundColor", resources["ColorSuccess300"]);
+            resources.Add("RatingBestColor", resources["ColorGreen500"]);
+            resources.Add("RatingBestBackgroundColor", resources["ColorGreen300"]);
+            resources.Add("RatingBrilliantColor", resources["ColorInfo400"]);
+            resources.Add("RatingBrilliantBackgroundColor", resources["ColorInfo300"]);
+            resources.Add("RatingUnratedColor", resources["ColorGreyscale400"]);
+            resources.Add("RatingUnratedBackgroundColor", resources["ColorGreyscale200"]);
+            resources.Add("TableCellBorderColor", resources["ColorGreyscale700"]);
         }
 
         /// <summary>

@@ -106,4 +106,26 @@ public partial class DesignTheme
         link.Bind(ContentControl.ContentProperty, new Binding(nameof(IBreadcrumbSource.BreadcrumbLabel)));
         return link;
     }
+
+    /// <summary>
+    /// The radio button's template: the indicator row, with the name scope its parts are registered in.
+    /// </summary>
+    private static object BuildRadioButtonTemplate(IServiceProvider serviceProvider)
+    {
+        var scope = new NameScope();
+        return new TemplateResult<Control>(BuildRadioIndicatorTemplate(scope), scope);
+    }
+}
+
+internal static class NameScopeExtensions
+{
+    /// <summary>
+    /// Registers the control in the scope under its Name and hands it back, so a template can
+    /// name its parts inline.
+    /// </summary>
+    public static T RegisterInNameScope<T>(this T control, INameScope scope) where T : StyledElement
+    {
+        scope.Register(control.Name!, control);
+        return control;
+    }
 }

@@ -54,4 +54,27 @@ public class DesignThemeTests
 
         Assert.Equal(["New", "Careful"], new TemplatedControl[] { chip, alert }.Select(c => c.GetVisualDescendants().OfType<TextBlock>().Single(t => t.Name == "PART_Text").Text));
     }
+
+    [AvaloniaFact]
+    public void ComboBox_gets_the_sheet_template_with_its_popup()
+    {
+        var combo = new ComboBox { ItemsSource = new[] { "A", "B" } };
+        var window = new Window();
+        window.Styles.Add(new DesignTheme());
+        window.Content = combo;
+        window.Show();
+
+        combo.IsDropDownOpen = true;
+        Assert.NotNull(combo.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Path>().Single(p => p.Name == "DropDownGlyph").Data);
+        Assert.True(combo.GetVisualDescendants().OfType<Popup>().Single(p => p.Name == "PART_Popup").IsOpen);
+    }
+
+    [AvaloniaFact]
+    public void Rating_brushes_take_their_palette_colours()
+    {
+        var theme = new DesignTheme();
+
+        Assert.True(theme.TryGetResource("RatingBlunderBrush", null, out var brush));
+        Assert.Equal(Color.FromUInt32(0xFFCE3636), ((ISolidColorBrush)brush!).Color);
+    }
 }
