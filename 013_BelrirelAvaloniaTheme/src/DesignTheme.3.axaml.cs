@@ -45,7 +45,7 @@ namespace Belrirel.AvaloniaTheme
                 theme.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate
                 {
                     Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>(
-                        (nint)(delegate*<IServiceProvider, object>)&Build_13, context)
+                        (nint)(delegate*<IServiceProvider, object>)&d.Build_13, context)
                 }));
 
                 var iconBadge = new Style(x => x.Nesting().Template().OfType<Border>().Name("PART_IconBadge"));

@@ -70,7 +70,7 @@ namespace Belrirel.AvaloniaTheme
                 // updates when the brush is replaced.
                 iconBadge.Bind(Border.BackgroundProperty, iconBadge.GetResourceObservable("BrushPurple500"), BindingPriority.Template);
 
-                var icon = new global::Avalonia.Svg.Skia.Svg(sp);
+                var icon = new global::Avalonia.Svg.Skia.Svg(new Uri("avares://Belrirel.AvaloniaTheme/"));
                 icon.BeginInit();
                 iconBadge.Child = icon;
                 icon.Name = "PART_Icon";

@@ -88,6 +88,9 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(BorderlessButton)] = BuildButtonTheme();
             resources[typeof(ComboBoxItem)] = XamlClosure_4.Build_120(services);
             resources["BelrirelComboBoxChevron"] = Builders.CreateChevronGeometry();
+            resources[typeof(CreateActionCard)] = XamlClosure.Build_12(services);
+            resources[typeof(SelectChip)] = d.Build_14(services);
+            resources[typeof(SelectionToggleCard)] = XamlClosure_4.Build_122(services);
             resources[typeof(RadioButton)] = __Build_RadioButton();
             resources["TableCellBorderBrush"] = CreateTableCellBorderBrush(services);
             resources["RatingBrilliantBrush"] = CreateRatingBrilliantBrush(services);

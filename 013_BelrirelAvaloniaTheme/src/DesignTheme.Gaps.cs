@@ -18,11 +18,16 @@ public partial class DesignTheme
 {
     /// <summary>
     /// What the theme builders pass to StaticResource/DynamicResource and to SVG controls: the
-    /// theme itself as the parent the resource lookups start from, and this assembly as base URI.
+    /// theme itself as the parent the resource lookups start from and as the root that deferred
+    /// templates hang from, and this assembly as base URI.
     /// </summary>
-    private sealed class ThemeServices(DesignTheme theme) : IServiceProvider, IAvaloniaXamlIlParentStackProvider, IUriContext
+    private sealed class ThemeServices(DesignTheme theme) : IServiceProvider, IAvaloniaXamlIlParentStackProvider, IUriContext, IRootObjectProvider
     {
         public IEnumerable<object> Parents => [theme];
+
+        public object RootObject => theme;
+
+        public object IntermediateRootObject => theme;
 
         public Uri BaseUri { get; set; } = new("avares://Belrirel.AvaloniaTheme/");
 
@@ -115,6 +120,13 @@ public partial class DesignTheme
         var scope = new NameScope();
         return new TemplateResult<Control>(BuildRadioIndicatorTemplate(scope), scope);
     }
+
+    /// <summary>
+    /// The selection toggle card's template as the deferred template factory calls it, in the name
+    /// scope the factory made.
+    /// </summary>
+    private static object Build_123(IServiceProvider serviceProvider) =>
+        BuildSelectionToggleCardTemplate((INameScope)serviceProvider.GetService(typeof(INameScope))!);
 }
 
 internal static class NameScopeExtensions

@@ -77,4 +77,18 @@ public class DesignThemeTests
         Assert.True(theme.TryGetResource("RatingBlunderBrush", null, out var brush));
         Assert.Equal(Color.FromUInt32(0xFFCE3636), ((ISolidColorBrush)brush!).Color);
     }
+
+    [AvaloniaFact]
+    public void Action_and_toggle_cards_get_their_templates()
+    {
+        var action = new CreateActionCard { Title = "Build" };
+        var toggle = new SelectionToggleCard();
+        var window = new Window();
+        window.Styles.Add(new DesignTheme());
+        window.Content = new StackPanel { Children = { action, toggle } };
+        window.Show();
+
+        Assert.Contains(action.GetVisualDescendants().OfType<TextBlock>(), t => t.Name == "PART_Title" && t.Text == "Build");
+        Assert.Contains(toggle.GetVisualDescendants().OfType<Border>(), b => b.Name == "PART_Border");
+    }
 }
