@@ -91,6 +91,7 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(CreateActionCard)] = XamlClosure.Build_12(services);
             resources[typeof(SelectChip)] = d.Build_14(services);
             resources[typeof(SelectionToggleCard)] = XamlClosure_4.Build_122(services);
+            resources[typeof(ToggleSwitch)] = XamlBuilders.Build_203(services);
             resources[typeof(RadioButton)] = __Build_RadioButton();
             resources["TableCellBorderBrush"] = CreateTableCellBorderBrush(services);
             resources["RatingBrilliantBrush"] = CreateRatingBrilliantBrush(services);
@@ -305,6 +306,14 @@ namespace Belrirel.AvaloniaTheme
             // bottom to 8.
             resources.Add("SelectionCardExtraSmallSingleLinePadding", new Thickness(12));
             resources.Add("SelectionCardLargeCornerRadius", new CornerRadius(16));
+            // The medium switch: an 18 knob in a 44 x 22 pill track, inside a 52 x 30 focus ring.
+            resources.Add("ToggleSwitchMediumPadding", new Thickness(2));
+            resources.Add("ToggleSwitchMediumRadius", new CornerRadius(11));
+            resources.Add("ToggleSwitchMediumRingRadius", new CornerRadius(15));
+            // The small switch ("s"): a 12 knob in a 28 x 16 track, inside a 36 x 24 ring.
+            resources.Add("ToggleSwitchSmallPadding", new Thickness(2));
+            resources.Add("ToggleSwitchSmallRadius", new CornerRadius(8));
+            resources.Add("ToggleSwitchSmallRingRadius", new CornerRadius(12));
             resources.Add("SelectionCardSmallCornerRadius", new CornerRadius(12));
         }
     }

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
+using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.XamlIl.Runtime;
@@ -34,7 +36,32 @@ public partial class DesignTheme
         public object? GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : null;
     }
 
-    private static IServiceProvider CreateContext(IServiceProvider serviceProvider) => serviceProvider;
+    private static BuildContext CreateContext(IServiceProvider? serviceProvider) => new(serviceProvider);
+
+    /// <summary>
+    /// What a theme builder carries while it builds: the objects it is filling, innermost first,
+    /// ahead of the outer provider's parents for resource lookups; the template's name scope; the
+    /// property a markup extension is being resolved for.
+    /// </summary>
+    private sealed class BuildContext(IServiceProvider? outer) : IServiceProvider, IAvaloniaXamlIlParentStackProvider
+    {
+        private readonly List<object> _parents = [];
+
+        public INameScope AvaloniaNameScope { get; } = (outer?.GetService(typeof(INameScope)) as INameScope)!;
+
+        public object? IntermediateRoot { get; set; }
+
+        public object? ProvideTargetProperty { get; set; }
+
+        public IEnumerable<object> Parents => Enumerable.Reverse(_parents)
+            .Concat((outer?.GetService(typeof(IAvaloniaXamlIlParentStackProvider)) as IAvaloniaXamlIlParentStackProvider)?.Parents ?? []);
+
+        public void PushParent(object parent) => _parents.Add(parent);
+
+        public void PopParent() => _parents.RemoveAt(_parents.Count - 1);
+
+        public object? GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : outer?.GetService(serviceType);
+    }
 
     /// <summary>
     /// The icon button's face: a border carrying the button's background, border and padding,
@@ -140,4 +167,14 @@ internal static class NameScopeExtensions
         scope.Register(control.Name!, control);
         return control;
     }
+}
+
+/// <summary>
+/// Converters for content slots: a slot counts as present when it holds something other than an
+/// empty string.
+/// </summary>
+public static class ContentConverters
+{
+    public static readonly IValueConverter IsPresent =
+        new FuncValueConverter<object?, bool>(content => content is string text ? text.Length > 0 : content != null);
 }

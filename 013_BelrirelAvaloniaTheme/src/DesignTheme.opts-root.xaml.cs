@@ -108,7 +108,7 @@ namespace Belrirel.AvaloniaTheme
                 context.PushParent(template);
                 // Template content is built by Build_204 each time the template is applied, so
                 // every ToggleSwitch gets its own visual tree.
-                template.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&Build_204, context);
+                template.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&d.Build_204, context);
                 context.PopParent();
                 templateSetter.Value = template;
                 context.PopParent();
