@@ -92,6 +92,7 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(SelectChip)] = d.Build_14(services);
             resources[typeof(SelectionToggleCard)] = XamlClosure_4.Build_122(services);
             resources[typeof(ToggleSwitch)] = XamlBuilders.Build_203(services);
+            resources[typeof(BelrirelButton)] = d.Build_173(services);
             resources[typeof(RadioButton)] = __Build_RadioButton();
             resources["TableCellBorderBrush"] = CreateTableCellBorderBrush(services);
             resources["RatingBrilliantBrush"] = CreateRatingBrilliantBrush(services);

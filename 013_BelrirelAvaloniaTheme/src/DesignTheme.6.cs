@@ -30,7 +30,7 @@ public partial class DesignTheme : global::Avalonia.Styling.Styles
     {
         public static object Build_171(global::System.IServiceProvider? provider)
         {
-            var context = (global::CompiledAvaloniaXaml.XamlIlContext.Context<global::Belrirel.AvaloniaTheme.DesignTheme>)CreateContext(provider);
+            var context = CreateContext(provider);
             var __root = new global::Avalonia.Media.LinearGradientBrush
             {
                 // Relative points run from the left edge to the right edge at the top, giving a
@@ -60,7 +60,7 @@ public partial class DesignTheme : global::Avalonia.Styling.Styles
         }
         public static object Build_172(global::System.IServiceProvider? provider)
         {
-            var context = (global::CompiledAvaloniaXaml.XamlIlContext.Context<global::Belrirel.AvaloniaTheme.DesignTheme>)CreateContext(provider);
+            var context = CreateContext(provider);
             var __root = new global::Avalonia.Media.LinearGradientBrush
             {
                 // Start and end share x = 0, so this gradient runs top to bottom with two stops.
@@ -82,7 +82,7 @@ public partial class DesignTheme : global::Avalonia.Styling.Styles
         }
         public static unsafe object Build_173(global::System.IServiceProvider? provider)
         {
-            var context = (global::CompiledAvaloniaXaml.XamlIlContext.Context<global::Belrirel.AvaloniaTheme.DesignTheme>)CreateContext(provider);
+            var context = CreateContext(provider);
             var __root = new global::Avalonia.Styling.ControlTheme();
             var __parent = __root;
             // Every PushParent must be matched by a PopParent before returning; the outer push
@@ -106,7 +106,7 @@ public partial class DesignTheme : global::Avalonia.Styling.Styles
             context.ProvideTargetProperty = __parent4.Property;
             // A dynamic resource becomes a binding, so swapping or redefining "BrushPurple500" in
             // a parent resource dictionary recolours buttons that are already shown.
-            __parent4.Value = ((global::Avalonia.Data.BindingBase)new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension("BrushPurple500").ProvideValue(context));
+            __parent4.Value = new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension("BrushPurple500").ProvideValue(context);
             context.ProvideTargetProperty = null;
             context.PopParent();
             __parent2.Add(__parent3);
@@ -116,7 +116,7 @@ public partial class DesignTheme : global::Avalonia.Styling.Styles
             context.PushParent(__parent7);
             __parent7.Property = global::Avalonia.Controls.Primitives.TemplatedControl.ForegroundProperty;
             context.ProvideTargetProperty = __parent7.Property;
-            __parent7.Value = ((global::Avalonia.Data.BindingBase)new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension("BrushPurple050").ProvideValue(context));
+            __parent7.Value = new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension("BrushPurple050").ProvideValue(context);
             context.ProvideTargetProperty = null;
             context.PopParent();
             __parent5.Add(__parent6);
@@ -182,7 +182,7 @@ public partial class DesignTheme : global::Avalonia.Styling.Styles
         }
         public static object Build_174(global::System.IServiceProvider? provider)
         {
-            var context = (global::CompiledAvaloniaXaml.XamlIlContext.Context<global::Belrirel.AvaloniaTheme.DesignTheme>)CreateContext(provider);
+            var context = CreateContext(provider);
             // The presenter is the whole template: it draws the background, border and rounded
             // corners itself, so no separate Border element wraps it.
             var __parent1 = new global::Avalonia.Controls.Presenters.ContentPresenter();
@@ -205,7 +205,7 @@ public partial class DesignTheme : global::Avalonia.Styling.Styles
                 // The 4-unit border thickness set by the theme reaches the screen only through
                 // this binding; the brush is taken from the button's own BorderBrush.
                 __parent.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.BorderThicknessProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty).ProvideValue());
-                global::CompiledAvaloniaXaml.XamlDynamicSetters.jh(__parent, global::Avalonia.Data.BindingPriority.Template, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.ContentControl.ContentProperty).ProvideValue());
+                __parent.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.ContentProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.ContentControl.ContentProperty).ProvideValue());
                 __parent.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.ContentTemplateProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.ContentControl.ContentTemplateProperty).ProvideValue());
                 __parent.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.CornerRadiusProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.CornerRadiusProperty).ProvideValue());
             }
