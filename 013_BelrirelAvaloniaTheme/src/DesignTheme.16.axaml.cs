@@ -22,9 +22,9 @@ public partial class DesignTheme : Styles
     /// </summary>
     public static PlatformKeyGestureConverter KeyGestureConverter() => new PlatformKeyGestureConverter();
 
-    public sealed class ComboBoxItem : ControlTheme
+    public sealed class ComboBoxItemTheme : ControlTheme
     {
-        public ComboBoxItem()
+        public ComboBoxItemTheme()
         {
             TargetType = typeof(Avalonia.Controls.ComboBoxItem);
             Setters.Add(new Setter
@@ -154,9 +154,9 @@ public partial class DesignTheme : Styles
         return StreamGeometry.Parse("M2,8 L6,12 L14,4");
     }
 
-    public sealed class MenuFlyoutPresenter : ControlTheme
+    public sealed class MenuFlyoutPresenterTheme : ControlTheme
     {
-        public MenuFlyoutPresenter()
+        public MenuFlyoutPresenterTheme()
         {
             TargetType = typeof(Avalonia.Controls.MenuFlyoutPresenter);
             Setters.Add(new Setter { Property = TemplatedControl.BackgroundProperty, Value = new DynamicResourceExtension("BrushGreyscale700") });

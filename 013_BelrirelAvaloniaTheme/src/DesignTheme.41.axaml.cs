@@ -93,6 +93,7 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(SelectionToggleCard)] = XamlClosure_4.Build_122(services);
             resources[typeof(ToggleSwitch)] = XamlBuilders.Build_203(services);
             resources[typeof(BelrirelButton)] = d.Build_173(services);
+            resources[typeof(MenuFlyoutPresenter)] = new MenuFlyoutPresenterTheme();
             resources[typeof(RadioButton)] = __Build_RadioButton();
             resources["TableCellBorderBrush"] = CreateTableCellBorderBrush(services);
             resources["RatingBrilliantBrush"] = CreateRatingBrilliantBrush(services);

@@ -7,6 +7,8 @@ using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
+using Avalonia.Input;
+using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
@@ -154,19 +156,38 @@ public partial class DesignTheme
     /// </summary>
     private static object Build_123(IServiceProvider serviceProvider) =>
         BuildSelectionToggleCardTemplate((INameScope)serviceProvider.GetService(typeof(INameScope))!);
-}
 
-internal static class NameScopeExtensions
-{
     /// <summary>
-    /// Registers the control in the scope under its Name and hands it back, so a template can
-    /// name its parts inline.
+    /// The menu flyout's panel, as the context menu's: a rounded border with the Elevation3 shadow
+    /// around the scrolled items, clipped to the inside of its corners.
     /// </summary>
-    public static T RegisterInNameScope<T>(this T control, INameScope scope) where T : StyledElement
+    private static Control BuildMenuFlyoutPresenterTemplate(MenuFlyoutPresenter presenter, INameScope scope) => new Border
     {
-        scope.Register(control.Name!, control);
-        return control;
-    }
+        Name = "PART_LayoutRoot",
+        [!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty),
+        [!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty),
+        [!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty),
+        [!Border.BoxShadowProperty] = new DynamicResourceExtension("Elevation3"),
+        [!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty),
+        Child = new Border
+        {
+            ClipToBounds = true,
+            CornerRadius = new CornerRadius(14),
+            Child = new ScrollViewer
+            {
+                [!ScrollViewer.HorizontalScrollBarVisibilityProperty] = new TemplateBinding(ScrollViewer.HorizontalScrollBarVisibilityProperty),
+                [!ScrollViewer.VerticalScrollBarVisibilityProperty] = new TemplateBinding(ScrollViewer.VerticalScrollBarVisibilityProperty),
+                Content = new ItemsPresenter
+                {
+                    Name = "PART_ItemsPresenter",
+                    [!Layoutable.MarginProperty] = new TemplateBinding(TemplatedControl.PaddingProperty),
+                    [Grid.IsSharedSizeScopeProperty] = true,
+                    [!ItemsPresenter.ItemsPanelProperty] = new TemplateBinding(ItemsControl.ItemsPanelProperty),
+                    [KeyboardNavigation.TabNavigationProperty] = KeyboardNavigationMode.Continue
+                }.RegisterInNameScope(scope)
+            }
+        }
+    }.RegisterInNameScope(scope);
 }
 
 /// <summary>
