@@ -1,3 +1,4 @@
+using Avalonia.Styling;
 namespace Belrirel.AvaloniaTheme
 {
     public partial class DesignTheme : Avalonia.Styling.Styles

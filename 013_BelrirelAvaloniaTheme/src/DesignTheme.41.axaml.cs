@@ -78,6 +78,7 @@ namespace Belrirel.AvaloniaTheme
             resources["BelrirelSliderTrackPiece"] = CreateRepeatButtonTheme();
             resources["BelrirelSliderThumb"] = CreateThumbTheme();
             resources[typeof(RangeSlider)] = d.Build_10(services);
+            resources[typeof(Slider)] = d.Build_209(services);
             resources["BelrirelMenuCheckMark"] = StreamGeometry.Parse("M1,5 L4,8 L9,1");
             resources["BelrirelMenuChevron"] = StreamGeometry.Parse("M2,2 L8,8 L2,14");
             resources["BelrirelMenuKeyGestureConverter"] = new Avalonia.Controls.Converters.PlatformKeyGestureConverter();

@@ -86,6 +86,29 @@ public partial class DesignTheme
     };
 
     /// <summary>
+    /// The shared button's face: the PART_Border its state styles colour, carrying the button's
+    /// background, border and padding around the content.
+    /// </summary>
+    private static Func<IServiceProvider, object> CreateButtonTemplateContent(IServiceProvider serviceProvider) => _ =>
+    {
+        var scope = new NameScope();
+        var presenter = new ContentPresenter { Name = "PART_ContentPresenter" };
+        presenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
+        presenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
+        presenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
+        presenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
+        var border = new Border { Name = "PART_Border", Child = presenter };
+        border[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+        border[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+        border[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+        border[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
+        border[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+        scope.Register("PART_Border", border);
+        scope.Register("PART_ContentPresenter", presenter);
+        return new TemplateResult<Control>(border, scope);
+    };
+
+    /// <summary>
     /// One segment: the PART_Border that the segment styles colour, around its content.
     /// </summary>
     private static FuncControlTemplate<SegmentedButtonItem> BuildSegmentedButtonItemTemplate() => new((_, scope) =>
