@@ -62,6 +62,9 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(Avatar)] = d.Build_17(null!);
             resources[typeof(SolidButton)] = BuildSolidButtonTheme();
             var services = new ThemeServices(this);
+            resources[typeof(BelrirelButton)] = resources["BelrirelButtonBase"] = d.Build_173(services);
+            resources[typeof(OutlineButton)] = CreateOutlineButtonTheme();
+            resources[typeof(BadgeStatus)] = XamlClosure_4.Build_128(services);
             resources[typeof(IconButton)] = resources[typeof(BackButton)] = resources[typeof(CloseButton)] = BuildIconButtonTheme(services);
             resources[typeof(Link)] = d.Build_23(services);
             resources[typeof(Chip)] = Build_19(services);
@@ -93,7 +96,6 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(SelectChip)] = d.Build_14(services);
             resources[typeof(SelectionToggleCard)] = XamlClosure_4.Build_122(services);
             resources[typeof(ToggleSwitch)] = XamlBuilders.Build_203(services);
-            resources[typeof(BelrirelButton)] = d.Build_173(services);
             resources[typeof(MenuFlyoutPresenter)] = new MenuFlyoutPresenterTheme();
             resources[typeof(RadioButton)] = __Build_RadioButton();
             resources["TableCellBorderBrush"] = CreateTableCellBorderBrush(services);
