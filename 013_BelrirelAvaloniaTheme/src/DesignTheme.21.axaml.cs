@@ -56,7 +56,7 @@ namespace Belrirel.AvaloniaTheme
                 // The factory builds a fresh visual tree for each control that uses this template.
                 result.Add(new Setter { Property = TemplatedControl.TemplateProperty, Value = new ControlTemplate
                 {
-                            Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((nint)(delegate*<IServiceProvider, object?>)&Build_213, context)
+                            Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((nint)(delegate*<IServiceProvider, object?>)&d.Build_213, context)
                         } });
                 // Both values are scaled to the 12-unit font. The line height is 12 × 1.2 = 14.4,
                 // and the spacing is 12 × -0.022 = -0.264.
