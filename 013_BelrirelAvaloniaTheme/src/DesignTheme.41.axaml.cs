@@ -29,6 +29,7 @@ namespace Belrirel.AvaloniaTheme
 
             AddPalette(resources);
             AddGameColors(resources);
+            AddRatingColors(resources);
             AddShadows(resources);
             AddSpacing(resources);
             AddCheckBoxGeometry(resources);
@@ -46,7 +47,7 @@ namespace Belrirel.AvaloniaTheme
             Resources = resources;
 
             // The sheets written in markup, each included once.
-            foreach (var sheet in new[] { "DesignTheme.axaml", "DesignTheme.2.axaml", "DesignTheme.3.axaml", "DesignTheme.4.axaml", "BelrirelTheme/Constrols/DesignTheme.axaml" })
+            foreach (var sheet in new[] { "DesignTheme.axaml", "DesignTheme.2.axaml", "DesignTheme.3.axaml", "DesignTheme.4.axaml", "DesignTheme.xaml", "BelrirelTheme/Constrols/DesignTheme.axaml" })
             {
                 Add(new StyleInclude(SheetBase) { Source = new Uri(SheetBase, sheet) });
             }
@@ -61,6 +62,9 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(Avatar)] = d.Build_17(null!);
             resources[typeof(SolidButton)] = BuildSolidButtonTheme();
             var services = new ThemeServices(this);
+            resources[typeof(BelrirelButton)] = resources["BelrirelButtonBase"] = d.Build_173(services);
+            resources[typeof(OutlineButton)] = CreateOutlineButtonTheme();
+            resources[typeof(BadgeStatus)] = XamlClosure_4.Build_128(services);
             resources[typeof(IconButton)] = resources[typeof(BackButton)] = resources[typeof(CloseButton)] = BuildIconButtonTheme(services);
             resources[typeof(Link)] = d.Build_23(services);
             resources[typeof(Chip)] = Build_19(services);
@@ -77,6 +81,7 @@ namespace Belrirel.AvaloniaTheme
             resources["BelrirelSliderTrackPiece"] = CreateRepeatButtonTheme();
             resources["BelrirelSliderThumb"] = CreateThumbTheme();
             resources[typeof(RangeSlider)] = d.Build_10(services);
+            resources[typeof(Slider)] = d.Build_209(services);
             resources["BelrirelMenuCheckMark"] = StreamGeometry.Parse("M1,5 L4,8 L9,1");
             resources["BelrirelMenuChevron"] = StreamGeometry.Parse("M2,2 L8,8 L2,14");
             resources["BelrirelMenuKeyGestureConverter"] = new Avalonia.Controls.Converters.PlatformKeyGestureConverter();
@@ -86,6 +91,28 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(SelectionRadioCard)] = BuildSelectionRadioCardTheme();
             resources[typeof(BorderlessButton)] = BuildButtonTheme();
             resources[typeof(ComboBoxItem)] = XamlClosure_4.Build_120(services);
+            resources["BelrirelComboBoxChevron"] = Builders.CreateChevronGeometry();
+            resources[typeof(CreateActionCard)] = XamlClosure.Build_12(services);
+            resources[typeof(SelectChip)] = d.Build_14(services);
+            resources[typeof(SelectionToggleCard)] = XamlClosure_4.Build_122(services);
+            resources[typeof(ToggleSwitch)] = XamlBuilders.Build_203(services);
+            resources[typeof(MenuFlyoutPresenter)] = new MenuFlyoutPresenterTheme();
+            resources[typeof(RadioButton)] = __Build_RadioButton();
+            resources["TableCellBorderBrush"] = CreateTableCellBorderBrush(services);
+            resources["RatingBrilliantBrush"] = CreateRatingBrilliantBrush(services);
+            resources["RatingBrilliantBackgroundBrush"] = CreateRatingBrilliantBackgroundBrush(services);
+            resources["RatingBestBrush"] = CreateRatingBestBrush(services);
+            resources["RatingBestBackgroundBrush"] = CreateRatingBestBackgroundBrush(services);
+            resources["RatingGoodBrush"] = CreateRatingGoodBrush(services);
+            resources["RatingGoodBackgroundBrush"] = CreateRatingGoodBackgroundBrush(services);
+            resources["RatingInaccuracyBrush"] = CreateRatingInaccuracyBrush(services);
+            resources["RatingInaccuracyBackgroundBrush"] = CreateRatingInaccuracyBackgroundBrush(services);
+            resources["RatingMistakeBrush"] = CreateRatingMistakeBrush(services);
+            resources["RatingMistakeBackgroundBrush"] = CreateRatingMistakeBackgroundBrush(services);
+            resources["RatingBlunderBrush"] = CreateRatingBlunderBrush(services);
+            resources["RatingBlunderBackgroundBrush"] = CreateRatingBlunderBackgroundBrush(services);
+            resources["RatingUnratedBrush"] = CreateRatingUnratedBrush(services);
+            resources["RatingUnratedBackgroundBrush"] = CreateRatingUnratedBackgroundBrush(services);
         }
 
         private static readonly Uri SheetBase = new("avares://Belrirel.AvaloniaTheme/src/");
@@ -215,6 +242,29 @@ namespace Belrirel.AvaloniaTheme
         }
 
         /// <summary>
+        /// Decision-rating colours from the palette, worst to best along the red-yellow-green scale;
+        /// the blunder and mistake backgrounds are dark enough for light text, the others light.
+        /// </summary>
+        private static void AddRatingColors(ResourceDictionary resources)
+        {
+            resources.Add("RatingBlunderColor", resources["ColorError400"]);
+            resources.Add("RatingBlunderBackgroundColor", resources["ColorError500"]);
+            resources.Add("RatingMistakeColor", resources["ColorOrange500"]);
+            resources.Add("RatingMistakeBackgroundColor", resources["ColorOrange700"]);
+            resources.Add("RatingInaccuracyColor", resources["ColorWarning500"]);
+            resources.Add("RatingInaccuracyBackgroundColor", resources["ColorWarning300"]);
+            resources.Add("RatingGoodColor", resources["ColorSuccess500"]);
+            resources.Add("RatingGoodBackgroundColor", resources["ColorSuccess300"]);
+            resources.Add("RatingBestColor", resources["ColorGreen500"]);
+            resources.Add("RatingBestBackgroundColor", resources["ColorGreen300"]);
+            resources.Add("RatingBrilliantColor", resources["ColorInfo400"]);
+            resources.Add("RatingBrilliantBackgroundColor", resources["ColorInfo300"]);
+            resources.Add("RatingUnratedColor", resources["ColorGreyscale400"]);
+            resources.Add("RatingUnratedBackgroundColor", resources["ColorGreyscale200"]);
+            resources.Add("TableCellBorderColor", resources["ColorGreyscale700"]);
+        }
+
+        /// <summary>
         /// Each string lists shadows as offset-x, offset-y, blur, spread, colour, separated by
         /// commas; Parse throws on malformed text, failing theme construction.
         /// </summary>
@@ -261,6 +311,14 @@ namespace Belrirel.AvaloniaTheme
             // bottom to 8.
             resources.Add("SelectionCardExtraSmallSingleLinePadding", new Thickness(12));
             resources.Add("SelectionCardLargeCornerRadius", new CornerRadius(16));
+            // The medium switch: an 18 knob in a 44 x 22 pill track, inside a 52 x 30 focus ring.
+            resources.Add("ToggleSwitchMediumPadding", new Thickness(2));
+            resources.Add("ToggleSwitchMediumRadius", new CornerRadius(11));
+            resources.Add("ToggleSwitchMediumRingRadius", new CornerRadius(15));
+            // The small switch ("s"): a 12 knob in a 28 x 16 track, inside a 36 x 24 ring.
+            resources.Add("ToggleSwitchSmallPadding", new Thickness(2));
+            resources.Add("ToggleSwitchSmallRadius", new CornerRadius(8));
+            resources.Add("ToggleSwitchSmallRingRadius", new CornerRadius(12));
             resources.Add("SelectionCardSmallCornerRadius", new CornerRadius(12));
         }
     }

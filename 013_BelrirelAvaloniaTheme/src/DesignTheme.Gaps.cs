@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
+using Avalonia.Input;
+using Avalonia.Markup.Xaml.MarkupExtensions;
+using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.XamlIl.Runtime;
@@ -18,18 +22,48 @@ public partial class DesignTheme
 {
     /// <summary>
     /// What the theme builders pass to StaticResource/DynamicResource and to SVG controls: the
-    /// theme itself as the parent the resource lookups start from, and this assembly as base URI.
+    /// theme itself as the parent the resource lookups start from and as the root that deferred
+    /// templates hang from, and this assembly as base URI.
     /// </summary>
-    private sealed class ThemeServices(DesignTheme theme) : IServiceProvider, IAvaloniaXamlIlParentStackProvider, IUriContext
+    private sealed class ThemeServices(DesignTheme theme) : IServiceProvider, IAvaloniaXamlIlParentStackProvider, IUriContext, IRootObjectProvider
     {
         public IEnumerable<object> Parents => [theme];
+
+        public object RootObject => theme;
+
+        public object IntermediateRootObject => theme;
 
         public Uri BaseUri { get; set; } = new("avares://Belrirel.AvaloniaTheme/");
 
         public object? GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : null;
     }
 
-    private static IServiceProvider CreateContext(IServiceProvider serviceProvider) => serviceProvider;
+    private static BuildContext CreateContext(IServiceProvider? serviceProvider) => new(serviceProvider);
+
+    /// <summary>
+    /// What a theme builder carries while it builds: the objects it is filling, innermost first,
+    /// ahead of the outer provider's parents for resource lookups; the template's name scope; the
+    /// property a markup extension is being resolved for.
+    /// </summary>
+    private sealed class BuildContext(IServiceProvider? outer) : IServiceProvider, IAvaloniaXamlIlParentStackProvider
+    {
+        private readonly List<object> _parents = [];
+
+        public INameScope AvaloniaNameScope { get; } = (outer?.GetService(typeof(INameScope)) as INameScope)!;
+
+        public object? IntermediateRoot { get; set; }
+
+        public object? ProvideTargetProperty { get; set; }
+
+        public IEnumerable<object> Parents => Enumerable.Reverse(_parents)
+            .Concat((outer?.GetService(typeof(IAvaloniaXamlIlParentStackProvider)) as IAvaloniaXamlIlParentStackProvider)?.Parents ?? []);
+
+        public void PushParent(object parent) => _parents.Add(parent);
+
+        public void PopParent() => _parents.RemoveAt(_parents.Count - 1);
+
+        public object? GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : outer?.GetService(serviceType);
+    }
 
     /// <summary>
     /// The icon button's face: a border carrying the button's background, border and padding,
@@ -48,6 +82,29 @@ public partial class DesignTheme
         border[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
         scope.Register("PART_Border", border);
         scope.Register("PART_Icon", icon);
+        return new TemplateResult<Control>(border, scope);
+    };
+
+    /// <summary>
+    /// The shared button's face: the PART_Border its state styles colour, carrying the button's
+    /// background, border and padding around the content.
+    /// </summary>
+    private static Func<IServiceProvider, object> CreateButtonTemplateContent(IServiceProvider serviceProvider) => _ =>
+    {
+        var scope = new NameScope();
+        var presenter = new ContentPresenter { Name = "PART_ContentPresenter" };
+        presenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
+        presenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
+        presenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
+        presenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
+        var border = new Border { Name = "PART_Border", Child = presenter };
+        border[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+        border[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+        border[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+        border[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
+        border[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+        scope.Register("PART_Border", border);
+        scope.Register("PART_ContentPresenter", presenter);
         return new TemplateResult<Control>(border, scope);
     };
 
@@ -106,4 +163,62 @@ public partial class DesignTheme
         link.Bind(ContentControl.ContentProperty, new Binding(nameof(IBreadcrumbSource.BreadcrumbLabel)));
         return link;
     }
+
+    /// <summary>
+    /// The radio button's template: the indicator row, with the name scope its parts are registered in.
+    /// </summary>
+    private static object BuildRadioButtonTemplate(IServiceProvider serviceProvider)
+    {
+        var scope = new NameScope();
+        return new TemplateResult<Control>(BuildRadioIndicatorTemplate(scope), scope);
+    }
+
+    /// <summary>
+    /// The selection toggle card's template as the deferred template factory calls it, in the name
+    /// scope the factory made.
+    /// </summary>
+    private static object Build_123(IServiceProvider serviceProvider) =>
+        BuildSelectionToggleCardTemplate((INameScope)serviceProvider.GetService(typeof(INameScope))!);
+
+    /// <summary>
+    /// The menu flyout's panel, as the context menu's: a rounded border with the Elevation3 shadow
+    /// around the scrolled items, clipped to the inside of its corners.
+    /// </summary>
+    private static Control BuildMenuFlyoutPresenterTemplate(MenuFlyoutPresenter presenter, INameScope scope) => new Border
+    {
+        Name = "PART_LayoutRoot",
+        [!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty),
+        [!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty),
+        [!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty),
+        [!Border.BoxShadowProperty] = new DynamicResourceExtension("Elevation3"),
+        [!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty),
+        Child = new Border
+        {
+            ClipToBounds = true,
+            CornerRadius = new CornerRadius(14),
+            Child = new ScrollViewer
+            {
+                [!ScrollViewer.HorizontalScrollBarVisibilityProperty] = new TemplateBinding(ScrollViewer.HorizontalScrollBarVisibilityProperty),
+                [!ScrollViewer.VerticalScrollBarVisibilityProperty] = new TemplateBinding(ScrollViewer.VerticalScrollBarVisibilityProperty),
+                Content = new ItemsPresenter
+                {
+                    Name = "PART_ItemsPresenter",
+                    [!Layoutable.MarginProperty] = new TemplateBinding(TemplatedControl.PaddingProperty),
+                    [Grid.IsSharedSizeScopeProperty] = true,
+                    [!ItemsPresenter.ItemsPanelProperty] = new TemplateBinding(ItemsControl.ItemsPanelProperty),
+                    [KeyboardNavigation.TabNavigationProperty] = KeyboardNavigationMode.Continue
+                }.RegisterInNameScope(scope)
+            }
+        }
+    }.RegisterInNameScope(scope);
+}
+
+/// <summary>
+/// Converters for content slots: a slot counts as present when it holds something other than an
+/// empty string.
+/// </summary>
+public static class ContentConverters
+{
+    public static readonly IValueConverter IsPresent =
+        new FuncValueConverter<object?, bool>(content => content is string text ? text.Length > 0 : content != null);
 }
