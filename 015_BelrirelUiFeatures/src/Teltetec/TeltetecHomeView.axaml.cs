@@ -15,9 +15,9 @@ public partial class TeltetecHomeView : UserControl
     }
 
     private void Initialize() {
-        this.WireDataContextToResource("teltetecCalendarBorder");
-        this.WireDataContextToResource("teltetecMonthSelector");
-        this.WireDataContextToResource("teltetecOverview");
+        Transporter.WireDataContextToResource(this, "teltetecCalendarBorder");
+        Transporter.WireDataContextToResource(this, "teltetecMonthSelector");
+        Transporter.WireDataContextToResource(this, "teltetecOverview");
     }
 
     private void HomeSheetButton_OnClick(Object sender, RoutedEventArgs e) => homeSheet.CloseSheet();

@@ -317,11 +317,9 @@ public static partial class ServiceRegistry
     [Transient(typeof(UserBannerView))]
     [Transient(typeof(HomeView))]
     [Transient(typeof(LoginView))]
-#if PENDING_FEATURES // waits until TeltetecHomeView, TeltetecGameView, TeltetecCompleteView build (README: Left out of the build)
     [Transient(typeof(TeltetecHomeView))]
     [Transient(typeof(TeltetecGameView))]
     [Transient(typeof(TeltetecCompleteView))]
-#endif
     [Transient(typeof(CloseTeltetecView))]
     [Transient(typeof(TeltetecExplanationDialogView))]
     [Transient(typeof(TeltetecDecisionReview))]
@@ -386,9 +384,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(CreateTeltetecHandView))]
     [Transient(typeof(AddTeltetecDecisionView))]
     [Transient(typeof(ExportTeltetecHandView))]
-#if PENDING_FEATURES // waits until TeltetecHandJsonView builds (README: Left out of the build)
     [Transient(typeof(TeltetecHandJsonView))]
-#endif
     [Transient(typeof(TeltetecWidgetView))]
     [Transient(typeof(BlitzWidgetView))]
     [Transient(typeof(PracticeWidgetView))]
@@ -413,11 +409,9 @@ public static partial class ServiceRegistry
     [Transient(typeof(MainViewModel))]
     [Transient(typeof(HomeViewModel))]
     [Transient(typeof(LoginViewModel))]
-#if PENDING_FEATURES // waits until TeltetecHomeViewModel, TeltetecGameViewModel, TeltetecCompleteViewModel build (README: Left out of the build)
     [Transient(typeof(TeltetecHomeViewModel))]
     [Transient(typeof(TeltetecGameViewModel))]
     [Transient(typeof(TeltetecCompleteViewModel))]
-#endif
     [Transient(typeof(CloseTeltetecViewModel))]
 
 #if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
@@ -458,9 +452,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(CreateTeltetecHandViewModel))]
     [Transient(typeof(AddTeltetecDecisionViewModel))]
     [Transient(typeof(ExportTeltetecHandViewModel))]
-#if PENDING_FEATURES // waits until TeltetecHandJsonViewModel builds (README: Left out of the build)
     [Transient(typeof(TeltetecHandJsonViewModel))]
-#endif
     [Transient(typeof(TeltetecWidgetViewModel))]
     [Transient(typeof(BlitzWidgetViewModel))]
     [Transient(typeof(PracticeWidgetViewModel))]

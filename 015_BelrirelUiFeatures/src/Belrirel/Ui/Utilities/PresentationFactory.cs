@@ -47,9 +47,7 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<AlertViewModel, AlertView>();
         RegisterViewFactory<PromptViewModel, PromptView>();
         RegisterViewFactory<ContentDialogViewModel, ContentDialogView>();
-#if PENDING_FEATURES // waits until TeltetecCompleteView builds (README: Left out of the build)
         RegisterViewFactory<TeltetecCompleteViewModel, TeltetecCompleteView>();
-#endif
         RegisterViewFactory<CloseTeltetecViewModel, CloseTeltetecView>();
         RegisterViewFactory<TeltetecExplanationDialogViewModel, TeltetecExplanationDialogView>();
 #if PENDING_FEATURES // waits until FlopFilterView builds (README: Left out of the build)
@@ -82,9 +80,7 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<CreateTeltetecHandViewModel, CreateTeltetecHandView>();
         RegisterViewFactory<AddTeltetecDecisionViewModel, AddTeltetecDecisionView>();
         RegisterViewFactory<ExportTeltetecHandViewModel, ExportTeltetecHandView>();
-#if PENDING_FEATURES // waits until TeltetecHandJsonView builds (README: Left out of the build)
         RegisterViewFactory<TeltetecHandJsonViewModel, TeltetecHandJsonView>();
-#endif
         RegisterViewFactory<TeltetecWidgetViewModel, TeltetecWidgetView>();
         RegisterViewFactory<BlitzWidgetViewModel, BlitzWidgetView>();
         RegisterViewFactory<PracticeWidgetViewModel, PracticeWidgetView>();
@@ -98,10 +94,10 @@ public partial class PresentationFactory : IPresentationFactory
     [ExcludeFromCodeCoverage]
     private void RegisterRouteViewFactories()
     {
-#if PENDING_FEATURES // waits until BlitzView, TeltetecGameView, TeltetecHomeView, CustomDrillsLandingView, CustomDrillsView build (README: Left out of the build)
-        RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecGameViewModel, TeltetecGameView>();
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecHomeViewModel, TeltetecHomeView>();
+#if PENDING_FEATURES // waits until BlitzView, CustomDrillsLandingView, CustomDrillsView build (README: Left out of the build)
+        RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, CustomDrillsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsViewModel, CustomDrillsView>();
 #endif
