@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using Belrirel.Ui.Features.Shared.Messages;
 using Belrirel.Ui.Features.Shared.Services;
 using Belrirel.Ui.Features.PlayerInsights.Drills;
@@ -111,7 +112,8 @@ public partial class InsightsLandingViewModel : PageViewModelBase
         var teltetecSummaryTask = _teltetecInsightsService.GetPerformanceSummaryAsync(
             DateOnly.MinValue,
             today,
-            ct: token);
+            null,
+            token);
 
         var summary = await drillSummaryTask;
         DrillsPlayed = summary.DrillCount;

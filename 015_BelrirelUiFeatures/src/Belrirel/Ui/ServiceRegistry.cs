@@ -389,9 +389,9 @@ public static partial class ServiceRegistry
     [Transient(typeof(BlitzWidgetView))]
     [Transient(typeof(PracticeWidgetView))]
     [Transient(typeof(LeaderboardWidgetView))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, InsightsLandingView, TeltetecHistoryInsightsView, DrillInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, DrillDayDetailView, AggregatedReportPageView build (README: Left out of the build)
-    [Transient(typeof(PlayerInsightsWidgetView))]
     [Transient(typeof(InsightsLandingView))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, DrillDayDetailView, AggregatedReportPageView build (README: Left out of the build)
+    [Transient(typeof(PlayerInsightsWidgetView))]
     [Transient(typeof(TeltetecHistoryInsightsView))]
     [Transient(typeof(DrillInsightsView))]
     [Transient(typeof(DrillHistoryInsightsView))]
@@ -457,9 +457,9 @@ public static partial class ServiceRegistry
     [Transient(typeof(BlitzWidgetViewModel))]
     [Transient(typeof(PracticeWidgetViewModel))]
     [Transient(typeof(LeaderboardWidgetViewModel))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, InsightsLandingViewModel, TeltetecHistoryInsightsViewModel, DrillInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
-    [Transient(typeof(PlayerInsightsWidgetViewModel))]
     [Transient(typeof(InsightsLandingViewModel))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
+    [Transient(typeof(PlayerInsightsWidgetViewModel))]
     [Transient(typeof(TeltetecHistoryInsightsViewModel))]
     [Transient(typeof(DrillInsightsViewModel))]
     [Transient(typeof(DrillHistoryInsightsViewModel))]
@@ -495,10 +495,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(SalesApiClient), typeof(ISalesApiClient))]
     [Transient(typeof(AccountPlanService), typeof(IAccountPlanService))]
     [Transient(typeof(SubscriptionMutationsClient), typeof(ISubscriptionMutationsClient))]
-#if PENDING_FEATURES // waits until DrillInsightsService, TeltetecInsightsService build (README: Left out of the build)
     [Transient(typeof(DrillInsightsService), typeof(IDrillInsightsService))]
     [Transient(typeof(TeltetecInsightsService), typeof(ITeltetecInsightsService))]
-#endif
     [Transient(typeof(DrillHistorySeedService), typeof(IDrillHistorySeedService))]
     private static partial void AddServices(IServiceCollection services);
 

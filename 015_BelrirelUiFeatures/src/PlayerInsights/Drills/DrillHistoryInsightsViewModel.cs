@@ -98,7 +98,7 @@ public sealed partial class DrillHistoryInsightsViewModel : PageViewModelBase
         _customStart = DateOnly.FromDateTime(settings.CustomRangeStart);
         _customEnd = DateOnly.FromDateTime(settings.CustomRangeEnd);
         _isCustomRange = IsSubscribed
-            && settings.DateRangePreset == InsightsDateRangePreset.CustomRange;
+            && settings.DateRangePreset == InsightsDateRangePreset.Custom;
 
         GlobalMessenger.Register<CloudSyncCompletedMessage>(this, OnCloudSyncCompleted);
     }
@@ -133,7 +133,7 @@ public sealed partial class DrillHistoryInsightsViewModel : PageViewModelBase
             SelectedRangeIndex = (int)EffectivePreset;
             CustomStart = DateOnly.FromDateTime(_settings.CustomRangeStart);
             CustomEnd = DateOnly.FromDateTime(_settings.CustomRangeEnd);
-            IsCustomRange = IsSubscribed && _settings.DateRangePreset == InsightsDateRangePreset.CustomRange;
+            IsCustomRange = IsSubscribed && _settings.DateRangePreset == InsightsDateRangePreset.Custom;
         }
         finally
         {
@@ -203,7 +203,7 @@ public sealed partial class DrillHistoryInsightsViewModel : PageViewModelBase
         InsightsDateRangePreset.ThisMonth => "This month's drill sessions",
         InsightsDateRangePreset.Last3Months => "Last 3 months of drill sessions",
         InsightsDateRangePreset.ThisYear => "This year's drill sessions",
-        InsightsDateRangePreset.CustomRange => CustomSubtitle(),
+        InsightsDateRangePreset.Custom => CustomSubtitle(),
         _ => "Last 30 days of drill sessions",
     };
 
@@ -288,7 +288,7 @@ public sealed partial class DrillHistoryInsightsViewModel : PageViewModelBase
         InsightsDateRangePreset.ThisMonth => "This Month's Performance",
         InsightsDateRangePreset.Last3Months => "3-Month Performance",
         InsightsDateRangePreset.ThisYear => "This Year's Performance",
-        InsightsDateRangePreset.CustomRange => "Performance",
+        InsightsDateRangePreset.Custom => "Performance",
         _ => "Performance",
     };
 
@@ -343,7 +343,7 @@ public sealed partial class DrillHistoryInsightsViewModel : PageViewModelBase
 
         // Set before the reload, so later custom-date edits see whether the custom range is
         // active.
-        IsCustomRange = value == (int)InsightsDateRangePreset.CustomRange;
+        IsCustomRange = value == (int)InsightsDateRangePreset.Custom;
         _settings.DateRangePreset = picked;
         PersistSettings();
         // Discarding the task is fine here because ReloadForRangeChange catches and reports its

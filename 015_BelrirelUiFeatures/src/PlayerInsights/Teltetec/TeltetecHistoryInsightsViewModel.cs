@@ -188,7 +188,7 @@ public partial class TeltetecHistoryInsightsViewModel : PageViewModelBase
         _selectedRangeIndex = (int)settings.DateRangePreset;
         _customStartDate = DateOnly.FromDateTime(settings.CustomRangeStart);
         _customEndDate = DateOnly.FromDateTime(settings.CustomRangeEnd);
-        _isCustomDateRange = settings.DateRangePreset == InsightsDateRangePreset.CustomRange;
+        _isCustomDateRange = settings.DateRangePreset == InsightsDateRangePreset.Custom;
     }
 
     /// <summary>
@@ -247,7 +247,7 @@ public partial class TeltetecHistoryInsightsViewModel : PageViewModelBase
             SelectedRangeIndex = (int)_settings.DateRangePreset;
             CustomStartDate = DateOnly.FromDateTime(_settings.CustomRangeStart);
             CustomEndDate = DateOnly.FromDateTime(_settings.CustomRangeEnd);
-            IsCustomDateRange = _settings.DateRangePreset == InsightsDateRangePreset.CustomRange;
+            IsCustomDateRange = _settings.DateRangePreset == InsightsDateRangePreset.Custom;
         }
         finally
         {
@@ -259,7 +259,7 @@ public partial class TeltetecHistoryInsightsViewModel : PageViewModelBase
     {
         // Runs before the sync check, so the custom-range pickers follow the index during a
         // settings sync too.
-        IsCustomDateRange = value == (int)InsightsDateRangePreset.CustomRange;
+        IsCustomDateRange = value == (int)InsightsDateRangePreset.Custom;
         if (_isSyncingFromSettings)
         {
             return;
@@ -374,7 +374,7 @@ public partial class TeltetecHistoryInsightsViewModel : PageViewModelBase
         NavigationRequestMessage.TeltetecHomeFromInsights(new TeltetecHomeRouteState
         {
             Id = row.TeltetecId,
-            CurrentStep = row.HasActivity ? TeltetecHomePageSteps.Loaded : TeltetecHomePageSteps.Unknown,
+            CurrentStep = row.HasActivity ? TeltetecHomePageSteps.Review : TeltetecHomePageSteps.Home,
         }).Send();
     }
 
@@ -445,6 +445,25 @@ public partial class TeltetecHistoryInsightsViewModel : PageViewModelBase
                 IsPageLoaded = true;
             }
         }
+    }
+
+    /// <summary>
+    /// The performance card: the average score out of 100, the relative change against the
+    /// previous window (TrendDelta is a fraction, 0.25 = 25%), played days, best score and streak.
+    /// </summary>
+    void ShowSummary(TeltetecPerformanceSummary summary)
+    {
+        PerformanceProgress = summary.Score / 100d;
+        PerformanceScore = summary.PlayedCount > 0 ? summary.Score.ToString() : "--";
+        PerformanceActivityTone = summary.PlayedCount > 0 ? summary.Score.ToTeltetecActivityTone() : TeltetecActivityTone.None;
+        HasTrend = summary.TrendDelta is not null;
+        TrendIsPositive = summary.TrendDelta >= 0;
+        PerformanceTrend = summary.TrendDelta is { } delta
+            ? $"{(delta >= 0 ? "▲" : "▼")} {Math.Abs(delta):0%} {TrendComparisonLabel(_settings.DateRangePreset)}"
+            : null;
+        PlayedDisplay = $"{summary.PlayedCount}/{summary.TotalDays}";
+        BestScoreDisplay = summary.PlayedCount > 0 ? summary.BestScore.ToString() : "--";
+        StreakDisplay = $"{summary.StreakDays} day";
     }
 
     void ShowActivity(TeltetecActivity activity, TeltetecActivityInterval mode, InsightsDateRangePreset preset)
@@ -539,7 +558,7 @@ public partial class TeltetecHistoryInsightsViewModel : PageViewModelBase
         InsightsDateRangePreset.ThisMonth => "This Month",
         InsightsDateRangePreset.Last3Months => "Last 3 Months",
         InsightsDateRangePreset.ThisYear => "This Year",
-        InsightsDateRangePreset.CustomRange => "Selected Range",
+        InsightsDateRangePreset.Custom => "Selected Range",
         _ => "Performance"
     };
 
@@ -562,7 +581,7 @@ public partial class TeltetecHistoryInsightsViewModel : PageViewModelBase
         InsightsDateRangePreset.Last3Months => TeltetecActivityInterval.Weekly,
         InsightsDateRangePreset.AllTime
             or InsightsDateRangePreset.ThisYear => TeltetecActivityInterval.Quarterly,
-        InsightsDateRangePreset.CustomRange => SpanMode(start, end),
+        InsightsDateRangePreset.Custom => SpanMode(start, end),
         _ => TeltetecActivityInterval.Daily,
     };
 

@@ -110,12 +110,12 @@ public partial class PresentationFactory : IPresentationFactory
 #if PENDING_FEATURES // waits until OnboardingQuestionnaireViewModel builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, OnboardingQuestionnaireView>();
 #endif
-#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView, DrillHistoryInsightsView, DrillInsightsView, InsightsLandingView, PreflopTrainerView, AggregatedReportPageView build (README: Left out of the build)
+        RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, InsightsLandingView>();
+#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView, DrillHistoryInsightsView, DrillInsightsView, PreflopTrainerView, AggregatedReportPageView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, TeltetecHistoryInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, DrillDayDetailPageView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, DrillHistoryInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsViewModel, DrillInsightsView>();
-        RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, InsightsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, PreflopTrainerView>();
         RegisterViewFactory<Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, AggregatedReportPageView>();
 #endif
