@@ -38,10 +38,10 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
     [global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
     private void RegisterRoutes()
     {
-#if PENDING_FEATURES // waits until BlitzViewModel, TeltetecGameViewModel, TeltetecHomeViewModel, CustomDrillsLandingViewModel, CustomDrillsViewModel build (README: Left out of the build)
-        this.RegisterRoute<global::Belrirel.Ui.Features.Blitz.BlitzViewModel, global::Belrirel.Ui.Features.Blitz.BlitzView, global::Belrirel.Ui.Shared.Routing.RouteState>("blitz");
         this.RegisterRoute<global::Belrirel.Ui.Features.Teltetec.TeltetecGameViewModel, global::Belrirel.Ui.Features.Teltetec.TeltetecGameView, global::Belrirel.Ui.Features.Routes.States.TeltetecGameRouteState>("teltetec");
         this.RegisterRoute<global::Belrirel.Ui.Features.Teltetec.TeltetecHomeViewModel, global::Belrirel.Ui.Features.Teltetec.TeltetecHomeView, global::Belrirel.Ui.Features.Routes.States.TeltetecHomeRouteState>("teltetec-home");
+#if PENDING_FEATURES // waits until BlitzViewModel, CustomDrillsLandingViewModel, CustomDrillsViewModel build (README: Left out of the build)
+        this.RegisterRoute<global::Belrirel.Ui.Features.Blitz.BlitzViewModel, global::Belrirel.Ui.Features.Blitz.BlitzView, global::Belrirel.Ui.Shared.Routing.RouteState>("blitz");
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("custom-drills-landing");
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsViewModel, global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsView, global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsRouteState>("custom-drills");
 #endif
@@ -52,12 +52,12 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
 #endif
         this.RegisterRoute<global::Belrirel.Ui.Features.Home.HomeViewModel, global::Belrirel.Ui.Features.Home.HomeView, global::Belrirel.Ui.Shared.Routing.RouteState>("home");
         this.RegisterRoute<global::Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, global::Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireView, global::Belrirel.Ui.Shared.Routing.RouteState>("onboarding-questionnaire");
-#if PENDING_FEATURES // waits until TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel, DrillHistoryInsightsViewModel, DrillInsightsViewModel, InsightsLandingViewModel, PreflopTrainerViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
+        this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, global::Belrirel.Ui.Features.PlayerInsights.InsightsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-landing");
+#if PENDING_FEATURES // waits until TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel, DrillHistoryInsightsViewModel, DrillInsightsViewModel, PreflopTrainerViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-teltetec-history");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageView, global::Belrirel.Ui.Features.Routes.States.DrillDayDetailRouteState>("insights-drill-day");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-drill-history");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-drills");
-        this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, global::Belrirel.Ui.Features.PlayerInsights.InsightsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-landing");
         this.RegisterRoute<global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerView, global::Belrirel.Ui.Shared.Routing.RouteState>("preflop-trainer");
         this.RegisterRoute<global::Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, global::Belrirel.Ui.Features.Reports.AggregatedReportPageView, global::Belrirel.Ui.Features.Routes.States.AggregatedReportRouteState>("aggregated-report");
 #endif

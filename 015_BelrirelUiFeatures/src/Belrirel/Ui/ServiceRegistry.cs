@@ -317,11 +317,9 @@ public static partial class ServiceRegistry
     [Transient(typeof(UserBannerView))]
     [Transient(typeof(HomeView))]
     [Transient(typeof(LoginView))]
-#if PENDING_FEATURES // waits until TeltetecHomeView, TeltetecGameView, TeltetecCompleteView build (README: Left out of the build)
     [Transient(typeof(TeltetecHomeView))]
     [Transient(typeof(TeltetecGameView))]
     [Transient(typeof(TeltetecCompleteView))]
-#endif
     [Transient(typeof(CloseTeltetecView))]
     [Transient(typeof(TeltetecExplanationDialogView))]
     [Transient(typeof(TeltetecDecisionReview))]
@@ -382,16 +380,14 @@ public static partial class ServiceRegistry
     [Transient(typeof(CreateTeltetecHandView))]
     [Transient(typeof(AddTeltetecDecisionView))]
     [Transient(typeof(ExportTeltetecHandView))]
-#if PENDING_FEATURES // waits until TeltetecHandJsonView builds (README: Left out of the build)
     [Transient(typeof(TeltetecHandJsonView))]
-#endif
     [Transient(typeof(TeltetecWidgetView))]
     [Transient(typeof(BlitzWidgetView))]
     [Transient(typeof(PracticeWidgetView))]
     [Transient(typeof(LeaderboardWidgetView))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, InsightsLandingView, TeltetecHistoryInsightsView, DrillInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, DrillDayDetailView, AggregatedReportPageView build (README: Left out of the build)
-    [Transient(typeof(PlayerInsightsWidgetView))]
     [Transient(typeof(InsightsLandingView))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, DrillDayDetailView, AggregatedReportPageView build (README: Left out of the build)
+    [Transient(typeof(PlayerInsightsWidgetView))]
     [Transient(typeof(TeltetecHistoryInsightsView))]
     [Transient(typeof(DrillInsightsView))]
     [Transient(typeof(DrillHistoryInsightsView))]
@@ -409,11 +405,9 @@ public static partial class ServiceRegistry
     [Transient(typeof(MainViewModel))]
     [Transient(typeof(HomeViewModel))]
     [Transient(typeof(LoginViewModel))]
-#if PENDING_FEATURES // waits until TeltetecHomeViewModel, TeltetecGameViewModel, TeltetecCompleteViewModel build (README: Left out of the build)
     [Transient(typeof(TeltetecHomeViewModel))]
     [Transient(typeof(TeltetecGameViewModel))]
     [Transient(typeof(TeltetecCompleteViewModel))]
-#endif
     [Transient(typeof(CloseTeltetecViewModel))]
 
     [Transient(typeof(SettingsViewModel))]
@@ -450,16 +444,14 @@ public static partial class ServiceRegistry
     [Transient(typeof(CreateTeltetecHandViewModel))]
     [Transient(typeof(AddTeltetecDecisionViewModel))]
     [Transient(typeof(ExportTeltetecHandViewModel))]
-#if PENDING_FEATURES // waits until TeltetecHandJsonViewModel builds (README: Left out of the build)
     [Transient(typeof(TeltetecHandJsonViewModel))]
-#endif
     [Transient(typeof(TeltetecWidgetViewModel))]
     [Transient(typeof(BlitzWidgetViewModel))]
     [Transient(typeof(PracticeWidgetViewModel))]
     [Transient(typeof(LeaderboardWidgetViewModel))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, InsightsLandingViewModel, TeltetecHistoryInsightsViewModel, DrillInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
-    [Transient(typeof(PlayerInsightsWidgetViewModel))]
     [Transient(typeof(InsightsLandingViewModel))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
+    [Transient(typeof(PlayerInsightsWidgetViewModel))]
     [Transient(typeof(TeltetecHistoryInsightsViewModel))]
     [Transient(typeof(DrillInsightsViewModel))]
     [Transient(typeof(DrillHistoryInsightsViewModel))]
@@ -495,10 +487,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(SalesApiClient), typeof(ISalesApiClient))]
     [Transient(typeof(AccountPlanService), typeof(IAccountPlanService))]
     [Transient(typeof(SubscriptionMutationsClient), typeof(ISubscriptionMutationsClient))]
-#if PENDING_FEATURES // waits until DrillInsightsService, TeltetecInsightsService build (README: Left out of the build)
     [Transient(typeof(DrillInsightsService), typeof(IDrillInsightsService))]
     [Transient(typeof(TeltetecInsightsService), typeof(ITeltetecInsightsService))]
-#endif
     [Transient(typeof(DrillHistorySeedService), typeof(IDrillHistorySeedService))]
     private static partial void AddServices(IServiceCollection services);
 
