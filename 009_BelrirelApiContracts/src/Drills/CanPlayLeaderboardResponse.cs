@@ -6,4 +6,6 @@ namespace Belrirel.Api.Contracts.Drills;
 public class CanPlayLeaderboardResponse
 {
     public bool CanPlay { get; set; }
+
+    public int RemainingPlays { get; set; }
 }

@@ -191,6 +191,12 @@ public partial class DrillGame
 
         AddHeroDecision(metrics, evaluation.ChosenActionLabel, evaluation.SolverActionLabel, evaluation.EvBbDiff,
             evaluation.Accuracy, !BelrirelSolver.IsSolverApproved(evaluation.ChosenActionFrequency));
+        var heroAction = _history.HeroActions[^1];
+        heroAction.DecisionRating = evaluation.DecisionRating;
+        heroAction.DecisionMetrics = metrics;
+        heroAction.Strategy = evaluation.HeroStrategy;
+        heroAction.ChosenOption = evaluation.ChosenOption;
+        heroAction.SolverOption = evaluation.SolverOption;
     }
 
     /// <summary>

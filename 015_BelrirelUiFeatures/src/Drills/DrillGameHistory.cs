@@ -1,3 +1,5 @@
+using Belrirel.Core.Drills;
+using Belrirel.Core.Scoring;
 using Belrirel.Core.Drills.Models;
 using Poker.Enums;
 
@@ -77,6 +79,16 @@ public class DrillHeroAction
     public bool IsIncorrect { get; set; }
 
     public bool IsFirstAttempt { get; set; }
+
+    public DecisionRating DecisionRating { get; set; }
+
+    public SpotDecisionMetrics? DecisionMetrics { get; set; }
+
+    public IReadOnlyList<DrillHeroStrategyOption> Strategy { get; set; } = [];
+
+    public DrillStrategyOption? ChosenOption { get; set; }
+
+    public DrillStrategyOption? SolverOption { get; set; }
 
     public string FormattedEvDiff
     {

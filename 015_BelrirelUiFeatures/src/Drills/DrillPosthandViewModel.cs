@@ -148,15 +148,15 @@ namespace Belrirel.Ui.Features.Drills
             BestStreak = 7;
             LastAction = new LastActionResult(
                 YourAction: "Raise 9",
-                YourColor: "#FF35D443",
-                YourMag: 1.0m,
-                OriginalCalled: "Raise 9",
-                OriginalColor: "#FF35D443",
-                OriginalMag: 1.0m,
-                BestChoiceChosen: 5,
+                YourActionColor: "#FF35D443",
+                YourActionFrequency: 1.0m,
+                SolverAction: "Raise 9",
+                SolverActionColor: "#FF35D443",
+                Accuracy: 1.0m,
+                RandomNumber: 5,
                 EvDiff: 0m,
-                DecisionRating: DecisionRating.Skilled,
-                SolverBar: null);
+                DecisionRating: DecisionRating.Excellent,
+                Strategy: null);
         }
     }
 }

@@ -19,11 +19,11 @@ public static class DrillSessionDetailFactory
         bool revealsLiveSpot = true)
     {
         // The session summary covers closed hands only; the live hand is added to the hand list
-        // alone. The first figure is the share of Skilled or Perfect actions, e.g. 6 of 8 gives
+        // alone. The first figure is the share of Brilliant or Best actions, e.g. 6 of 8 gives
         // 0.75.
         var actions = hands.SelectMany(h => h.HeroActions).ToList();
         var day = new DrillInsightsDaySummary(
-            actions.Count > 0 ? actions.Count(d => d.DecisionRating is DecisionRating.Skilled or DecisionRating.Perfect) / (double)actions.Count : 0,
+            actions.Count > 0 ? actions.Count(d => d.DecisionRating is DecisionRating.Brilliant or DecisionRating.Best) / (double)actions.Count : 0,
             hands.Count,
             hands.Count > 0 ? hands.Average(h => EvLoss(h.AvgEvDiff)) : 0);
 
@@ -101,7 +101,7 @@ public static class DrillSessionDetailFactory
         EvLossBb = EvLoss(action.EvDiff),
         Rating = action.DecisionRating,
         PotSizeBb = action.DecisionMetrics?.PotSizeBb ?? 0f,
-        Accuracy = action.Accuracy,
+        Accuracy = (double)action.Accuracy,
         IsFirstAttempt = action.IsFirstAttempt,
         IsIncorrect = action.IsIncorrect,
         PokerSimId = hand.PokerSimId,

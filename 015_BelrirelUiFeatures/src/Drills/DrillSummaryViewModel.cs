@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
 using System.Linq;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -48,10 +49,10 @@ public partial class DrillSummaryViewModel : RequestViewModelBase<DrillSummaryRe
     // --- Shared Properties ---
     private static readonly DecisionRating[] _displayedRatings =
     [
-        DecisionRating.Perfect,
+        DecisionRating.Best,
         DecisionRating.Excellent,
         DecisionRating.Good,
-        DecisionRating.Inaccurate,
+        DecisionRating.Inaccuracy,
         DecisionRating.Blunder
     ];
     /// <summary>
@@ -59,7 +60,7 @@ public partial class DrillSummaryViewModel : RequestViewModelBase<DrillSummaryRe
     /// </summary>
     private DrillSummaryResponse _drillSummaryResponse = DrillSummaryResponse.Close;
     public override DrillSummaryResponse ProduceResult() => _drillSummaryResponse;
-    protected override DrillSummaryResponse ProduceCancelResult() => DrillSummaryResponse.Close;
+    protected DrillSummaryResponse ProduceCancelResult() => DrillSummaryResponse.Close;
 
 
     public DrillSummaryViewModel(
@@ -82,7 +83,7 @@ public partial class DrillSummaryViewModel : RequestViewModelBase<DrillSummaryRe
         // null it adds maps to 0.0. Unknown ratings are left out of the mean, so they neither
         // raise nor lower it.
         AverageRating = DrillGameHistories
-            .SelectMany(x => x.HeroActions.Where(a => a.IsFirstAttempt && a.DecisionRating != DecisionRating.Unknown))
+            .SelectMany(x => x.HeroActions.Where(a => a.IsFirstAttempt && a.DecisionRating != DecisionRating.Unrated))
             .DefaultIfEmpty()
             .Average(h => h == null ? 0.0 : (double)h.DecisionRating);
         // BiggestBlunderHand must be set before GenerateBlunderMessage runs. The message is built
@@ -103,8 +104,8 @@ public partial class DrillSummaryViewModel : RequestViewModelBase<DrillSummaryRe
             .ToList();
 
         DecisionCount = firstAttemptActions.Count;
-        // This depends on the enum's numeric order: only ratings at or above Good count.
-        GoodPlusDecisions = firstAttemptActions.Count(d => d.DecisionRating >= DecisionRating.Good);
+        // Ratings run best to worst after Unrated: only Good or better count.
+        GoodPlusDecisions = firstAttemptActions.Count(d => d.DecisionRating is > DecisionRating.Unrated and <= DecisionRating.Good);
         EvDiff = firstAttemptActions.Sum(d => d.EvDiff);
         var countsByRating = firstAttemptActions
             .GroupBy(d => d.DecisionRating)
@@ -258,9 +259,8 @@ public partial class DrillSummaryViewModel : RequestViewModelBase<DrillSummaryRe
 
     public string DrillTypeName => DrillType switch
     {
-        DrillType.Custom     => "Custom drill",
+        DrillType.Normal     => "Custom drill",
         DrillType.Leaderboard => "Leaderboard drill",
-        DrillType.Multi      => "Custom drill",
         _                    => "Drill",
     };
 
@@ -289,7 +289,7 @@ public partial class DrillSummaryViewModel : RequestViewModelBase<DrillSummaryRe
 
     private static string? GetActionColor(DrillStrategyOption? option) =>
         option is null ? null : PokerActionStyler.GetActionColor(option.ActionType, option.BetSizeIndex, option.IsAllin);
-    public DecisionRating BlunderRating => WorstBlunderAction?.DecisionRating ?? DecisionRating.Unknown;
+    public DecisionRating BlunderRating => WorstBlunderAction?.DecisionRating ?? DecisionRating.Unrated;
     public string BlunderCost => WorstBlunderAction is null
         ? ""
         : TextFormatters.FormatEvLost(WorstBlunderAction.EvDiff, 2, true) + " bb";

@@ -12,7 +12,6 @@ namespace Belrirel.Ui.Features.Drills {
     using global::Avalonia.Input;
     using global::Avalonia.Controls.Converters;
     using global::Avalonia.Controls.Shapes;
-    using global::Avalonia.Markup.Xaml.Data;
     using global::Avalonia.Markup.Xaml.MarkupExtensions;
     using global::Avalonia.Animation;
     using global::Avalonia;
@@ -27,6 +26,10 @@ namespace Belrirel.Ui.Features.Drills {
     using Belrirel.AvaloniaTheme.Responsive;
 
     public partial class DrillTableView : UserControl {
+        public DrillTableView() {
+            InitializeComponent();
+        }
+
         /// <summary>
         ///   Builds the dimmed overlay whose card reports the last action's result and offers to
         ///   play the next hand or try again. The card scales in while the view model says it is

@@ -1,3 +1,4 @@
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -18,7 +19,6 @@ using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Utilities;
 using Belrirel.Ui.Utilities.UserSessions;
-using Belrirel.Ui.ViewModels;
 using Microsoft.Extensions.Logging;
 using Poker.Enums;
 using Poker.Solvers.UniversalSolver;
@@ -118,7 +118,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                     return;
                 }
 
-                if (result.Error.Kind == ApiErrorKind.Cancelled)
+                if (result.Error.Kind == ApiErrorKind.ClientCanceled)
                 {
                     if (fetchCts.IsCancellationRequested)
                     {
@@ -129,7 +129,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                     return;
                 }
 
-                if (result.Error.Kind == ApiErrorKind.Unexpected && result.Error.Exception != null)
+                if (result.Error.Kind == ApiErrorKind.Unspecified && result.Error.Exception != null)
                 {
                     await OnStartDrillException(result.Error.Exception, nameof(LoadNextDrillAsync));
                     return;
@@ -230,7 +230,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                     if (heroFoldedRevealDelay > 0)
                     {
                         var villainCards = drillGame.GetRemainingVillainCards();
-                        RevealVillainCards(villainCards, TimeSpan.FromMilliseconds(heroFoldedRevealDelay), ignoreExisting: true);
+                        RevealVillainCards(villainCards, TimeSpan.FromMilliseconds(heroFoldedRevealDelay), showFolded: true);
                         // Wait for configured duration
                         await Task.Delay(heroFoldedRevealDelay, localGameCts?.Token ?? CancellationToken.None);
                     }
@@ -259,7 +259,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                     // Delay before revealing villain cards (first pause)
                     await Task.Delay((int)(endOfGameDelay * 0.30), localGameCts?.Token ?? CancellationToken.None);
 
-                    RevealVillainCards(villainCards, ignoreZeroDelay: false);
+                    RevealVillainCards(villainCards, showFolded: false);
 
                     // Second pause with villain cards revealed
                     await Task.Delay((int)(endOfGameDelay * 0.55), localGameCts?.Token ?? CancellationToken.None);
@@ -417,7 +417,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                         {
                             var heroState = drillGame.CurrentGameState;
                             if (heroState != null)
-                                RangeDisplay.UpdateFromGameState(heroState, ignoreExisting: false);
+                                RangeDisplay.UpdateFromGameState(heroState);
                             PlayerActionOptions = [];
                             await EndHand(HandEndReason.MisplayedAndSkipped);
                             return;
@@ -430,7 +430,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                             // hero, not for replayed hero actions.
                             if (actorIsHero && agentStep.Agent.IsInteractive)
                             {
-                                RangeDisplay.UpdateFromGameState(drillGame.CurrentGameState, ignoreExisting: false);
+                                RangeDisplay.UpdateFromGameState(drillGame.CurrentGameState);
                                 StopHeroTimer(drillGame);
                             }
 
@@ -466,7 +466,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                                 // Playback stops at the recorded ending node, at a finished node,
                                 // or after a replayed hero fold.
                                 if (_gameState.NodeId == drillGame.ReplaySnapshot.EndingNodeId
-                                    || _gameState.NodeType == NodeType.FINISHED
+                                    || _gameState.NodeType == NodeType.Terminal
                                     || (actorIsHero && submitted.Option.ActionType == ActionType.Fold))
                                 {
                                     return;

@@ -1,3 +1,4 @@
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,7 +12,6 @@ using Avalonia.Input;
 using Avalonia.Media;
 using Belrirel.Api.Contracts;
 using Belrirel.Core.Drills;
-using Belrirel.Core.Persisted;
 using Belrirel.Core.Scoring;
 using Belrirel.Core.Sims;
 using Belrirel.Core.Sims.Models;
@@ -19,13 +19,9 @@ using Belrirel.Core.Solving;
 using Belrirel.Results;
 using Belrirel.Ui.Data;
 using Belrirel.Ui.Data.Models.Drills;
-using Belrirel.Ui.Data.Models.Users.Score;
 using Belrirel.Ui.Shared;
-using Belrirel.Ui.Shared.Authentication;
 using Belrirel.Ui.Shared.Dialogs;
-using Belrirel.Ui.Shared.Http;
 using Belrirel.Ui.Shared.Paywall;
-using Belrirel.Ui.Shared.ProblemDetails;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Microsoft.EntityFrameworkCore;
@@ -36,12 +32,10 @@ using Polly;
 using Poker.Enums;
 using Belrirel.Ui.Features.Shared;
 using Belrirel.Ui.Features.Drills;
-using Belrirel.Ui.Features.Drills.Ui.Features.Drills;
 using Poker.Solvers.UniversalSolver;
 using Serilog;
 using System.Threading.RateLimiting;
 using Polly.Registry;
-using DbDrill = Belrirel.Ui.Data.Models.Drills.Drill;
 using Belrirel.AvaloniaControls;
 
 namespace Belrirel.Ui.Features.Drills;
@@ -322,7 +316,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                 // Only a DrillPosthandViewModel sender completes the wait. A null Decision matches
                 // none of the branches below and simply continues.
                 if (sender is DrillPosthandViewModel vm)
-                    resultTask.TrySetResult(vm.Decision);
+                    resultTask.TrySetResult(vm.RequestResult);
             };
             drillPosthandViewModel.Closed += onClosed;
             ActivePosthandDialog = drillPosthandViewModel;
@@ -402,7 +396,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
         // Anything but Retry has already ended the session inside PromptForRetryOrEnd.
         var choice = await PromptForRetryOrEnd($"{message}\n\n{hint}", "Error");
 
-        return choice == PromptResult.Retry;
+        return choice == PromptResult.Accepted;
     }
 
     private async Task OnPaywallException(
@@ -428,7 +422,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
     private async Task<PromptResult> PromptForRetryOrEnd(string message, string title = "Error")
     {
         var result = await PromptForRetry(message, "End", title);
-        if (result != PromptResult.Retry)
+        if (result != PromptResult.Accepted)
         {
             await EndHand(HandEndReason.ErrorEndSession);
         }

@@ -1,3 +1,4 @@
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Diagnostics.Metrics;
@@ -11,40 +12,29 @@ using CommunityToolkit.Mvvm.Messaging;
 using Belrirel.Api.Contracts.Drills.Models;
 using Belrirel.AvaloniaControls;
 using Belrirel.AvaloniaControls.Utilities;
-using Belrirel.AvaloniaControls.Views.Poker;
 using Belrirel.Core;
 using Belrirel.Core.Drills;
 using Belrirel.Core.Extensions;
-using Belrirel.Core.Helpers;
 using Belrirel.Core.Scoring;
-using Belrirel.Core.Sims.ActionTools;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Core.Solving;
 using Belrirel.Results;
-using Belrirel.Ui.Data.Enums;
 using Belrirel.Ui.Data.Models.Drills;
-using Belrirel.Ui.Data.Models.Sims;
 using Belrirel.Ui.Features.Drills.Agents;
-using Belrirel.Ui.Features.Drills.Communication;
 using Belrirel.Ui.Features.Drills.Messages;
-using Belrirel.Ui.Features.Drills.Scoring;
 using Belrirel.Ui.Features.Drills.Services;
-using Belrirel.Ui.Features.Drills.Views;
 using Belrirel.Ui.Features.PlayerInsights.Drills;
 using Belrirel.Ui.Features.Routes.States;
 using Belrirel.Ui.Features.Shared.Messages;
 using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.Logging;
-using Belrirel.Ui.Shared.Models.Game;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Microsoft.Extensions.Logging;
 using Poker;
 using Poker.Enums;
-using Poker.GraphObjects;
 using Poker.Solvers.UniversalSolver;
-using CardStateNeedsNotifying = Belrirel.AvaloniaControls.CardStateNeedsNotifying;
 
 namespace Belrirel.Ui.Features.Drills;
 
@@ -91,9 +81,9 @@ public partial class DrillTableViewModel
             var gameResult = await _drillGameFactory.BuildReplayGame(
                 drillType: _drillType,
                 configuration: _drillConfiguration,
-                snapshot: replaySnapshot,
-                preferredOpponentBehavior: _opponentDrillBehavior,
-                token: fetchCts.Token);
+                replaySnapshot: replaySnapshot,
+                opponentDrillBehavior: _opponentDrillBehavior,
+                ct: fetchCts.Token);
 
             if (gameResult.IsError)
             {
@@ -106,15 +96,15 @@ public partial class DrillTableViewModel
                     return ToReplayOutcome(await OnSolverLoadException(solverLoadException, nameof(RunDrillReplay), true));
 
                 // The fetch was cancelled by its own timeout: surface the timeout dialog.
-                if (gameResult.Error.Kind == ApiErrorKind.Cancelled && fetchCts.IsCancellationRequested)
+                if (gameResult.Error.Kind == ApiErrorKind.ClientCanceled && fetchCts.IsCancellationRequested)
                     return ToReplayOutcome(await OnStartDrillTimeout(true));
 
                 // A cancel that did not come from this fetch's timeout is treated as a quiet stop,
                 // with no dialog.
-                if (gameResult.Error.Kind == ApiErrorKind.Cancelled)
+                if (gameResult.Error.Kind == ApiErrorKind.ClientCanceled)
                     return ReplayOutcome.Stopped;
 
-                if (gameResult.Error.Kind == ApiErrorKind.Unknown && gameResult.Error.Exception is not null)
+                if (gameResult.Error.Kind == ApiErrorKind.Unspecified && gameResult.Error.Exception is not null)
                     return ToReplayOutcome(await OnStartDrillException(gameResult.Error.Exception, nameof(RunDrillReplay), true));
 
                 _logger.LogError(
@@ -321,12 +311,12 @@ public partial class DrillTableViewModel
             _analyticsReporter.ReportDrillHandCompleted(
                 drillType: _drillType.ToString(),
                 simLibraryId: sourceConfig.SimLibraryId,
-                pokerSimId: drillGame.Configuration.PokerSimId,
-                streetScope: sourceConfig.PreflopOrPostflop.ToString(),
+                simPackId: drillGame.Configuration.PokerSimId,
+                preflopOrPostflop: sourceConfig.PreflopOrPostflop.ToString(),
                 endPoint: sourceConfig.EndPoint.ToString(),
-                advancedHandCategories: sourceConfig.PreflopHands.Count is > 0 and < 169,
-                flopFilterApplied: HasActiveFlopFilter(sourceConfig.FlopFilter),
-                villainPinned: sourceConfig.HeroPosition is not null || sourceConfig.VillainPosition is not null);
+                hasHandFilter: sourceConfig.PreflopHands.Count is > 0 and < 169,
+                hasFlopFilter: HasActiveFlopFilter(sourceConfig.FlopFilter),
+                hasPositionFilter: sourceConfig.HeroPosition is not null || sourceConfig.VillainPosition is not null);
         }
 
         DrillGameHistories.Insert(0, hand);
@@ -356,11 +346,11 @@ public partial class DrillTableViewModel
         float? scoreShown = null;
         // Preflop scores come from the leaderboard post. Unary scores are computed locally and
         // added to the session score.
-        if (_drillType == DrillType.Preflop && !IsInLearningMode && !_isCurrentHandScoreSubmitted)
+        if (_drillType == DrillType.Leaderboard && !IsInLearningMode && !_isCurrentHandScoreSubmitted)
         {
             scoreShown = await SubmitLeaderboardScore(scoreInfo);
         }
-        else if (_drillType == DrillType.Unary)
+        else if (_drillType == DrillType.Normal)
         {
             scoreShown = (float)DrillScoring.GetScoreFromScoreInfo(scoreInfo);
             CurrentScore += scoreShown.Value;
@@ -403,7 +393,7 @@ public partial class DrillTableViewModel
     private async Task<float?> SubmitLeaderboardScore(DrillHandScoreInfo scoreInfo)
     {
         // Anonymous users, learning mode and an already-posted hand never reach the leaderboard.
-        if (_drillType != DrillType.Preflop || _userSessionManager.IsAnonymous || IsInLearningMode || _isCurrentHandScoreSubmitted)
+        if (_drillType != DrillType.Leaderboard || _userSessionManager.IsAnonymous || IsInLearningMode || _isCurrentHandScoreSubmitted)
             return null;
 
         var simLibraryId = _drillConfiguration.SimLibraryId;
@@ -446,7 +436,7 @@ public partial class DrillTableViewModel
     {
         // Only single unary configurations are remembered. Rotations and other drill types are
         // skipped.
-        if (_drillType != DrillType.Unary)
+        if (_drillType != DrillType.Normal)
             return;
 
         if (_drillConfiguration == null || _rotationConfigurations != null)
@@ -629,7 +619,7 @@ public partial class DrillTableViewModel
         // the Closed event handler that completes the task.
         var resultTask = new TaskCompletionSource<DrillDecisionDetailAction>(TaskCreationOptions.RunContinuationsAsynchronously);
 
-        void OnDetailClosed(object? sender, EventArgs e) => resultTask.TrySetResult(detail.Result);
+        void OnDetailClosed(object? sender, EventArgs e) => resultTask.TrySetResult(detail.RequestResult);
 
         detail.Closed += OnDetailClosed;
         ActiveDecisionDetail = detail;

@@ -1,19 +1,13 @@
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
 using Avalonia.Media.Imaging;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Belrirel.AvaloniaControls;
 using Belrirel.AvaloniaControls.RangeViews;
-using Belrirel.Api.Contracts.Sessions;
 using Belrirel.Core.Drills;
 using Belrirel.Results;
-using Belrirel.Ui.ApiClients;
-using Belrirel.Ui.Features.Drills.Data;
-using Belrirel.Ui.Services;
 using Belrirel.Ui.Shared;
-using Belrirel.Ui.Shared.Navigation;
-using Belrirel.Ui.Shared.Realtime;
 using Belrirel.Ui.Shared.Routing;
-using Belrirel.Ui.Shared.Sessions;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Poker;
@@ -28,23 +22,6 @@ using System.Threading.Tasks;
 
 namespace Belrirel.Ui.Features.Drills;
 
-/// <summary>
-/// Routing state for the drill runner. Carries the realtime drill session ID
-/// plus the completed config snapshot, drill body, session configuration,
-/// initial game state, seat count and client-side ordering/localization data.
-/// </summary>
-public record DrillTableRouteState(
-    Guid SessionId,
-    DrillConfigurationSnapshot ConfigSnapshot,
-    DrillBody DrillBody,
-    DrillSessionConfiguration SessionConfiguration,
-    DrillGameState InitialGameState,
-    int SeatCount,
-    int[]? ClientPositions = null,
-    List<string>? Orderings = null,
-    Dictionary<string, Dictionary<string, string>>? Localization = null);
-
-[PageRoute("drill", typeof(DrillTableRouteState), typeof(DrillTableView))]
 public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
 {
     #region Bet/Raise Size Options
@@ -146,7 +123,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
     private bool CanRollRandomizer()
     {
         // One randomizer per table for ask-the-gto-pro Games
-        if (_drillType == DrillType.AskTheGtoPro && _randomizerCount != 0)
+        if (_drillType == DrillType.Leaderboard && _randomizerCount != 0)
             return false;
 
         return true;
@@ -235,86 +212,4 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
             return false;
         }
     }
-
-    [ObservableProperty]
-    private PokerTableModel _pokerTable;
-
-    [ObservableProperty]
-    private ObservableCollection<PlayerStrategyOption> _playerActionOptions;
-
-    [ObservableProperty]
-    private List<PlayerStrategyOption> _betRaiseOptions;
-
-    [ObservableProperty]
-    private LastActionResult _lastActionResult;
-
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsDecisionSpoilered))]
-    private bool _isRedecidingSpot;
-
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsDecisionSpoilered))]
-    private bool _hasRevealedRedecidingSpot;
-
-    [ObservableProperty]
-    private int _randomNumber;
-
-    [ObservableProperty]
-    private float _callPriceInBb;
-
-    [ObservableProperty]
-    private RangeDisplay _rangeDisplay;
-
-    [ObservableProperty]
-    private List<string> _lastHeroCards;
-
-    [ObservableProperty]
-    private string _lastHeroCardString;
-
-    [ObservableProperty]
-    private List<string> _lastBoardCards;
-
-    /// <summary>
-    /// Changing the count re-evaluates whether SitBackIn can run.
-    /// </summary>
-    [ObservableProperty]
-    [NotifyCanExecuteChangedFor(nameof(SitBackInCommand))]
-    private int _gamesCount;
-
-    [ObservableProperty]
-    private decimal _avgEvDiff;
-
-    [ObservableProperty]
-    private decimal _avgAccuracy;
-
-    [ObservableProperty]
-    private bool _isSessionEnding;
-
-    [ObservableProperty]
-    private bool _isSittingOutNextHand;
-
-    [ObservableProperty]
-    private bool _isSittingOut;
-
-    [ObservableProperty]
-    private bool _showSittingOutSection;
-
-    [ObservableProperty]
-    private bool _showDice;
-
-    [ObservableProperty]
-    private string _solverRanges;
-
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(SitOutScore))]
-    private float _currentScore;
-
-    [ObservableProperty]
-    private float? _latestHandScore;
-
-    [ObservableProperty]
-    private int _currentStreak;
-
-    [ObservableProperty]
-    private bool _isSessionPanelOpen;
 }

@@ -29,13 +29,15 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
         public sealed partial record Timeout : AgentDecisionResult;
 
         public sealed record MisplayedAndSkipped : AgentDecisionResult;
+
+        public sealed record Cancelled : AgentDecisionResult;
     }
 
     /// <summary>
     /// Routes a failed drill step by failure kind. During replay, only rate limits reach the user,
     /// as a plain alert; every other kind is just logged and the hand is left running.
     /// </summary>
-    private async Task HandleStepFailedAsync(DrillStep.Failed failed, bool isReplay)
+    private async Task HandleFailed(DrillStep.Failed failed, bool isReplay)
     {
         // Any failure kind marks the replay as failed, before the per-kind handling below.
         if (isReplay)
@@ -56,7 +58,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                     return;
                 }
 
-                var reason = IsLeaderboardDrill ? PaywallReason.LeaderboardDrill : PaywallReason.Drill;
+                var reason = IsLeaderboardDrill ? PaywallReason.LeaderboardDrills : PaywallReason.Drills;
                 // Prefer the step's own API error and fall back to one carried by the exception;
                 // both may be null.
                 var apiError = failed.ApiError ?? (failed.Exception as IHasApiError)?.ApiError;
@@ -124,14 +126,14 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
         }
     }
 
-    protected override async ValueTask OnPresentedAsync(bool isFirstPresent)
+    public override async ValueTask OnRoutePresented(bool isFirstPresent)
     {
         // Activity tracking and session start happen once per page, not on later presentations.
         if (isFirstPresent)
         {
             _activitySessionId = _activityDurationTracker.StartActivity(new ActivityMetadata
             {
-                ActivityType = ActivityType.Drill,
+                ActivityType = ActivityType.Drills,
                 SimPackId = _drillConfiguration?.PokerSimIds.FirstOrDefault(),
                 DrillType = _drillType.ToString(),
             });

@@ -6,16 +6,8 @@ using CommunityToolkit.Mvvm.DependencyInjection;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Belrirel.AvaloniaControls.SoundPlayer;
-using Belrirel.AvaloniaTheme.ViewModels.CardControl;
-using Belrirel.AvaloniaControls.Constants;
-using Belrirel.AvaloniaControls.Models;
-using Belrirel.AvaloniaControls.Services;
-using Belrirel.Core.ActionLookups;
-using Belrirel.Core.PokerSim.App.Models;
 using Belrirel.Core.Scoring;
-using Belrirel.Core.Services;
 using Belrirel.Core.Solving;
-using Belrirel.Results.Errors;
 using Belrirel.Ui.Data;
 using Belrirel.Ui.Data.Models;
 using Belrirel.Ui.Data.Models.Drills;
@@ -24,9 +16,6 @@ using Microsoft.EntityFrameworkCore;
 using Belrirel.Ui.Utilities;
 using Belrirel.Ui.Shared.Analytics;
 using Belrirel.Ui.Shared.Dialogs;
-using Belrirel.Ui.Shared.Exceptions;
-using Belrirel.Ui.Shared.Messages.Navigation;
-using Belrirel.Ui.Shared.Navigation;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.Utilities;
 using Belrirel.Ui.Features.Drills.Services;
@@ -40,10 +29,10 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
     /// Handles a solver load failure while starting a drill: shows the paywall, prompts the user
     /// if the solver is rate limited, or logs the error and asks whether to retry.
     /// </summary>
-    private async Task<bool> TryStartDrillOrPromptToRetryAsync(
+    private async Task<bool> OnSolverLoadException(
         SolverLoadException sle,
         string area,
-        bool isReplay)
+        bool isReplay = false)
     {
         // The paywall check runs first, so a failure that is both a paywall and a rate-limit error
         // goes to the paywall. It returns false, so there is no retry.
@@ -72,7 +61,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                 : SimRateLimitMessages.DrillPrompt(sle);
             var result = await PromptForRetryOrEnd(message, "Slow Down There, Solver!");
             // Returns true only when the user answers Yes to retrying.
-            return result == PromptResult.Yes;
+            return result == PromptResult.Accepted;
         }
 
         // API error details may be absent, so each field is logged as null in that case.
@@ -95,7 +84,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
     /// </summary>
     /// <param name="ex">The exception that was caught.</param>
     /// <param name="area">The part of the app where it happened.</param>
-    private async Task<bool> HandleAskToRetryOrEndException(Exception ex, string area, bool isReplay)
+    private async Task<bool> OnStartDrillException(Exception ex, string area, bool isReplay = false)
     {
         // A general exception carries no solver ids, so only the configuration values identify the
         // drill.

@@ -1,3 +1,4 @@
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
 using System;
 using System.Linq;
 using System.Collections.Concurrent;
@@ -16,13 +17,9 @@ using Belrirel.Ui.Features.Drills.Messages;
 using System.Collections.ObjectModel;
 using Belrirel.Ui.Features.PlayerInsights.Drills;
 using Belrirel.Core;
-using Belrirel.Core.Utility;
 using Belrirel.AvaloniaControls.RangeViews;
-using Belrirel.AvaloniaControls.Cards;
-using Belrirel.AvaloniaControls.ActionButtons;
 using Belrirel.Ui.Data;
 using Belrirel.Ui.Data.Models.Drills;
-using Belrirel.Ui.Data.Models.Simulations;
 using Microsoft.EntityFrameworkCore;
 using Belrirel.Ui.Features.Drills.Services;
 using Belrirel.Ui.Features.Shared.Services;
@@ -32,21 +29,13 @@ using Belrirel.AvaloniaControls.SoundPlayer;
 using Microsoft.Extensions.Logging;
 using Belrirel.Core.Drills;
 using Belrirel.Ui.Utilities;
-using Belrirel.Ui.Shared.Subscriptions;
 using Belrirel.Ui.Shared.Analytics;
-using Belrirel.Ui.Shared.Integrations.Internal;
-using Poker.PreflopStrategies;
 using System.Text.Json.Nodes;
-using Poker.Comparers;
-using Belrirel.Ui.Features.Drills.External;
 using Belrirel.Api.Contracts.Drills;
-using Belrirel.Api.Contracts.Posthogs;
 using Avalonia.Threading;
 using Avalonia;
 using Microsoft.Extensions.DependencyInjection;
 using Avalonia.Platform;
-using Belrirel.Ui.Features.Drills.Learning;
-using Poker.PreflopStrategies.Sizing;
 
 namespace Belrirel.Ui.Features.Drills;
 
@@ -391,7 +380,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
         // CanRehydrate accepts only this state type, so the direct cast holds.
         var s = (DrillTableRouteState)state;
         _drillType = s.DrillType;
-        IsLeaderboardDrill = _drillType == DrillType.PostflopLeaderboard;
+        IsLeaderboardDrill = _drillType == DrillType.Leaderboard;
         _drillConfiguration = s.Configuration;
         // A rotation needs more than one configuration. A null, empty or single-entry list leaves
         // only _drillConfiguration in use.

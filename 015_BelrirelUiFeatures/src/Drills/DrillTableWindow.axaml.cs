@@ -106,9 +106,9 @@ public partial class DrillTableWindow : Window, IForceCloseable
         _isShowingCloseConfirmation = true;
         try
         {
-            var prompt = new PromptViewModel(new PromptChoice("End session", null, "Keep playing"), "Are you sure you want to quit?");
+            var prompt = new PromptViewModel(new PromptChoice("End session", null, "Keep playing"), "Are you sure you want to quit?", "");
             await RootHostLayer.ShowMediator(prompt);
-            if (prompt.ProduceResult() == PromptResult.Confirmed)
+            if (prompt.ProduceResult() == PromptResult.Accepted)
             {
                 ((ICommand)vm.EndSessionCommand).Execute(null);
             }

@@ -1,7 +1,5 @@
 using Belrirel.AvaloniaControls;
-using Belrirel.AvaloniaTheme.Styles;
 using Belrirel.Core.Drills;
-using Belrirel.Core.Games;
 using Belrirel.Core.Scoring;
 
 namespace Belrirel.Ui.Features.Drills;
