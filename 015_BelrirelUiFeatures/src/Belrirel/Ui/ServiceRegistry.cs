@@ -342,8 +342,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(LeaderboardDrillsView))]
 #endif
 #if PENDING_FEATURES // waits until CustomDrillsLandingView builds (README: Left out of the build)
-    [Transient(typeof(CustomDrillsLandingView))]
 #endif
+    [Transient(typeof(CustomDrillsLandingView))]
 #if PENDING_FEATURES // waits until CustomDrillsView, FlopFilterView build (README: Left out of the build)
     [Transient(typeof(CustomDrillsView))]
     [Transient(typeof(FlopFilterView))]
@@ -433,8 +433,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(LeaderboardDrillsViewModel))]
 #endif
 #if PENDING_FEATURES // waits until CustomDrillsLandingViewModel builds (README: Left out of the build)
-    [Transient(typeof(CustomDrillsLandingViewModel))]
 #endif
+    [Transient(typeof(CustomDrillsLandingViewModel))]
 #if PENDING_FEATURES // waits until CustomDrillsViewModel builds (README: Left out of the build)
     [Transient(typeof(CustomDrillsViewModel))]
 #endif

@@ -1,3 +1,4 @@
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
 using Avalonia.Collections;
 using Belrirel.AvaloniaControls;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -394,7 +395,7 @@ public partial class CustomDrillsLandingViewModel : PageViewModelBase
         {
             Configuration = configs[0],
             RotationConfigurations = configs,
-            DrillType = DrillType.DrillTable,
+            DrillType = DrillType.Normal,
         }).Send();
     }
 
@@ -436,7 +437,7 @@ public partial class CustomDrillsLandingViewModel : PageViewModelBase
         NavigationRequestMessage.DrillTable(new DrillTableRouteState
         {
             Configuration = config,
-            DrillType = DrillType.DrillTable,
+            DrillType = DrillType.Normal,
         }).Send();
     }
 
@@ -451,8 +452,8 @@ public partial class CustomDrillsLandingViewModel : PageViewModelBase
             deleteChoice,
             title: "Delete",
             message: $"Custom drill '{config.Name}' will be permanently removed");
-        // Any result other than Ok leaves the drill untouched.
-        if (result != PromptResult.Ok) return;
+        // Any result other than Accepted leaves the drill untouched.
+        if (result != PromptResult.Accepted) return;
 
         // The config was read without tracking, so Remove attaches it to this new context by key
         // and marks it deleted. The row is removed only after SaveChangesAsync succeeds. If that

@@ -70,7 +70,7 @@ public sealed class SolverDrillNavigationSource : IDrillNavigationSource, IDispo
         // error result.
         if (_solver is null || _pokerSim is null)
         {
-            return new ApiError(ApiErrorKind.SimNotDownloaded, "No sim has been selected for navigation.", null, null, null);
+            return new ApiError(ApiErrorKind.NotFound, "No sim has been selected for navigation.", null, null, null);
         }
 
         var treeResult = await _treeCache.GetOrCreateAsync(_solver, _pokerSim, token);
