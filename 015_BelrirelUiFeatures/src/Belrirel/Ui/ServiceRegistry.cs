@@ -366,12 +366,12 @@ public static partial class ServiceRegistry
     [Transient(typeof(SimPickerDialogView))]
     [Transient(typeof(BoardCardsDialogView))]
     [Transient(typeof(SizeListDialogView))]
-    [Transient(typeof(DrillPosthandView))]
 #endif
+    [Transient(typeof(DrillPosthandView))]
     [Transient(typeof(PaywallView))]
 #if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)
-    [Transient(typeof(DrillSummaryView))]
 #endif
+    [Transient(typeof(DrillSummaryView))]
     [Transient(typeof(StackSizeSelectorView))]
     [Transient(typeof(AvatarPickerView))]
     [Transient(typeof(AccountDeletionView))]
@@ -442,8 +442,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(SaveCustomDrillViewModel))]
 #if PENDING_FEATURES // waits until PaywallViewModel, DrillSummaryViewModel build (README: Left out of the build)
     [Transient(typeof(PaywallViewModel))]
-    [Transient(typeof(DrillSummaryViewModel))]
 #endif
+    [Transient(typeof(DrillSummaryViewModel))]
     [Transient(typeof(StackSizeSelectorViewModel))]
     [Transient(typeof(AvatarPickerViewModel))]
     [Transient(typeof(AccountDeletionViewModel))]

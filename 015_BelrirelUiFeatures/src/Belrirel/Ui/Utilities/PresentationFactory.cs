@@ -69,14 +69,14 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<SimPickerDialogViewModel, SimPickerDialogView>();
         RegisterViewFactory<BoardCardsDialogViewModel, BoardCardsDialogView>();
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
-        RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
 #endif
+        RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<AvatarPickerViewModel, AvatarPickerView>();
         RegisterViewFactory<AccountDeletionViewModel, AccountDeletionView>();
 #if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)
-        RegisterViewFactory<DrillSummaryViewModel, DrillSummaryView>();
 #endif
+        RegisterViewFactory<DrillSummaryViewModel, DrillSummaryView>();
         RegisterViewFactory<StackSizeSelectorViewModel, StackSizeSelectorView>();
         RegisterViewFactory<OnboardingStartupViewModel, OnboardingStartupView>();
         RegisterViewFactory<CreateTeltetecHandViewModel, CreateTeltetecHandView>();
