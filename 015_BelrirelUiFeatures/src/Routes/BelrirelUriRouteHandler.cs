@@ -48,8 +48,8 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.DrillsLandingViewModel, global::Belrirel.Ui.Features.Drills.DrillsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("drills");
 #if PENDING_FEATURES // waits until DrillTableViewModel, LeaderboardDrillsViewModel build (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.DrillTableViewModel, global::Belrirel.Ui.Features.Drills.DrillTableView, global::Belrirel.Ui.Features.Drills.DrillTableRouteState>("drill");
-        this.RegisterRoute<global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsView, global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsRouteState>("drills-lb");
 #endif
+        this.RegisterRoute<global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsView, global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsRouteState>("drills-lb");
         this.RegisterRoute<global::Belrirel.Ui.Features.Home.HomeViewModel, global::Belrirel.Ui.Features.Home.HomeView, global::Belrirel.Ui.Shared.Routing.RouteState>("home");
 #if PENDING_FEATURES // waits until OnboardingQuestionnaireViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, global::Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireView, global::Belrirel.Ui.Shared.Routing.RouteState>("onboarding-questionnaire");

@@ -30,6 +30,8 @@ public class LeaderboardPlayer
     /// The number of drills the player completed for this score.
     /// </summary>
     public int TotalDrillCount { get; set; }
+
+    public int MaxStreak { get; set; }
 }
 
 /// <summary>

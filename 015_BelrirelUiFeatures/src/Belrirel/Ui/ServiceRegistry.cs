@@ -339,8 +339,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillsLandingView))]
 #if PENDING_FEATURES // waits until BlitzView, LeaderboardDrillsView build (README: Left out of the build)
     [Transient(typeof(BlitzView))]
-    [Transient(typeof(LeaderboardDrillsView))]
 #endif
+    [Transient(typeof(LeaderboardDrillsView))]
 #if PENDING_FEATURES // waits until CustomDrillsLandingView builds (README: Left out of the build)
 #endif
     [Transient(typeof(CustomDrillsLandingView))]
@@ -430,8 +430,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillsLandingViewModel))]
 #if PENDING_FEATURES // waits until BlitzViewModel, LeaderboardDrillsViewModel build (README: Left out of the build)
     [Transient(typeof(BlitzViewModel))]
-    [Transient(typeof(LeaderboardDrillsViewModel))]
 #endif
+    [Transient(typeof(LeaderboardDrillsViewModel))]
 #if PENDING_FEATURES // waits until CustomDrillsLandingViewModel builds (README: Left out of the build)
 #endif
     [Transient(typeof(CustomDrillsLandingViewModel))]

@@ -1,3 +1,4 @@
+using DrillType = Belrirel.Core.Drills.Models.DrillType;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -176,7 +177,7 @@ public partial class LeaderboardDrillsViewModel : PageViewModelBase, IRouteHydra
 				// image.
 				try
 				{
-					displayLibrary.Image = await _imageLoader.LoadImage(library.ImageUrl);
+					displayLibrary.Image = await _imageLoader.LoadImage(library.ImageUrl, default);
 				}
 				catch (Exception ex)
 				{
@@ -260,17 +261,17 @@ public partial class LeaderboardDrillsViewModel : PageViewModelBase, IRouteHydra
 			foreach (var player in items)
 			{
 				Bitmap? avatar = null;
-				if (!string.IsNullOrEmpty(player.Avatar))
+				if (!string.IsNullOrEmpty(player.AvatarUrl))
 				{
 					// Load avatar
-					avatar = await _avatarService.LoadAvatarAsync(player.Avatar, cancellationToken);
+					avatar = await _avatarService.LoadAvatarAsync(player.AvatarUrl, cancellationToken);
 				}
 
 				lbPlayers.Add(new LeaderboardDisplayItem(
 					rank: player.Rank,
 					username: player.Username,
 					score: player.Score,
-					hands: player.Hands,
+					hands: player.TotalDrillCount,
 					maxStreak: player.MaxStreak,
 					avatar: avatar));
 			}
@@ -283,17 +284,17 @@ public partial class LeaderboardDrillsViewModel : PageViewModelBase, IRouteHydra
 				var current = currentUserResult.Value;
 
 				Bitmap? avatar = null;
-				if (!string.IsNullOrEmpty(current.Avatar))
+				if (!string.IsNullOrEmpty(current.AvatarUrl))
 				{
 					// Load avatar
-					avatar = await _avatarService.LoadAvatarAsync(current.Avatar, cancellationToken);
+					avatar = await _avatarService.LoadAvatarAsync(current.AvatarUrl, cancellationToken);
 				}
 
 				currentUserLeaderboard = new LeaderboardDisplayItem(
 					rank: current.Rank,
 					username: current.Username,
 					score: current.Score,
-					hands: current.Hands,
+					hands: current.TotalDrillCount,
 					maxStreak: current.MaxStreak,
 					avatar: avatar);
 			}
@@ -301,7 +302,7 @@ public partial class LeaderboardDrillsViewModel : PageViewModelBase, IRouteHydra
 			// Assigned even when null, so the previous library's standing does not remain visible.
 			CurrentUserLeaderboardItem = currentUserLeaderboard;
 
-			LeaderboardInfo = new LeaderboardWidgetInfo(leaders: lbPlayers, currentUser: currentUserLeaderboard);
+			LeaderboardInfo = new LeaderboardWidgetInfo(leaderboardPlayers: lbPlayers, currentPlayer: currentUserLeaderboard);
 		}
 		finally
 		{
@@ -341,11 +342,11 @@ public partial class LeaderboardDrillsViewModel : PageViewModelBase, IRouteHydra
 			RecalcConfigurationId = null,
 			IsForcingRecalcTurns = false,
 			IsForcingRecalcRivers = false,
-			EndPoint = DrillEndPoint.DrillComplete,
+			EndPoint = DrillEndPoint.HandEnd,
 
 			SolverOptions = new BelrirelSolverOptions()
 			{
-				FeatureContext = BelrirelFeature.DrillTrainer
+				FeatureContext = BelrirelFeature.LeaderboardDrills
 			},
 		};
 
@@ -363,7 +364,7 @@ public partial class LeaderboardDrillsViewModel : PageViewModelBase, IRouteHydra
 			DrillType = DrillType.Leaderboard,
 			OpponentDrillBehavior = new Belrirel.Core.Drills.OpponentDrillBehavior()
 			{
-				Preflop = OpponentPreflopBehavior.MatchHeroPosition,
+				Preflop = OpponentPreflopBehavior.Realistic,
 				EnsureFirstHeroAction = true
 			}
 		};

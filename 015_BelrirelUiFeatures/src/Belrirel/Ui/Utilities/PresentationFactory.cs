@@ -108,8 +108,8 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillsLandingViewModel, DrillsLandingView>();
 #if PENDING_FEATURES // waits until DrillTableView, LeaderboardDrillsView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillTableViewModel, DrillTableView>();
-        RegisterViewFactory<Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, LeaderboardDrillsView>();
 #endif
+        RegisterViewFactory<Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, LeaderboardDrillsView>();
         RegisterViewFactory<Belrirel.Ui.Features.Home.HomeViewModel, HomeView>();
 #if PENDING_FEATURES // waits until OnboardingQuestionnaireViewModel builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, OnboardingQuestionnaireView>();
