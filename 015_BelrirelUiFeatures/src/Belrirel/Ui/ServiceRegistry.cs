@@ -346,16 +346,14 @@ public static partial class ServiceRegistry
     [Transient(typeof(CustomDrillsLandingView))]
 #if PENDING_FEATURES // waits until CustomDrillsView, FlopFilterView build (README: Left out of the build)
     [Transient(typeof(CustomDrillsView))]
-    [Transient(typeof(FlopFilterView))]
 #endif
+    [Transient(typeof(FlopFilterView))]
     [Transient(typeof(SaveCustomDrillView))]
 #if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
     [Transient(typeof(FinalizeStepView))]
     [Transient(typeof(SummaryStepView))]
-    [Transient(typeof(PreflopHandsDialogView))]
-    [Transient(typeof(FlopFilterDialogView))]
     [Transient(typeof(ActionTreeDialogView))]
     [Transient(typeof(DrillDayDetailDialogView))]
     [Transient(typeof(BoardSolveDialogView))]
@@ -367,6 +365,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(BoardCardsDialogView))]
     [Transient(typeof(SizeListDialogView))]
 #endif
+    [Transient(typeof(FlopFilterDialogView))]
+    [Transient(typeof(PreflopHandsDialogView))]
     [Transient(typeof(DrillPosthandView))]
     [Transient(typeof(PaywallView))]
 #if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)

@@ -53,12 +53,10 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<CloseTeltetecViewModel, CloseTeltetecView>();
         RegisterViewFactory<TeltetecExplanationDialogViewModel, TeltetecExplanationDialogView>();
 #if PENDING_FEATURES // waits until FlopFilterView builds (README: Left out of the build)
-        RegisterViewFactory<FlopFilterViewModel, FlopFilterView>();
 #endif
+        RegisterViewFactory<FlopFilterViewModel, FlopFilterView>();
         RegisterViewFactory<SaveCustomDrillViewModel, SaveCustomDrillView>();
 #if PENDING_FEATURES // waits until PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView, PaywallViewModel build (README: Left out of the build)
-        RegisterViewFactory<PreflopHandsDialogViewModel, PreflopHandsDialogView>();
-        RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
         RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
         RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
         RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
@@ -71,6 +69,8 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
 #endif
+        RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
+        RegisterViewFactory<PreflopHandsDialogViewModel, PreflopHandsDialogView>();
         RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<AvatarPickerViewModel, AvatarPickerView>();
         RegisterViewFactory<AccountDeletionViewModel, AccountDeletionView>();
