@@ -9,12 +9,9 @@ using Avalonia.Data;
 using Avalonia.Threading;
 using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.Results;
-using Belrirel.Ui.Features.AppMenu;
 using Belrirel.Ui.Features.Blitz;
 using Belrirel.Ui.Features.Teltetec;
 using Belrirel.Ui.Features.Teltetec.TeltetecHandBuilder;
-using Belrirel.Ui.Features.HandSimulation;
-using Belrirel.Ui.Features.HandSimulation.Dto;
 using Belrirel.Ui.Shared;
 using Poker.Enums;
 

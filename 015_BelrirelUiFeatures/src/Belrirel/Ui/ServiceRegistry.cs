@@ -338,8 +338,8 @@ public static partial class ServiceRegistry
 #endif
     [Transient(typeof(DrillsLandingView))]
 #if PENDING_FEATURES // waits until BlitzView, LeaderboardDrillsView build (README: Left out of the build)
-    [Transient(typeof(BlitzView))]
 #endif
+    [Transient(typeof(BlitzView))]
     [Transient(typeof(LeaderboardDrillsView))]
 #if PENDING_FEATURES // waits until CustomDrillsLandingView builds (README: Left out of the build)
 #endif
@@ -429,8 +429,8 @@ public static partial class ServiceRegistry
 #endif
     [Transient(typeof(DrillsLandingViewModel))]
 #if PENDING_FEATURES // waits until BlitzViewModel, LeaderboardDrillsViewModel build (README: Left out of the build)
-    [Transient(typeof(BlitzViewModel))]
 #endif
+    [Transient(typeof(BlitzViewModel))]
     [Transient(typeof(LeaderboardDrillsViewModel))]
 #if PENDING_FEATURES // waits until CustomDrillsLandingViewModel builds (README: Left out of the build)
 #endif

@@ -99,11 +99,11 @@ public partial class PresentationFactory : IPresentationFactory
     private void RegisterRouteViewFactories()
     {
 #if PENDING_FEATURES // waits until BlitzView, TeltetecGameView, TeltetecHomeView, CustomDrillsLandingView, CustomDrillsView build (README: Left out of the build)
-        RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecGameViewModel, TeltetecGameView>();
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecHomeViewModel, TeltetecHomeView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsViewModel, CustomDrillsView>();
 #endif
+        RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, CustomDrillsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillsLandingViewModel, DrillsLandingView>();
 #if PENDING_FEATURES // waits until DrillTableView, LeaderboardDrillsView build (README: Left out of the build)
