@@ -402,7 +402,7 @@ public partial class PreflopTrainerViewModel : PageViewModelBase
         // The hand-count target travels with the route state and is read when the drill table
         // opens.
         NavigationRequestMessage.DrillTable(
-            new DrillTableRouteState { Configuration = config, DrillType = DrillType.PreflopDrill, SessionConfiguration = GetDrillSessionConfiguration() }
+            new DrillTableRouteState { Configuration = config, DrillType = Belrirel.Core.Drills.Models.DrillType.PreflopTrainer, SessionConfiguration = GetDrillSessionConfiguration() }
         ).Send();
     }
 

@@ -60,9 +60,9 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-drill-history");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-drills");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, global::Belrirel.Ui.Features.PlayerInsights.InsightsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-landing");
-        this.RegisterRoute<global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerView, global::Belrirel.Ui.Shared.Routing.RouteState>("preflop-trainer");
         this.RegisterRoute<global::Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, global::Belrirel.Ui.Features.Reports.AggregatedReportPageView, global::Belrirel.Ui.Features.Routes.States.AggregatedReportRouteState>("aggregated-report");
 #endif
+        this.RegisterRoute<global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerView, global::Belrirel.Ui.Shared.Routing.RouteState>("preflop-trainer");
 #if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Settings.SettingsViewModel, global::Belrirel.Ui.Features.Settings.SettingsView, global::Belrirel.Ui.Shared.Routing.RouteState>("settings");
 #endif

@@ -7,5 +7,6 @@ public enum DrillType
 {
     Normal,
     QuickPlay,
-    Leaderboard
+    Leaderboard,
+    PreflopTrainer
 }

@@ -380,8 +380,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(OnboardingQuestionnaireView))]
 #endif
 #if PENDING_FEATURES // waits until PreflopTrainerView builds (README: Left out of the build)
-    [Transient(typeof(PreflopTrainerView))]
 #endif
+    [Transient(typeof(PreflopTrainerView))]
 
     [Transient(typeof(CreateTeltetecHandView))]
     [Transient(typeof(AddTeltetecDecisionView))]
@@ -452,8 +452,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(OnboardingQuestionnaireViewModel))]
 #endif
 #if PENDING_FEATURES // waits until PreflopTrainerViewModel builds (README: Left out of the build)
-    [Transient(typeof(PreflopTrainerViewModel))]
 #endif
+    [Transient(typeof(PreflopTrainerViewModel))]
 
     [Transient(typeof(CreateTeltetecHandViewModel))]
     [Transient(typeof(AddTeltetecDecisionViewModel))]

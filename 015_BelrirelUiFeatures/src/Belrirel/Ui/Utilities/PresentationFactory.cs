@@ -120,9 +120,9 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, DrillHistoryInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsViewModel, DrillInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, InsightsLandingView>();
-        RegisterViewFactory<Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, PreflopTrainerView>();
         RegisterViewFactory<Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, AggregatedReportPageView>();
 #endif
+        RegisterViewFactory<Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, PreflopTrainerView>();
 #if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Settings.SettingsViewModel, SettingsView>();
 #endif
