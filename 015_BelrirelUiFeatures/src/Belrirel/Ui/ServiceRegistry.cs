@@ -334,24 +334,22 @@ public static partial class ServiceRegistry
 #endif
     [Transient(typeof(DrillsLandingView))]
 #if PENDING_FEATURES // waits until BlitzView, LeaderboardDrillsView build (README: Left out of the build)
+#endif
     [Transient(typeof(BlitzView))]
     [Transient(typeof(LeaderboardDrillsView))]
-#endif
 #if PENDING_FEATURES // waits until CustomDrillsLandingView builds (README: Left out of the build)
-    [Transient(typeof(CustomDrillsLandingView))]
 #endif
+    [Transient(typeof(CustomDrillsLandingView))]
 #if PENDING_FEATURES // waits until CustomDrillsView, FlopFilterView build (README: Left out of the build)
     [Transient(typeof(CustomDrillsView))]
-    [Transient(typeof(FlopFilterView))]
 #endif
+    [Transient(typeof(FlopFilterView))]
     [Transient(typeof(SaveCustomDrillView))]
 #if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
     [Transient(typeof(FinalizeStepView))]
     [Transient(typeof(SummaryStepView))]
-    [Transient(typeof(PreflopHandsDialogView))]
-    [Transient(typeof(FlopFilterDialogView))]
     [Transient(typeof(ActionTreeDialogView))]
     [Transient(typeof(DrillDayDetailDialogView))]
     [Transient(typeof(BoardSolveDialogView))]
@@ -362,20 +360,22 @@ public static partial class ServiceRegistry
     [Transient(typeof(SimPickerDialogView))]
     [Transient(typeof(BoardCardsDialogView))]
     [Transient(typeof(SizeListDialogView))]
-    [Transient(typeof(DrillPosthandView))]
 #endif
+    [Transient(typeof(FlopFilterDialogView))]
+    [Transient(typeof(PreflopHandsDialogView))]
+    [Transient(typeof(DrillPosthandView))]
     [Transient(typeof(PaywallView))]
 #if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)
-    [Transient(typeof(DrillSummaryView))]
 #endif
+    [Transient(typeof(DrillSummaryView))]
     [Transient(typeof(StackSizeSelectorView))]
     [Transient(typeof(AvatarPickerView))]
     [Transient(typeof(AccountDeletionView))]
     [Transient(typeof(OnboardingStartupView))]
     [Transient(typeof(OnboardingQuestionnaireView))]
 #if PENDING_FEATURES // waits until PreflopTrainerView builds (README: Left out of the build)
-    [Transient(typeof(PreflopTrainerView))]
 #endif
+    [Transient(typeof(PreflopTrainerView))]
 
     [Transient(typeof(CreateTeltetecHandView))]
     [Transient(typeof(AddTeltetecDecisionView))]
@@ -417,12 +417,12 @@ public static partial class ServiceRegistry
 #endif
     [Transient(typeof(DrillsLandingViewModel))]
 #if PENDING_FEATURES // waits until BlitzViewModel, LeaderboardDrillsViewModel build (README: Left out of the build)
+#endif
     [Transient(typeof(BlitzViewModel))]
     [Transient(typeof(LeaderboardDrillsViewModel))]
-#endif
 #if PENDING_FEATURES // waits until CustomDrillsLandingViewModel builds (README: Left out of the build)
-    [Transient(typeof(CustomDrillsLandingViewModel))]
 #endif
+    [Transient(typeof(CustomDrillsLandingViewModel))]
 #if PENDING_FEATURES // waits until CustomDrillsViewModel builds (README: Left out of the build)
     [Transient(typeof(CustomDrillsViewModel))]
 #endif
@@ -430,16 +430,16 @@ public static partial class ServiceRegistry
     [Transient(typeof(SaveCustomDrillViewModel))]
 #if PENDING_FEATURES // waits until PaywallViewModel, DrillSummaryViewModel build (README: Left out of the build)
     [Transient(typeof(PaywallViewModel))]
-    [Transient(typeof(DrillSummaryViewModel))]
 #endif
+    [Transient(typeof(DrillSummaryViewModel))]
     [Transient(typeof(StackSizeSelectorViewModel))]
     [Transient(typeof(AvatarPickerViewModel))]
     [Transient(typeof(AccountDeletionViewModel))]
     [Transient(typeof(OnboardingStartupViewModel))]
     [Transient(typeof(OnboardingQuestionnaireViewModel))]
 #if PENDING_FEATURES // waits until PreflopTrainerViewModel builds (README: Left out of the build)
-    [Transient(typeof(PreflopTrainerViewModel))]
 #endif
+    [Transient(typeof(PreflopTrainerViewModel))]
 
     [Transient(typeof(CreateTeltetecHandViewModel))]
     [Transient(typeof(AddTeltetecDecisionViewModel))]

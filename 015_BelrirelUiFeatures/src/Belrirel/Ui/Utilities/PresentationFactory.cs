@@ -51,12 +51,10 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<CloseTeltetecViewModel, CloseTeltetecView>();
         RegisterViewFactory<TeltetecExplanationDialogViewModel, TeltetecExplanationDialogView>();
 #if PENDING_FEATURES // waits until FlopFilterView builds (README: Left out of the build)
-        RegisterViewFactory<FlopFilterViewModel, FlopFilterView>();
 #endif
+        RegisterViewFactory<FlopFilterViewModel, FlopFilterView>();
         RegisterViewFactory<SaveCustomDrillViewModel, SaveCustomDrillView>();
 #if PENDING_FEATURES // waits until PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView, PaywallViewModel build (README: Left out of the build)
-        RegisterViewFactory<PreflopHandsDialogViewModel, PreflopHandsDialogView>();
-        RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
         RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
         RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
         RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
@@ -67,14 +65,16 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<SimPickerDialogViewModel, SimPickerDialogView>();
         RegisterViewFactory<BoardCardsDialogViewModel, BoardCardsDialogView>();
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
-        RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
 #endif
+        RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
+        RegisterViewFactory<PreflopHandsDialogViewModel, PreflopHandsDialogView>();
+        RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<AvatarPickerViewModel, AvatarPickerView>();
         RegisterViewFactory<AccountDeletionViewModel, AccountDeletionView>();
 #if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)
-        RegisterViewFactory<DrillSummaryViewModel, DrillSummaryView>();
 #endif
+        RegisterViewFactory<DrillSummaryViewModel, DrillSummaryView>();
         RegisterViewFactory<StackSizeSelectorViewModel, StackSizeSelectorView>();
         RegisterViewFactory<OnboardingStartupViewModel, OnboardingStartupView>();
         RegisterViewFactory<CreateTeltetecHandViewModel, CreateTeltetecHandView>();
@@ -96,27 +96,27 @@ public partial class PresentationFactory : IPresentationFactory
     {
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecGameViewModel, TeltetecGameView>();
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecHomeViewModel, TeltetecHomeView>();
-#if PENDING_FEATURES // waits until BlitzView, CustomDrillsLandingView, CustomDrillsView build (README: Left out of the build)
-        RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
-        RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, CustomDrillsLandingView>();
+#if PENDING_FEATURES // waits until CustomDrillsView builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsViewModel, CustomDrillsView>();
 #endif
+        RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
+        RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, CustomDrillsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillsLandingViewModel, DrillsLandingView>();
-#if PENDING_FEATURES // waits until DrillTableView, LeaderboardDrillsView build (README: Left out of the build)
+#if PENDING_FEATURES // waits until DrillTableView builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillTableViewModel, DrillTableView>();
-        RegisterViewFactory<Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, LeaderboardDrillsView>();
 #endif
+        RegisterViewFactory<Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, LeaderboardDrillsView>();
         RegisterViewFactory<Belrirel.Ui.Features.Home.HomeViewModel, HomeView>();
         RegisterViewFactory<Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, OnboardingQuestionnaireView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, InsightsLandingView>();
-#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView, DrillHistoryInsightsView, DrillInsightsView, PreflopTrainerView, AggregatedReportPageView build (README: Left out of the build)
+#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView, DrillHistoryInsightsView, DrillInsightsView, AggregatedReportPageView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, TeltetecHistoryInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, DrillDayDetailPageView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, DrillHistoryInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsViewModel, DrillInsightsView>();
-        RegisterViewFactory<Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, PreflopTrainerView>();
         RegisterViewFactory<Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, AggregatedReportPageView>();
 #endif
+        RegisterViewFactory<Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, PreflopTrainerView>();
         RegisterViewFactory<Belrirel.Ui.Features.Settings.SettingsViewModel, SettingsView>();
 #if PENDING_FEATURES // waits until SimBrowserView builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.SimBrowser.SimBrowserViewModel, SimBrowserView>();
