@@ -349,6 +349,10 @@ public static partial class ServiceRegistry
     [Transient(typeof(FlopFilterView))]
 #endif
     [Transient(typeof(SaveCustomDrillView))]
+    [Transient(typeof(SimResolverProfileDialogView))]
+    [Transient(typeof(SaveSolverProfileDialogView))]
+    [Transient(typeof(SimPickerDialogView))]
+    [Transient(typeof(BoardCardsDialogView))]
 #if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
@@ -359,12 +363,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(ActionTreeDialogView))]
     [Transient(typeof(DrillDayDetailDialogView))]
     [Transient(typeof(BoardSolveDialogView))]
-    [Transient(typeof(SimResolverProfileDialogView))]
-    [Transient(typeof(SaveSolverProfileDialogView))]
     [Transient(typeof(SavedSizingsDialogView))]
     [Transient(typeof(SimResolverRangeDialogView))]
-    [Transient(typeof(SimPickerDialogView))]
-    [Transient(typeof(BoardCardsDialogView))]
     [Transient(typeof(SizeListDialogView))]
     [Transient(typeof(DrillPosthandView))]
 #endif

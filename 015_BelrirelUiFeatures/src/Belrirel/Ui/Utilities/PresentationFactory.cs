@@ -56,18 +56,18 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<FlopFilterViewModel, FlopFilterView>();
 #endif
         RegisterViewFactory<SaveCustomDrillViewModel, SaveCustomDrillView>();
+        RegisterViewFactory<SimResolverProfileDialogViewModel, SimResolverProfileDialogView>();
+        RegisterViewFactory<SaveSolverProfileDialogViewModel, SaveSolverProfileDialogView>();
+        RegisterViewFactory<SimPickerDialogViewModel, SimPickerDialogView>();
+        RegisterViewFactory<BoardCardsDialogViewModel, BoardCardsDialogView>();
 #if PENDING_FEATURES // waits until PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView, PaywallViewModel build (README: Left out of the build)
         RegisterViewFactory<PreflopHandsDialogViewModel, PreflopHandsDialogView>();
         RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
         RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
         RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
         RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
-        RegisterViewFactory<SimResolverProfileDialogViewModel, SimResolverProfileDialogView>();
-        RegisterViewFactory<SaveSolverProfileDialogViewModel, SaveSolverProfileDialogView>();
         RegisterViewFactory<SavedSizingsDialogViewModel, SavedSizingsDialogView>();
         RegisterViewFactory<SimResolverRangeDialogViewModel, SimResolverRangeDialogView>();
-        RegisterViewFactory<SimPickerDialogViewModel, SimPickerDialogView>();
-        RegisterViewFactory<BoardCardsDialogViewModel, BoardCardsDialogView>();
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
         RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
