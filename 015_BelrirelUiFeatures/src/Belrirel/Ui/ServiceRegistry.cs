@@ -353,6 +353,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(SaveSolverProfileDialogView))]
     [Transient(typeof(SimPickerDialogView))]
     [Transient(typeof(BoardCardsDialogView))]
+    [Transient(typeof(SimResolverRangeDialogView))]
 #if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
@@ -364,7 +365,6 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillDayDetailDialogView))]
     [Transient(typeof(BoardSolveDialogView))]
     [Transient(typeof(SavedSizingsDialogView))]
-    [Transient(typeof(SimResolverRangeDialogView))]
     [Transient(typeof(SizeListDialogView))]
     [Transient(typeof(DrillPosthandView))]
 #endif
