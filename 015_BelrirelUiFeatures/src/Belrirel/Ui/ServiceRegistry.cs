@@ -354,6 +354,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(SimPickerDialogView))]
     [Transient(typeof(BoardCardsDialogView))]
     [Transient(typeof(SimResolverRangeDialogView))]
+    [Transient(typeof(SizeListDialogView))]
 #if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
@@ -365,7 +366,6 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillDayDetailDialogView))]
     [Transient(typeof(BoardSolveDialogView))]
     [Transient(typeof(SavedSizingsDialogView))]
-    [Transient(typeof(SizeListDialogView))]
     [Transient(typeof(DrillPosthandView))]
 #endif
     [Transient(typeof(PaywallView))]

@@ -61,6 +61,7 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<SimPickerDialogViewModel, SimPickerDialogView>();
         RegisterViewFactory<BoardCardsDialogViewModel, BoardCardsDialogView>();
         RegisterViewFactory<SimResolverRangeDialogViewModel, SimResolverRangeDialogView>();
+        RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
 #if PENDING_FEATURES // waits until PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView, PaywallViewModel build (README: Left out of the build)
         RegisterViewFactory<PreflopHandsDialogViewModel, PreflopHandsDialogView>();
         RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
@@ -68,7 +69,6 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
         RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
         RegisterViewFactory<SavedSizingsDialogViewModel, SavedSizingsDialogView>();
-        RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
         RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
 #endif
