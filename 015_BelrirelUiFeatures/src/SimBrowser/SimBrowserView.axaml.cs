@@ -221,12 +221,12 @@ public partial class SimBrowserView : UserControl
 	{
 		base.OnAttachedToVisualTree(e);
 
-		_messenger = this.FindRequiredService<IMessenger>();
+		_messenger = PresentationScope.FindRequiredService<IMessenger>(this);
 		// The router is resolved once and kept across reattachment, while the messenger is looked
 		// up on every attach.
 		_notificationRouter ??= Ioc.Default.GetService<NotificationRouter>();
 
-		_notificationRouter?.RegisterToaster(simBrowserToaster, this.GetScope());
+		_notificationRouter?.RegisterToaster(simBrowserToaster, PresentationScope.GetScope(this));
 
 		_topLevel = TopLevel.GetTopLevel(this);
 		// The handler sits on the window so Escape reaches it wherever focus is. It skips key

@@ -246,6 +246,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         }
     }
 
+#if CUSTOM_SOLVE_FORM
     /// <summary>
     /// Without isEdit, solve is used as given, and null loads the plain library solver.
     /// </summary>
@@ -295,6 +296,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         await LoadPokerSimInternal(PokerSim, nodeId: "0", forceReload: true, customSolve: solve);
         _ = await SkipToNode(RootNodeId, true);
     }
+#endif
 
     #endregion
 

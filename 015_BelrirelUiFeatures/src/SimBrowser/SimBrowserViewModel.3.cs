@@ -242,6 +242,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             return new CustomSizeSolveViewModel(_interactionService, setup, positions: null, _clipboardService, _sizingStore, showFlopSolveToggle: true, DefaultAdvancedFor(setup, pokerSim), flopSolveSettings);
         }
 
+#if LOCAL_SOLVE_QUEUE
         /// <summary>The remembered sizes over the node's street shape, and the running calculation for a deal clicked again while it still runs.</summary>
         private async Task<SimResolverSetup?> LoadCustomSolveSetup(string dealNodeId, SimResolverSetup? flopSolveSettings = null)
         {
@@ -257,6 +258,12 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             return setup with { Ui = flopSolveSettings?.Ui ?? _sizingStore.Load(), RangeSource = CustomSizeSolveViewModel.ResolveRangeSource(setup.RangeSource, this.CustomSolveAt(dealNodeId)) };
         }
 
+#else
+        /// <summary>No default setup at a deal node: its source, the local solve queue, is in another version.</summary>
+        private Task<SimResolverSetup?> LoadCustomSolveSetup(string dealNodeId, SimResolverSetup? flopSolveSettings = null)
+            => Task.FromResult<SimResolverSetup?>(null);
+#endif
+
         private async Task<bool> SolveWithConfirmedSizes(string dealNodeId, string newCards)
         {
             if (await LoadCustomSolveSetup(dealNodeId) is not { } setup)
@@ -267,6 +274,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             return await RunCustomSolve(setup with { Board = setup.Board + boardCards }, this.CustomSolveAt(dealNodeId));
         }
 
+#if LOCAL_SOLVE_QUEUE
         /// <summary>Fills the settings tray, asks for the range sources, and solves a setup lacking them.</summary>
         public async Task<bool> RunCustomSolve(SimResolverSetup setup, CustomSolve? continues = null)
         {
@@ -304,6 +312,24 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
                 _resolverAccess.Release();
             }
         }
+
+#else
+        /// <summary>Solves a confirmed setup, whose players carry their ranges, and browses the result.</summary>
+        public async Task<bool> RunCustomSolve(SimResolverSetup setup, CustomSolve? continues = null)
+        {
+            if (IsShowingBoardSelector || !await _resolverAccess.TryAcquireAsync())
+                return false;
+            try
+            {
+                BoardCards = setup.Board;
+                return await AddCustomSolve(setup, continues);
+            }
+            finally
+            {
+                _resolverAccess.Release();
+            }
+        }
+#endif
 
         /// <summary>
         /// A node walk in progress or a running custom solve both block new turn-card navigation.
@@ -558,6 +584,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             await UserConfig.SaveSettings();
         }
 
+#if CORRELATION_LINK
         [RelayCommand]
         private async Task LaunchExternalSimBrowser()
         {
@@ -585,6 +612,8 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
                 });
             }
         }
+
+#endif
 
         [RelayCommand]
         private async Task CopyRange()

@@ -170,7 +170,7 @@ namespace Belrirel.Ui.Features.SimBrowser
             var isOopPlayer = ActiveHeatmap == HeatmapMode.EvOop || ActiveHeatmap == HeatmapMode.EquityOop;
             var playerPosition = isOopPlayer ? oopPos : ipPos;
 
-            await ComputeHeatmapAsync(playerPosition, CurrentNodeId, isEquityMode);
+            await LoadHeatmapAsync(playerPosition, CurrentNodeId, isEquityMode);
         }
 
         /// <summary>
