@@ -66,9 +66,7 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
 #if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Settings.SettingsViewModel, global::Belrirel.Ui.Features.Settings.SettingsView, global::Belrirel.Ui.Shared.Routing.RouteState>("settings");
 #endif
-#if PENDING_FEATURES // waits until SimBrowserViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.SimBrowser.SimBrowserViewModel, global::Belrirel.Ui.Features.SimBrowser.SimBrowserView, global::Belrirel.Ui.Features.Routes.States.SimBrowserRouteState>("sim-browser");
-#endif
         this.RegisterRoute<global::Belrirel.Ui.Features.UserLogin.LoginViewModel, global::Belrirel.Ui.Features.UserLogin.LoginView, global::Belrirel.Ui.Shared.Routing.RouteState>("login");
     }
 

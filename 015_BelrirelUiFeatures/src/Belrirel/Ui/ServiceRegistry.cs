@@ -330,8 +330,8 @@ public static partial class ServiceRegistry
 #if PENDING_FEATURES // waits until SettingsView builds (README: Left out of the build)
     [Transient(typeof(SettingsView))]
 #endif
-#if PENDING_FEATURES // waits until SimBrowserView, DrillTableView build (README: Left out of the build)
     [Transient(typeof(SimBrowserView))]
+#if PENDING_FEATURES // waits until DrillTableView builds (README: Left out of the build)
     [Transient(typeof(DrillTableView))]
 #endif
     [Transient(typeof(DrillsLandingView))]
@@ -417,8 +417,8 @@ public static partial class ServiceRegistry
 #if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
     [Transient(typeof(SettingsViewModel))]
 #endif
-#if PENDING_FEATURES // waits until SimBrowserViewModel, DrillTableViewModel build (README: Left out of the build)
     [Transient(typeof(SimBrowserViewModel))]
+#if PENDING_FEATURES // waits until DrillTableViewModel builds (README: Left out of the build)
     [Transient(typeof(DrillTableViewModel))]
 #endif
     [Transient(typeof(DrillsLandingViewModel))]

@@ -122,9 +122,7 @@ public partial class PresentationFactory : IPresentationFactory
 #if PENDING_FEATURES // waits until SettingsViewModel builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Settings.SettingsViewModel, SettingsView>();
 #endif
-#if PENDING_FEATURES // waits until SimBrowserView builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.SimBrowser.SimBrowserViewModel, SimBrowserView>();
-#endif
         RegisterViewFactory<Belrirel.Ui.Features.UserLogin.LoginViewModel, LoginView>();
     }
 
