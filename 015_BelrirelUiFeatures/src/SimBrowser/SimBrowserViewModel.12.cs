@@ -130,13 +130,13 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             IEnumerable<float> actualPlayerStacks = _gameState.Players.Where(p => p.ChipsInStack > 0).Select(p => p.ChipsInStack);
 
             // Here the builder's hero wins over the review's hero, the reverse of the card choice
-            // above. With neither, the centered seat falls back to AbsolutePosition.UTG while
-            // heroPosition stays null.
+            // above. With neither, the centered seat falls back to the first to act (UTG where the
+            // table has one) while heroPosition stays null.
             var activeHeroPos = teltetecHandBuilderSession?.HeroPosition
                 ?? _spotReview?.HeroPosition;
 
             await PokerTableModel.SetupTable(PokerSim.TableSize, playerPositionsAndStacks,
-                centeredPosition: activeHeroPos ?? AbsolutePosition.UTG,
+                centeredPosition: activeHeroPos ?? allPositions[0],
                 actualPlayerStacks, PokerSim.StraddleType, heroPosition: activeHeroPos);
 
             LoadPlayerAvatars();

@@ -1,0 +1,106 @@
+using Avalonia.Headless.XUnit;
+using Belrirel.Core.Shared;
+using Belrirel.Core.Sims.Models;
+using Belrirel.Core.Solving;
+using Belrirel.Results;
+using Belrirel.Ui.Features.Shared.Services;
+using Belrirel.Ui.Features.SimBrowser;
+using Belrirel.Ui.Features.Startup;
+using Belrirel.Ui.Shared;
+using Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.UserConfiguration;
+using CommunityToolkit.Mvvm.DependencyInjection;
+using CommunityToolkit.Mvvm.Input;
+using Microsoft.Extensions.DependencyInjection;
+using Poker.Enums;
+using Poker.Solvers.LucFiles;
+using Poker.Solvers.UniversalSolver;
+
+namespace Belrirel.Ui.Sims.Tests;
+
+public class SimBrowserTests
+{
+    sealed class MemorySource(byte[] data) : ILucFileSource
+    {
+        public Task<long> GetLengthAsync(CancellationToken token = default) => Task.FromResult((long)data.Length);
+        public Task<byte[]> ReadRangeAsync(long start, long endExclusive, CancellationToken token = default) => Task.FromResult(data[(int)start..(int)endExclusive]);
+    }
+
+    /// <summary>The cloud's sims: one library holding one sim with a preflop file.</summary>
+    sealed class CloudSims(SimLibrary library, byte[] file) : ICloudSimService
+    {
+        public Task<Result<SimLibrary[], ApiError>> GetSimLibraries(CancellationToken token = default) => Task.FromResult<Result<SimLibrary[], ApiError>>(new[] { library });
+        public Task<Result<ILucFileSource, ApiError>> OpenPreflopSource(Guid preflopSimInfoId, CancellationToken token = default) => Task.FromResult<Result<ILucFileSource, ApiError>>(new MemorySource(file));
+        public Task<Result<SimLibrary[], ApiError>> GetLeaderboardSimLibraries(CancellationToken token = default) => throw new NotSupportedException();
+        public Task<Result<ILucFileSource, ApiError>> OpenPostflopSource(Guid simInfoId, string board, BelrirelFeature? featureContext = null, CancellationToken token = default) => throw new NotSupportedException();
+        public Task<Result<byte[], ApiError>> GetRiverSolveData(RiverSolveInfo riverSolveInfo, CancellationToken token = default) => throw new NotSupportedException();
+        public Task<Result<ILucFileSource, ApiError>> SubmitRecalcAndOpenSource(Belrirel.Api.Contracts.Sims.RecalcRequest request, Action<float>? onProgress = null, CancellationToken token = default) => throw new NotSupportedException();
+    }
+
+    /// <summary>Heads-up LUC preflop sim, blinds 5/10: SB raises to 30 a quarter of the time, else folds; BB then calls.</summary>
+    static byte[] PreflopSim()
+    {
+        var data = new MemoryStream();
+        var w = new BinaryWriter(data);
+        var offsets = new List<(string Id, long Offset)>();
+        void Node(string id, byte type, Action? decision = null)
+        {
+            offsets.Add((id, data.Position));
+            w.Write(type); w.Write(15);
+            decision?.Invoke();
+        }
+        void Floats(float value) { for (int i = 0; i < 169; i++) w.Write(value); }
+        void Option(string id, ActionType type, float amount, float frequency)
+        {
+            w.Write(id); w.Write((byte)type); w.Write(amount); Floats(frequency); Floats(0);
+        }
+        Node("r:0", 0, () => { w.Write((byte)AbsolutePosition.SB); Floats(1); w.Write(2); Option("r:0:f", ActionType.Fold, 0, 0.75f); Option("r:0:b30", ActionType.Raise, 30, 0.25f); });
+        Node("r:0:f", 2);
+        Node("r:0:b30", 0, () => { w.Write((byte)AbsolutePosition.BB); Floats(1); w.Write(1); Option("r:0:b30:c", ActionType.Call, 30, 1); });
+        Node("r:0:b30:c", 1);
+        long end = data.Position;
+        var index = new MemoryStream();
+        var i = new BinaryWriter(index);
+        foreach (int n in new[] { 1, 0, 15, 2, 1000, 1000, 10, 5, 0 }) i.Write(n);
+        i.Write(0f); i.Write(0); i.Write((int)StraddleType.None); i.Write(offsets.Count);
+        for (int n = 0; n < offsets.Count; n++)
+        {
+            i.Write(offsets[n].Id); i.Write(offsets[n].Offset);
+            i.Write((int)((n + 1 < offsets.Count ? offsets[n + 1].Offset : end) - offsets[n].Offset));
+        }
+        return [.. data.ToArray(), .. index.ToArray(), .. BitConverter.GetBytes((int)index.Length)];
+    }
+
+    [AvaloniaFact]
+    public async Task Root_shows_its_actions_with_frequencies_and_selecting_one_moves_to_its_child()
+    {
+        GlobalValues.IsHeadlessTesting = true;
+        UserConfig.Settings = new UserSettings();
+        var library = new SimLibrary { Id = Guid.NewGuid(), Name = "HU", GameFormatName = "Cash", TableSize = 2 };
+        var sim = new PokerSim
+        {
+            Id = Guid.NewGuid(), SimLibraryId = library.Id, TableSize = 2, StartingStacksInBb = [100], StorageLocation = StorageLocation.Cloud,
+            PreflopSimInfo = new PreflopSimInfo { Id = Guid.NewGuid(), StorageLocation = StorageLocation.Cloud, FileType = SimFileType.LucPre, TableSize = 2, SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100] },
+        };
+        library.PokerSims.Add(sim);
+        var services = new ServiceCollection();
+        ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
+        services.AddScoped<ICloudSimService>(_ => new CloudSims(library, PreflopSim()));
+        await using var provider = services.BuildServiceProvider();
+        Ioc.Default.ConfigureServices(provider);
+        await using var scope = provider.CreateAsyncScope();
+        var browser = scope.ServiceProvider.GetRequiredService<SimBrowserViewModel>();
+
+        await browser.Initialize(null, null, null, sim.Id);
+
+        Assert.Equal("r:0", browser.CurrentNodeId);
+        var strategy = browser.RangeDisplay.BaseStrategy;
+        Assert.Equal([ActionType.Fold, ActionType.Raise], strategy.Select(o => o.PlayerAction.Type));
+        Assert.Equal(0.25f, strategy[1].ComboFrequencies.Values.Distinct().Single());
+
+        await ((IAsyncRelayCommand<string>)browser.Navigation.NodeSelectedCommand!).ExecuteAsync("r:0:b30");
+
+        Assert.Equal("r:0:b30", browser.CurrentNodeId);
+        Assert.Equal([ActionType.Call], browser.RangeDisplay.BaseStrategy.Select(o => o.PlayerAction.Type));
+    }
+}
