@@ -242,27 +242,13 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             return new CustomSizeSolveViewModel(_interactionService, setup, positions: null, _clipboardService, _sizingStore, showFlopSolveToggle: true, DefaultAdvancedFor(setup, pokerSim), flopSolveSettings);
         }
 
-#if LOCAL_SOLVE_QUEUE
-        /// <summary>The remembered sizes over the node's street shape, and the running calculation for a deal clicked again while it still runs.</summary>
+        /// <summary>The deal node's default setup for its two players, with the remembered sizes or the flop solve's settings carried forward.</summary>
         private async Task<SimResolverSetup?> LoadCustomSolveSetup(string dealNodeId, SimResolverSetup? flopSolveSettings = null)
         {
-            // A setup still queued for this deal is returned unchanged, without the sizing or
-            // range-source overlay below.
-            foreach (var pending in _simResolverService.Queue.Values)
-                if (pending.Setup.DealNodeId == dealNodeId)
-                    return pending.Setup;
-
-            var setup = await _simResolverService.LoadNewSpotSetup(_librarySolver, dealNodeId);
-            await _simResolverService.ResumeCalculationByDeal(dealNodeId);
-            // Flop-solve UI settings win over the remembered sizing.
-            return setup with { Ui = flopSolveSettings?.Ui ?? _sizingStore.Load(), RangeSource = CustomSizeSolveViewModel.ResolveRangeSource(setup.RangeSource, this.CustomSolveAt(dealNodeId)) };
+            if (_librarySolver?.GetIpOopPositions(dealNodeId) is not { } seats || PokerSim is not { } pokerSim)
+                return null;
+            return await _simResolverService.GetDefaultSetupAsync(_librarySolver, pokerSim.Id, dealNodeId, SourceNameOf(pokerSim.Id), seats.oop, seats.ip, flopSolveSettings, _cts.Token);
         }
-
-#else
-        /// <summary>No default setup at a deal node: its source, the local solve queue, is in another version.</summary>
-        private Task<SimResolverSetup?> LoadCustomSolveSetup(string dealNodeId, SimResolverSetup? flopSolveSettings = null)
-            => Task.FromResult<SimResolverSetup?>(null);
-#endif
 
         private async Task<bool> SolveWithConfirmedSizes(string dealNodeId, string newCards)
         {
@@ -274,49 +260,11 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             return await RunCustomSolve(setup with { Board = setup.Board + boardCards }, this.CustomSolveAt(dealNodeId));
         }
 
-#if LOCAL_SOLVE_QUEUE
-        /// <summary>Fills the settings tray, asks for the range sources, and solves a setup lacking them.</summary>
+        /// <summary>Solves a confirmed setup, whose players carry their ranges, and browses the result.</summary>
         public async Task<bool> RunCustomSolve(SimResolverSetup setup, CustomSolve? continues = null)
         {
             // The slot is released in finally only after a successful acquire. Returning here
             // releases nothing.
-            if (IsShowingBoardSelector || !await AcquireCustomSolve())
-                return false;
-            try
-            {
-                var range = setup.RangeSource ?? _lastRangeSource;
-                // The range sources are asked for only when a side range is missing and the
-                // current source is incomplete. A flop-solve continuation reuses its own source
-                // without asking.
-                if ((setup.OopRange is null || setup.IpRange is null) && range?.IsComplete is not true)
-                {
-                    if (continues?.IsFlopSolve == true)
-                        range = continues.Setup.RangeSource;
-                    else if (await _rangeSources.ChooseAsync(range) is not { } chosen)
-                        return false;
-                    else
-                        range = chosen;
-                    _lastRangeSource = range;
-                }
-                if (setup.OopRange is null)
-                    setup = setup with { OopRange = range!.OopRange.ToDictionary() };
-                if (setup.IpRange is null)
-                    setup = setup with { IpRange = range!.IpRange.ToDictionary() };
-                // Only a complete source is stored on the setup.
-                setup = setup with { RangeSource = range?.IsComplete == true ? range : null };
-                BoardCards = setup.Board;
-                return await AddCustomSolve(setup, continues);
-            }
-            finally
-            {
-                _resolverAccess.Release();
-            }
-        }
-
-#else
-        /// <summary>Solves a confirmed setup, whose players carry their ranges, and browses the result.</summary>
-        public async Task<bool> RunCustomSolve(SimResolverSetup setup, CustomSolve? continues = null)
-        {
             if (IsShowingBoardSelector || !await _resolverAccess.TryAcquireAsync())
                 return false;
             try
@@ -329,7 +277,6 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
                 _resolverAccess.Release();
             }
         }
-#endif
 
         /// <summary>
         /// A node walk in progress or a running custom solve both block new turn-card navigation.

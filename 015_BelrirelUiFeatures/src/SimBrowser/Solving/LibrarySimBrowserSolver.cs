@@ -9,7 +9,7 @@ namespace Belrirel.Ui.Features.SimBrowser.Solving;
 /// The library's sims as the browser reads them: a <see cref="BelrirelSolver"/>, which loads them through the sim
 /// manager and 014's solvers.
 /// </summary>
-public sealed class LibrarySimBrowserSolver : ISimBrowserSolver
+public sealed class LibrarySimBrowserSolver : ISimBrowserSolver, Belrirel.Core.Solving.Interfaces.IBelrirelSolver
 {
     private readonly BelrirelSolver _solver;
 
