@@ -429,7 +429,7 @@ public sealed partial class AggregatedReportViewModel : ObservableObject, IDispo
     {
         // A null board list with zero total boards asks for the unscoped, whole-line totals.
         // Scoped requests pass the visible board ids and TotalCount instead.
-        var totals = await _reports.GetCategoryTotalsAsync(report, lineKey, boards: null, totalBoards: 0, ct);
+        var totals = await _reports.GetCategoryTotalsAsync(report, lineKey, boards: null, boardCount: 0, ct);
         if (ct.IsCancellationRequested) return;
         if (totals.IsError)
         {

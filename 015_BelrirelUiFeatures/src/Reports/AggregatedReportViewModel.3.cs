@@ -9,7 +9,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Belrirel.Api.Contracts.Reports;
 using Belrirel.AvaloniaControls;
-using Belrirel.AvaloniaControls.Grid;
 using Belrirel.AvaloniaControls.Plots;
 using Belrirel.AvaloniaTheme;
 using Belrirel.Results;
@@ -18,7 +17,6 @@ using Belrirel.Ui.Features.Reports.Table;
 using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Microsoft.Extensions.Logging;
-using Poker.Card;
 
 namespace Belrirel.Ui.Features.Reports;
 

@@ -8,7 +8,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Belrirel.AvaloniaControls;
 using Belrirel.AvaloniaControls.Plots;
-using Belrirel.Ui.Filters;
+using Belrirel.Ui.Features.Reports.Filters;
 using Belrirel.Ui.Features.Reports.Table;
 
 namespace Belrirel.Ui.Features.Reports;

@@ -3,12 +3,9 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Belrirel.Ui.Features.Reports.Filters;
 using Belrirel.Ui.Features.Reports.Services;
 using Belrirel.Ui.Features.Reports.Table;
-using Belrirel.Api.Contracts.Evaluation.Contract;
 using Belrirel.Api.Contracts.Reports;
-using Belrirel.Api.Contracts.Reports.Contract;
 using Belrirel.Api.Contracts.Reports.Models;
 using Belrirel.Results;
-using Belrirel.Ui.ViewModels;
 using DynamicData;
 using DynamicData.Binding;
 using Microsoft.Extensions.Logging;
@@ -341,45 +338,4 @@ public sealed partial class AggregatedReportViewModel : ObservableObject, IDispo
     _loading?.Dispose();
     _pipeline.Dispose();
   }
-
-
-  [ObservableProperty]
-  public partial ReportTableLayout? Layout { get; set; }
-
-  [ObservableProperty]
-  [NotifyPropertyChangedFor(nameof(TableExtentWidth))]
-  public partial ReportTableLayout? TableLayout { get; set; }
-
-  [ObservableProperty]
-  [NotifyPropertyChangedFor(nameof(TableExtentWidth))]
-  public partial double TableWidth { get; set; }
-
-  [ObservableProperty]
-  [NotifyPropertyChangedFor(nameof(PinnedHeader))]
-  public partial IReadOnlyList<ReportColumnHeader> Headers { get; set; } = [];
-
-  [ObservableProperty]
-  public partial IReadOnlyList<ReportColumnHeader> SortableHeaders { get; set; }
-    = [];
-
-  [ObservableProperty]
-  public partial string SortLabel { get; set; } = "Board";
-
-  [ObservableProperty]
-  public partial ReportColumn? SortColumn { get; set; }
-
-  [ObservableProperty]
-  public partial IReadOnlyList<ReportColumn> CompactMetrics { get; set; } = [];
-
-  [ObservableProperty]
-  public partial bool IsGraphOptionsOpen { get; set; }
-
-  [ObservableProperty]
-  public partial ReportRow? Totals { get; set; }
-
-  [ObservableProperty]
-  [NotifyPropertyChangedFor(nameof(IsLoadingFlops))]
-  [NotifyPropertyChangedFor(nameof(IsDetailLoading))]
-  public partial bool IsBusy { get; set; }
-
 }

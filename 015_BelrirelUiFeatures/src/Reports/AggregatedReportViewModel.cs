@@ -162,7 +162,7 @@ public sealed partial class AggregatedReportViewModel : ObservableObject, IDispo
 
     internal TimeSpan HandFilterDebounce { get; set; } = TimeSpan.FromMilliseconds(250);
 
-    public ReportColumnHeader? PinnedHeader => Headers is { Count: >= 1 } headers && headers[0]?.Column?.Kind == ReportColumnKind.Pinned
+    public ReportColumnHeader? PinnedHeader => Headers is { Count: >= 1 } headers && headers[0]?.Column?.Kind == ReportColumnKind.Board
         ? headers[0]
         : null;
 
@@ -254,7 +254,7 @@ public sealed partial class AggregatedReportViewModel : ObservableObject, IDispo
     private PlotDragMode _dragMode = PlotDragMode.Tap;
     [ObservableProperty, NotifyPropertyChangedFor(nameof(IsScatterChart)), NotifyPropertyChangedFor(nameof(IsLinesChart)),
      NotifyPropertyChangedFor(nameof(IsMixChart)), NotifyPropertyChangedFor(nameof(ChartKindIndex))]
-    private ReportChartKind _chartKind = ReportChartKind.Bubble;
+    private ReportChartKind _chartKind = ReportChartKind.Scatter;
     [ObservableProperty] private ReportColorByOption _colorBy;
     [ObservableProperty] private bool _showsInactive;
     [ObservableProperty, NotifyPropertyChangedFor(nameof(HasLegend))]
