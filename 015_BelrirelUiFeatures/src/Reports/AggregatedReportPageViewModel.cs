@@ -196,7 +196,7 @@ public partial class AggregatedReportPageViewModel : PageViewModelBase, IRouteHy
         if (NodeSelectionAlertNotifications.ToNotification(alert, NotificationTag.AggregatedReport)
                 is { } notification)
         {
-            _interactionService.PushNotification(notification, NotificationTarget.Toast);
+            _interactionService.PushNotification(notification, NotificationTarget.Local);
         }
     }
 
@@ -351,7 +351,7 @@ public partial class AggregatedReportPageViewModel : PageViewModelBase, IRouteHy
                 {
                     Message = OpensLastFlopDecisionMessage,
                     Level = NotificationLevel.Warning,
-                    Scope = NotificationScope.Navigation,
+                    Scope = NotificationScope.Tag,
                     Tag = NotificationTag.AggregatedReport,
                 });
             }
@@ -476,7 +476,7 @@ public partial class AggregatedReportPageViewModel : PageViewModelBase, IRouteHy
     {
         if (_isPresented)
         {
-            _interactionService.PushNotification(notification, NotificationTarget.Toast);
+            _interactionService.PushNotification(notification, NotificationTarget.Local);
             return;
         }
 
@@ -494,7 +494,7 @@ public partial class AggregatedReportPageViewModel : PageViewModelBase, IRouteHy
         {
             // Cleared before the push, so the same notification is never delivered twice.
             _pendingNotification = null;
-            _interactionService.PushNotification(notification, NotificationTarget.Toast);
+            _interactionService.PushNotification(notification, NotificationTarget.Local);
         }
 
         return ValueTask.CompletedTask;
