@@ -14,6 +14,7 @@ public class PresentationFactoryTests
     public void Creates_the_registered_view_for_each_routed_view_model()
     {
         GlobalValues.IsHeadlessTesting = true;
+        Belrirel.Ui.Shared.UserConfiguration.UserConfig.Settings = new Belrirel.Ui.Shared.Configs.UserSettings();
         var services = new ServiceCollection();
         ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
         using var provider = services.BuildServiceProvider();

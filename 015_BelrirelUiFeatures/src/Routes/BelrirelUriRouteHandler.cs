@@ -62,9 +62,7 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
 #endif
         this.RegisterRoute<global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerView, global::Belrirel.Ui.Shared.Routing.RouteState>("preflop-trainer");
         this.RegisterRoute<global::Belrirel.Ui.Features.Settings.SettingsViewModel, global::Belrirel.Ui.Features.Settings.SettingsView, global::Belrirel.Ui.Shared.Routing.RouteState>("settings");
-#if PENDING_FEATURES // waits until SimBrowserViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.SimBrowser.SimBrowserViewModel, global::Belrirel.Ui.Features.SimBrowser.SimBrowserView, global::Belrirel.Ui.Features.Routes.States.SimBrowserRouteState>("sim-browser");
-#endif
         this.RegisterRoute<global::Belrirel.Ui.Features.UserLogin.LoginViewModel, global::Belrirel.Ui.Features.UserLogin.LoginView, global::Belrirel.Ui.Shared.Routing.RouteState>("login");
     }
 
@@ -94,16 +92,16 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
 
         // Drill spot links are checked before promo hosts, so a URI that DrillSpotSpec accepts
         // never reaches the promo lookup.
+        {
+            return true;
+        }
 #if PENDING_FEATURES // waits until DrillSpotSpec, DrillSpotLauncher build (README: Left out of the build)
         if (DrillSpotSpec.IsDrillSpot(uri))
-        {
             // Launchers are resolved per link from the service provider, not held by the handler.
             var launcher = _serviceProvider.GetRequiredService<DrillSpotLauncher>();
             // Posted to the UI thread and not awaited; true means the launch is queued, and any
             // later failure inside LaunchAsync never reaches this caller.
             Avalonia.Threading.Dispatcher.UIThread.Post(() => _ = launcher.LaunchAsync(uri));
-            return true;
-        }
 #endif
 
         if (TryGetPromoLaunchMode(uri, out var mode))

@@ -242,19 +242,12 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             return new CustomSizeSolveViewModel(_interactionService, setup, positions: null, _clipboardService, _sizingStore, showFlopSolveToggle: true, DefaultAdvancedFor(setup, pokerSim), flopSolveSettings);
         }
 
-        /// <summary>The remembered sizes over the node's street shape, and the running calculation for a deal clicked again while it still runs.</summary>
+        /// <summary>The deal node's default setup for its two players, with the remembered sizes or the flop solve's settings carried forward.</summary>
         private async Task<SimResolverSetup?> LoadCustomSolveSetup(string dealNodeId, SimResolverSetup? flopSolveSettings = null)
         {
-            // A setup still queued for this deal is returned unchanged, without the sizing or
-            // range-source overlay below.
-            foreach (var pending in _simResolverService.Queue.Values)
-                if (pending.Setup.DealNodeId == dealNodeId)
-                    return pending.Setup;
-
-            var setup = await _simResolverService.LoadNewSpotSetup(_librarySolver, dealNodeId);
-            await _simResolverService.ResumeCalculationByDeal(dealNodeId);
-            // Flop-solve UI settings win over the remembered sizing.
-            return setup with { Ui = flopSolveSettings?.Ui ?? _sizingStore.Load(), RangeSource = CustomSizeSolveViewModel.ResolveRangeSource(setup.RangeSource, this.CustomSolveAt(dealNodeId)) };
+            if (_librarySolver?.GetIpOopPositions(dealNodeId) is not { } seats || PokerSim is not { } pokerSim)
+                return null;
+            return await _simResolverService.GetDefaultSetupAsync(_librarySolver, pokerSim.Id, dealNodeId, SourceNameOf(pokerSim.Id), seats.oop, seats.ip, flopSolveSettings, _cts.Token);
         }
 
         private async Task<bool> SolveWithConfirmedSizes(string dealNodeId, string newCards)
@@ -267,35 +260,15 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             return await RunCustomSolve(setup with { Board = setup.Board + boardCards }, this.CustomSolveAt(dealNodeId));
         }
 
-        /// <summary>Fills the settings tray, asks for the range sources, and solves a setup lacking them.</summary>
+        /// <summary>Solves a confirmed setup, whose players carry their ranges, and browses the result.</summary>
         public async Task<bool> RunCustomSolve(SimResolverSetup setup, CustomSolve? continues = null)
         {
             // The slot is released in finally only after a successful acquire. Returning here
             // releases nothing.
-            if (IsShowingBoardSelector || !await AcquireCustomSolve())
+            if (IsShowingBoardSelector || !await _resolverAccess.TryAcquireAsync())
                 return false;
             try
             {
-                var range = setup.RangeSource ?? _lastRangeSource;
-                // The range sources are asked for only when a side range is missing and the
-                // current source is incomplete. A flop-solve continuation reuses its own source
-                // without asking.
-                if ((setup.OopRange is null || setup.IpRange is null) && range?.IsComplete is not true)
-                {
-                    if (continues?.IsFlopSolve == true)
-                        range = continues.Setup.RangeSource;
-                    else if (await _rangeSources.ChooseAsync(range) is not { } chosen)
-                        return false;
-                    else
-                        range = chosen;
-                    _lastRangeSource = range;
-                }
-                if (setup.OopRange is null)
-                    setup = setup with { OopRange = range!.OopRange.ToDictionary() };
-                if (setup.IpRange is null)
-                    setup = setup with { IpRange = range!.IpRange.ToDictionary() };
-                // Only a complete source is stored on the setup.
-                setup = setup with { RangeSource = range?.IsComplete == true ? range : null };
                 BoardCards = setup.Board;
                 return await AddCustomSolve(setup, continues);
             }
@@ -558,6 +531,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             await UserConfig.SaveSettings();
         }
 
+#if CORRELATION_LINK
         [RelayCommand]
         private async Task LaunchExternalSimBrowser()
         {
@@ -585,6 +559,8 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
                 });
             }
         }
+
+#endif
 
         [RelayCommand]
         private async Task CopyRange()

@@ -328,24 +328,26 @@ public static partial class ServiceRegistry
     [Transient(typeof(ContentDialogView))]
 
     [Transient(typeof(SettingsView))]
-#if PENDING_FEATURES // waits until SimBrowserView, DrillTableView build (README: Left out of the build)
     [Transient(typeof(SimBrowserView))]
+#if PENDING_FEATURES // waits until DrillTableView builds (README: Left out of the build)
     [Transient(typeof(DrillTableView))]
 #endif
     [Transient(typeof(DrillsLandingView))]
-#if PENDING_FEATURES // waits until BlitzView, LeaderboardDrillsView build (README: Left out of the build)
-#endif
     [Transient(typeof(BlitzView))]
     [Transient(typeof(LeaderboardDrillsView))]
-#if PENDING_FEATURES // waits until CustomDrillsLandingView builds (README: Left out of the build)
-#endif
     [Transient(typeof(CustomDrillsLandingView))]
-#if PENDING_FEATURES // waits until CustomDrillsView, FlopFilterView build (README: Left out of the build)
+#if PENDING_FEATURES // waits until CustomDrillsView builds (README: Left out of the build)
     [Transient(typeof(CustomDrillsView))]
 #endif
     [Transient(typeof(FlopFilterView))]
     [Transient(typeof(SaveCustomDrillView))]
-#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView build (README: Left out of the build)
+    [Transient(typeof(SimResolverProfileDialogView))]
+    [Transient(typeof(SaveSolverProfileDialogView))]
+    [Transient(typeof(SimResolverRangeDialogView))]
+    [Transient(typeof(SimPickerDialogView))]
+    [Transient(typeof(BoardCardsDialogView))]
+    [Transient(typeof(SizeListDialogView))]
+#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SavedSizingsDialogView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
     [Transient(typeof(FinalizeStepView))]
@@ -353,28 +355,18 @@ public static partial class ServiceRegistry
     [Transient(typeof(ActionTreeDialogView))]
     [Transient(typeof(DrillDayDetailDialogView))]
     [Transient(typeof(BoardSolveDialogView))]
-    [Transient(typeof(SimResolverProfileDialogView))]
-    [Transient(typeof(SaveSolverProfileDialogView))]
     [Transient(typeof(SavedSizingsDialogView))]
-    [Transient(typeof(SimResolverRangeDialogView))]
-    [Transient(typeof(SimPickerDialogView))]
-    [Transient(typeof(BoardCardsDialogView))]
-    [Transient(typeof(SizeListDialogView))]
 #endif
     [Transient(typeof(FlopFilterDialogView))]
     [Transient(typeof(PreflopHandsDialogView))]
     [Transient(typeof(DrillPosthandView))]
     [Transient(typeof(PaywallView))]
-#if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)
-#endif
     [Transient(typeof(DrillSummaryView))]
     [Transient(typeof(StackSizeSelectorView))]
     [Transient(typeof(AvatarPickerView))]
     [Transient(typeof(AccountDeletionView))]
     [Transient(typeof(OnboardingStartupView))]
     [Transient(typeof(OnboardingQuestionnaireView))]
-#if PENDING_FEATURES // waits until PreflopTrainerView builds (README: Left out of the build)
-#endif
     [Transient(typeof(PreflopTrainerView))]
 
     [Transient(typeof(CreateTeltetecHandView))]
@@ -411,24 +403,20 @@ public static partial class ServiceRegistry
     [Transient(typeof(CloseTeltetecViewModel))]
 
     [Transient(typeof(SettingsViewModel))]
-#if PENDING_FEATURES // waits until SimBrowserViewModel, DrillTableViewModel build (README: Left out of the build)
     [Transient(typeof(SimBrowserViewModel))]
+#if PENDING_FEATURES // waits until DrillTableViewModel builds (README: Left out of the build)
     [Transient(typeof(DrillTableViewModel))]
 #endif
     [Transient(typeof(DrillsLandingViewModel))]
-#if PENDING_FEATURES // waits until BlitzViewModel, LeaderboardDrillsViewModel build (README: Left out of the build)
-#endif
     [Transient(typeof(BlitzViewModel))]
     [Transient(typeof(LeaderboardDrillsViewModel))]
-#if PENDING_FEATURES // waits until CustomDrillsLandingViewModel builds (README: Left out of the build)
-#endif
     [Transient(typeof(CustomDrillsLandingViewModel))]
 #if PENDING_FEATURES // waits until CustomDrillsViewModel builds (README: Left out of the build)
     [Transient(typeof(CustomDrillsViewModel))]
 #endif
     [Transient(typeof(FlopFilterViewModel))]
     [Transient(typeof(SaveCustomDrillViewModel))]
-#if PENDING_FEATURES // waits until PaywallViewModel, DrillSummaryViewModel build (README: Left out of the build)
+#if PENDING_FEATURES // waits until PaywallViewModel builds (README: Left out of the build)
     [Transient(typeof(PaywallViewModel))]
 #endif
     [Transient(typeof(DrillSummaryViewModel))]
@@ -437,8 +425,6 @@ public static partial class ServiceRegistry
     [Transient(typeof(AccountDeletionViewModel))]
     [Transient(typeof(OnboardingStartupViewModel))]
     [Transient(typeof(OnboardingQuestionnaireViewModel))]
-#if PENDING_FEATURES // waits until PreflopTrainerViewModel builds (README: Left out of the build)
-#endif
     [Transient(typeof(PreflopTrainerViewModel))]
 
     [Transient(typeof(CreateTeltetecHandViewModel))]

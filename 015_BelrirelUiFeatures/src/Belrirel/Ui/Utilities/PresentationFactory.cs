@@ -50,21 +50,19 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<TeltetecCompleteViewModel, TeltetecCompleteView>();
         RegisterViewFactory<CloseTeltetecViewModel, CloseTeltetecView>();
         RegisterViewFactory<TeltetecExplanationDialogViewModel, TeltetecExplanationDialogView>();
-#if PENDING_FEATURES // waits until FlopFilterView builds (README: Left out of the build)
-#endif
         RegisterViewFactory<FlopFilterViewModel, FlopFilterView>();
         RegisterViewFactory<SaveCustomDrillViewModel, SaveCustomDrillView>();
-#if PENDING_FEATURES // waits until PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView, PaywallViewModel build (README: Left out of the build)
-        RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
-        RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
-        RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
         RegisterViewFactory<SimResolverProfileDialogViewModel, SimResolverProfileDialogView>();
         RegisterViewFactory<SaveSolverProfileDialogViewModel, SaveSolverProfileDialogView>();
-        RegisterViewFactory<SavedSizingsDialogViewModel, SavedSizingsDialogView>();
         RegisterViewFactory<SimResolverRangeDialogViewModel, SimResolverRangeDialogView>();
         RegisterViewFactory<SimPickerDialogViewModel, SimPickerDialogView>();
         RegisterViewFactory<BoardCardsDialogViewModel, BoardCardsDialogView>();
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
+#if PENDING_FEATURES // waits until ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SavedSizingsDialogView, PaywallView build (README: Left out of the build)
+        RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
+        RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
+        RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
+        RegisterViewFactory<SavedSizingsDialogViewModel, SavedSizingsDialogView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
 #endif
         RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
@@ -72,8 +70,6 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<AvatarPickerViewModel, AvatarPickerView>();
         RegisterViewFactory<AccountDeletionViewModel, AccountDeletionView>();
-#if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)
-#endif
         RegisterViewFactory<DrillSummaryViewModel, DrillSummaryView>();
         RegisterViewFactory<StackSizeSelectorViewModel, StackSizeSelectorView>();
         RegisterViewFactory<OnboardingStartupViewModel, OnboardingStartupView>();
@@ -118,9 +114,7 @@ public partial class PresentationFactory : IPresentationFactory
 #endif
         RegisterViewFactory<Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, PreflopTrainerView>();
         RegisterViewFactory<Belrirel.Ui.Features.Settings.SettingsViewModel, SettingsView>();
-#if PENDING_FEATURES // waits until SimBrowserView builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.SimBrowser.SimBrowserViewModel, SimBrowserView>();
-#endif
         RegisterViewFactory<Belrirel.Ui.Features.UserLogin.LoginViewModel, LoginView>();
     }
 
