@@ -209,9 +209,7 @@ public static partial class ServiceRegistry
         services.AddScoped<ICloudDrillService, CloudDrillService>();
         services.AddScoped<ICloudFlopReportService, CloudFlopReportService>();
         services.AddScoped<ITurnReportService, CloudTurnReportService>();
-#if PENDING_FEATURES // waits until AggregatedReportViewModel builds (README: Left out of the build)
         services.AddTransient<AggregatedReportViewModel>();
-#endif
         // Both stores read user settings once, at first resolution, and keep those instances
         // afterwards.
         services.AddSingleton<ReportPresetStore>(_ => new ReportPresetStore(UserConfig.Settings.Reports));
@@ -378,6 +376,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(PracticeWidgetView))]
     [Transient(typeof(LeaderboardWidgetView))]
     [Transient(typeof(InsightsLandingView))]
+    [Transient(typeof(AggregatedReportPageView))]
 #if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, DrillDayDetailView, AggregatedReportPageView build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetView))]
     [Transient(typeof(TeltetecHistoryInsightsView))]
@@ -385,7 +384,6 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillHistoryInsightsView))]
     [Transient(typeof(DrillDayDetailPageView))]
     [Transient(typeof(DrillDayDetailView))]
-    [Transient(typeof(AggregatedReportPageView))]
 #endif
     private static partial void AddViews(IServiceCollection services);
 
@@ -436,6 +434,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(PracticeWidgetViewModel))]
     [Transient(typeof(LeaderboardWidgetViewModel))]
     [Transient(typeof(InsightsLandingViewModel))]
+    [Transient(typeof(AggregatedReportPageViewModel))]
 #if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetViewModel))]
     [Transient(typeof(TeltetecHistoryInsightsViewModel))]
@@ -443,7 +442,6 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillHistoryInsightsViewModel))]
     [Transient(typeof(DrillDayDetailViewModel))]
     [Transient(typeof(DrillDayDetailPageViewModel))]
-    [Transient(typeof(AggregatedReportPageViewModel))]
 #endif
     private static partial void AddViewModels(IServiceCollection services);
 
