@@ -1,32 +1,80 @@
-using Belrirel.Ui.Features.Reports.Table;
+using Avalonia.Headless.XUnit;
+using Belrirel.Api.Contracts.Reports;
+using Belrirel.Api.Contracts.Reports.Models;
+using Belrirel.Results;
+using Belrirel.Ui.Features.Reports;
+using Belrirel.Ui.Features.Reports.Filters;
+using Belrirel.Ui.Features.Reports.Services;
+using Belrirel.Ui.Features.Startup;
+using Belrirel.Ui.Shared;
+using Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.UserConfiguration;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Belrirel.Ui.Sims.Tests;
 
 public class AggregatedReportTests
 {
-    private static ReportBoardData Flop(int index, byte isoWeight, double matchup, double betFrequency, double betEv, double? evOop, double reachOop) => new()
+    /// <summary>The cloud's report for one line ("r:0", OOP checks or bets half pot) over two flops.</summary>
+    private sealed class Reports : ICloudFlopReportService
     {
-        Index = index,
-        Board = "AsKdQh",
-        IsoWeight = isoWeight,
-        Matchup = matchup,
-        ActionFrequencies = [betFrequency, 1 - betFrequency],
-        ActionEvChips = [betEv, 0],
-        EvOopChips = evOop,
-        ReachOop = reachOop,
-    };
+        private static readonly ApiError None = new(default, "not served");
 
-    [Fact]
-    public void Aggregate_averages_each_value_by_the_weights_its_rules_define()
+        public Task<Result<FlopReportRef, ApiError>> ResolveAsync(Guid simInfoId, CancellationToken ct = default) =>
+            Task.FromResult<Result<FlopReportRef, ApiError>>(new FlopReportRef(simInfoId, "report"));
+        public Task<Result<FlopReportMetaResponse, ApiError>> GetMetaAsync(FlopReportRef report, CancellationToken ct = default) =>
+            Task.FromResult<Result<FlopReportMetaResponse, ApiError>>(new FlopReportMetaResponse
+            {
+                BigBlindChips = 100, EffectiveStackChips = 10000, RootPotChips = 600, BoardCount = 2,
+                Lines = [new ReportLine { Key = "r:0", Actor = "OOP", PotChips = 600, Actions = [new() { Token = "x" }, new() { Token = "b300" }] }],
+            });
+        // Iso weights 2 and 1 with equal matchup: the unpaired flop weighs twice the paired one.
+        public Task<Result<FlopReportBoardsResponse, ApiError>> GetBoardsAsync(FlopReportRef report, CancellationToken ct = default) =>
+            Task.FromResult<Result<FlopReportBoardsResponse, ApiError>>(new FlopReportBoardsResponse { Cards = ["AsKdQh", "7c7d2h"], IsoWeight = [2, 1] });
+        public Task<Result<FlopReportEagerResponse, ApiError>> GetEagerAsync(FlopReportRef report, string line, CancellationToken ct = default) =>
+            Task.FromResult<Result<FlopReportEagerResponse, ApiError>>(new FlopReportEagerResponse
+            {
+                BoardCount = 2,
+                FreqU16 = [[65535, 0], [0, 65535]],
+                ActionEvCc = [[500, 200], [800, 900]],
+                EvOopCc = [300, 600],
+                Matchup = [1, 1],
+                ReachOop = [1, 1],
+                RootReachOop = [1, 1],
+            });
+        public Task<Result<FlopReportDetailResponse, ApiError>> GetDetailAsync(FlopReportRef report, string line, string board, CancellationToken ct = default) =>
+            Task.FromResult<Result<FlopReportDetailResponse, ApiError>>(None);
+        public Task<Result<FlopReportHandAggResponse, ApiError>> GetHandAggAsync(FlopReportRef report, string line, ReportHandSelection selection, CancellationToken ct = default) =>
+            Task.FromResult<Result<FlopReportHandAggResponse, ApiError>>(None);
+        public Task<Result<FlopReportCategoryTotalsResponse, ApiError>> GetCategoryTotalsAsync(FlopReportRef report, string line, IReadOnlyList<int>? boards = null, int boardCount = 0, CancellationToken ct = default) =>
+            Task.FromResult<Result<FlopReportCategoryTotalsResponse, ApiError>>(None);
+    }
+
+    [AvaloniaFact]
+    public async Task Totals_average_the_flops_that_pass_the_filter_by_their_weights()
     {
-        // Weights iso × matchup: 2 and 1; iso weights alone: 2 and 2.
-        var total = ReportTableBuilder.Aggregate([Flop(0, 2, 1, 0.5, 10, 3, 0.2), Flop(1, 2, 0.5, 1.0, 4, null, 0.8)], 2);
+        GlobalValues.IsHeadlessTesting = true;
+        UserConfig.Settings = new UserSettings();
+        var services = new ServiceCollection();
+        ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
+        services.AddScoped<ICloudFlopReportService, Reports>();
+        await using var provider = services.BuildServiceProvider();
+        await using var scope = provider.CreateAsyncScope();
+        var report = scope.ServiceProvider.GetRequiredService<AggregatedReportViewModel>();
 
-        Assert.Equal(2.0 / 3, total.ActionFrequencies[0], 9);
-        // Action EVs are also weighted by the action's frequency: 2 × 0.5 and 1 × 1.0 weigh the same.
-        Assert.Equal(7, total.ActionEvChips[0]!.Value, 9);
-        // A board without an EV leaves the mean to the others.
-        Assert.Equal(3, total.EvOopChips);
-        Assert.Equal(0.5, total.ReachOop, 9);
+        await report.LoadAsync(Guid.NewGuid(), "r:0");
+        double? Total(string column) => report.Totals!.Values[report.Layout!.AxisColumns.Single(c => c.Id == column).ValueIndex];
+
+        Assert.Equal(2, report.Rows.Count);
+        Assert.Equal(2.0 / 3, Total("freq-0")!.Value, 9);
+        Assert.Equal(4, Total("evOop")!.Value, 9);
+        // Each action's EV is weighted by how often it is taken: the bet is taken on the paired flop only.
+        Assert.Equal(9, Total("ev-1")!.Value, 9);
+
+        report.Filter.Pairing.Single(o => o.Value == ReportBoardPairing.Paired).IsSelected = true;
+
+        Assert.Equal("7c7d2h", Assert.Single(report.Rows).Board);
+        Assert.Equal(0, Total("freq-0")!.Value, 9);
+        Assert.Equal(6, Total("evOop")!.Value, 9);
     }
 }

@@ -112,7 +112,7 @@ public sealed partial class AggregatedReportViewModel : ObservableObject, IDispo
 
     private Func<Task<bool>>? _pageReload;
     private CancellationToken _hostToken;
-    [ObservableProperty] private ReportSort _sort;
+    [ObservableProperty] private ReportSort _sort = ReportSort.Default;
     [ObservableProperty, NotifyPropertyChangedFor(nameof(ColumnsLabel))] private bool _showGlobalColumns;
     [ObservableProperty, NotifyPropertyChangedFor(nameof(ColumnsLabel))] private bool _showActionEvColumns;
     /// <summary>Rows the server returned for the active filters — the paged total for this line.</summary>
@@ -240,9 +240,9 @@ public sealed partial class AggregatedReportViewModel : ObservableObject, IDispo
             await RetryCoreAsync();
         }
     }
-    [ObservableProperty] private IReadOnlyList<ReportActionOption>? _compareOptions;
+    [ObservableProperty] private IReadOnlyList<ReportActionOption> _compareOptions = [];
     [ObservableProperty, NotifyPropertyChangedFor(nameof(IsComparing)), NotifyCanExecuteChangedFor(nameof(SwapAxesCommand))]
-    private IReadOnlyList<ReportComparePanel>? _comparePanels;
+    private IReadOnlyList<ReportComparePanel> _comparePanels = [];
     [ObservableProperty] private bool _ranksHighToLow;
     [ObservableProperty, NotifyPropertyChangedFor(nameof(XItem))]
     private ReportColumn? _xColumn;
@@ -258,7 +258,7 @@ public sealed partial class AggregatedReportViewModel : ObservableObject, IDispo
     [ObservableProperty] private ReportColorByOption _colorBy;
     [ObservableProperty] private bool _showsInactive;
     [ObservableProperty, NotifyPropertyChangedFor(nameof(HasLegend))]
-    private IReadOnlyList<ReportLegendEntry>? _legend;
+    private IReadOnlyList<ReportLegendEntry> _legend = [];
     [ObservableProperty, NotifyPropertyChangedFor(nameof(HasHoveredBoard))]
     private ReportHoverCard? _hoveredBoard;
     [ObservableProperty] private double _tooltipX;
