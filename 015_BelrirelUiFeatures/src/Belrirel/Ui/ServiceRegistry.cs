@@ -340,8 +340,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(LeaderboardDrillsView))]
 #endif
 #if PENDING_FEATURES // waits until CustomDrillsLandingView builds (README: Left out of the build)
-    [Transient(typeof(CustomDrillsLandingView))]
 #endif
+    [Transient(typeof(CustomDrillsLandingView))]
 #if PENDING_FEATURES // waits until CustomDrillsView, FlopFilterView build (README: Left out of the build)
     [Transient(typeof(CustomDrillsView))]
     [Transient(typeof(FlopFilterView))]
@@ -364,12 +364,12 @@ public static partial class ServiceRegistry
     [Transient(typeof(SimPickerDialogView))]
     [Transient(typeof(BoardCardsDialogView))]
     [Transient(typeof(SizeListDialogView))]
-    [Transient(typeof(DrillPosthandView))]
 #endif
+    [Transient(typeof(DrillPosthandView))]
     [Transient(typeof(PaywallView))]
 #if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)
-    [Transient(typeof(DrillSummaryView))]
 #endif
+    [Transient(typeof(DrillSummaryView))]
     [Transient(typeof(StackSizeSelectorView))]
     [Transient(typeof(AvatarPickerView))]
     [Transient(typeof(AccountDeletionView))]
@@ -427,8 +427,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(LeaderboardDrillsViewModel))]
 #endif
 #if PENDING_FEATURES // waits until CustomDrillsLandingViewModel builds (README: Left out of the build)
-    [Transient(typeof(CustomDrillsLandingViewModel))]
 #endif
+    [Transient(typeof(CustomDrillsLandingViewModel))]
 #if PENDING_FEATURES // waits until CustomDrillsViewModel builds (README: Left out of the build)
     [Transient(typeof(CustomDrillsViewModel))]
 #endif
@@ -436,8 +436,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(SaveCustomDrillViewModel))]
 #if PENDING_FEATURES // waits until PaywallViewModel, DrillSummaryViewModel build (README: Left out of the build)
     [Transient(typeof(PaywallViewModel))]
-    [Transient(typeof(DrillSummaryViewModel))]
 #endif
+    [Transient(typeof(DrillSummaryViewModel))]
     [Transient(typeof(StackSizeSelectorViewModel))]
     [Transient(typeof(AvatarPickerViewModel))]
     [Transient(typeof(AccountDeletionViewModel))]

@@ -67,14 +67,14 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<SimPickerDialogViewModel, SimPickerDialogView>();
         RegisterViewFactory<BoardCardsDialogViewModel, BoardCardsDialogView>();
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
-        RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
 #endif
+        RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
         RegisterViewFactory<AvatarPickerViewModel, AvatarPickerView>();
         RegisterViewFactory<AccountDeletionViewModel, AccountDeletionView>();
 #if PENDING_FEATURES // waits until DrillSummaryView builds (README: Left out of the build)
-        RegisterViewFactory<DrillSummaryViewModel, DrillSummaryView>();
 #endif
+        RegisterViewFactory<DrillSummaryViewModel, DrillSummaryView>();
         RegisterViewFactory<StackSizeSelectorViewModel, StackSizeSelectorView>();
         RegisterViewFactory<OnboardingStartupViewModel, OnboardingStartupView>();
         RegisterViewFactory<CreateTeltetecHandViewModel, CreateTeltetecHandView>();
@@ -96,11 +96,10 @@ public partial class PresentationFactory : IPresentationFactory
     {
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecGameViewModel, TeltetecGameView>();
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecHomeViewModel, TeltetecHomeView>();
-#if PENDING_FEATURES // waits until BlitzView, CustomDrillsLandingView, CustomDrillsView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
-        RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, CustomDrillsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsViewModel, CustomDrillsView>();
 #endif
+        RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, CustomDrillsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillsLandingViewModel, DrillsLandingView>();
 #if PENDING_FEATURES // waits until DrillTableView, LeaderboardDrillsView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillTableViewModel, DrillTableView>();
