@@ -96,6 +96,7 @@ public partial class PresentationFactory : IPresentationFactory
     {
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecGameViewModel, TeltetecGameView>();
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecHomeViewModel, TeltetecHomeView>();
+#if PENDING_FEATURES // waits until BlitzView, CustomDrillsView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsViewModel, CustomDrillsView>();
 #endif
