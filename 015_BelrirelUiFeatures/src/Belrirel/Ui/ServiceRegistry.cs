@@ -390,13 +390,13 @@ public static partial class ServiceRegistry
     [Transient(typeof(PracticeWidgetView))]
     [Transient(typeof(LeaderboardWidgetView))]
     [Transient(typeof(InsightsLandingView))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, DrillDayDetailView, AggregatedReportPageView build (README: Left out of the build)
+    [Transient(typeof(DrillDayDetailView))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, AggregatedReportPageView build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetView))]
     [Transient(typeof(TeltetecHistoryInsightsView))]
     [Transient(typeof(DrillInsightsView))]
     [Transient(typeof(DrillHistoryInsightsView))]
     [Transient(typeof(DrillDayDetailPageView))]
-    [Transient(typeof(DrillDayDetailView))]
     [Transient(typeof(AggregatedReportPageView))]
 #endif
     private static partial void AddViews(IServiceCollection services);
@@ -458,12 +458,12 @@ public static partial class ServiceRegistry
     [Transient(typeof(PracticeWidgetViewModel))]
     [Transient(typeof(LeaderboardWidgetViewModel))]
     [Transient(typeof(InsightsLandingViewModel))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
+    [Transient(typeof(DrillDayDetailViewModel))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetViewModel))]
     [Transient(typeof(TeltetecHistoryInsightsViewModel))]
     [Transient(typeof(DrillInsightsViewModel))]
     [Transient(typeof(DrillHistoryInsightsViewModel))]
-    [Transient(typeof(DrillDayDetailViewModel))]
     [Transient(typeof(DrillDayDetailPageViewModel))]
     [Transient(typeof(AggregatedReportPageViewModel))]
 #endif

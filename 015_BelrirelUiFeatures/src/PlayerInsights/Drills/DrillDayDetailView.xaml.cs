@@ -12,4 +12,8 @@ public partial class DrillDayDetailView : UserControl
         // Loads the XAML layout; named controls exist only after this runs.
         InitializeComponent();
     }
+
+    // A hand row opens its decisions through the row's OpenDecisions callback.
+    private void OnHandRowClick(object? sender, Avalonia.Interactivity.RoutedEventArgs e)
+        => ((sender as Control)?.DataContext as DrillDayDetailRowViewModel)?.OpenDecisions?.Invoke();
 }
