@@ -347,7 +347,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(FlopFilterView))]
 #endif
     [Transient(typeof(SaveCustomDrillView))]
-#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView build (README: Left out of the build)
+    [Transient(typeof(DrillDayDetailDialogView))]
+#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, PreflopHandsDialogView, FlopFilterDialogView, ActionTreeDialogView, BoardSolveDialogView, SimResolverProfileDialogView, SaveSolverProfileDialogView, SavedSizingsDialogView, SimResolverRangeDialogView, SimPickerDialogView, BoardCardsDialogView, SizeListDialogView, DrillPosthandView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
     [Transient(typeof(FinalizeStepView))]
@@ -355,7 +356,6 @@ public static partial class ServiceRegistry
     [Transient(typeof(PreflopHandsDialogView))]
     [Transient(typeof(FlopFilterDialogView))]
     [Transient(typeof(ActionTreeDialogView))]
-    [Transient(typeof(DrillDayDetailDialogView))]
     [Transient(typeof(BoardSolveDialogView))]
     [Transient(typeof(SimResolverProfileDialogView))]
     [Transient(typeof(SaveSolverProfileDialogView))]
@@ -391,10 +391,10 @@ public static partial class ServiceRegistry
     [Transient(typeof(LeaderboardWidgetView))]
     [Transient(typeof(InsightsLandingView))]
     [Transient(typeof(DrillDayDetailView))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, AggregatedReportPageView build (README: Left out of the build)
+    [Transient(typeof(DrillInsightsView))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, AggregatedReportPageView build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetView))]
     [Transient(typeof(TeltetecHistoryInsightsView))]
-    [Transient(typeof(DrillInsightsView))]
     [Transient(typeof(DrillHistoryInsightsView))]
     [Transient(typeof(DrillDayDetailPageView))]
     [Transient(typeof(AggregatedReportPageView))]
@@ -459,10 +459,10 @@ public static partial class ServiceRegistry
     [Transient(typeof(LeaderboardWidgetViewModel))]
     [Transient(typeof(InsightsLandingViewModel))]
     [Transient(typeof(DrillDayDetailViewModel))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
+    [Transient(typeof(DrillInsightsViewModel))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetViewModel))]
     [Transient(typeof(TeltetecHistoryInsightsViewModel))]
-    [Transient(typeof(DrillInsightsViewModel))]
     [Transient(typeof(DrillHistoryInsightsViewModel))]
     [Transient(typeof(DrillDayDetailPageViewModel))]
     [Transient(typeof(AggregatedReportPageViewModel))]

@@ -6,7 +6,14 @@ public sealed record DrillInsightsPerformanceSummary(
     int DrillCount,
     double BestPlayRate,
     double EvLossBb,
-    int StreakDays);
+    int StreakDays)
+{
+    /// <summary>The best-play rate in percent, e.g. 0.75 gives 75.</summary>
+    public double BestPercent => BestPlayRate * 100;
+
+    /// <summary>"1.5 bb", "2 bb".</summary>
+    public string EvLossDisplay => $"{EvLossBb:0.##} bb";
+}
 
 public sealed record DrillInsightsRangeSummary(
     int DrillCount,
@@ -29,7 +36,37 @@ public sealed record DrillDailyActivities(IReadOnlyList<DrillDayActivity> Days, 
 
 public sealed record DrillPerformanceTrendPoint(string Label, double? Accuracy);
 
-public sealed record DrillPerformanceTrend(TrendGranularity Granularity, IReadOnlyList<DrillPerformanceTrendPoint> Points);
+public sealed record DrillPerformanceTrend(TrendGranularity Granularity, IReadOnlyList<DrillPerformanceTrendPoint> Points)
+{
+    private IReadOnlyList<double> Accuracies => Points.Where(p => p.Accuracy is not null).Select(p => p.Accuracy!.Value).ToList();
+
+    /// <summary>True when at least one bucket has an accuracy.</summary>
+    public bool HasData => Accuracies.Count > 0;
+
+    /// <summary>
+    /// ▲ or ▼ for the change from the first bucket with data to the last; null with fewer than two
+    /// such buckets or no change.
+    /// </summary>
+    public string? DirectionDisplay => Accuracies is { Count: > 1 } a && Math.Round(a[^1] - a[0], 2) != 0
+        ? (a[^1] > a[0] ? "▲" : "▼")
+        : null;
+
+    /// <summary>
+    /// The change in points from the first bucket with data, e.g. "▲5% since Jan"; the latest
+    /// accuracy ("72%") with a single bucket, "—" with none.
+    /// </summary>
+    public string SummaryDisplay
+    {
+        get
+        {
+            var a = Accuracies;
+            if (a.Count == 0) return "—";
+            if (a.Count == 1) return $"{a[0]:0%}";
+            var since = Points.First(p => p.Accuracy is not null).Label;
+            return $"{DirectionDisplay}{Math.Abs(a[^1] - a[0]):0%} since {since}";
+        }
+    }
+}
 
 public sealed record DrillDayBestPlays(DateOnly Date, int BestPlayCount);
 

@@ -166,10 +166,10 @@ public partial class DrillInsightsViewModel : PageViewModelBase
     {
         // The range is resolved from the saved settings, not from the bound properties. Handlers
         // must therefore write settings before triggering a reload.
-        var (start, end) = InsightsDateRange.Resolve(_settings, DateTime.UtcNow);
+        var (start, end) = _settings.ResolveDateRange(IsSubscribed);
         // Summary and trend requests start before the preview is awaited, so all three loads run
         // concurrently.
-        var summaryTask = _insightsService.GetPerformanceSummaryAsync(start, end, token);
+        var summaryTask = _insightsService.GetPerformanceSummaryAsync(start, end, null, token);
         var trendTask = _insightsService.GetPerformanceTrendAsync(start, end, token);
 
         await LoadPreview(start, end, token);
