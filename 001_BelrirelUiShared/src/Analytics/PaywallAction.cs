@@ -18,5 +18,7 @@ public enum PaywallAction
 
     IosSaleAttachFailed,
     IosSaleAttachCompleted,
-    SaleOfferNotListed
+    SaleOfferNotListed,
+    ProductsLoaded,
+    PromotionViewed
 }

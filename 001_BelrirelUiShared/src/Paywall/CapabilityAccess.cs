@@ -7,5 +7,6 @@ public enum CapabilityAccess
 {
     Unknown,
     Included,
-    Excluded
+    Excluded,
+    Capped
 }

@@ -10,5 +10,14 @@ public enum PaywallLaunchMode
     TrialWithSale,
     SwitchToSale,
     Upgrade,
-    PlanChange
+    PlanChange,
+    AccountPlanSwitch,
+    Authentication,
+    Downgrade,
+    ManageBilling,
+    PlanManagement,
+    PrePaywall,
+    ResubscribeRequired,
+    SingleProduct,
+    SubscriptionSelection
 }

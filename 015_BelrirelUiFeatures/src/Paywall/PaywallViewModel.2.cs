@@ -621,7 +621,7 @@ namespace Belrirel.Ui.Features.Paywall
         PromotionDisplayModel? StripeSoldUnder(string tierId)
         {
             // A free-trial checkout carries no sale, so it is attributed to no promotion.
-            return CheckoutIntentFor(tierId) != CheckoutIntentV2.FreeTrial
+            return CheckoutIntentFor(tierId) != CheckoutIntentV2.Trial
                 ? SoldUnder(tierId)
                 : null;
         }

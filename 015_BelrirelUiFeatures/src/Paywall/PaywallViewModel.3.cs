@@ -58,15 +58,15 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         if (RefuseTapOnEndedSale(tierId))
             return;
 
-        if (!TryBeginPurchaseOperation(out var context, isRestore: false)) return;
+        if (!TryBeginPurchaseOperation(out var context)) return;
         var intent = CheckoutIntentFor(tierId);
         // What we are about to charge — checked again just before the charge call.
         var quoted = CheckoutQuoteOf(tierId);
         // An upgrade is tracked without a displayed sale.
-        var stripeSale = intent == CheckoutIntentV2.Upgrade ? null : SoldUnder(tierId);
+        var stripeSale = LaunchMode == PaywallLaunchMode.Upgrade ? null : SoldUnder(tierId);
 
         StatusMessage = "Processing payment...";
-        await TrackSubscriptionSelectedAsync(tierId, "stripe", displayedSale: stripeSale);
+        await TrackSubscriptionSelectedAsync(tierId, "stripe", soldUnder: stripeSale);
         // The tracking await above can outlive a sign-out, so the purchaser is checked and its
         // user id is captured only after it, right before charging.
         if (!EnsurePurchaserSignedIn(context) || context.UserId is not { } purchaserUserId) return;
@@ -207,13 +207,13 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         }
         if (RefuseTapOnEndedSale(productId))
             return;
-        if (!TryBeginPurchaseOperation(out var context, isRestore: false)) return;
+        if (!TryBeginPurchaseOperation(out var context)) return;
 
         await PurchaseIosCore(productId, context);
     }
 
     private Task PurchaseIosCore(string productId, PurchaseOperationContext context, string? initialStatus = null)
-        => RunStorePurchaseGuarded(context, StoreProvider.Ios, isRestore: false,
+        => RunStorePurchaseGuarded(context, StoreProvider.Ios, asTrialSwitch: false,
             failurePrefix: "App Store purchase", failureNotice: IosLaunchFailureNotice, async attempt =>
         {
             StatusMessage = initialStatus ?? ProcessingPurchaseStatus;
@@ -259,18 +259,18 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
     private async Task RestoreIosPurchases()
     {
         if (!TryEnsureLaunchAccount()) return;
-        // Restore passes isRestore: true but goes through the same gate as a purchase.
-        if (!TryBeginPurchaseOperation(out var context, isRestore: true)) return;
+        // Restore goes through the same gate as a purchase, and may run while an accepted purchase awaits recovery.
+        if (!TryBeginPurchaseOperation(out var context, allowWhileAwaitingRecovery: true)) return;
 
         StatusMessage = "Restoring purchases...";
         var restore = await _iosPaymentService.RestorePurchase(context.Token);
         if (!OwnsPurchaseOperation(context)) return;
         await restore.Match(
-                onSuccess: async (validation) =>
+                success: async (validation) =>
                 {
                     await LinkIosPurchaseAndClose(context, restoring: true, AcceptedPurchaseActivatedNotice);
                 },
-                onError: error =>
+                failure: error =>
                 {
                     StatusMessage = error.GetUserMessage();
 
@@ -345,7 +345,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             // in between must not slip one offer's price under another's name.
             var tierTerms = OfferTermsOf(trialTierId);
             await TryTrackOfferEventAsync(
-                PaywallAction.FreeTrialInitiated, displayedSale: StripeSoldUnder(trialTierId));
+                PaywallAction.FreeTrialInitiated, soldUnder: StripeSoldUnder(trialTierId));
             if (!IsCurrentSession(session)) return;
             
             // This check runs after the click is tracked, so a click with no trial tier is still
@@ -356,7 +356,6 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
                 await _interactionService.AlertAsync(
                     title: "Error",
                     message: "Was unable to find a trial plan.  Please try again later",
-                    ownsPresentation: true,
                     priority: RequestPriority.Critical);
                 return;
             }
@@ -385,7 +384,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             var productId = SelectedProductId;
             var terms = OfferTermsOf(productId);
             await TryTrackOfferEventAsync(
-                PaywallAction.FreeTrialInitiated, displayedSale: SoldUnder(productId));
+                PaywallAction.FreeTrialInitiated, soldUnder: SoldUnder(productId));
             if (!IsCurrentSession(session) || !StillOffers(productId, terms))
                 return;
             await PurchaseSelectedMobileProductCore(productId);
@@ -404,7 +403,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         var session = _sessionId;
         var terms = OfferTermsOf(tierId);
         await TryTrackOfferEventAsync(
-            PaywallAction.FreeTrialInitiated, displayedSale: StripeSoldUnder(tierId));
+            PaywallAction.FreeTrialInitiated, soldUnder: StripeSoldUnder(tierId));
         if (!IsCurrentSession(session) || !StillOffers(tierId, terms))
             return;
         SelectedProductId = tierId;
@@ -422,7 +421,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         var session = _sessionId;
         var terms = OfferTermsOf(productId);
         await TryTrackOfferEventAsync(
-            PaywallAction.FreeTrialInitiated, displayedSale: SoldUnder(productId));
+            PaywallAction.FreeTrialInitiated, soldUnder: SoldUnder(productId));
         if (!IsCurrentSession(session) || !StillOffers(productId, terms))
             return;
         
@@ -441,7 +440,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         var session = _sessionId;
         var terms = OfferTermsOf(productId);
         await TryTrackOfferEventAsync(
-            PaywallAction.FreeTrialInitiated, displayedSale: SoldUnder(productId));
+            PaywallAction.FreeTrialInitiated, soldUnder: SoldUnder(productId));
         if (!IsCurrentSession(session) || !StillOffers(productId, terms))
             return;
         await PurchaseSelectedMobileProductCore(productId);
@@ -507,14 +506,14 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         }
         if (RefuseTapOnEndedSale(productId))
             return;
-        if (!TryBeginPurchaseOperation(out var context, isRestore: false))
+        if (!TryBeginPurchaseOperation(out var context))
             return;
 
         await PurchaseAndroidCore(productId, context);
     }
 
     private Task PurchaseAndroidCore(string productId, PurchaseOperationContext context, string? initialStatus = null)
-        => RunStorePurchaseGuarded(context, StoreProvider.Android, isRestore: false,
+        => RunStorePurchaseGuarded(context, StoreProvider.Android, asTrialSwitch: false,
             failurePrefix: "Google Play purchase", failureNotice: AndroidLaunchFailureNotice, async attempt =>
             {
                 StatusMessage = initialStatus ?? ProcessingPurchaseStatus;
@@ -561,17 +560,17 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
     {
         if (!TryEnsureLaunchAccount()) return;
         if (_androidPaymentService is null) return;
-        if (!TryBeginPurchaseOperation(out var context, isRestore: true)) return;
+        if (!TryBeginPurchaseOperation(out var context, allowWhileAwaitingRecovery: true)) return;
 
         StatusMessage = "Restoring purchases...";
         var restore = await _androidPaymentService.RestorePurchase(context.Token);
         if (!OwnsPurchaseOperation(context)) return;
         await restore.Match(
-                onSuccess: async (validation) =>
+                success: async (validation) =>
                 {
                     await LinkAndroidPurchaseAndClose(context, restoring: true, AcceptedPurchaseActivatedNotice);
                 },
-                onError: error =>
+                failure: error =>
                 {
                     StatusMessage = error.GetUserMessage();
 
@@ -627,7 +626,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         try
         {
             // Restore is serialized through the same gate as purchase.
-            if (!TryBeginPurchaseOperation(out var context, isRestore: true))
+            if (!TryBeginPurchaseOperation(out var context, allowWhileAwaitingRecovery: true))
             {
                 return;
             }

@@ -330,8 +330,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             return;
         }
 
-        // captureIntent is false for this operation.
-        if (!TryBeginPurchaseOperation(out var context, captureIntent: false))
+        if (!TryBeginPurchaseOperation(out var context))
         {
             return;
         }
@@ -407,8 +406,8 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         var requestAnswered = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         var submission = _planChanges.SubmitAsync(
             PlanAction.ChangePlan, tierId, context.Token,
-            onRequestAnswered: () => requestAnswered.TrySetResult(),
-            confirmsChargeNow: ConfirmsChargeNow(terms));
+            sent: () => requestAnswered.TrySetResult(),
+            confirmedChargeNow: ConfirmsChargeNow(terms));
         // The critical section ends at whichever comes first: the request being answered or the
         // whole submission finishing. A submission that fails before it answers still releases it.
         await RunCriticalAsync(context, async () =>

@@ -585,17 +585,17 @@ public partial class PaywallViewModel
     /// </summary>
     private CheckoutIntentV2 CheckoutIntentFor(string? tierId)
         => LaunchMode == PaywallLaunchMode.TrialAtRegularPrice
-            ? IsCheckoutTrialEligibleFor(tierId) ? CheckoutIntentV2.Trial : CheckoutIntentV2.None
+            ? IsCheckoutTrialEligibleFor(tierId) ? CheckoutIntentV2.Trial : CheckoutIntentV2.Default
             : LaunchMode == PaywallLaunchMode.TrialWithSale
                 ? CompositionPermittedForOffer(tierId)
-                    ? CheckoutIntentV2.TrialCompositionWithSale
+                    ? CheckoutIntentV2.TrialWithSale
                     : OfferHasSalePrice(tierId) || !IsCheckoutTrialEligibleFor(tierId)
-                        ? CheckoutIntentV2.None
+                        ? CheckoutIntentV2.Default
                         : CheckoutIntentV2.Trial
                 : IsSaleMode && CompositionPermittedForOffer(tierId)
-                ? CheckoutIntentV2.TrialCompositionWithSale
+                ? CheckoutIntentV2.TrialWithSale
                     : !IsSaleMode || OfferHasSalePrice(tierId) || !IsCheckoutTrialEligibleFor(tierId)
-                        ? CheckoutIntentV2.None
+                        ? CheckoutIntentV2.Default
                         : CheckoutIntentV2.Trial;
 
     /// <summary>

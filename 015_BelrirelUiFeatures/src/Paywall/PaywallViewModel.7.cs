@@ -32,7 +32,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         if (asTrialSwitch && Promotion is { } switchOffer)
         {
             var display = SelectedSaleDisplay();
-            if (display == null || !BuysTheSwitch(display, switchOffer, asTrialPath: false))
+            if (display == null || !BuysTheSwitch(display, switchOffer, needsPlayToken: false))
             {
                 if (MobilePlanProducts.Count == 0)
                 {
@@ -42,7 +42,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
                 }
                 if (IsLoading) return;   // a load is in flight: its result re-evaluates, never this stale view
                 // The selected mobile plan does not buy the switch; another card may.
-                if (AnyCardBuysTheSwitch(switchOffer, asTrialPath: false))
+                if (AnyCardBuysTheSwitch(switchOffer, needsPlayToken: false))
                     return;
                 // Retired quotes still waiting on the store listing trigger a reload. The notice
                 // is kept only while they keep waiting.

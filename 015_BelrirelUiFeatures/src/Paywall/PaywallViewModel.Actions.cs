@@ -23,7 +23,9 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         DoesNotHold = 1,
         CouldNotCheck = 2,
         PaymentsNotAvailable = 3,
-    }
+    DifferentPlan,
+    HoldsCurrentPlan
+}
 
     private enum StoreProvider
     {

@@ -132,7 +132,7 @@ public partial class PaywallViewModel
             snapshot["promotion_id"] = terminalPromotion.ToString();
         }
 
-        TryTrackAsync(PaywallAction.SwitchFailed, snapshot, force: true);
+        TryTrackAsync(PaywallAction.SwitchFailed, snapshot, stampSelectedPlanPromotion: false);
     }
 
     // The account already holds this exact switch: the already-completed notice is shown

@@ -45,7 +45,7 @@ public partial class PaywallViewModel
         // The selected card must carry a sale offer token and be able to buy the switch for this
         // promotion.
         if (display is not { SaleOfferToken: { } offerToken } ||
-            !BuysTheSwitch(display, promotion, switchFlow: true))
+            !BuysTheSwitch(display, promotion, needsPlayToken: true))
         {
             // While a load is still running, the missing offer may be a catalog in transit, so the
             // sale is not ended yet.
@@ -56,7 +56,7 @@ public partial class PaywallViewModel
 
             // Another card can still buy the switch, so the sale is kept and the user can pick
             // that card.
-            if (AnyCardBuysTheSwitch(promotion, switchFlow: true))
+            if (AnyCardBuysTheSwitch(promotion, needsPlayToken: true))
             {
                 return;
             }
@@ -673,7 +673,7 @@ public partial class PaywallViewModel
 
         if (!sellsSaleUnder)
         {
-            await PurchaseIosCore(productId, context, fallbackNotice: null);
+            await PurchaseIosCore(productId, context, initialStatus: null);
             return;
         }
 
@@ -693,7 +693,7 @@ public partial class PaywallViewModel
 
             if (!trialEligible)
             {
-                await PurchaseIosPromotionalOfferGuarded(fromSwitchSale: false, productId, promotion, offerId, context);
+                await PurchaseIosPromotionalOfferGuarded(asTrialSwitch: false, productId, promotion, offerId, context);
                 return;
             }
 
@@ -725,7 +725,7 @@ public partial class PaywallViewModel
             return;
         }
 
-        await PurchaseIosPromotionalOfferGuarded(fromSwitchSale: false, productId, promotion, offerId, context);
+        await PurchaseIosPromotionalOfferGuarded(asTrialSwitch: false, productId, promotion, offerId, context);
     }
 
     private async Task PurchaseIosSaleThroughRedemptionSheet(

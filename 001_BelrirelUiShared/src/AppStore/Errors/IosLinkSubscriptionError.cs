@@ -23,6 +23,11 @@ public enum IosLinkSubscriptionErrorKind
     OwnershipConflict,
     NoActiveSubscription,
     ReceiptRejected,
+    NotFound,
+    LinkedToOtherAccount,
+    RegionMismatch,
+    EnvironmentMismatch,
+    UnknownTransaction
 }
 
 public record IosLinkSubscriptionError : Error<IosLinkSubscriptionErrorKind>

@@ -21,7 +21,10 @@ public enum IosPurchaseErrorKind
     Unknown,
     PurchaseAcceptedPendingVerification,
     PurchaseInProgress,
-    AwaitingApproval
+    AwaitingApproval,
+    ProductWaitingTransactionPendingError,
+    ProductPurchaseFailedPromotionalOfferInvalid,
+    VerificationPending
 }
 
 public record IosPurchaseError : Error<IosPurchaseErrorKind>

@@ -14,6 +14,9 @@ public enum IosRestorePurchaseErrorKind
     ServerError,
     JsonParsingFailed,
     Unknown,
+    NoReceipt,
+    NoActiveSubscription,
+    AlreadyLinked
 }
 
 /// <summary>

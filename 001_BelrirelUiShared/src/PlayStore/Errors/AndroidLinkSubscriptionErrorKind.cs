@@ -68,5 +68,9 @@ public enum AndroidLinkSubscriptionErrorKind
     /// <summary>
     /// The signed-in account no longer exists on the server (HTTP 401).
     /// </summary>
-    AccountGone
+    AccountGone,
+    NotFound,
+    LinkedToOtherAccount,
+    RegionMismatch,
+    UnknownTier
 }

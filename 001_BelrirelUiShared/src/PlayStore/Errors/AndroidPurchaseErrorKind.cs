@@ -43,5 +43,6 @@ public enum AndroidPurchaseErrorKind
     /// <summary>
     /// The purchase is linked to another account.
     /// </summary>
-    PurchaseNotOwned
+    PurchaseNotOwned,
+    OfferUnavailable
 }

@@ -9,5 +9,6 @@ public enum AndroidReplacementBehavior
     None,
     ChargeFullPrice,
     Deferred,
-    WithoutProration
+    WithoutProration,
+    ImmediateWithTimeProration
 }
