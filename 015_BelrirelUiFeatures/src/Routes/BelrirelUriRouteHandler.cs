@@ -56,10 +56,10 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
 #endif
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, global::Belrirel.Ui.Features.PlayerInsights.InsightsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-landing");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-drills");
-#if PENDING_FEATURES // waits until TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel, DrillHistoryInsightsViewModel, PreflopTrainerViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
+        this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-drill-history");
+#if PENDING_FEATURES // waits until TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel, PreflopTrainerViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-teltetec-history");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageView, global::Belrirel.Ui.Features.Routes.States.DrillDayDetailRouteState>("insights-drill-day");
-        this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-drill-history");
         this.RegisterRoute<global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerView, global::Belrirel.Ui.Shared.Routing.RouteState>("preflop-trainer");
         this.RegisterRoute<global::Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, global::Belrirel.Ui.Features.Reports.AggregatedReportPageView, global::Belrirel.Ui.Features.Routes.States.AggregatedReportRouteState>("aggregated-report");
 #endif

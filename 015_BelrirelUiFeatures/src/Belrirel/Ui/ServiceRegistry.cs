@@ -392,10 +392,10 @@ public static partial class ServiceRegistry
     [Transient(typeof(InsightsLandingView))]
     [Transient(typeof(DrillDayDetailView))]
     [Transient(typeof(DrillInsightsView))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, AggregatedReportPageView build (README: Left out of the build)
+    [Transient(typeof(DrillHistoryInsightsView))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillDayDetailPageView, AggregatedReportPageView build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetView))]
     [Transient(typeof(TeltetecHistoryInsightsView))]
-    [Transient(typeof(DrillHistoryInsightsView))]
     [Transient(typeof(DrillDayDetailPageView))]
     [Transient(typeof(AggregatedReportPageView))]
 #endif
@@ -460,10 +460,10 @@ public static partial class ServiceRegistry
     [Transient(typeof(InsightsLandingViewModel))]
     [Transient(typeof(DrillDayDetailViewModel))]
     [Transient(typeof(DrillInsightsViewModel))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
+    [Transient(typeof(DrillHistoryInsightsViewModel))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetViewModel))]
     [Transient(typeof(TeltetecHistoryInsightsViewModel))]
-    [Transient(typeof(DrillHistoryInsightsViewModel))]
     [Transient(typeof(DrillDayDetailPageViewModel))]
     [Transient(typeof(AggregatedReportPageViewModel))]
 #endif

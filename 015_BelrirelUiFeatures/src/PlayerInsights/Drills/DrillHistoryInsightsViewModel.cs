@@ -265,7 +265,7 @@ public sealed partial class DrillHistoryInsightsViewModel : PageViewModelBase
     {
         // A null summary falls back to a default instance, so every display field is still
         // reassigned and nothing from the previous range lingers.
-        var summary = await _insightsService.GetPerformanceSummaryAsync(start, end, token) ?? new DrillInsightsPerformanceSummary();
+        var summary = await _insightsService.GetPerformanceSummaryAsync(start, end, _settings.ResolvePreviousDateRange(IsSubscribed), token) ?? new DrillInsightsPerformanceSummary();
         PerformanceProgress = summary.Progress;
         PerformanceScore = summary.ScoreDisplay;
         PerformanceTone = summary.ScoreTone;

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Belrirel.Ui.Features.PlayerInsights.Drills;
 
 public sealed record DrillInsightsPerformanceSummary(
@@ -8,6 +10,31 @@ public sealed record DrillInsightsPerformanceSummary(
     double EvLossBb,
     int StreakDays)
 {
+    /// <summary>An empty summary: no drills, no trend.</summary>
+    public DrillInsightsPerformanceSummary() : this(0, null, 0, 0, 0, 0) { }
+
+    /// <summary>The score as a 0..1 fill for the progress ring.</summary>
+    public double Progress => Score / 100.0;
+
+    public string ScoreDisplay => Score.ToString(CultureInfo.CurrentCulture);
+
+    /// <summary>None without drills; otherwise the tone of the score as a rate.</summary>
+    public ScoreTone ScoreTone => DrillCount > 0 ? (Score / 100.0).ToScoreTone() : ScoreTone.None;
+
+    /// <summary>A trend needs a previous window with entries (TrendDelta set).</summary>
+    public bool HasTrend => TrendDelta is not null;
+    public bool TrendIsPositive => TrendDelta > 0;
+    public string TrendArrow => TrendDelta < 0 ? "▼" : "▲";
+
+    /// <summary>The change in accuracy points, unsigned: 0.05 gives "5%".</summary>
+    public string TrendDisplay => $"{Math.Abs(TrendDelta ?? 0):0%}";
+
+    /// <summary>"12 Rep"; the page adds the plural.</summary>
+    public string DrillCountDisplay => $"{DrillCount:N0} Rep";
+    public string BestDisplay => BestPlayRate.ToString("0%");
+    public string AverageEvLossDisplay => $"{EvLossBb:0.##} bb";
+    public string StreakDisplay => StreakDays.ToString(CultureInfo.CurrentCulture);
+
     /// <summary>The best-play rate in percent, e.g. 0.75 gives 75.</summary>
     public double BestPercent => BestPlayRate * 100;
 

@@ -112,10 +112,10 @@ public partial class PresentationFactory : IPresentationFactory
 #endif
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, InsightsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsViewModel, DrillInsightsView>();
-#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView, DrillHistoryInsightsView, PreflopTrainerView, AggregatedReportPageView build (README: Left out of the build)
+        RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, DrillHistoryInsightsView>();
+#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView, PreflopTrainerView, AggregatedReportPageView build (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, TeltetecHistoryInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, DrillDayDetailPageView>();
-        RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, DrillHistoryInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, PreflopTrainerView>();
         RegisterViewFactory<Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, AggregatedReportPageView>();
 #endif
