@@ -522,7 +522,7 @@ namespace Belrirel.Ui.Features.Paywall
 
         public Task LoadStripeSubscriptionPlans(CancellationToken token = default)
         {
-            return RunCoalescedLoad(PaymentPlatform.Stripe, LoadStripeSubscriptionPlansCore, token);
+            return RunCoalescedLoad(PaymentPlatform.Stripe, LoadUpgradeAsync, token);
         }
 
         public Task LoadIosProducts(CancellationToken token = default)
@@ -566,6 +566,22 @@ namespace Belrirel.Ui.Features.Paywall
 
             _ = Core(core, entry, token);
             return entry.Proxy.Task;
+        }
+
+        /// <summary>
+        /// Runs a coalesced load for its session and settles the proxy every joined caller awaits.
+        /// </summary>
+        async Task Core(Func<Guid, CancellationToken, Task> core, CatalogLoadEntry entry, CancellationToken token)
+        {
+            try
+            {
+                await core(entry.Session, token);
+                entry.Proxy.TrySetResult();
+            }
+            catch (Exception exception)
+            {
+                entry.Proxy.TrySetException(exception);
+            }
         }
 
         async Task TryTrackAsync(

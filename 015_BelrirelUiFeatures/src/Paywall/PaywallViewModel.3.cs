@@ -214,7 +214,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
 
     private Task PurchaseIosCore(string productId, PurchaseOperationContext context, string? initialStatus = null)
         => RunStorePurchaseGuarded(context, StoreProvider.Ios, asTrialSwitch: false,
-            failurePrefix: "App Store purchase", failureNotice: IosLaunchFailureNotice, async attempt =>
+            operation: "App Store purchase", launchFailureNotice: IosLaunchFailureNotice, async attempt =>
         {
             StatusMessage = initialStatus ?? ProcessingPurchaseStatus;
             await TrackSubscriptionSelectedAsync(productId, "ios");
@@ -252,7 +252,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             // Set before linking, so a failure during linking is still seen as one that follows a
             // store-accepted purchase.
             attempt.StoreAccepted = true;
-            await LinkIosPurchaseAndClose(context, restoring: false, AcceptedPurchaseActivatedNotice);
+            await LinkIosPurchaseAndClose(context, asTrialSwitch: false, AcceptedPurchaseActivatedNotice);
         });
 
     [RelayCommand(CanExecute = nameof(CanRestorePurchases))]
@@ -268,7 +268,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         await restore.Match(
                 success: async (validation) =>
                 {
-                    await LinkIosPurchaseAndClose(context, restoring: true, AcceptedPurchaseActivatedNotice);
+                    await LinkIosPurchaseAndClose(context, asTrialSwitch: false, AcceptedPurchaseActivatedNotice);
                 },
                 failure: error =>
                 {
@@ -514,7 +514,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
 
     private Task PurchaseAndroidCore(string productId, PurchaseOperationContext context, string? initialStatus = null)
         => RunStorePurchaseGuarded(context, StoreProvider.Android, asTrialSwitch: false,
-            failurePrefix: "Google Play purchase", failureNotice: AndroidLaunchFailureNotice, async attempt =>
+            operation: "Google Play purchase", launchFailureNotice: AndroidLaunchFailureNotice, async attempt =>
             {
                 StatusMessage = initialStatus ?? ProcessingPurchaseStatus;
                 await TrackSubscriptionSelectedAsync(productId, "android");
@@ -552,7 +552,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
                 }
 
                 attempt.StoreAccepted = true;
-                await LinkAndroidPurchaseAndClose(context, restoring: false, AcceptedPurchaseActivatedNotice);
+                await LinkAndroidPurchaseAndClose(context, asTrialSwitch: false, AcceptedPurchaseActivatedNotice);
             });
 
     [RelayCommand(CanExecute = nameof(CanRestorePurchases))]
@@ -568,7 +568,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         await restore.Match(
                 success: async (validation) =>
                 {
-                    await LinkAndroidPurchaseAndClose(context, restoring: true, AcceptedPurchaseActivatedNotice);
+                    await LinkAndroidPurchaseAndClose(context, asTrialSwitch: false, AcceptedPurchaseActivatedNotice);
                 },
                 failure: error =>
                 {

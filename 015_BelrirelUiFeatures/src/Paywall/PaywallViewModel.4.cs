@@ -404,7 +404,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         SelectedPlanKey = requested is not null && offered.Contains(requested) ? requested : HighlightedPlan(offered);
         // The selection is published again even when the key did not change, because the plan list
         // itself was replaced.
-        PublishSelectedPlan();
+        PublishSelectedPlan(SelectedCadence(), selectProduct: true);
         OnPropertyChanged(nameof(PlanChangeInformation));
     }
 

@@ -55,7 +55,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
                 // Reached only when no card buys the switch and nothing is loading or pending, so
                 // the promotion ends.
                 StatusMessage = SaleNoLongerAvailableNotice;
-                EndPromotions(switchOffer, "offer_unavailable");
+                EndPromotions([switchOffer], "offer_unavailable");
                 return;
             }
         }
@@ -151,7 +151,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             {
                 StatusMessage = SaleNoLongerAvailableNotice;
                 CompletePurchaseOperation(context);
-                EndPromotions(promotion, "sale_expired");
+                EndPromotions([promotion], "sale_expired");
                 await TrackSwitchFailedAsync("ios", "signature_conflict");
                 return;
             }

@@ -68,11 +68,11 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             Result<SubscriptionPlansSnapshot, ApiError> result;
             if (_sessionPlansEnabled)
             {
-                result = await _salesApiClient.GetSubscriptionPlansAsync(PaymentPlatform.Native, true, token);
+                result = await _salesApiClient.GetSubscriptionPlansAsync(PaymentPlatform.Stripe, true, token);
             }
             else
             {
-                result = await _salesApiClient.GetSubscriptionPlansAsync(PaymentPlatform.Native, token);
+                result = await _salesApiClient.GetSubscriptionPlansAsync(PaymentPlatform.Stripe, token);
             }
 
             // Another load may have started during the await. Only the session that still owns the
@@ -178,7 +178,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         if (!TryBeginPurchaseOperation(out PurchaseOperationContext context, false)) //Prevents sending this request twice
             return;
         
-        context.StorePlanChangeTarget = productId;
+        context = context with { StorePlanChangeTarget = productId };
 
         await RunStorePurchaseGuarded(context, StoreProvider.Android, false, "Google Play plan change", AndroidLaunchFailureNotice, async (StorePurchaseAttempt attempt) =>
         {
@@ -247,7 +247,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         if (!await EnsureAppStoreSubscriptionIsTheBuyersAsync(context))
             return;
 
-        context.StorePlanChangeTarget = productId;
+        context = context with { StorePlanChangeTarget = productId };
 
         // The promotional path needs a promotion, a resolved display and a sale price. Otherwise
         // the product is bought with no offer.
