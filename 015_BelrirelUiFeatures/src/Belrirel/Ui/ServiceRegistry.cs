@@ -345,13 +345,13 @@ public static partial class ServiceRegistry
     [Transient(typeof(SimPickerDialogView))]
     [Transient(typeof(BoardCardsDialogView))]
     [Transient(typeof(SizeListDialogView))]
-#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SavedSizingsDialogView build (README: Left out of the build)
+    [Transient(typeof(DrillDayDetailDialogView))]
+#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, ActionTreeDialogView, BoardSolveDialogView, SavedSizingsDialogView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
     [Transient(typeof(FinalizeStepView))]
     [Transient(typeof(SummaryStepView))]
     [Transient(typeof(ActionTreeDialogView))]
-    [Transient(typeof(DrillDayDetailDialogView))]
     [Transient(typeof(BoardSolveDialogView))]
     [Transient(typeof(SavedSizingsDialogView))]
 #endif
@@ -377,13 +377,13 @@ public static partial class ServiceRegistry
     [Transient(typeof(LeaderboardWidgetView))]
     [Transient(typeof(InsightsLandingView))]
     [Transient(typeof(AggregatedReportPageView))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillInsightsView, DrillHistoryInsightsView, DrillDayDetailPageView, DrillDayDetailView, AggregatedReportPageView build (README: Left out of the build)
-    [Transient(typeof(PlayerInsightsWidgetView))]
-    [Transient(typeof(TeltetecHistoryInsightsView))]
     [Transient(typeof(DrillInsightsView))]
     [Transient(typeof(DrillHistoryInsightsView))]
-    [Transient(typeof(DrillDayDetailPageView))]
     [Transient(typeof(DrillDayDetailView))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillDayDetailPageView build (README: Left out of the build)
+    [Transient(typeof(PlayerInsightsWidgetView))]
+    [Transient(typeof(TeltetecHistoryInsightsView))]
+    [Transient(typeof(DrillDayDetailPageView))]
 #endif
     private static partial void AddViews(IServiceCollection services);
 
@@ -435,12 +435,12 @@ public static partial class ServiceRegistry
     [Transient(typeof(LeaderboardWidgetViewModel))]
     [Transient(typeof(InsightsLandingViewModel))]
     [Transient(typeof(AggregatedReportPageViewModel))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillInsightsViewModel, DrillHistoryInsightsViewModel, DrillDayDetailViewModel, DrillDayDetailPageViewModel, AggregatedReportPageViewModel build (README: Left out of the build)
-    [Transient(typeof(PlayerInsightsWidgetViewModel))]
-    [Transient(typeof(TeltetecHistoryInsightsViewModel))]
     [Transient(typeof(DrillInsightsViewModel))]
     [Transient(typeof(DrillHistoryInsightsViewModel))]
     [Transient(typeof(DrillDayDetailViewModel))]
+#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel build (README: Left out of the build)
+    [Transient(typeof(PlayerInsightsWidgetViewModel))]
+    [Transient(typeof(TeltetecHistoryInsightsViewModel))]
     [Transient(typeof(DrillDayDetailPageViewModel))]
 #endif
     private static partial void AddViewModels(IServiceCollection services);

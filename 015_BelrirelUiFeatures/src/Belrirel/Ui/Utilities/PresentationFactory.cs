@@ -58,9 +58,9 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<SimPickerDialogViewModel, SimPickerDialogView>();
         RegisterViewFactory<BoardCardsDialogViewModel, BoardCardsDialogView>();
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
-#if PENDING_FEATURES // waits until ActionTreeDialogView, DrillDayDetailDialogView, BoardSolveDialogView, SavedSizingsDialogView, PaywallView build (README: Left out of the build)
-        RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
         RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
+#if PENDING_FEATURES // waits until ActionTreeDialogView, BoardSolveDialogView, SavedSizingsDialogView, PaywallView build (README: Left out of the build)
+        RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
         RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
         RegisterViewFactory<SavedSizingsDialogViewModel, SavedSizingsDialogView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
@@ -106,11 +106,11 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, OnboardingQuestionnaireView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.InsightsLandingViewModel, InsightsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, AggregatedReportPageView>();
-#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView, DrillHistoryInsightsView, DrillInsightsView, AggregatedReportPageView build (README: Left out of the build)
-        RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, TeltetecHistoryInsightsView>();
-        RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, DrillDayDetailPageView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, DrillHistoryInsightsView>();
         RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsViewModel, DrillInsightsView>();
+#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView build (README: Left out of the build)
+        RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, TeltetecHistoryInsightsView>();
+        RegisterViewFactory<Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, DrillDayDetailPageView>();
 #endif
         RegisterViewFactory<Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, PreflopTrainerView>();
         RegisterViewFactory<Belrirel.Ui.Features.Settings.SettingsViewModel, SettingsView>();
