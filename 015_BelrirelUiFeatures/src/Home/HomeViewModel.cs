@@ -69,9 +69,7 @@ public partial class HomeViewModel : PageViewModelBase
         TeltetecWidgetViewModel teltetecWidgetViewModel,
         PracticeWidgetViewModel practiceWidgetViewModel,
         LeaderboardWidgetViewModel leaderboardWidgetViewModel,
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel builds (README: Left out of the build)
         PlayerInsightsWidgetViewModel playerInsightsWidgetViewModel,
-#endif
         BlitzWidgetViewModel blitzWidgetViewModel,
         IMessenger messenger,
         UserSessionManager userSessionManager,
@@ -95,12 +93,10 @@ public partial class HomeViewModel : PageViewModelBase
         Widgets.Add(leaderboardWidgetViewModel);
         Widgets.Add(practiceWidgetViewModel);
 
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel builds (README: Left out of the build)
         if (UserConfig.Settings.Experimental.ArePlayerInsightsEnabled)
         {
             Widgets.Add(playerInsightsWidgetViewModel);
         }
-#endif
 
         if (blitzWidgetViewModel.IsBlitzEnabled)
         {

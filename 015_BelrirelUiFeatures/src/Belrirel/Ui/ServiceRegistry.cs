@@ -380,8 +380,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillInsightsView))]
     [Transient(typeof(DrillHistoryInsightsView))]
     [Transient(typeof(DrillDayDetailView))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetView, TeltetecHistoryInsightsView, DrillDayDetailPageView build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetView))]
+#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView build (README: Left out of the build)
     [Transient(typeof(TeltetecHistoryInsightsView))]
     [Transient(typeof(DrillDayDetailPageView))]
 #endif
@@ -438,8 +438,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillInsightsViewModel))]
     [Transient(typeof(DrillHistoryInsightsViewModel))]
     [Transient(typeof(DrillDayDetailViewModel))]
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetViewModel, TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel build (README: Left out of the build)
     [Transient(typeof(PlayerInsightsWidgetViewModel))]
+#if PENDING_FEATURES // waits until TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel build (README: Left out of the build)
     [Transient(typeof(TeltetecHistoryInsightsViewModel))]
     [Transient(typeof(DrillDayDetailPageViewModel))]
 #endif

@@ -81,9 +81,7 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<BlitzWidgetViewModel, BlitzWidgetView>();
         RegisterViewFactory<PracticeWidgetViewModel, PracticeWidgetView>();
         RegisterViewFactory<LeaderboardWidgetViewModel, LeaderboardWidgetView>();
-#if PENDING_FEATURES // waits until PlayerInsightsWidgetView builds (README: Left out of the build)
         RegisterViewFactory<PlayerInsightsWidgetViewModel, PlayerInsightsWidgetView>();
-#endif
     }
 
     [GeneratedCode("Belrirel.Ui.Generators.PageRouteGenerator", "1.0.0.0")]
