@@ -92,16 +92,16 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
 
         // Drill spot links are checked before promo hosts, so a URI that DrillSpotSpec accepts
         // never reaches the promo lookup.
-        {
-            return true;
-        }
 #if PENDING_FEATURES // waits until DrillSpotSpec, DrillSpotLauncher build (README: Left out of the build)
         if (DrillSpotSpec.IsDrillSpot(uri))
+        {
             // Launchers are resolved per link from the service provider, not held by the handler.
             var launcher = _serviceProvider.GetRequiredService<DrillSpotLauncher>();
             // Posted to the UI thread and not awaited; true means the launch is queued, and any
             // later failure inside LaunchAsync never reaches this caller.
             Avalonia.Threading.Dispatcher.UIThread.Post(() => _ = launcher.LaunchAsync(uri));
+            return true;
+        }
 #endif
 
         if (TryGetPromoLaunchMode(uri, out var mode))
