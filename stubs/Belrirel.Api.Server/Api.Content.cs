@@ -48,8 +48,23 @@ public sealed partial class Api
         return $"{BaseOf(request)}/blobs/{simPath}?se={Uri.EscapeDataString(expiry)}&sig={Signature(simPath, expiry)}";
     }
 
+    /// <summary>The daily quizzes up to tomorrow: the files of data/cardles are published in turn, one a day from the
+    /// first file's date, each day under its own id (the first day keeps the file's).</summary>
     private List<TeltetecQuiz> Quizzes()
-        => Directory.GetFiles(data.PathOf("cardles"), "*.json").Select(f => JsonSerializer.Deserialize<TeltetecQuiz>(File.ReadAllText(f), Data.Json)!).ToList();
+    {
+        var files = Directory.GetFiles(data.PathOf("cardles"), "*.json").Order().ToList();
+        var first = JsonSerializer.Deserialize<TeltetecQuiz>(File.ReadAllText(files[0]), Data.Json)!.PublishDate;
+        var days = DateOnly.FromDateTime(DateTime.UtcNow.AddDays(1)).DayNumber - first.DayNumber + 1;
+        return Enumerable.Range(0, Math.Max(days, files.Count)).Select(day =>
+        {
+            var quiz = JsonSerializer.Deserialize<TeltetecQuiz>(File.ReadAllText(files[day % files.Count]), Data.Json)!;
+            var id = quiz.Id.ToByteArray();
+            BitConverter.GetBytes(BitConverter.ToInt32(id) ^ day).CopyTo(id, 0);
+            quiz.Id = new Guid(id);
+            quiz.PublishDate = first.AddDays(day);
+            return quiz;
+        }).ToList();
+    }
 
     private static DateOnly LocalDay(DateTimeOffset? localTime) => DateOnly.FromDateTime((localTime ?? DateTimeOffset.UtcNow).DateTime);
 
