@@ -465,7 +465,6 @@ public partial class MainView : UserControl
                     throw new InvalidOperationException("Interaction service is not yet available");
                 }
 
-#if PENDING_FEATURES // waits until DrillTableViewModel, SimBrowserViewModel build (README: Left out of the build)
                 if (message.RouteModel is { Endpoint: "drill" } and { State: DrillTableRouteState drillState })
                 {
                     await _interactionService.ShowWindowFor<DrillTableViewModel>(vm => vm.Rehydrate(drillState).AsTask());
@@ -474,6 +473,7 @@ public partial class MainView : UserControl
                     totalFmpDuration = stopwatch.Elapsed;
                     totalTtiDuration = stopwatch.Elapsed;
                 }
+#if PENDING_FEATURES // waits until SimBrowserViewModel builds (README: Left out of the build)
                 else if (message.RouteModel is { Endpoint: "sim-browser" } and { State: SimBrowserRouteState simState })
                 {
                     SimBrowserViewModel simBrowserViewModel = await _interactionService.ShowWindowFor<SimBrowserViewModel>(vm => vm.Rehydrate(simState).AsTask());
@@ -487,8 +487,8 @@ public partial class MainView : UserControl
                         totalTtiDuration = stopwatch.Elapsed;
                     }
                 }
-                else
 #endif
+                else
                 {
                     throw new NotSupportedException(
                         $"External windows are not supported for '{message.RouteModel.Endpoint}'");

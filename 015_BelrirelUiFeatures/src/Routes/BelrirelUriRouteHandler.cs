@@ -46,9 +46,7 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
         this.RegisterRoute<global::Belrirel.Ui.Features.Blitz.BlitzViewModel, global::Belrirel.Ui.Features.Blitz.BlitzView, global::Belrirel.Ui.Shared.Routing.RouteState>("blitz");
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("custom-drills-landing");
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.DrillsLandingViewModel, global::Belrirel.Ui.Features.Drills.DrillsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("drills");
-#if PENDING_FEATURES // waits until DrillTableViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.DrillTableViewModel, global::Belrirel.Ui.Features.Drills.DrillTableView, global::Belrirel.Ui.Features.Drills.DrillTableRouteState>("drill");
-#endif
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsView, global::Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsRouteState>("drills-lb");
         this.RegisterRoute<global::Belrirel.Ui.Features.Home.HomeViewModel, global::Belrirel.Ui.Features.Home.HomeView, global::Belrirel.Ui.Shared.Routing.RouteState>("home");
         this.RegisterRoute<global::Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, global::Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireView, global::Belrirel.Ui.Shared.Routing.RouteState>("onboarding-questionnaire");

@@ -328,9 +328,9 @@ public static partial class ServiceRegistry
     [Transient(typeof(ContentDialogView))]
 
     [Transient(typeof(SettingsView))]
-#if PENDING_FEATURES // waits until SimBrowserView, DrillTableView build (README: Left out of the build)
-    [Transient(typeof(SimBrowserView))]
     [Transient(typeof(DrillTableView))]
+#if PENDING_FEATURES // waits until SimBrowserView builds (README: Left out of the build)
+    [Transient(typeof(SimBrowserView))]
 #endif
     [Transient(typeof(DrillsLandingView))]
 #if PENDING_FEATURES // waits until BlitzView, LeaderboardDrillsView build (README: Left out of the build)
@@ -411,9 +411,9 @@ public static partial class ServiceRegistry
     [Transient(typeof(CloseTeltetecViewModel))]
 
     [Transient(typeof(SettingsViewModel))]
-#if PENDING_FEATURES // waits until SimBrowserViewModel, DrillTableViewModel build (README: Left out of the build)
-    [Transient(typeof(SimBrowserViewModel))]
     [Transient(typeof(DrillTableViewModel))]
+#if PENDING_FEATURES // waits until SimBrowserViewModel builds (README: Left out of the build)
+    [Transient(typeof(SimBrowserViewModel))]
 #endif
     [Transient(typeof(DrillsLandingViewModel))]
 #if PENDING_FEATURES // waits until BlitzViewModel, LeaderboardDrillsViewModel build (README: Left out of the build)

@@ -279,7 +279,7 @@ public sealed partial class DrillDayDetailViewModel : ObservableObject
                 : null;
             currentDecision = new DrillDayDecisionRowViewModel(
                 decision, farAction, ShowsStrategy, ShowsDecisionSimLink,
-                showTakenAction: !UsesStreetCards);
+                showsRating: !UsesStreetCards);
             currentRows.Add(currentDecision);
         }
         foreach (var street in result.Where(s => s.Decisions.Count > 0)) Streets.Add(street);

@@ -102,9 +102,7 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, CustomDrillsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillsLandingViewModel, DrillsLandingView>();
-#if PENDING_FEATURES // waits until DrillTableView builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillTableViewModel, DrillTableView>();
-#endif
         RegisterViewFactory<Belrirel.Ui.Features.Drills.LeaderboardDrills.LeaderboardDrillsViewModel, LeaderboardDrillsView>();
         RegisterViewFactory<Belrirel.Ui.Features.Home.HomeViewModel, HomeView>();
         RegisterViewFactory<Belrirel.Ui.Features.Onboarding.OnboardingQuestionnaireViewModel, OnboardingQuestionnaireView>();
