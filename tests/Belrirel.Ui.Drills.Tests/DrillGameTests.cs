@@ -48,7 +48,7 @@ public class DrillGameTests
     /// Heads-up LUC preflop sim, stacks 1000, blinds 5/10: SB always raises to 30 (EV 20 chips)
     /// and never folds (EV 0); BB then calls.
     /// </summary>
-    static byte[] PreflopSim()
+    internal static byte[] PreflopSim()
     {
         var data = new MemoryStream();
         var w = new BinaryWriter(data);
