@@ -67,7 +67,7 @@ public static class SimFiles
             w.Write((byte)AbsolutePosition.SB); Floats(_ => 1); w.Write(3);
             Option("r:0:f", ActionType.Fold, 0, i => s[i] < 0.25f, _ => 0);
             Option("r:0:c", ActionType.Call, 10, i => s[i] is >= 0.25f and < 0.55f, i => (s[i] - 0.4f) * 10);
-            Option("r:0:r25", ActionType.Raise, 25, i => s[i] >= 0.55f, i => (s[i] - 0.45f) * 20);
+            Option("r:0:b25", ActionType.Raise, 25, i => s[i] >= 0.55f, i => (s[i] - 0.45f) * 20);
         });
         Node("r:0:f", 2, 15);
         Node("r:0:c", 0, 20, () =>
@@ -76,23 +76,23 @@ public static class SimFiles
             Option("r:0:c:c", ActionType.Check, 0, _ => true, i => (s[i] - 0.5f) * 10);
         });
         Node("r:0:c:c", 1, 20);
-        Node("r:0:r25", 0, 35, () =>
+        Node("r:0:b25", 0, 35, () =>
         {
             w.Write((byte)AbsolutePosition.BB); Floats(_ => 1); w.Write(3);
-            Option("r:0:r25:f", ActionType.Fold, 0, i => s[i] < 0.48f, _ => 0);
-            Option("r:0:r25:c", ActionType.Call, 25, i => s[i] is >= 0.48f and < 0.88f, i => (s[i] - 0.45f) * 20);
-            Option("r:0:r25:r80", ActionType.Raise, 80, i => s[i] >= 0.88f, i => (s[i] - 0.7f) * 40);
+            Option("r:0:b25:f", ActionType.Fold, 0, i => s[i] < 0.48f, _ => 0);
+            Option("r:0:b25:c", ActionType.Call, 25, i => s[i] is >= 0.48f and < 0.88f, i => (s[i] - 0.45f) * 20);
+            Option("r:0:b25:b80", ActionType.Raise, 80, i => s[i] >= 0.88f, i => (s[i] - 0.7f) * 40);
         });
-        Node("r:0:r25:f", 2, 35);
-        Node("r:0:r25:c", 1, 50);
-        Node("r:0:r25:r80", 0, 105, () =>
+        Node("r:0:b25:f", 2, 35);
+        Node("r:0:b25:c", 1, 50);
+        Node("r:0:b25:b80", 0, 105, () =>
         {
             w.Write((byte)AbsolutePosition.SB); Floats(i => Pure(s[i] >= 0.55f)); w.Write(2);
-            Option("r:0:r25:r80:f", ActionType.Fold, 0, i => s[i] < 0.78f, _ => 0);
-            Option("r:0:r25:r80:c", ActionType.Call, 80, i => s[i] >= 0.78f, i => (s[i] - 0.7f) * 60);
+            Option("r:0:b25:b80:f", ActionType.Fold, 0, i => s[i] < 0.78f, _ => 0);
+            Option("r:0:b25:b80:c", ActionType.Call, 80, i => s[i] >= 0.78f, i => (s[i] - 0.7f) * 60);
         });
-        Node("r:0:r25:r80:f", 2, 105);
-        Node("r:0:r25:r80:c", 1, 160);
+        Node("r:0:b25:b80:f", 2, 105);
+        Node("r:0:b25:b80:c", 1, 160);
 
         // Index: version, street, pot, stacks (SB, BB), big blind, small blind, ante, rake, rake cap, straddle, nodes.
         return WithIndex(data.ToArray(), i =>
