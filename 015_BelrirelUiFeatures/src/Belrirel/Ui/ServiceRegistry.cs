@@ -327,9 +327,7 @@ public static partial class ServiceRegistry
 
     [Transient(typeof(SettingsView))]
     [Transient(typeof(SimBrowserView))]
-#if PENDING_FEATURES // waits until DrillTableView builds (README: Left out of the build)
     [Transient(typeof(DrillTableView))]
-#endif
     [Transient(typeof(DrillsLandingView))]
     [Transient(typeof(BlitzView))]
     [Transient(typeof(LeaderboardDrillsView))]
@@ -402,9 +400,7 @@ public static partial class ServiceRegistry
 
     [Transient(typeof(SettingsViewModel))]
     [Transient(typeof(SimBrowserViewModel))]
-#if PENDING_FEATURES // waits until DrillTableViewModel builds (README: Left out of the build)
     [Transient(typeof(DrillTableViewModel))]
-#endif
     [Transient(typeof(DrillsLandingViewModel))]
     [Transient(typeof(BlitzViewModel))]
     [Transient(typeof(LeaderboardDrillsViewModel))]
