@@ -473,7 +473,6 @@ public partial class MainView : UserControl
                     totalFmpDuration = stopwatch.Elapsed;
                     totalTtiDuration = stopwatch.Elapsed;
                 }
-#if PENDING_FEATURES // waits until SimBrowserViewModel builds (README: Left out of the build)
                 else if (message.RouteModel is { Endpoint: "sim-browser" } and { State: SimBrowserRouteState simState })
                 {
                     SimBrowserViewModel simBrowserViewModel = await _interactionService.ShowWindowFor<SimBrowserViewModel>(vm => vm.Rehydrate(simState).AsTask());
@@ -487,7 +486,6 @@ public partial class MainView : UserControl
                         totalTtiDuration = stopwatch.Elapsed;
                     }
                 }
-#endif
                 else
                 {
                     throw new NotSupportedException(

@@ -147,7 +147,6 @@ public class InteractionService : IInteractionService
 
         // These are exact type matches, so a subclass of either view model takes the plain window
         // branch, without a router.
-#if PENDING_FEATURES // waits until SimBrowserViewModel builds (README: Left out of the build)
         if (typeof(TViewModel) == typeof(SimBrowserViewModel))
         {
             SimBrowserWindow simBrowserWindow;
@@ -161,9 +160,7 @@ public class InteractionService : IInteractionService
 
             window = simBrowserWindow;
         }
-        else
-#endif
-        if (typeof(TViewModel) == typeof(DrillTableViewModel))
+        else if (typeof(TViewModel) == typeof(DrillTableViewModel))
         {
             DrillTableWindow drillTableWindow;
             (drillTableWindow, viewModel, view) =
