@@ -2,6 +2,7 @@ using Belrirel.Api.Contracts.PlayStore.Models;
 using Belrirel.Results;
 using Belrirel.Ui.Shared.PlayStore.Errors;
 using Belrirel.Ui.Shared.AppStore.Models;
+using Belrirel.Ui.Shared.PlayStore.Models;
 
 namespace Belrirel.Ui.Shared.PlayStore;
 
@@ -25,6 +26,12 @@ public interface IAndroidPaymentService
     /// <param name="token">Cancellation token.</param>
     /// <returns>Success or AndroidPurchaseError with details about the failure.</returns>
     Task<Result<AndroidPurchaseError>> Purchase(string basePlanId, CancellationToken token);
+
+    /// <summary>
+    /// Purchases one offer of a base plan (a sale or trial offer, or a replacement of the running
+    /// subscription); progress reports a purchase left pending by the store.
+    /// </summary>
+    Task<Result<AndroidPurchaseError>> PurchaseOffer(AndroidPurchaseRequest request, CancellationToken token, IProgress<AndroidPurchaseError>? progress = null);
 
     /// <summary>
     /// Restores previous purchases from Google Play.

@@ -71,7 +71,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
 
     private async Task ConfirmSelectionAsync()
     {
-        if (LaunchMode == Shared.Paywall.PaywallLaunchMode.SwitchToSale)
+        if (LaunchMode == PaywallLaunchMode.SwitchToSale)
         {
             // A second confirm after a finished switch only closes the screen.
             if (_switchCompletedThisSession)
@@ -110,6 +110,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             await PurchaseStripe(SelectedProductId);
     }
 
+#if PENDING_FEATURES // nothing calls it yet; it waits for the mobile halves (README: Left out of the build)
     // Without a snapshot every Play product is offered. With one, only the
     // base plans the account is authorized for are requested and shown.
     private async Task<ICollection<AndroidSubscriptionProduct>> GetAndroidSubscriptionProductsAsync(
@@ -153,6 +154,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             ? products.Where(product => authorized.Contains(product.BasePlanId)).ToList()
             : products;
     }
+#endif
 
     // A check that does not answer within the wait counts as unknown
     // eligibility, so no trial is offered.

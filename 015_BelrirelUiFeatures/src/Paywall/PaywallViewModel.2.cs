@@ -42,20 +42,14 @@ namespace Belrirel.Ui.Features.Paywall
 
                 return new MobilePlanProductDisplay(
                     Product: product,
-                    Name: tier?.Name ?? product.Title,
+                    Title: tier?.Name ?? product.Title,
                     TrialDescription: FormatMobileFreeTrialTrialLine(tier),
-                    Price: FormatMobileFreeTrialPriceLine(product, tier, null),
-                    BadgeText: tier?.Badge,
+                    PriceDescription: FormatMobileFreeTrialPriceLine(product, tier, null),
+                    Badge: tier?.Badge,
                     SavingsDescription: tier?.SavingsDescription,
-                    SaleBadgeText: null,
-                    SaleEndingTimeText: null,
                     SaleFormattedPrice: null,
-                    SaleOriginalPriceDescription: null,
-                    SaleRenewalPriceDescription: null,
                     PlanKey: tier is null ? null : PlanCatalogPolicy.PlanKeyOf(tier),
                     SaleOfferId: null,
-                    SaleOffer: null,
-                    PromotionCountdown: null,
                     SaleOfferIsTrialVariant: false);
             }).ToList();
         }
@@ -527,12 +521,20 @@ namespace Belrirel.Ui.Features.Paywall
 
         public Task LoadIosProducts(CancellationToken token = default)
         {
+#if PENDING_FEATURES // the App Store catalog load waits for the mobile halves (README: Left out of the build)
             return RunCoalescedLoad(PaymentPlatform.Ios, LoadIosProductsCore, token);
+#else
+            throw new PlatformNotSupportedException("App Store products load only in the iOS app.");
+#endif
         }
 
         public Task LoadAndroidProducts(CancellationToken token = default)
         {
+#if PENDING_FEATURES // the Google Play catalog load waits for the mobile halves (README: Left out of the build)
             return RunCoalescedLoad(PaymentPlatform.Android, LoadAndroidProductsCore, token);
+#else
+            throw new PlatformNotSupportedException("Google Play products load only in the Android app.");
+#endif
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         // user id is captured only after it, right before charging.
         if (!EnsurePurchaserSignedIn(context) || context.UserId is not { } purchaserUserId) return;
         if (QuoteNoLongerHolds(CheckoutQuoteOf, tierId, quoted, context)) return;
-        var purchaseResult = await _stripePaymentService.Purchase(tierId, intent, purchaserUserId, context.Token);
+        var purchaseResult = await _stripePaymentService.Purchase(tierId, context.Token);
         // A superseded operation returns here without touching status or the gate, which now
         // belongs to the newer operation.
         if (!OwnsPurchaseOperation(context)) return;
@@ -87,14 +87,8 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
                 case StripePaymentErrorKind.Cancelled:
                     errorMessage = "Purchase cancelled";
                     break;
-                case StripePaymentErrorKind.ServerRefusal:
-                    // A refusal with a code gets its canonical sentence; without one the
-                    // error's own message is shown.
-                    errorMessage = purchaseResult.Error.Code == null
-                        ? purchaseResult.Error.Message
-                        : SubscriptionChangeMessages.ForRefusal(purchaseResult.Error.ServerDisplayMessage);
-                    break;
-                case StripePaymentErrorKind.Failed:
+                case StripePaymentErrorKind.ServerError:
+                case StripePaymentErrorKind.SystemError:
                     errorMessage = purchaseResult.Error.Message;
                     break;
                 default:
@@ -217,7 +211,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             operation: "App Store purchase", launchFailureNotice: IosLaunchFailureNotice, async attempt =>
         {
             StatusMessage = initialStatus ?? ProcessingPurchaseStatus;
-            await TrackSubscriptionSelectedAsync(productId, "ios");
+            await TrackSubscriptionSelectedAsync(productId, "ios", SoldUnder(productId));
             if (!EnsurePurchaserSignedIn(context)) return;
             var purchase = await _iosPaymentService.Purchase(productId, context.Token);
             // If the operation was superseded while the store sheet was open, the store result
@@ -230,15 +224,15 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
 
             if (purchase.IsError)
             {
-                if (purchase.Error.Kind == IosPurchaseErrorKind.AcceptedPendingVerification)
+                if (purchase.Error.Kind == IosPurchaseErrorKind.PurchaseAcceptedPendingVerification)
                 {
                     // Marks the attempt as store-accepted for RunStorePurchaseGuarded before the
                     // operation is completed as awaiting recovery.
                     attempt.StoreAccepted = true;
                     // The payment is accepted; the role is not visible yet.
                     CompleteAcceptedPurchaseAwaitingRecovery(context,
-                        acceptedNotice: "The App Store accepted your purchase and it is awaiting verification. Use Restore Purchases to activate your subscription.",
-                        confirmedNotice: null);
+                        status: "The App Store accepted your purchase and it is awaiting verification. Use Restore Purchases to activate your subscription.",
+                        activatedNotice: null);
                     return;
                 }
                 else
@@ -517,13 +511,9 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             operation: "Google Play purchase", launchFailureNotice: AndroidLaunchFailureNotice, async attempt =>
             {
                 StatusMessage = initialStatus ?? ProcessingPurchaseStatus;
-                await TrackSubscriptionSelectedAsync(productId, "android");
+                await TrackSubscriptionSelectedAsync(productId, "android", SoldUnder(productId));
                 if (!EnsurePurchaserSignedIn(context)) return;
-                var purchase = await _androidPaymentService.Purchase(
-                    productId,
-                    context.Token,
-                    CreatePendingProgress(context),
-                    PlayPurchaserId.From(context.UserId));
+                var purchase = await _androidPaymentService.Purchase(productId, context.Token);
                 // Unlike the iOS path, a superseded Android operation returns here without handing
                 // the result to a recovery call.
                 if (!OwnsPurchaseOperation(context)) return;
@@ -537,8 +527,8 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
                         attempt.StoreAccepted = true;
                         // The payment is accepted; the role is not visible yet.
                         CompleteAcceptedPurchaseAwaitingRecovery(context,
-                            acceptedNotice: "Google Play accepted your purchase and it is awaiting verification. Use Restore Purchases to activate your subscription.",
-                            confirmedNotice: null);
+                            status: "Google Play accepted your purchase and it is awaiting verification. Use Restore Purchases to activate your subscription.",
+                            activatedNotice: null);
                         return;
                     }
                     else
@@ -623,15 +613,16 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         // IsBusy is reset in the finally block whether the restore succeeds, fails, throws or is
         // refused by the gate.
         IsBusy = true;
+        PurchaseOperationContext context = default;
         try
         {
             // Restore is serialized through the same gate as purchase.
-            if (!TryBeginPurchaseOperation(out var context, allowWhileAwaitingRecovery: true))
+            if (!TryBeginPurchaseOperation(out context, allowWhileAwaitingRecovery: true))
             {
                 return;
             }
 
-            if (LaunchesOnAndroid)
+            if (IsAndroidProbe())
             {
                 await RestoreAndroidPurchases().ConfigureAwait(true);
             }
@@ -644,8 +635,8 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         {
             // Restore's operation owns (and disposes) the bundle; release the gate only
             // if no later attempt has taken a new one.
-            if (IsCurrentSession(session) && _purchaseOperation is { AttemptCount: 0 })
-                CompletePurchaseOperation(_purchaseOperation);
+            if (IsCurrentSession(session))
+                CompletePurchaseOperation(context);
             IsBusy = false;
         }
     }

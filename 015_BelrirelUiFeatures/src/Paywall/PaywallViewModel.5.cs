@@ -309,10 +309,10 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
                 await ChangeStripePlan(productId);
                 return;
             case PlanManagementProvider.AppStore:
-                await PurchaseIosPlanChange(productId);
+                await PurchaseSubscriptionIosAsync(productId);
                 return;
             case PlanManagementProvider.GooglePlay:
-                await PurchaseAndroidPlanChange(productId);
+                await PurchaseSubscriptionAndroidAsync(productId);
                 return;
             // This covers PlanManagementProvider.None and any provider without a change path.
             default:

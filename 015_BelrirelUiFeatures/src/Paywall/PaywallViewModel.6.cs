@@ -88,7 +88,7 @@ public partial class PaywallViewModel
     private string? EarlierTargetName(PlanChangeOutcome.EarlierChangeAccepted earlier)
     {
         // Only a plan switch carries a destination, so every other action yields null.
-        string? targetTierId = earlier.Action == PlanChangeAction.SwitchPlan ? earlier.TargetTierId : null;
+        string? targetTierId = earlier.Action == PlanAction.ChangePlan ? earlier.TargetTierId : null;
         if (targetTierId is null)
         {
             return null;

@@ -254,7 +254,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
     private static IosPromotionalPurchaseRequest ToPromotionalPurchaseRequest(PromotionalOfferSignatureResponse signature)
     {
         return new IosPromotionalPurchaseRequest(
-            signature.ProductId, signature.OfferId, signature.KeyId, signature.Nonce,
+            signature.ProductId, signature.OfferId, signature.KeyId, Guid.Parse(signature.Nonce),
             signature.Timestamp, signature.Signature, signature.ApplicationUsername);
     }
 

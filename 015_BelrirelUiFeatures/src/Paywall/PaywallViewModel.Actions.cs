@@ -182,6 +182,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
 
         await RunStorePurchaseGuarded(context, StoreProvider.Android, false, "Google Play plan change", AndroidLaunchFailureNotice, async (StorePurchaseAttempt attempt) =>
         {
+#if PENDING_FEATURES // the Google Play plan-change flow waits for the mobile halves (README: Left out of the build)
             AndroidReplacementPurchase replacement = new(ActivePlanToken!, offerToken, behavior);
 
             PurchaseResult result;
@@ -205,6 +206,12 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
                 AcknowledgeBuyStatusChange();
             }
             await RunPurchaseFinishingSequence(result, attempt.Tracking);
+#else
+            // Until then the change is made in Google Play itself.
+            StatusMessage = ManageInGooglePlayNotice;
+            CompletePurchaseOperation(context);
+            await Task.CompletedTask;
+#endif
         });
     }
 

@@ -573,7 +573,7 @@ public partial class PaywallViewModel
         // announce steps.
         if (context.StorePlanChangeTarget is { } planChangeTarget)
         {
-            await CompleteStorePlanChangeAndClose(context, planChangeTarget);
+            await ConfirmPlanChangeAsync(context, planChangeTarget);
             return;
         }
 

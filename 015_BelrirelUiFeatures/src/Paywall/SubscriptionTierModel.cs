@@ -29,4 +29,10 @@ public sealed record SubscriptionTierModel(
 
     /// <summary>The renewal period, read from the tier's id and name.</summary>
     public SubscriptionCadence Cadence => SubscriptionCadenceClassifier.Classify(TierId, Name);
+
+    /// <summary>What each renewal bills, e.g. "$9.99/mo": the sale's price while a sale applies.</summary>
+    public string RecurringPriceText => Cadence.PerPeriod((SaleBasePrice ?? BasePrice).ToString("C"));
+
+    /// <summary>A sale that runs for a stated duration, after which the base price is billed.</summary>
+    public bool HasLimitedSale => SaleBasePrice is not null && !string.IsNullOrEmpty(SaleDuration);
 }

@@ -11,4 +11,6 @@ public abstract record Error<TKind>(TKind Kind) where TKind : struct, Enum
     public string Message { get; init; } = Kind.ToString();
     public HttpStatusCode? HttpStatus { get; init; }
     public Exception? InnerException { get; init; }
+
+    public string GetUserMessage() => Message;
 }
