@@ -42,7 +42,6 @@ public sealed class PaywallService(
             ? null
             : (await accountPlans.GetAsync(cancellationToken)).PlanOrNull;
 
-#if PENDING_FEATURES // waits until PaywallViewModel builds (README: Left out of the build); till then no paywall opens and nothing is upgraded
         var paywall = interactionService.CreateRequestMediator<PaywallViewModel>();
         paywall.StartNewSession(
             request.Reason,
@@ -54,9 +53,6 @@ public sealed class PaywallService(
             () => Dispatcher.UIThread.Post(() => _ = paywall.TryCancel()));
         var upgraded = await interactionService.RequestAsync(paywall, DialogPlacements.FillOnSmall);
         cancellationToken.ThrowIfCancellationRequested();
-#else
-        var upgraded = false;
-#endif
 
         logger.LogInformation("Paywall for {Reason} closed, upgraded: {Upgraded}", request.Reason, upgraded);
         return upgraded;

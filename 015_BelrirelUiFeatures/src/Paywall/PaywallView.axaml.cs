@@ -40,15 +40,15 @@ public partial class PaywallView : UserControl
         new(LoadSlideImage("avares://Belrirel.Ui/Assets/Images/paywall/new-aggregated-reports-upsell.png"),
             "Unlock Aggregated Reports",
             "See how your strategy changes across every flop and turn, filtered the way you study",
-            mobileImage: LoadSlideImage("avares://Belrirel.Ui/Assets/Images/paywall/new-aggregated-reports-upsell-mobile.png")),
+            MobileImageOverride: LoadSlideImage("avares://Belrirel.Ui/Assets/Images/paywall/new-aggregated-reports-upsell-mobile.png")),
         new(LoadSlideImage("avares://Belrirel.Ui/Assets/Images/paywall/new-turn-heatmap-upsell.png"),
             "See every turn at a glance",
             "Compare strategy, EV and equity for all turn cards in one color-coded grid",
-            mobileImage: LoadSlideImage("avares://Belrirel.Ui/Assets/Images/paywall/new-turn-heatmap-upsell-mobile.png")),
+            MobileImageOverride: LoadSlideImage("avares://Belrirel.Ui/Assets/Images/paywall/new-turn-heatmap-upsell-mobile.png")),
         new(LoadSlideImage("avares://Belrirel.Ui/Assets/Images/paywall/new-solver-upsell.png"),
             "Solve any spot you can imagine",
             "Set your own ranges, board, stacks and bet sizes, then solve the flop, turn and river",
-            mobileImage: LoadSlideImage("avares://Belrirel.Ui/Assets/Images/paywall/new-solver-upsell-mobile.png"))
+            MobileImageOverride: LoadSlideImage("avares://Belrirel.Ui/Assets/Images/paywall/new-solver-upsell-mobile.png"))
     ];
 
     private static readonly TimeSpan ShowcaseAnimationDuration = TimeSpan.FromMilliseconds(250);

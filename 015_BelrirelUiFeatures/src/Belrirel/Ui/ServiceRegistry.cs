@@ -414,9 +414,7 @@ public static partial class ServiceRegistry
 #endif
     [Transient(typeof(FlopFilterViewModel))]
     [Transient(typeof(SaveCustomDrillViewModel))]
-#if PENDING_FEATURES // waits until PaywallViewModel builds (README: Left out of the build)
     [Transient(typeof(PaywallViewModel))]
-#endif
     [Transient(typeof(DrillSummaryViewModel))]
     [Transient(typeof(StackSizeSelectorViewModel))]
     [Transient(typeof(AvatarPickerViewModel))]

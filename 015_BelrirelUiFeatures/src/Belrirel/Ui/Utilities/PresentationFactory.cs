@@ -59,11 +59,11 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<BoardCardsDialogViewModel, BoardCardsDialogView>();
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
         RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
-#if PENDING_FEATURES // waits until ActionTreeDialogView, BoardSolveDialogView, SavedSizingsDialogView, PaywallView build (README: Left out of the build)
+        RegisterViewFactory<PaywallViewModel, PaywallView>();
+#if PENDING_FEATURES // waits until ActionTreeDialogView, BoardSolveDialogView, SavedSizingsDialogView build (README: Left out of the build)
         RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
         RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
         RegisterViewFactory<SavedSizingsDialogViewModel, SavedSizingsDialogView>();
-        RegisterViewFactory<PaywallViewModel, PaywallView>();
 #endif
         RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
         RegisterViewFactory<PreflopHandsDialogViewModel, PreflopHandsDialogView>();
