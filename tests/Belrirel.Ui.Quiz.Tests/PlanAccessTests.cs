@@ -1,10 +1,18 @@
+using System.Reflection;
 using System.Text.Json;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
 using Belrirel.Api.Server;
+using Belrirel.AvaloniaControls;
 using Belrirel.Ui;
+using Belrirel.Ui.Features.Paywall;
+using Belrirel.Ui.Desktop.Services;
 using Belrirel.Ui.Features.Startup;
+using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Clients;
 using Belrirel.Ui.Shared.Configs;
 using Belrirel.Ui.Shared.Paywall;
+using Belrirel.Ui.Shared.StripePayments;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Utilities;
 using Belrirel.Ui.Utilities.UserSessions;
@@ -15,9 +23,10 @@ namespace Belrirel.Ui.Quiz.Tests;
 
 public class PlanAccessTests
 {
-    [Fact]
+    [AvaloniaFact]
     public async Task UnpaidAccountIsRefusedThePaidCapabilityAndGetsThePaywallForTheCallersReason()
     {
+        GlobalValues.IsHeadlessTesting = true;
         await using var app = ApiServer.Build(["--urls", "http://127.0.0.1:0", "--StoreDirectory", Directory.CreateTempSubdirectory().FullName]);
         await app.StartAsync();
         UserConfig.Settings = new UserSettings();
@@ -28,6 +37,7 @@ public class PlanAccessTests
         {
             Environment = clientSettings.Environment, SupabaseUrl = clientSettings.SupabaseUrl, SupabaseAnonKey = clientSettings.SupabaseAnonKey,
         });
+        services.AddScoped<IStripePaymentsService, DesktopStripePaymentsService>();
         var log = new LogCapture();
         services.AddLogging(b => b.AddProvider(log));
         var provider = services.BuildServiceProvider();
@@ -35,8 +45,28 @@ public class PlanAccessTests
         var account = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "accounts.json"))).RootElement[0];
         await provider.GetRequiredService<UserSessionManager>().Login(account.GetProperty("email").GetString()!, account.GetProperty("password").GetString()!);
 
-        var paywall = provider.GetRequiredService<PaywallService>();
-        Assert.False(await paywall.PassCapabilityGateAsync(PaywallReason.TeltetecArchive, "teltetec.archive"));
+        // The program's dialog layer, as MainView carries it, under the presentation scope's owner.
+        var owner = new Panel();
+        var layer = new DialogHostLayer();
+        DialogHostLayer.SetDialogLayer(owner, layer);
+        new Window { Content = new Panel { Children = { owner, layer } } }.Show();
+        await using var scope = provider.CreateAsyncScope();
+        scope.ServiceProvider.GetRequiredService<IPresentationScope>().Initialize(
+            owner, scope.ServiceProvider.GetRequiredService<IPresentationFactory>(), scope, scope.ServiceProvider);
+        PaywallViewModel? opened = null;
+        layer.AddHandler(DialogHostLayer.DialogOpenedEvent, (_, e) => opened = (PaywallViewModel)e.DataContext!);
+
+        var gate = scope.ServiceProvider.GetRequiredService<PaywallService>()
+            .PassCapabilityGateAsync(PaywallReason.TeltetecArchive, "teltetec.archive");
+        for (var i = 0; opened is null && !gate.IsCompleted && i < 500; i++)
+            await Task.Delay(10);
+
+        Assert.NotNull(opened);
+        Assert.Equal(PaywallReason.TeltetecArchive,
+            typeof(PaywallViewModel).GetField("_paywallReason", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(opened));
+        Assert.IsType<PaywallView>(scope.ServiceProvider.GetRequiredService<IPresentationFactory>().CreateViewFor(opened)).DataContext = opened;
+        Assert.True(await opened.TryClose());
+        Assert.False(await gate);
         Assert.Contains("Paywall for TeltetecArchive closed, upgraded: False", log.Lines);
     }
 

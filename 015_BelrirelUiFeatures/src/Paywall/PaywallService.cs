@@ -48,6 +48,7 @@ public sealed class PaywallService(
             request.Mode,
             new PaywallLaunchContext(request.Capability, request.IsRefusal, null, accountPlan, request.RequiresLiftingOffer));
         paywall.TrackOpened();
+        _ = paywall.LoadStripeSubscriptionPlans(cancellationToken);
 
         using var registration = cancellationToken.Register(
             () => Dispatcher.UIThread.Post(() => _ = paywall.TryCancel()));

@@ -90,11 +90,11 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             }
 
             SubscriptionPlansSnapshot snapshot = result.Value;
-            // Tiers whose ids appear in this set are removed from the list the user can pick from.
+            // Only the tiers in this set are offered; null offers every tier.
             var liftingTierIds = LiftingTierIds(snapshot);
 
             ApplySaleSnapshot(snapshot);
-            SubscriptionTiers = ToSubscriptionTierModels(snapshot).Where(paid => !liftingTierIds.Contains(paid.TierId)).ToList();
+            SubscriptionTiers = ToSubscriptionTierModels(snapshot).Where(paid => liftingTierIds is null || liftingTierIds.Contains(paid.TierId)).ToList();
             RaiseSaleStateChanged();
 
             // Stored as the inverse of eligibility: a user who is not eligible for a trial is
