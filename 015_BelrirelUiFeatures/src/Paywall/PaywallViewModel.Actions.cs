@@ -90,11 +90,11 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
             }
 
             SubscriptionPlansSnapshot snapshot = result.Value;
-            // Tiers whose ids appear in this set are removed from the list the user can pick from.
+            // Only the tiers in this set are offered; null offers every tier.
             var liftingTierIds = LiftingTierIds(snapshot);
 
             ApplySaleSnapshot(snapshot);
-            SubscriptionTiers = ToSubscriptionTierModels(snapshot).Where(paid => !liftingTierIds.Contains(paid.TierId)).ToList();
+            SubscriptionTiers = ToSubscriptionTierModels(snapshot).Where(paid => liftingTierIds is null || liftingTierIds.Contains(paid.TierId)).ToList();
             RaiseSaleStateChanged();
 
             // Stored as the inverse of eligibility: a user who is not eligible for a trial is
@@ -182,6 +182,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
 
         await RunStorePurchaseGuarded(context, StoreProvider.Android, false, "Google Play plan change", AndroidLaunchFailureNotice, async (StorePurchaseAttempt attempt) =>
         {
+#if PENDING_FEATURES // the Google Play plan-change flow waits for the mobile halves (README: Left out of the build)
             AndroidReplacementPurchase replacement = new(ActivePlanToken!, offerToken, behavior);
 
             PurchaseResult result;
@@ -205,6 +206,12 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
                 AcknowledgeBuyStatusChange();
             }
             await RunPurchaseFinishingSequence(result, attempt.Tracking);
+#else
+            // Until then the change is made in Google Play itself.
+            StatusMessage = ManageInGooglePlayNotice;
+            CompletePurchaseOperation(context);
+            await Task.CompletedTask;
+#endif
         });
     }
 
