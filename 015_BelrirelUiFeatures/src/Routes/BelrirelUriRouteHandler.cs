@@ -40,9 +40,7 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
     {
         this.RegisterRoute<global::Belrirel.Ui.Features.Teltetec.TeltetecGameViewModel, global::Belrirel.Ui.Features.Teltetec.TeltetecGameView, global::Belrirel.Ui.Features.Routes.States.TeltetecGameRouteState>("teltetec");
         this.RegisterRoute<global::Belrirel.Ui.Features.Teltetec.TeltetecHomeViewModel, global::Belrirel.Ui.Features.Teltetec.TeltetecHomeView, global::Belrirel.Ui.Features.Routes.States.TeltetecHomeRouteState>("teltetec-home");
-#if PENDING_FEATURES // waits until CustomDrillsViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsViewModel, global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsView, global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsRouteState>("custom-drills");
-#endif
         this.RegisterRoute<global::Belrirel.Ui.Features.Blitz.BlitzViewModel, global::Belrirel.Ui.Features.Blitz.BlitzView, global::Belrirel.Ui.Shared.Routing.RouteState>("blitz");
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, global::Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("custom-drills-landing");
         this.RegisterRoute<global::Belrirel.Ui.Features.Drills.DrillsLandingViewModel, global::Belrirel.Ui.Features.Drills.DrillsLandingView, global::Belrirel.Ui.Shared.Routing.RouteState>("drills");

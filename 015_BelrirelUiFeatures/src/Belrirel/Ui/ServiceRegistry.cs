@@ -332,9 +332,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(BlitzView))]
     [Transient(typeof(LeaderboardDrillsView))]
     [Transient(typeof(CustomDrillsLandingView))]
-#if PENDING_FEATURES // waits until CustomDrillsView builds (README: Left out of the build)
     [Transient(typeof(CustomDrillsView))]
-#endif
     [Transient(typeof(FlopFilterView))]
     [Transient(typeof(SaveCustomDrillView))]
     [Transient(typeof(SimResolverProfileDialogView))]
@@ -405,9 +403,7 @@ public static partial class ServiceRegistry
     [Transient(typeof(BlitzViewModel))]
     [Transient(typeof(LeaderboardDrillsViewModel))]
     [Transient(typeof(CustomDrillsLandingViewModel))]
-#if PENDING_FEATURES // waits until CustomDrillsViewModel builds (README: Left out of the build)
     [Transient(typeof(CustomDrillsViewModel))]
-#endif
     [Transient(typeof(FlopFilterViewModel))]
     [Transient(typeof(SaveCustomDrillViewModel))]
 #if PENDING_FEATURES // waits until PaywallViewModel builds (README: Left out of the build)

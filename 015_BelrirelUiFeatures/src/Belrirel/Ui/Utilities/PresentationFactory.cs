@@ -90,9 +90,7 @@ public partial class PresentationFactory : IPresentationFactory
     {
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecGameViewModel, TeltetecGameView>();
         RegisterViewFactory<Belrirel.Ui.Features.Teltetec.TeltetecHomeViewModel, TeltetecHomeView>();
-#if PENDING_FEATURES // waits until CustomDrillsView builds (README: Left out of the build)
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsViewModel, CustomDrillsView>();
-#endif
         RegisterViewFactory<Belrirel.Ui.Features.Blitz.BlitzViewModel, BlitzView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.CustomDrills.CustomDrillsLandingViewModel, CustomDrillsLandingView>();
         RegisterViewFactory<Belrirel.Ui.Features.Drills.DrillsLandingViewModel, DrillsLandingView>();
