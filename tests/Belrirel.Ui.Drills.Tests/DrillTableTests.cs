@@ -51,7 +51,7 @@ public class DrillTableTests
         services.AddSingleton<ICloudSimService>(new CloudSims(preflopId, DrillGameTests.PreflopSim()));
         services.AddSingleton<IDbContextFactory<LocalDbContext>>(db);
         await using var provider = services.BuildServiceProvider();
-        CommunityToolkit.Mvvm.DependencyInjection.Ioc.Default.ConfigureServices(provider);
+        TestIoc.Use(provider);
         using var services2 = provider.CreateScope();
 
         var scope = services2.ServiceProvider.GetRequiredService<IPresentationFactory>()

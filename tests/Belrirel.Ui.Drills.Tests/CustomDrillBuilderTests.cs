@@ -1,0 +1,94 @@
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Belrirel.Api.Contracts.Notifications.Models;
+using Belrirel.Core.Shared;
+using Belrirel.Core.Sims.Models;
+using Belrirel.Ui.Data;
+using Belrirel.Ui.Features.Drills.CustomDrills;
+using Belrirel.Ui.Features.Drills.Services;
+using Belrirel.Ui.Features.Shared.Services;
+using Belrirel.Ui.Features.Startup;
+using Belrirel.Ui.Shared;
+using Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.Dialogs;
+using Belrirel.Ui.Shared.UserConfiguration;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Poker.Solvers.UniversalSolver;
+using System.ComponentModel;
+
+namespace Belrirel.Ui.Drills.Tests;
+
+/// <summary>The user names the drill in the save dialog and confirms it; alerts fail the test.</summary>
+sealed class SavingUser : IInteractionService
+{
+    public async Task<TResult> RequestAsync<TResult>(IRequestMediator<TResult> mediator, bool fill = false)
+    {
+        var save = (SaveCustomDrillViewModel)(object)mediator;
+        save.DrillConfigName = "My drill";
+        await save.SaveDrillCommand.ExecuteAsync(null);
+        return (TResult)(object)save.RequestResult;
+    }
+
+    public Task AlertAsync(string title, string message, bool isError = default, RequestPriority priority = default) => throw new Exception(message);
+    public Task<PromptResult> PromptAsync(PromptChoice choices, string title, string? message = default, RequestPriority priority = default) => throw new NotSupportedException();
+    public Task<TResult> RequestAsync<TResult>(IRequestMediator<TResult> mediator, DialogPlacements placements) => throw new NotSupportedException();
+    public TMediator CreateRequestMediator<TMediator>() where TMediator : class, IRequestMediator, INotifyPropertyChanged => throw new NotSupportedException();
+    public bool PushNotification(Notification notification, NotificationTarget target = default) => true;
+    public Task<TViewModel> ShowWindowFor<TViewModel>(Func<TViewModel, Task>? configure = null) where TViewModel : class, INotifyPropertyChanged => throw new NotSupportedException();
+    public Task<TViewModel> ShowRoutedWindowFor<TViewModel>(Func<TViewModel, Task>? configure = null) where TViewModel : class, INotifyPropertyChanged => throw new NotSupportedException();
+}
+
+public class CustomDrillBuilderTests
+{
+    /// <summary>
+    /// The builder from the app's services: a pack is picked, its default drill is saved through
+    /// the save dialog into LocalDbContext and uploaded by the configuration sync service.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task ConfiguredDrillIsSavedAndUploaded()
+    {
+        GlobalValues.IsHeadlessTesting = true;
+        UserConfig.Settings = new UserSettings();
+        using var db = new TempDbFactory();
+        await using (var context = db.CreateDbContext())
+            await context.Database.MigrateAsync();
+        var preflopId = Guid.NewGuid();
+        var cloud = new UploadOnlyCloud();
+        var services = new ServiceCollection();
+        ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
+        services.AddSingleton<ICloudSimService>(new CloudSims(preflopId, DrillGameTests.PreflopSim()));
+        services.AddSingleton<IDbContextFactory<LocalDbContext>>(db);
+        services.AddSingleton<IInteractionService>(new SavingUser());
+        services.AddSingleton<ICloudDrillConfigurationService>(cloud);
+        services.AddSingleton<ICloudSyncGate>(cloud);
+        services.AddSingleton<ICurrentUserIdProvider>(cloud);
+        await using var provider = services.BuildServiceProvider();
+        TestIoc.Use(provider);
+        var sim = new PokerSim
+        {
+            Id = Guid.NewGuid(), TableSize = 2, StartingStacksInBb = [100], StorageLocation = StorageLocation.Cloud,
+            PreflopSimInfo = new PreflopSimInfo
+            {
+                Id = preflopId, StorageLocation = StorageLocation.Cloud, FileType = SimFileType.LucPre,
+                TableSize = 2, SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100],
+            },
+        };
+        var library = new SimLibrary { Id = Guid.NewGuid(), Name = "HU", GameFormatName = "Cash", TableSize = 2, PokerSims = [sim] };
+        var builder = provider.GetRequiredService<CustomDrillsViewModel>();
+
+        await builder.SelectPackAsync(library, null);
+        for (int i = 0; i < 250 && !builder.SaveDrillCommand.CanExecute(null); i++)
+        {
+            Dispatcher.UIThread.RunJobs();
+            await Task.Delay(20);
+        }
+        await builder.SaveDrillCommand.ExecuteAsync(null);
+
+        await using var check = db.CreateDbContext();
+        var stored = await check.DrillConfigs.SingleAsync();
+        Assert.Equal(("My drill", library.Id, sim.Id), (stored.Name, stored.SimLibraryId, stored.PokerSimIds.Single()));
+        Assert.Equal(stored.Id, Assert.Single(cloud.Created).ClientConfigId);
+        Assert.True(stored.IsSynced);
+    }
+}
