@@ -307,16 +307,14 @@ public partial class NodeNavigation : UserControl
     }
 
     /// <summary>
-    /// FindResource runs once, while the styles are being built. The brush does not follow later
-    /// resource changes the way the DynamicResourceExtension setters do. A new array is returned on
-    /// every call, so each style gets its own setters.
+    /// A new array is returned on every call, so each style gets its own setters.
     /// </summary>
     private SetterBase[] CreateDimmedNodeSetters()
     {
         return new SetterBase[]
         {
             new Setter(CursorProperty, new Cursor(StandardCursorType.Hand)),
-            new Setter(TemplatedControl.ForegroundProperty, this.FindResource("OnSurfaceVariantBrush")),
+            new Setter(TemplatedControl.ForegroundProperty, new DynamicResourceExtension("OnSurfaceVariantBrush")),
             new Setter(OpacityProperty, 0.45),
         };
     }
