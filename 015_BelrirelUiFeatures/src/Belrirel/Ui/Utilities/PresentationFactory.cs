@@ -60,8 +60,8 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
         RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
-#if PENDING_FEATURES // waits until ActionTreeDialogView, BoardSolveDialogView, SavedSizingsDialogView build (README: Left out of the build)
         RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
+#if PENDING_FEATURES // waits until BoardSolveDialogView, SavedSizingsDialogView build (README: Left out of the build)
         RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
         RegisterViewFactory<SavedSizingsDialogViewModel, SavedSizingsDialogView>();
 #endif
