@@ -342,13 +342,13 @@ public static partial class ServiceRegistry
     [Transient(typeof(BoardCardsDialogView))]
     [Transient(typeof(SizeListDialogView))]
     [Transient(typeof(DrillDayDetailDialogView))]
+    [Transient(typeof(BoardSolveDialogView))]
 #if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, ActionTreeDialogView, BoardSolveDialogView, SavedSizingsDialogView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
     [Transient(typeof(FinalizeStepView))]
     [Transient(typeof(SummaryStepView))]
     [Transient(typeof(ActionTreeDialogView))]
-    [Transient(typeof(BoardSolveDialogView))]
     [Transient(typeof(SavedSizingsDialogView))]
 #endif
     [Transient(typeof(FlopFilterDialogView))]

@@ -48,5 +48,16 @@ public sealed partial class BoardSolveDialogViewModel : RequestViewModelBase<Boa
         IsCustomExpanded = CustomSolve is not null;
     }
 
-    public override BoardSolveChoice? ProduceResult() => null;
+    private string _pickedCards = "";
+
+    /// <summary>Takes the picked cards; a full flop, or the one turn or river card, closes the dialog.</summary>
+    [RelayCommand]
+    private async Task PickCards(string cards)
+    {
+        _pickedCards = cards;
+        if (cards.Length == (BoardCards.Length == 0 ? 6 : 2))
+            await TryClose();
+    }
+
+    public override BoardSolveChoice? ProduceResult() => new(_pickedCards, BoardSolveKind.Standard);
 }

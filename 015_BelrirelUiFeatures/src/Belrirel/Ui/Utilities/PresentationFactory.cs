@@ -60,9 +60,9 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<SizeListDialogViewModel, SizeListDialogView>();
         RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
+        RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
 #if PENDING_FEATURES // waits until ActionTreeDialogView, BoardSolveDialogView, SavedSizingsDialogView build (README: Left out of the build)
         RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
-        RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
         RegisterViewFactory<SavedSizingsDialogViewModel, SavedSizingsDialogView>();
 #endif
         RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
