@@ -328,6 +328,13 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             {
                 await _rangeTrayViewModel.PayloadUpdated(gameState);
             }
+            // A deal node has no actions of its own: its cards are picked in the board dialog.
+            if (!isSkipping && gameState.NodeType == NodeType.Chance)
+            {
+                _ = ShowBoardDialog(nodeId);
+                return true;
+            }
+
             // Handle dead ends
             if (_cts?.Token.IsCancellationRequested is false)
             {
