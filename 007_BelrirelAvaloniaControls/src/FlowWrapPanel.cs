@@ -170,7 +170,7 @@ public class FlowWrapPanel : Panel
     private static void SetWrappedPseudoClass(List<Control> visible, bool wrapped)
     {
         for (var i = 0; i < visible.Count; i++)
-            visible[i].Classes.Set(WrappedPseudoClass, wrapped);
+            ((IPseudoClasses)visible[i].Classes).Set(WrappedPseudoClass, wrapped);
     }
 
     /// <summary>

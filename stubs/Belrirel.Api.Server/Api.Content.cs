@@ -77,7 +77,7 @@ public sealed partial class Api
                 ? Results.Json(LinkTo(request, path))
                 : Results.NotFound());
 
-        // A postflop sim is a folder of one file per flop (e.g. Ks7d2c.luc); "sample" is its first flop.
+        // A postflop sim is a folder of one file per flop (e.g. Kh7d2c.luc); "sample" is its first flop.
         api.MapGet("v2/sims/postflop/{id:guid}/{flop}", (HttpContext context, Guid id, string flop, int? feature) =>
         {
             if (SimPathOf(id) is not { } folder || !Directory.Exists(data.PathOf(Path.Combine("sims", folder))))

@@ -19,7 +19,7 @@ public static class SimFiles
         Directory.CreateDirectory(Path.Combine(folder, "preflop"));
         Directory.CreateDirectory(Path.Combine(folder, "postflop", "hu-srp"));
         File.WriteAllBytes(Path.Combine(folder, "preflop", "hu-100bb.luc"), Preflop());
-        File.WriteAllBytes(Path.Combine(folder, "postflop", "hu-srp", "Ks7d2c.luc"), Postflop());
+        File.WriteAllBytes(Path.Combine(folder, "postflop", "hu-srp", "Kh7d2c.luc"), Postflop());
     }
 
     /// <summary>0 (72o) … 1 (AA): both ranks, pairs and suitedness, scaled to 0..1 by rank order.</summary>

@@ -343,12 +343,12 @@ public static partial class ServiceRegistry
     [Transient(typeof(SizeListDialogView))]
     [Transient(typeof(DrillDayDetailDialogView))]
     [Transient(typeof(ActionTreeDialogView))]
-#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, BoardSolveDialogView, SavedSizingsDialogView build (README: Left out of the build)
+    [Transient(typeof(BoardSolveDialogView))]
+#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, SavedSizingsDialogView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
     [Transient(typeof(FinalizeStepView))]
     [Transient(typeof(SummaryStepView))]
-    [Transient(typeof(BoardSolveDialogView))]
     [Transient(typeof(SavedSizingsDialogView))]
 #endif
     [Transient(typeof(FlopFilterDialogView))]

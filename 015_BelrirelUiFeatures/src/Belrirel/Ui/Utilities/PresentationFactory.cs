@@ -61,8 +61,8 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<DrillDayDetailDialogViewModel, DrillDayDetailDialogView>();
         RegisterViewFactory<PaywallViewModel, PaywallView>();
         RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
-#if PENDING_FEATURES // waits until BoardSolveDialogView, SavedSizingsDialogView build (README: Left out of the build)
         RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
+#if PENDING_FEATURES // waits until SavedSizingsDialogView builds (README: Left out of the build)
         RegisterViewFactory<SavedSizingsDialogViewModel, SavedSizingsDialogView>();
 #endif
         RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
