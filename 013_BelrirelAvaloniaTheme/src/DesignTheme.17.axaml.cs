@@ -86,7 +86,14 @@ public partial class DesignTheme : Styles
                 new Setter
                 {
                     Property = TemplatedControl.TemplateProperty,
-                    Value = new FuncControlTemplate<ContextMenu>((_, scope) => new Border
+                    Value = new FuncControlTemplate<ContextMenu>((_, scope) => BuildMenuPanel(scope))
+                }
+            }
+        };
+    }
+
+    /// <summary>The context menu's panel; the menu flyout's presenter takes the same one.</summary>
+    private static Control BuildMenuPanel(INameScope scope) => new Border
                     {
                         Name = "PART_LayoutRoot",
                         [!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty),
@@ -115,9 +122,5 @@ public partial class DesignTheme : Styles
                             }
                         },
                         
-                    }.RegisterInNameScope(scope))
-                }
-            }
-        };
-    }
+                    }.RegisterInNameScope(scope);
 }

@@ -180,37 +180,8 @@ public partial class DesignTheme
     private static object Build_123(IServiceProvider serviceProvider) =>
         BuildSelectionToggleCardTemplate((INameScope)serviceProvider.GetService(typeof(INameScope))!);
 
-    /// <summary>
-    /// The menu flyout's panel, as the context menu's: a rounded border with the Elevation3 shadow
-    /// around the scrolled items, clipped to the inside of its corners.
-    /// </summary>
-    private static Control BuildMenuFlyoutPresenterTemplate(MenuFlyoutPresenter presenter, INameScope scope) => new Border
-    {
-        Name = "PART_LayoutRoot",
-        [!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty),
-        [!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty),
-        [!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty),
-        [!Border.BoxShadowProperty] = new DynamicResourceExtension("Elevation3"),
-        [!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty),
-        Child = new Border
-        {
-            ClipToBounds = true,
-            CornerRadius = new CornerRadius(14),
-            Child = new ScrollViewer
-            {
-                [!ScrollViewer.HorizontalScrollBarVisibilityProperty] = new TemplateBinding(ScrollViewer.HorizontalScrollBarVisibilityProperty),
-                [!ScrollViewer.VerticalScrollBarVisibilityProperty] = new TemplateBinding(ScrollViewer.VerticalScrollBarVisibilityProperty),
-                Content = new ItemsPresenter
-                {
-                    Name = "PART_ItemsPresenter",
-                    [!Layoutable.MarginProperty] = new TemplateBinding(TemplatedControl.PaddingProperty),
-                    [Grid.IsSharedSizeScopeProperty] = true,
-                    [!ItemsPresenter.ItemsPanelProperty] = new TemplateBinding(ItemsControl.ItemsPanelProperty),
-                    [KeyboardNavigation.TabNavigationProperty] = KeyboardNavigationMode.Continue
-                }.RegisterInNameScope(scope)
-            }
-        }
-    }.RegisterInNameScope(scope);
+    /// <summary>The menu flyout's panel, as the context menu's.</summary>
+    private static Control BuildMenuFlyoutPresenterTemplate(MenuFlyoutPresenter presenter, INameScope scope) => BuildMenuPanel(scope);
 }
 
 /// <summary>
