@@ -11,16 +11,27 @@ public class StripeError
     /// Null when the failure came from a status or response rather than a thrown exception.
     /// </summary>
     public Exception? Exception { get; }
+    /// <summary>
+    /// The kebab code of a recognized subscription error (a 409); null when the server named none.
+    /// </summary>
+    public string? Code { get; }
+    /// <summary>
+    /// User-safe message the server sent with the failure; null when it sent none.
+    /// </summary>
+    public string? DisplayMessage { get; }
 
     /// <summary>
     /// Every field is set once here and exposed through getters only, so an error cannot change
     /// after it is built; callers should branch on Kind rather than on Message text.
     /// </summary>
-    public StripeError(StripePaymentErrorKind kind, string message, Exception? exception = null)
+    public StripeError(StripePaymentErrorKind kind, string message, Exception? exception = null,
+        string? code = null, string? displayMessage = null)
     {
         Kind = kind;
         Message = message;
         Exception = exception;
+        Code = code;
+        DisplayMessage = displayMessage;
     }
 
     /// <summary>
@@ -39,6 +50,14 @@ public class StripeError
     public static StripeError ServerError(string message = "Server error", Exception? exception = null)
     {
         return new StripeError(StripePaymentErrorKind.ServerError, message, exception);
+    }
+
+    /// <summary>
+    /// Creates a server-side failure that also carries the server's error code and display message
+    /// </summary>
+    public static StripeError ServerError(string message, Exception? exception, string? code, string? displayMessage)
+    {
+        return new StripeError(StripePaymentErrorKind.ServerError, message, exception, code, displayMessage);
     }
 
     /// <summary>
