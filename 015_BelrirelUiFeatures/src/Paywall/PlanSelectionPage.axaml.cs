@@ -10,9 +10,6 @@ using Avalonia.Layout;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Belrirel.AvaloniaControls.Common;
-using Belrirel.Ui.Features.Paywall.State;
-using Belrirel.Ui.Models;
 
 namespace Belrirel.Ui.Features.Paywall;
 
