@@ -15,6 +15,7 @@ namespace Belrirel.Api.Server;
 using Results = Microsoft.AspNetCore.Http.Results;
 
 /// <summary>A plan of data/plans.json.</summary>
+public sealed record DesktopCheckoutRequest(string? Email, string Tier, string SuccessUrl, string CancelUrl);
 public sealed record PlanData(string Key, string Name, int Rank, bool IsPurchasable, List<CapabilityData> Capabilities);
 
 /// <summary>
@@ -246,6 +247,23 @@ public sealed partial class Api(Data data, Store store, Auth auth)
             var session = new PaymentSession(Guid.NewGuid(), "checkout", UserOf(context), request.TierId, DateTime.UtcNow);
             store.Write(s => s.PaymentSessions.Add(session));
             return Results.Json(new CreateCheckoutSessionResponse($"{BaseOf(context.Request)}/payments/checkout/{session.Id}"));
+        });
+
+        // The desktop's checkout and billing portal (017's DesktopStripePaymentsService) ask at v1.
+        api.MapPost("v1/payments/checkout", (HttpContext context, DesktopCheckoutRequest request) =>
+        {
+            if (data.Load<List<SubscriptionTierV2>>("tiers.json").All(t => t.TierId != request.Tier))
+                return Problem(400, $"Unknown tier {request.Tier}");
+            var session = new PaymentSession(Guid.NewGuid(), "checkout", UserOf(context), request.Tier, DateTime.UtcNow);
+            store.Write(s => s.PaymentSessions.Add(session));
+            return Results.Json(new { sessionUrl = $"{BaseOf(context.Request)}/payments/checkout/{session.Id}" });
+        });
+
+        api.MapPost("v1/payments/billing-portal", (HttpContext context) =>
+        {
+            var session = new PaymentSession(Guid.NewGuid(), "billing-portal", UserOf(context), null, DateTime.UtcNow);
+            store.Write(s => s.PaymentSessions.Add(session));
+            return Results.Json(new { portalUrl = $"{BaseOf(context.Request)}/payments/billing-portal/{session.Id}" });
         });
 
         api.MapPost("v2/payments/stripe/billing-portal/sessions", (HttpContext context) =>
