@@ -79,7 +79,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             var solverOptions = GetSolverOptions(overridePersistedSolve: false);
             BelrirelSolver solver = new BelrirelSolver(PokerSim, solverOptions, _simManagerFactory);
 
-            _librarySolver = new LibrarySimBrowserSolver(solver);
+            _librarySolver = new LibrarySimBrowserSolver(solver, _playersCards);
             // _librarySolver is always set. A custom solve wraps it rather than replacing it.
             _solver = customSolve is not null ? CreateCustomSolver(_librarySolver, customSolve, PokerSim) : _librarySolver;
             ActiveCustomSolve = customSolve;

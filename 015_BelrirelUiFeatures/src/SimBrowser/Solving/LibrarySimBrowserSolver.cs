@@ -12,10 +12,13 @@ namespace Belrirel.Ui.Features.SimBrowser.Solving;
 public sealed class LibrarySimBrowserSolver : ISimBrowserSolver, Belrirel.Core.Solving.Interfaces.IBelrirelSolver
 {
     private readonly BelrirelSolver _solver;
+    private readonly Dictionary<AbsolutePosition, List<string>> _playersCards;
 
-    public LibrarySimBrowserSolver(BelrirelSolver solver)
+    /// <param name="playersCards">The seats' hole cards; a node's state shows them for the players still in the hand.</param>
+    public LibrarySimBrowserSolver(BelrirelSolver solver, Dictionary<AbsolutePosition, List<string>>? playersCards = null)
     {
         _solver = solver;
+        _playersCards = playersCards ?? [];
         _solver.DownloadingSimStatusChanged += OnDownloadingSimStatusChanged;
         _solver.PropertyChanged += OnSolverPropertyChanged;
     }
@@ -106,7 +109,7 @@ public sealed class LibrarySimBrowserSolver : ISimBrowserSolver, Belrirel.Core.S
         {
             return (GameState.Empty, PlayLineFromNodeResult.NodeNotFound);
         }
-        return (await GetGameState(node, [], token), PlayLineFromNodeResult.Found);
+        return (await GetGameState(node, _playersCards, token), PlayLineFromNodeResult.Found);
     }
 
     public IsReadyCheck IsNodeReady(string nodeId) => _solver.IsRecalculating ? IsReadyCheck.NotReady : IsReadyCheck.Ready;
