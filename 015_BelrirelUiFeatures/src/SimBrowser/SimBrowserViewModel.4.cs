@@ -373,7 +373,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
                     _isNavigatingNode = true;
                     try
                     {
-                        UpdateNodeNavigation(gameState);
+                        await UpdateNodeNavigation(gameState);
                     }
                     finally
                     {
@@ -979,11 +979,23 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             await _rangeTrayViewModel.PayloadUpdated(gameState);
     }
 
-    /// <summary>Fills the street rows' pot and stack, and the node's children the rows still lack.</summary>
-    private void UpdateNodeNavigation(GameState gameState)
+    /// <summary>Fills the street rows' pot and stack, the row of a street whose root the node is, and the node's children the rows still lack.</summary>
+    private async Task UpdateNodeNavigation(GameState gameState)
     {
         UpdatePotAndStackFromGameState(gameState);
-        if (_solver is { } solver)
-            _ = AddMissingChildren(solver, gameState.NodeId);
+        if (_solver is not { } solver)
+            return;
+        // A postflop street's root that its row doesn't start with fills the row with the street's nodes.
+        var nodeId = gameState.NodeId;
+        var street = NodeId.GetStreet(nodeId);
+        if (street >= Street.Flop && nodeId == SimPackResolverService.StreetRootNodeId(nodeId)
+            && (street == Street.Flop ? Navigation.FlopNodes : street == Street.Turn ? Navigation.TurnNodes : Navigation.RiverNodes).FirstOrDefault()?.NodeId != nodeId)
+        {
+            var nodes = (await solver.GetAllPostflopNodes(nodeId, _cts.Token)).ToNodeNavigationNodes(UserConfig.Settings.BetSizeDisplayMode).ToList();
+            if (street == Street.Flop) Navigation.FlopNodes = nodes;
+            else if (street == Street.Turn) Navigation.TurnNodes = nodes;
+            else Navigation.RiverNodes = nodes;
+        }
+        _ = AddMissingChildren(solver, nodeId);
     }
 }
