@@ -87,7 +87,7 @@ public class SimBrowserTests
         ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
         services.AddScoped<ICloudSimService>(_ => new CloudSims(library, PreflopSim()));
         await using var provider = services.BuildServiceProvider();
-        Ioc.Default.ConfigureServices(provider);
+        TestIoc.Use(provider);
         await using var scope = provider.CreateAsyncScope();
         var browser = scope.ServiceProvider.GetRequiredService<SimBrowserViewModel>();
 
