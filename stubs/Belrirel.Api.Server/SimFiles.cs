@@ -114,7 +114,7 @@ public static class SimFiles
         var w = new BinaryWriter(payload);
         void Values(float value) { for (int i = 0; i < 1326; i++) w.Write(value); }
         for (int i = 0; i < 5; i++) w.Write(0f);
-        w.Write("Ks 7d 2c"); w.Write(100); w.Write(0); w.Write(0); w.Write(10);
+        w.Write("Kh 7d 2c"); w.Write(100); w.Write(0); w.Write(0); w.Write(10);
         Values(1); Values(1);
         w.Write("r r:0 r:0:b100 r:0:b100:c r:0:b100:f");
         w.Write(2); w.Write(0); w.Write(1);

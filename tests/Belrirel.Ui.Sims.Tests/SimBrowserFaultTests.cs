@@ -97,5 +97,6 @@ public class SimBrowserFaultTests
         Assert.Equal("r:0:b25:c:Kh7d2c", browser.Navigation.FlopNodes.First().NodeId);
         Assert.True(browser.Navigation.FlopNodes.Count > 1);
         Assert.Equal(3, browser.Navigation.FlopCards.Count);
+        Assert.Equal(["Kh", "7d", "2c"], browser.PokerTableModel.Board);
     }
 }
