@@ -52,8 +52,8 @@ public sealed class BelrirelUriRouteHandler : UriRouteHandler
         this.RegisterRoute<global::Belrirel.Ui.Features.Reports.AggregatedReportPageViewModel, global::Belrirel.Ui.Features.Reports.AggregatedReportPageView, global::Belrirel.Ui.Features.Routes.States.AggregatedReportRouteState>("aggregated-report");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-drill-history");
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-drills");
-#if PENDING_FEATURES // waits until TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel build (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsViewModel, global::Belrirel.Ui.Features.PlayerInsights.Teltetec.TeltetecHistoryInsightsView, global::Belrirel.Ui.Shared.Routing.RouteState>("insights-teltetec-history");
+#if PENDING_FEATURES // waits until DrillDayDetailPageViewModel builds (README: Left out of the build)
         this.RegisterRoute<global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageViewModel, global::Belrirel.Ui.Features.PlayerInsights.Drills.DrillDayDetailPageView, global::Belrirel.Ui.Features.Routes.States.DrillDayDetailRouteState>("insights-drill-day");
 #endif
         this.RegisterRoute<global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerViewModel, global::Belrirel.Ui.Features.PreflopTrainer.PreflopTrainerView, global::Belrirel.Ui.Shared.Routing.RouteState>("preflop-trainer");

@@ -377,8 +377,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillHistoryInsightsView))]
     [Transient(typeof(DrillDayDetailView))]
     [Transient(typeof(PlayerInsightsWidgetView))]
-#if PENDING_FEATURES // waits until TeltetecHistoryInsightsView, DrillDayDetailPageView build (README: Left out of the build)
     [Transient(typeof(TeltetecHistoryInsightsView))]
+#if PENDING_FEATURES // waits until DrillDayDetailPageView builds (README: Left out of the build)
     [Transient(typeof(DrillDayDetailPageView))]
 #endif
     private static partial void AddViews(IServiceCollection services);
@@ -429,8 +429,8 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillHistoryInsightsViewModel))]
     [Transient(typeof(DrillDayDetailViewModel))]
     [Transient(typeof(PlayerInsightsWidgetViewModel))]
-#if PENDING_FEATURES // waits until TeltetecHistoryInsightsViewModel, DrillDayDetailPageViewModel build (README: Left out of the build)
     [Transient(typeof(TeltetecHistoryInsightsViewModel))]
+#if PENDING_FEATURES // waits until DrillDayDetailPageViewModel builds (README: Left out of the build)
     [Transient(typeof(DrillDayDetailPageViewModel))]
 #endif
     private static partial void AddViewModels(IServiceCollection services);
