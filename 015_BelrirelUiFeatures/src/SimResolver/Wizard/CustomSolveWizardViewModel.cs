@@ -81,6 +81,7 @@ public sealed partial class CustomSolveWizardViewModel : ObservableObject
 	public bool IsSizingStep => Step == WizardStep.Sizing;
 	public bool IsReviewStep => Step == WizardStep.Review;
 	public string NextText => WizardSteps.Adjacent(Step, 1) is { } next ? $"Next: {LabelOf(next)}" : "";
+	public bool CanGoBack => WizardSteps.Adjacent(Step, -1) is not null;
 	public bool HasStatus => StatusText.Length > 0;
 	public bool HasPickedCards => PickedCardCount > 0;
 	public bool IsBoardFull => BoardSlots.All(slot => slot.HasCard);
