@@ -344,12 +344,12 @@ public static partial class ServiceRegistry
     [Transient(typeof(DrillDayDetailDialogView))]
     [Transient(typeof(ActionTreeDialogView))]
     [Transient(typeof(BoardSolveDialogView))]
-#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView, SavedSizingsDialogView build (README: Left out of the build)
+    [Transient(typeof(SavedSizingsDialogView))]
+#if PENDING_FEATURES // waits until PackStepView, ScenarioStepView, FinalizeStepView, SummaryStepView build (README: Left out of the build)
     [Transient(typeof(PackStepView))]
     [Transient(typeof(ScenarioStepView))]
     [Transient(typeof(FinalizeStepView))]
     [Transient(typeof(SummaryStepView))]
-    [Transient(typeof(SavedSizingsDialogView))]
 #endif
     [Transient(typeof(FlopFilterDialogView))]
     [Transient(typeof(PreflopHandsDialogView))]

@@ -62,9 +62,7 @@ public partial class PresentationFactory : IPresentationFactory
         RegisterViewFactory<PaywallViewModel, PaywallView>();
         RegisterViewFactory<ActionTreeDialogViewModel, ActionTreeDialogView>();
         RegisterViewFactory<BoardSolveDialogViewModel, BoardSolveDialogView>();
-#if PENDING_FEATURES // waits until SavedSizingsDialogView builds (README: Left out of the build)
         RegisterViewFactory<SavedSizingsDialogViewModel, SavedSizingsDialogView>();
-#endif
         RegisterViewFactory<FlopFilterDialogViewModel, FlopFilterDialogView>();
         RegisterViewFactory<PreflopHandsDialogViewModel, PreflopHandsDialogView>();
         RegisterViewFactory<DrillPosthandViewModel, DrillPosthandView>();
