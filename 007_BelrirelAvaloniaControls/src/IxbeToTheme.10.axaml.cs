@@ -100,7 +100,7 @@ namespace Belrirel.AvaloniaControls
             var skrim = new Panel { Name = "PART_Skrim" };
             container.Children.Add(skrim);
             scope.Register("PART_Skrim", skrim);
-            skrim.Bind(Panel.BackgroundProperty, new TemplateBinding(Sheet.SkrimBackgroundProperty));
+            skrim.Bind(Panel.BackgroundProperty, new TemplateBinding(Sheet.SkrimBackgroundProperty).ProvideValue());
             SetFromResource(owner, skrim, Visual.OpacityProperty, "SkrimOpacity");
             // The backdrop shows only while HasSkrim and IsOpen are both true.
             skrim.Bind(Visual.IsVisibleProperty, new MultiBinding
@@ -119,12 +119,12 @@ namespace Belrirel.AvaloniaControls
             scope.Register("PART_Sheet", sheet);
             sheet.SetValue(Decorator.PaddingProperty, new Thickness(0), BindingPriority.Template);
             sheet.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Top, BindingPriority.Template);
-            sheet.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+            sheet.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty).ProvideValue());
             SetFromResource(owner, sheet, Border.BoxShadowProperty, "SheetBoxShadow");
             // Clipping keeps content from painting past the panel edge, so it cannot cover the
             // rounded top corners.
             sheet.SetValue(Visual.ClipToBoundsProperty, true, BindingPriority.Template);
-            sheet.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
+            sheet.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty).ProvideValue());
 
             var grid = new Grid { RowDefinitions = new RowDefinitions("Auto,*") };
             sheet.Child = grid;
@@ -133,7 +133,7 @@ namespace Belrirel.AvaloniaControls
             grid.Children.Add(sheetContent);
             scope.Register("PART_SheetContent", sheetContent);
             sheetContent.SetValue(Grid.RowProperty, 1, BindingPriority.Template);
-            sheetContent.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
+            sheetContent.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty).ProvideValue());
 
             // The handle sits in the Auto row 0 by default. The "overlays-content" class moves it
             // into row 1, where it is drawn over the content because it is added after it.
@@ -146,7 +146,7 @@ namespace Belrirel.AvaloniaControls
             grabberButton.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Top, BindingPriority.Template);
             grabberButton.SetValue(ContentControl.VerticalContentAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
             grabberButton.BindClass("overlays-content", new TemplateBinding(Sheet.GrabberButtonOverlaysContentProperty), null);
-            grabberButton.Bind(Visual.IsVisibleProperty, new TemplateBinding(Sheet.PrefersGrabberVisibleProperty));
+            grabberButton.Bind(Visual.IsVisibleProperty, new TemplateBinding(Sheet.PrefersGrabberVisibleProperty).ProvideValue());
             // This style holds the row move. Row is never set directly on the button, so removing
             // the class returns it to row 0.
             grabberButton.Styles.Add(new Style(x => x.OfType<Button>().Class("overlays-content"))

@@ -14,11 +14,14 @@ namespace Belrirel.AvaloniaControls;
 ///     <controls:IxbeToTheme />
 /// </Application.Styles>
 /// </example>
-public class IxbeToTheme : Styles
+public partial class IxbeToTheme : Styles
 {
     public IxbeToTheme(IServiceProvider? sp = null)
     {
         // Fills this collection from its paired XAML; without this call the theme adds no styles.
         AvaloniaXamlLoader.Load(sp, this);
+        // The Sheet's theme and its backdrop brush are built in code (IxbeToTheme.10.axaml.cs).
+        Resources[typeof(Sheet)] = CreateSheetTheme();
+        Resources["SheetSkrimBackground"] = CreateBlackBrush();
     }
 }
