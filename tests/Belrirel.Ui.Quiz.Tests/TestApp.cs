@@ -14,6 +14,7 @@ public class TestApp : Application
     {
         Styles.Add(new FluentTheme());
         Styles.Add(new DesignTheme());
+        Styles.Add(new Belrirel.AvaloniaControls.IxbeToTheme());
     }
 
     public static AppBuilder BuildAvaloniaApp() =>
