@@ -126,7 +126,7 @@ namespace Belrirel.Ui.Features.SimPicker
         private void SelectPlayers(SelectionOption<int> option)
         {
             // A null parameter leaves the current player choice unchanged.
-            if (option != null) Filters.Players.Selected = option;
+            if (option is not null) Filters.Players.Selected = option;
         }
 
         [RelayCommand]
