@@ -105,7 +105,7 @@ public static class SimFiles
     }
 
     /// <summary>
-    /// Flop Ks 7d 2c, 100 behind: OOP shoves every hand, IP calls a quarter of the time; OOP wins 4
+    /// Flop Kh 7d 2c, 100 behind: OOP shoves every hand, IP calls a quarter of the time; OOP wins 4
     /// after a call and 8 after a fold (the plain-float payload of a postflop segment).
     /// </summary>
     private static byte[] Postflop()
