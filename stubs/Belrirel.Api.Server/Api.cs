@@ -96,6 +96,19 @@ public sealed partial class Api(Data data, Store store, Auth auth)
 
         app.MapGet("v2/app/feature-flags", (string? machineId) => data.Load<ServerData>("server.json").FeatureFlags);
 
+        // Application Insights ingestion, for the analytics traces 015 exports when the setting
+        // Server.TelemetryIngestionUri points here: items come as JSON lines, gzipped or plain, and
+        // all are accepted (and counted in the log).
+        app.MapPost("v2.1/track", async (HttpRequest request, ILoggerFactory logs) =>
+        {
+            var body = request.Headers.ContentEncoding == "gzip"
+                ? new System.IO.Compression.GZipStream(request.Body, System.IO.Compression.CompressionMode.Decompress)
+                : request.Body;
+            var items = (await new StreamReader(body).ReadToEndAsync()).Split('\n', StringSplitOptions.RemoveEmptyEntries).Length;
+            logs.CreateLogger("Telemetry").LogInformation("Received {Count} telemetry items", items);
+            return Results.Json(new { itemsReceived = items, itemsAccepted = items, errors = Array.Empty<object>() });
+        });
+
         // The partner sign-in checked before the GoTrue sign-in: the data file's accounts pass it.
         app.MapPost("v2/account/auth/solvovan", (SolvovanLoginRequest login)
             => auth.Find(login.Username, login.Password) is null ? Problem(401, "Invalid credentials") : Results.Ok(new { success = true }));

@@ -19,6 +19,12 @@ public partial class ServerSettings : ObservableObject
     /// </summary>
     [ObservableProperty] public partial Uri? CmsBaseUri { get; set; }
 
+    /// <summary>
+    /// Where analytics traces go (an Application Insights ingestion endpoint). Null keeps the
+    /// endpoint built into the app.
+    /// </summary>
+    [ObservableProperty] public partial Uri? TelemetryIngestionUri { get; set; }
+
     public Dictionary<string, Uri> ApiEndpoints { get; set; } = new();
 
     public bool IsProduction => BaseUri == ProductionUri;

@@ -247,7 +247,7 @@ public static partial class ServiceRegistry
                 builder.AddSource("BelrirelPoker.Analytics")
                     .AddAzureMonitorTraceExporter(c =>
                     {
-                        c.ConnectionString = "InstrumentationKey=<instrumentation-key>;IngestionEndpoint=https://eastus2-3.in.applicationinsights.azure.com/;LiveEndpoint=https://eastus2.livediagnostics.monitor.azure.com/;ApplicationId=<application-id>";
+                        c.ConnectionString = "InstrumentationKey=<instrumentation-key>;IngestionEndpoint=" + (UserConfig.Settings.Server.TelemetryIngestionUri?.ToString() ?? "https://eastus2-3.in.applicationinsights.azure.com/") + ";LiveEndpoint=https://eastus2.livediagnostics.monitor.azure.com/;ApplicationId=<application-id>";
                     })
                     .SetSampler<UserTelemetrySampler>()
                     .AddProcessor<BelrirelAnalyticsProcessor>()
