@@ -289,12 +289,21 @@ public partial class SimBrowserView : UserControl
 	private void BackRequested(object? sender, RoutedEventArgs e)
 	{
 		// The messenger is null until the first attach, so Back does nothing before then.
-		if (!RouteContainer.GetCanGoBack(this) || _messenger is null)
+		if (_messenger is null)
 		{
 			return;
 		}
 
-		_messenger.Send(new NavigateBackMessage());
+		// With no page behind (the root of its own window, which closes on ClosePageMessage), Back
+		// closes the page; the main view steps back on either message.
+		if (RouteContainer.GetCanGoBack(this))
+		{
+			_messenger.Send(new NavigateBackMessage());
+		}
+		else
+		{
+			_messenger.Send(new ClosePageMessage());
+		}
 		e.Handled = true;
 	}
 }
