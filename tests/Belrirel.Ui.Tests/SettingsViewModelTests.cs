@@ -18,7 +18,7 @@ public class SettingsViewModelTests
         var services = new ServiceCollection();
         ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
         await using var provider = services.BuildServiceProvider();
-        Ioc.Default.ConfigureServices(provider);
+        TestIoc.Use(provider);
         await using var scope = provider.CreateAsyncScope();
         var settings = scope.ServiceProvider.GetRequiredService<SettingsViewModel>();
         await settings.OnRoutePresenting(true);
