@@ -596,7 +596,10 @@ public partial class MainView : UserControl
     {
         try
         {
-            await navigator.TryNavigateBackToRoot();
+            // The side navigation's sections replace the root page, so when home is no longer the
+            // root there is nothing to go back to: home becomes the root again.
+            if (!(await navigator.TryNavigateBackToRoot()).HasNavigated && navigator.CurrentView?.DataContext is not Belrirel.Ui.Features.Home.HomeViewModel)
+                await navigator.TryNavigateTo("belrirel://home", NavigationPlacement.ReplaceRoot);
         }
         catch (Exception ex)
         {
