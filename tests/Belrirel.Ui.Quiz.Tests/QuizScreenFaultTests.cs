@@ -51,8 +51,8 @@ public class QuizScreenFaultTests
         var (server, provider) = await SignedInProgram();
         await using var _ = server;
         await using var __ = provider;
-        // Ioc.Default takes one provider per process; the view models' base reads the session from it.
-        try { Ioc.Default.ConfigureServices(provider); } catch (InvalidOperationException) { }
+        // The view models' base reads the session from Ioc.Default.
+        TestIoc.Use(provider);
         await using var scope = provider.CreateAsyncScope();
 
         // As RouteContainer opens the route: the view is created first, then gets its view model.

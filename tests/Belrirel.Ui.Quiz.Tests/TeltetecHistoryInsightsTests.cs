@@ -40,8 +40,7 @@ public class TeltetecHistoryInsightsTests
         });
         var provider = services.BuildServiceProvider();
         // The program's App hands its provider to Ioc.Default, where view models find the session.
-        // Ioc.Default takes one provider per process; a run that has set it keeps that one.
-        try { Ioc.Default.ConfigureServices(provider); } catch (InvalidOperationException) { }
+        TestIoc.Use(provider);
         var account = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "accounts.json"))).RootElement[0];
         await provider.GetRequiredService<UserSessionManager>().Login(account.GetProperty("email").GetString()!, account.GetProperty("password").GetString()!);
 
