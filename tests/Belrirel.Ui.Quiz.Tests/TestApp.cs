@@ -20,19 +20,3 @@ public class TestApp : Application
     public static AppBuilder BuildAvaloniaApp() =>
         AppBuilder.Configure<TestApp>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
 }
-
-/// <summary>Ioc.Default takes one provider per process; each test points it at its own.</summary>
-static class TestIoc
-{
-    sealed class Current : IServiceProvider
-    {
-        public IServiceProvider? Provider;
-        public object? GetService(Type serviceType) => Provider?.GetService(serviceType);
-    }
-
-    static readonly Current _current = new();
-
-    static TestIoc() => CommunityToolkit.Mvvm.DependencyInjection.Ioc.Default.ConfigureServices(_current);
-
-    public static void Use(IServiceProvider provider) => _current.Provider = provider;
-}
