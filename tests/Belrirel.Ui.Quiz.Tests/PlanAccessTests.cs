@@ -26,24 +26,10 @@ public class PlanAccessTests
     [AvaloniaFact]
     public async Task UnpaidAccountIsRefusedThePaidCapabilityAndGetsThePaywallForTheCallersReason()
     {
-        GlobalValues.IsHeadlessTesting = true;
-        await using var app = ApiServer.Build(["--urls", "http://127.0.0.1:0", "--StoreDirectory", Directory.CreateTempSubdirectory().FullName]);
-        await app.StartAsync();
-        UserConfig.Settings = new UserSettings();
-        UserConfig.Settings.Server.BaseUri = new Uri(app.Urls.First() + "/");
-        var clientSettings = (await ServiceRegistry.BuildBootstrapProvider().GetRequiredService<ClientSettingsService>().FetchSettingsAsync()).Value;
-        var services = new ServiceCollection();
-        ServiceRegistry.AddAppServices(services, new BootstrapContext
-        {
-            Environment = clientSettings.Environment, SupabaseUrl = clientSettings.SupabaseUrl, SupabaseAnonKey = clientSettings.SupabaseAnonKey,
-        });
-        services.AddScoped<IStripePaymentsService, DesktopStripePaymentsService>();
         var log = new LogCapture();
-        services.AddLogging(b => b.AddProvider(log));
-        var provider = services.BuildServiceProvider();
-
-        var account = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "accounts.json"))).RootElement[0];
-        await provider.GetRequiredService<UserSessionManager>().Login(account.GetProperty("email").GetString()!, account.GetProperty("password").GetString()!);
+        var (server, provider) = await StandIn.SignedInProgram(services => services.AddLogging(b => b.AddProvider(log)));
+        await using var _ = server;
+        await using var __ = provider;
 
         // The program's dialog layer, as MainView carries it, under the presentation scope's owner.
         var owner = new Panel();

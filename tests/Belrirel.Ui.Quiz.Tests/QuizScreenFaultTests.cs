@@ -24,35 +24,12 @@ namespace Belrirel.Ui.Quiz.Tests;
 
 public class QuizScreenFaultTests
 {
-    // The program's services against the stand-in server, signed in as its test account.
-    private static async Task<(IAsyncDisposable Server, ServiceProvider Provider)> SignedInProgram()
-    {
-        GlobalValues.IsHeadlessTesting = true;
-        var app = ApiServer.Build(["--urls", "http://127.0.0.1:0", "--StoreDirectory", Directory.CreateTempSubdirectory().FullName]);
-        await app.StartAsync();
-        UserConfig.Settings = new UserSettings();
-        UserConfig.Settings.Server.BaseUri = new Uri(app.Urls.First() + "/");
-        var clientSettings = (await ServiceRegistry.BuildBootstrapProvider().GetRequiredService<ClientSettingsService>().FetchSettingsAsync()).Value;
-        var services = new ServiceCollection();
-        ServiceRegistry.AddAppServices(services, new BootstrapContext
-        {
-            Environment = clientSettings.Environment, SupabaseUrl = clientSettings.SupabaseUrl, SupabaseAnonKey = clientSettings.SupabaseAnonKey,
-        });
-        services.AddScoped<IStripePaymentsService, DesktopStripePaymentsService>();
-        var provider = services.BuildServiceProvider();
-        var account = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "accounts.json"))).RootElement[0];
-        await provider.GetRequiredService<UserSessionManager>().Login(account.GetProperty("email").GetString()!, account.GetProperty("password").GetString()!);
-        return (app, provider);
-    }
-
     [AvaloniaFact]
     public async Task Quiz_home_overview_shows_the_days_quiz_and_the_players_numbers()
     {
-        var (server, provider) = await SignedInProgram();
+        var (server, provider) = await StandIn.SignedInProgram();
         await using var _ = server;
         await using var __ = provider;
-        // The view models' base reads the session from Ioc.Default.
-        TestIoc.Use(provider);
         await using var scope = provider.CreateAsyncScope();
 
         // As RouteContainer opens the route: the view is created first, then gets its view model.
@@ -73,7 +50,7 @@ public class QuizScreenFaultTests
     [Fact]
     public async Task Stand_in_quiz_raise_reads_its_size_in_big_blinds()
     {
-        var (server, provider) = await SignedInProgram();
+        var (server, provider) = await StandIn.SignedInProgram();
         await using var _ = server;
         await using var __ = provider;
         var manager = provider.GetRequiredService<TeltetecManager>();

@@ -26,23 +26,10 @@ public class TeltetecHistoryInsightsTests
     [AvaloniaFact]
     public async Task HistoryPageShowsTheDailyQuizResultsFromTheServer()
     {
-        GlobalValues.IsHeadlessTesting = true;
-        await using var app = ApiServer.Build(["--urls", "http://127.0.0.1:0", "--StoreDirectory", Directory.CreateTempSubdirectory().FullName]);
-        await app.StartAsync();
-        UserConfig.Settings = new UserSettings();
-        UserConfig.Settings.Server.BaseUri = new Uri(app.Urls.First() + "/");
+        var (server, provider) = await StandIn.SignedInProgram();
+        await using var _ = server;
+        await using var __ = provider;
         UserConfig.Settings.PlayerInsights.DateRangePreset = InsightsDateRangePreset.Last7Days;
-        var clientSettings = (await ServiceRegistry.BuildBootstrapProvider().GetRequiredService<ClientSettingsService>().FetchSettingsAsync()).Value;
-        var services = new ServiceCollection();
-        ServiceRegistry.AddAppServices(services, new BootstrapContext
-        {
-            Environment = clientSettings.Environment, SupabaseUrl = clientSettings.SupabaseUrl, SupabaseAnonKey = clientSettings.SupabaseAnonKey,
-        });
-        var provider = services.BuildServiceProvider();
-        // The program's App hands its provider to Ioc.Default, where view models find the session.
-        TestIoc.Use(provider);
-        var account = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "accounts.json"))).RootElement[0];
-        await provider.GetRequiredService<UserSessionManager>().Login(account.GetProperty("email").GetString()!, account.GetProperty("password").GetString()!);
 
         // Today's quiz played with 80%, as the quiz screen sends it.
         var quizzes = provider.GetRequiredService<TeltetecManager>();
