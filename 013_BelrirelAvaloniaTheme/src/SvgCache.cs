@@ -29,10 +29,11 @@ public static class SvgCache
     public static SvgImage TeltetecChipX { get; } = Load("teltetec-chip-x.svg");
 
     /// <summary>
-    /// The poker chip drawn in the colours the given CSS sets; one image per distinct CSS.
+    /// The poker chip drawn in the colours the given CSS sets; one image per distinct CSS. No CSS
+    /// (a seat whose chips have no colour yet) draws the chip in its own colours.
     /// </summary>
-    public static SvgImage PokerChip(string css) =>
-        PokerChips.GetOrAdd(css, key => new SvgImage { Source = SvgSource.Load(Icons + "poker-chip.svg", null), Css = key });
+    public static SvgImage PokerChip(string? css) =>
+        PokerChips.GetOrAdd(css ?? "", key => new SvgImage { Source = SvgSource.Load(Icons + "poker-chip.svg", null), Css = key });
 
     private static SvgImage Load(string file) => new() { Source = SvgSource.Load(Icons + file, null) };
 }
