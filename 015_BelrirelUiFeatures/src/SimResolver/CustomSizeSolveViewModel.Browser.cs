@@ -34,8 +34,64 @@ public sealed partial class CustomSizeSolveViewModel
             interactionService, player, setup.StartStreet, seats, IsPotAndRangeEditable, clipboardService,
             restoresProfile: seedFromStore, profileStore: sizingStore)).ToList();
         Advanced = new SimResolverAdvancedViewModel(setup.Advanced);
+        _flopSolveSettings = flopSolveSettings;
+        _defaultAdvanced = seedAdvancedIndex ?? CustomSolveSizingStore.Defaults().Advanced;
         ValidateAllProperties();
     }
+
+    /// <summary>The flop solve this line was browsed from, whose sizes and settings can be taken again.</summary>
+    private readonly SimResolverSetup? _flopSolveSettings;
+
+    /// <summary>The default tree settings, with the sim's rake where it has one.</summary>
+    private readonly SimResolverAdvancedSettings _defaultAdvanced;
+
+    public bool HasFlopSettings => _flopSolveSettings is not null;
+
+    /// <summary>Takes the flop solve's sizes for the streets from this start street, and its settings.</summary>
+    [RelayCommand]
+    private void UseFlopSettings()
+    {
+        if (_flopSolveSettings is not { } flop)
+            return;
+        // Matched by side, as the setup took them; the flop solve's earlier streets are skipped.
+        ApplySettings(player => flop.Players.First(p => p.IsOutOfPosition == player.IsOutOfPosition).Streets
+            .Skip(StartStreet - flop.StartStreet).ToList(), flop.Advanced);
+    }
+
+    /// <summary>Takes the built-in default sizes and the default settings.</summary>
+    [RelayCommand]
+    private void UseDefaultSettings()
+    {
+        var defaults = CustomSolveSizingStore.Defaults();
+        ApplySettings(player => defaults.Streets(player.IsOutOfPosition, StartStreet), _defaultAdvanced);
+    }
+
+    private void ApplySettings(
+        Func<SimResolverPlayerViewModel, IReadOnlyList<SimResolverStreetSizes>> sizes, SimResolverAdvancedSettings advanced)
+    {
+        foreach (var player in Players)
+        {
+            var streets = sizes(player);
+            for (var i = 0; i < player.Streets.Count; i++)
+                player.Streets[i].SetSizes(streets[i]);
+        }
+        Advanced.SetSettings(advanced);
+    }
+
+    /// <summary>The setup as edited: the picked board, pot and stack, each player's range and sizes, and the settings.</summary>
+    public SimResolverSetup ToSetup() => Setup with
+    {
+        Board = PlayedBoard + NewCards,
+        Pot = SolverInputParser.ParseNumber(Pot),
+        EffectiveStack = SolverInputParser.ParseNumber(EffectiveStack),
+        Players = Players.Select(player => player.ToSetup()).ToList(),
+        Advanced = Advanced.ToSettings(),
+    };
+
+    /// <summary>Both seats' sizes and the settings, as remembered for the next solve; a played line's rake is the sim's.</summary>
+    public SimResolverSizing ToSizing() =>
+        new(StartStreet, SeatSizes(isOutOfPosition: true), SeatSizes(isOutOfPosition: false), Advanced.ToSettings(),
+            IsRakeFromSim: !Setup.IsNewSpot);
 
     public SimResolverSetup Setup { get; }
 

@@ -50,6 +50,9 @@ public sealed partial class CustomSolveWizardViewModel : ObservableObject
 	public IReadOnlyList<WizardBoardSlotViewModel> BoardSlots { get; }
 	public IReadOnlyList<WizardStreetViewModel> Streets { get; }
 
+	/// <summary>The state of the solve the dialog submits from the review step.</summary>
+	public WizardSubmitState Submit { get; } = new();
+
 	[ObservableProperty]
 	[NotifyPropertyChangedFor(nameof(IsPlayersStep))]
 	[NotifyPropertyChangedFor(nameof(IsBoardStep))]
