@@ -38,38 +38,7 @@ public class SimBrowserTests
     }
 
     /// <summary>Heads-up LUC preflop sim, blinds 5/10: SB raises to 30 a quarter of the time, else folds; BB then calls.</summary>
-    static byte[] PreflopSim()
-    {
-        var data = new MemoryStream();
-        var w = new BinaryWriter(data);
-        var offsets = new List<(string Id, long Offset)>();
-        void Node(string id, byte type, Action? decision = null)
-        {
-            offsets.Add((id, data.Position));
-            w.Write(type); w.Write(15);
-            decision?.Invoke();
-        }
-        void Floats(float value) { for (int i = 0; i < 169; i++) w.Write(value); }
-        void Option(string id, ActionType type, float amount, float frequency)
-        {
-            w.Write(id); w.Write((byte)type); w.Write(amount); Floats(frequency); Floats(0);
-        }
-        Node("r:0", 0, () => { w.Write((byte)AbsolutePosition.SB); Floats(1); w.Write(2); Option("r:0:f", ActionType.Fold, 0, 0.75f); Option("r:0:b30", ActionType.Raise, 30, 0.25f); });
-        Node("r:0:f", 2);
-        Node("r:0:b30", 0, () => { w.Write((byte)AbsolutePosition.BB); Floats(1); w.Write(1); Option("r:0:b30:c", ActionType.Call, 30, 1); });
-        Node("r:0:b30:c", 1);
-        long end = data.Position;
-        var index = new MemoryStream();
-        var i = new BinaryWriter(index);
-        foreach (int n in new[] { 1, 0, 15, 2, 1000, 1000, 10, 5, 0 }) i.Write(n);
-        i.Write(0f); i.Write(0); i.Write((int)StraddleType.None); i.Write(offsets.Count);
-        for (int n = 0; n < offsets.Count; n++)
-        {
-            i.Write(offsets[n].Id); i.Write(offsets[n].Offset);
-            i.Write((int)((n + 1 < offsets.Count ? offsets[n + 1].Offset : end) - offsets[n].Offset));
-        }
-        return [.. data.ToArray(), .. index.ToArray(), .. BitConverter.GetBytes((int)index.Length)];
-    }
+    static byte[] PreflopSim() => HeadsUpPreflopLuc.Build(raiseFrequency: 0.25f, raiseEv: 0, otherEv: 0);
 
     [AvaloniaFact]
     public async Task Root_shows_its_actions_with_frequencies_and_selecting_one_moves_to_its_child()
