@@ -92,31 +92,27 @@ public partial class DesignTheme
     private static Func<IServiceProvider, object> CreateButtonTemplateContent(IServiceProvider serviceProvider) => _ =>
     {
         var scope = new NameScope();
-        var presenter = new ContentPresenter { Name = "PART_ContentPresenter" };
-        presenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
-        presenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
-        presenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
-        presenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
-        var border = new Border { Name = "PART_Border", Child = presenter };
-        border[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
-        border[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
-        border[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
-        border[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
-        border[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
-        scope.Register("PART_Border", border);
-        scope.Register("PART_ContentPresenter", presenter);
-        return new TemplateResult<Control>(border, scope);
+        return new TemplateResult<Control>(BuildBorderedPresenter(scope, bindsForeground: false), scope);
     };
 
     /// <summary>
     /// One segment: the PART_Border that the segment styles colour, around its content.
     /// </summary>
-    private static FuncControlTemplate<SegmentedButtonItem> BuildSegmentedButtonItemTemplate() => new((_, scope) =>
+    private static FuncControlTemplate<SegmentedButtonItem> BuildSegmentedButtonItemTemplate() =>
+        new((_, scope) => BuildBorderedPresenter(scope, bindsForeground: true));
+
+    /// <summary>
+    /// PART_Border, taking the control's background, border, corners and padding, around
+    /// PART_ContentPresenter, taking its content and alignment (and its foreground where asked);
+    /// both are registered in the scope.
+    /// </summary>
+    private static Border BuildBorderedPresenter(INameScope scope, bool bindsForeground)
     {
         var presenter = new ContentPresenter { Name = "PART_ContentPresenter" };
         presenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
         presenter[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty);
-        presenter[!ContentPresenter.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
+        if (bindsForeground)
+            presenter[!ContentPresenter.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty);
         presenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
         presenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
         var border = new Border { Name = "PART_Border", Child = presenter };
@@ -128,7 +124,7 @@ public partial class DesignTheme
         scope.Register("PART_Border", border);
         scope.Register("PART_ContentPresenter", presenter);
         return border;
-    });
+    }
 
     /// <summary>
     /// The inline alert's face: a row of the info icon (stroked in the alert's Foreground, hidden
