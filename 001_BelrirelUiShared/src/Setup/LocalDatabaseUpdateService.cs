@@ -68,7 +68,7 @@ public class LocalDatabaseUpdateService(
 
             // The older store sits in a sibling folder of the storage directory. The import is
             // attempted on every launch where that file exists.
-            var v2DbPath = Path.Combine(GlobalValues.StorageDirectory, "..", "SelleLin_Storage", "belrirel_database.db");
+            var v2DbPath = Path.Combine(GlobalValues.StorageDirectory, "..", "BelrirelGTO_Storage", "belrirel_database.db");
             if (File.Exists(v2DbPath))
             {
                 try
