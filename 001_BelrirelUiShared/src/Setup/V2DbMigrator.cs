@@ -15,7 +15,7 @@ public static class V2DbMigrator
 
     private static async Task MigrateDrills(V2DbContext oldDbContext, LocalDbContext newDbContext, CancellationToken ct)
     {
-        var oldDrillConfigs = await oldDbContext.DrillConfigurations.AsNoTracking().ToListAsync(ct);
+        var oldDrillConfigs = await oldDbContext.DrillConfigurations.Include(x => x.FlopFilter).AsNoTracking().ToListAsync(ct);
 
         foreach (var oldDrillConfig in oldDrillConfigs)
         {
