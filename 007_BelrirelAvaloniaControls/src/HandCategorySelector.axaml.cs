@@ -25,7 +25,7 @@ public partial class HandCategorySelector : UserControl
 		public static readonly StyledProperty<Dictionary<MadeHandValue, HashSet<string>>?> MadeHandsProperty =
 				AvaloniaProperty.Register<HandCategorySelector, Dictionary<MadeHandValue, HashSet<string>>?>(nameof(MadeHands));
 
-		private static readonly Dictionary<MadeHandValue, string> _madeValueLookup =
+		internal static readonly Dictionary<MadeHandValue, string> _madeValueLookup =
 				new()
 				{
 						[MadeHandValue.None]            = "not in range",
@@ -66,7 +66,7 @@ public partial class HandCategorySelector : UserControl
 		public static readonly StyledProperty<Dictionary<DrawHandValue, HashSet<string>>?> DrawHandsProperty =
 				AvaloniaProperty.Register<HandCategorySelector, Dictionary<DrawHandValue, HashSet<string>>?>(nameof(DrawHands));
 
-		private static readonly Dictionary<DrawHandValue, string> _drawValueLookup =
+		internal static readonly Dictionary<DrawHandValue, string> _drawValueLookup =
 				new()
 				{
 						[DrawHandValue.NotInRange]            = "not in range",

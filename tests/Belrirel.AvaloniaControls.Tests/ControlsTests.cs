@@ -1,14 +1,20 @@
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Data;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Belrirel.AvaloniaControls.Dialogs;
+using Belrirel.AvaloniaControls.RangeViews;
 using Belrirel.AvaloniaControls.SoundPlayer;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.Configs;
 using Belrirel.Ui.Shared.UserConfiguration;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
+using Poker;
 using Poker.Enums;
 
 namespace Belrirel.AvaloniaControls.Tests;
@@ -103,6 +109,36 @@ public class ControlsTests
 
         Assert.Equal(["r:0:c"], selected);
         Assert.Equal(NodeNavigationSelectionAlertKind.NeverReached, Assert.Single(alerts).Kind);
+    }
+
+    [AvaloniaFact]
+    public void Pointing_at_a_matrix_cell_makes_its_group_active_and_clicking_locks_it()
+    {
+        UserConfig.Settings ??= new UserSettings();
+        var range = new RangeDisplay();
+        var matrix = new ComboGroupMatrix
+        {
+            RangeDisplayModel = new PlayerRangeDisplayModel(PokerHelper.HandOrder.ToDictionary(combo => combo, _ => 1f)),
+            [!ComboGroupMatrix.ActiveComboGroupProperty] = new Binding(nameof(RangeDisplay.ActiveComboGroup)) { Source = range },
+            [!ComboGroupMatrix.LockedComboGroupProperty] = new Binding(nameof(RangeDisplay.LockedComboGroup)) { Source = range },
+        };
+        var combos = new ComboMatrix { [!ComboMatrix.ActiveComboGroupProperty] = new Binding(nameof(RangeDisplay.ActiveComboGroup)) { Source = range } };
+        // 13 cells of 28 px: AKs is the first row's second cell, AKo the second row's first.
+        var window = new Window { Width = 364, Height = 600, Content = new StackPanel { Children = { matrix, combos } } };
+        window.Show();
+
+        window.MouseMove(new Point(42, 14));
+        Assert.Equal("AKs", range.ActiveComboGroup);
+        window.MouseDown(new Point(14, 42), MouseButton.Left);
+        window.MouseUp(new Point(14, 42), MouseButton.Left);
+        window.MouseMove(new Point(42, 14));
+        window.MouseMove(new Point(180, 590));
+        Dispatcher.UIThread.RunJobs();
+
+        // Leaving the matrix shows the locked group again: AKo's twelve combos, in three rows.
+        Assert.Equal("AKo", range.LockedComboGroup);
+        Assert.Equal("AKo", range.ActiveComboGroup);
+        Assert.Equal(3 * 36, combos.Bounds.Height);
     }
 
     private static NodeNavigationNode Node(string id, ActionType? action, params NodeNavigationNode[] children) =>
