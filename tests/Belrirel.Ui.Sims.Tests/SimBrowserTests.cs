@@ -8,6 +8,7 @@ using Belrirel.Ui.Features.SimBrowser;
 using Belrirel.Ui.Features.Startup;
 using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Configs;
+using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.UserConfiguration;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using CommunityToolkit.Mvvm.Input;
@@ -15,6 +16,9 @@ using Microsoft.Extensions.DependencyInjection;
 using Poker.Enums;
 using Poker.Solvers.LucFiles;
 using Poker.Solvers.UniversalSolver;
+using System.ComponentModel;
+using System.Net;
+using Belrirel.Api.Contracts.Notifications.Models;
 
 namespace Belrirel.Ui.Sims.Tests;
 
@@ -27,12 +31,12 @@ public class SimBrowserTests
     }
 
     /// <summary>The cloud's sims: one library holding one sim with a preflop file and, where given, a flop's postflop file.</summary>
-    sealed class CloudSims(SimLibrary library, byte[] file, byte[]? postflop = null) : ICloudSimService
+    sealed class CloudSims(SimLibrary library, byte[] file, byte[]? postflop = null, ApiError? postflopRefusal = null) : ICloudSimService
     {
         public Task<Result<SimLibrary[], ApiError>> GetSimLibraries(CancellationToken token = default) => Task.FromResult<Result<SimLibrary[], ApiError>>(new[] { library });
         public Task<Result<ILucFileSource, ApiError>> OpenPreflopSource(Guid preflopSimInfoId, CancellationToken token = default) => Task.FromResult<Result<ILucFileSource, ApiError>>(new MemorySource(file));
         public Task<Result<SimLibrary[], ApiError>> GetLeaderboardSimLibraries(CancellationToken token = default) => throw new NotSupportedException();
-        public Task<Result<ILucFileSource, ApiError>> OpenPostflopSource(Guid simInfoId, string board, BelrirelFeature? featureContext = null, CancellationToken token = default) => postflop is null ? throw new NotSupportedException() : Task.FromResult<Result<ILucFileSource, ApiError>>(new MemorySource(postflop));
+        public Task<Result<ILucFileSource, ApiError>> OpenPostflopSource(Guid simInfoId, string board, BelrirelFeature? featureContext = null, CancellationToken token = default) => postflopRefusal is not null ? Task.FromResult<Result<ILucFileSource, ApiError>>(postflopRefusal) : postflop is null ? throw new NotSupportedException() : Task.FromResult<Result<ILucFileSource, ApiError>>(new MemorySource(postflop));
         public Task<Result<byte[], ApiError>> GetRiverSolveData(RiverSolveInfo riverSolveInfo, CancellationToken token = default) => throw new NotSupportedException();
         public Task<Result<ILucFileSource, ApiError>> SubmitRecalcAndOpenSource(Belrirel.Api.Contracts.Sims.RecalcRequest request, Action<float>? onProgress = null, CancellationToken token = default) => throw new NotSupportedException();
     }
@@ -82,7 +86,21 @@ public class SimBrowserTests
         return File.ReadAllBytes(Path.Combine(dir.FullName, "stubs/Belrirel.Api.Server/data/sims", path));
     }
 
-    static async Task<(SimBrowserViewModel Browser, AsyncServiceScope Scope)> OpenBrowser()
+    /// <summary>The user's dialogs: alerts are noted and dismissed.</summary>
+    sealed class AlertsSeen : IInteractionService
+    {
+        public List<string> Alerts { get; } = [];
+        public Task AlertAsync(string title, string message, bool isError = default, RequestPriority priority = default) { Alerts.Add(message); return Task.CompletedTask; }
+        public Task<PromptResult> PromptAsync(PromptChoice choices, string title, string? message = default, RequestPriority priority = default) => throw new NotSupportedException();
+        public Task<TResult> RequestAsync<TResult>(IRequestMediator<TResult> mediator, bool fill = false) => throw new NotSupportedException();
+        public Task<TResult> RequestAsync<TResult>(IRequestMediator<TResult> mediator, DialogPlacements placements) => throw new NotSupportedException();
+        public TMediator CreateRequestMediator<TMediator>() where TMediator : class, IRequestMediator, INotifyPropertyChanged => throw new NotSupportedException();
+        public bool PushNotification(Notification notification, NotificationTarget target = default) => true;
+        public Task<TViewModel> ShowWindowFor<TViewModel>(Func<TViewModel, Task>? configure = null) where TViewModel : class, INotifyPropertyChanged => throw new NotSupportedException();
+        public Task<TViewModel> ShowRoutedWindowFor<TViewModel>(Func<TViewModel, Task>? configure = null) where TViewModel : class, INotifyPropertyChanged => throw new NotSupportedException();
+    }
+
+    static async Task<(SimBrowserViewModel Browser, AsyncServiceScope Scope)> OpenBrowser(ApiError? postflopRefusal = null, IInteractionService? interaction = null)
     {
         GlobalValues.IsHeadlessTesting = true;
         UserConfig.Settings = new UserSettings();
@@ -100,7 +118,9 @@ public class SimBrowserTests
         library.PokerSims.Add(sim);
         var services = new ServiceCollection();
         ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
-        services.AddScoped<ICloudSimService>(_ => new CloudSims(library, SimFile("preflop/hu-100bb.luc"), SimFile("postflop/hu-srp/Kh7d2c.luc")));
+        services.AddScoped<ICloudSimService>(_ => new CloudSims(library, SimFile("preflop/hu-100bb.luc"), SimFile("postflop/hu-srp/Kh7d2c.luc"), postflopRefusal));
+        if (interaction is not null)
+            services.AddSingleton(interaction);
         var provider = services.BuildServiceProvider();
         TestIoc.Use(provider);
         var scope = provider.CreateAsyncScope();
@@ -136,5 +156,18 @@ public class SimBrowserTests
         Assert.True(browser.Navigation.FlopNodes.Count > 1);
         Assert.Equal(3, browser.Navigation.FlopCards.Count);
         Assert.Equal(["Kh", "7d", "2c"], browser.PokerTableModel.Board);
+    }
+
+    [AvaloniaFact]
+    public async Task A_flop_the_server_refuses_is_not_shown_and_its_error_is()
+    {
+        var user = new AlertsSeen();
+        var (browser, scope) = await OpenBrowser(new ApiError(ApiErrorKind.NotFound, "Server returned 404 (NotFound)", HttpStatusCode.NotFound), user);
+        await using var _ = scope;
+
+        Assert.False(await browser.GoToNode("r:0:b25:c:Kh7d2c"));
+
+        Assert.Equal(["Server returned 404 (NotFound)"], user.Alerts);
+        Assert.Empty(browser.PokerTableModel.Board);
     }
 }

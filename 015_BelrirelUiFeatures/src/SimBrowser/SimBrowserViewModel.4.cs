@@ -12,6 +12,7 @@ using Belrirel.Ui.Features.SimResolver;
 using Belrirel.Ui.Features.SimResolver.Services;
 using Belrirel.Api.Contracts.Notifications.Models;
 using Belrirel.Ui.Shared.Dialogs;
+using Belrirel.Ui.Shared.Paywall;
 using Belrirel.Ui.Shared.Routing;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Microsoft.Extensions.Logging;
@@ -183,8 +184,8 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
     /// <summary>
     /// Returns true once the node is accepted, which includes the case where display is skipped.
     /// Returns false when another navigation is running, the node is off the custom line, the node
-    /// is unavailable offline, the node is not ready while skipping, or the node is still a dead
-    /// end after 500 retries.
+    /// is unavailable offline, the node is not ready while skipping, the server refused the node's
+    /// load (after its paywall or alert), or the node is still a dead end after 500 retries.
     /// </summary>
     public async Task<bool> GoToNode(string nodeId, bool isSkipping = false, int retryAttempt = 0, bool skipBranchRestore = false, bool walkToLastAction = false)
     {
@@ -270,7 +271,17 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
 
             // Set the current node id
             CurrentNodeId = nodeId;
-            if (await _librarySolver!.GetNodeAsync(nodeId, _cts?.Token ?? CancellationToken.None) is not (var gameState, var status))
+            (GameState GameState, PlayLineFromNodeResult Status)? loaded;
+            try
+            {
+                loaded = await _librarySolver!.GetNodeAsync(nodeId, _cts?.Token ?? CancellationToken.None);
+            }
+            catch (SolverLoadException ex)
+            {
+                await ShowNodeLoadFailure(ex);
+                return false;
+            }
+            if (loaded is not (var gameState, var status))
             {
                 throw new InvalidOperationException("This node couldn't be loaded.");
             }
@@ -397,6 +408,22 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
                 Navigation.IsRangeDisplayUpdating = false;
             }
         }
+    }
+
+    /// <summary>
+    /// A node the server refused: the paywall for a plan's refusal, an alert for any other failure.
+    /// </summary>
+    private async Task ShowNodeLoadFailure(SolverLoadException ex)
+    {
+        if (ex.IsPaywallError())
+        {
+            await _paywallService.ShowPaywall(PaywallRequest.ForError(PaywallReason.SimBrowser, ex.ApiError!));
+            return;
+        }
+
+        _logger.LogError(ex, "Failed to load node {NodeId}: {Details} {Kind} {StatusCode}",
+            ex.NodeId, ex.ApiError?.Details, ex.ApiError?.Kind, ex.ApiError?.StatusCode);
+        await _interactionService.AlertAsync("Error", ex.ApiError?.Details ?? ex.Message);
     }
 
     /// <summary>

@@ -105,7 +105,9 @@ public sealed class LibrarySimBrowserSolver : ISimBrowserSolver, Belrirel.Core.S
         {
             node = await GetNode(nodeId, token);
         }
-        catch (Exception e) when (e is not OperationCanceledException)
+        // A load the server refused (a plan's limit, a missing file) reaches the caller; any other
+        // failure reads as a node the sim doesn't hold.
+        catch (Exception e) when (e is not OperationCanceledException and not SolverLoadException)
         {
             return (GameState.Empty, PlayLineFromNodeResult.NodeNotFound);
         }
