@@ -77,4 +77,22 @@ public class AggregatedReportTests
         Assert.Equal(0, Total("freq-0")!.Value, 9);
         Assert.Equal(6, Total("evOop")!.Value, 9);
     }
+
+    [AvaloniaFact]
+    public async Task An_error_before_any_report_has_loaded_shows()
+    {
+        GlobalValues.IsHeadlessTesting = true;
+        UserConfig.Settings = new UserSettings();
+        var services = new ServiceCollection();
+        ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
+        services.AddScoped<ICloudFlopReportService, Reports>();
+        await using var provider = services.BuildServiceProvider();
+        await using var scope = provider.CreateAsyncScope();
+        var report = scope.ServiceProvider.GetRequiredService<AggregatedReportViewModel>();
+
+        // The page's answer to a flop whose report the server doesn't have.
+        report.ShowUnavailable("No aggregated report endpoint answered for this sim (HTTP 404).");
+
+        Assert.Equal("No aggregated report endpoint answered for this sim (HTTP 404).", report.ErrorMessage);
+    }
 }

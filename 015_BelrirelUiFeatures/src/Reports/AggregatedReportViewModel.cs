@@ -264,10 +264,10 @@ public sealed partial class AggregatedReportViewModel : ObservableObject, IDispo
     [ObservableProperty] private double _tooltipX;
     [ObservableProperty] private double _tooltipY;
     [ObservableProperty, NotifyPropertyChangedFor(nameof(HasPlotSelection)), NotifyPropertyChangedFor(nameof(SelectedBoardCount))]
-    private IReadOnlyList<ReportSelectedBoard>? _selectedBoards;
+    private IReadOnlyList<ReportSelectedBoard> _selectedBoards = [];
     [ObservableProperty, NotifyPropertyChangedFor(nameof(HasPlotSelection)), NotifyPropertyChangedFor(nameof(SelectedBoardCount)),
      NotifyPropertyChangedFor(nameof(HasInactiveSelection))]
-    private IReadOnlyList<ReportSelectedBoard>? _inactiveSelectedBoards;
+    private IReadOnlyList<ReportSelectedBoard> _inactiveSelectedBoards = [];
     [ObservableProperty] private string? _selectionSummary;
     private bool _isDisposed;
 
