@@ -68,6 +68,7 @@ public partial class DrillGame : IDisposable
         _history.HeroPosition = Configuration.HeroPosition;
         _history.StartingNodeId = Configuration.ForcedNodeId;
         _history.PokerSimId = Configuration.PokerSimId;
+        _history.SimLibraryId = Configuration.SimLibraryId;
     }
 
     public async Task StartGame(CancellationToken token)
@@ -236,6 +237,7 @@ public partial class DrillGame : IDisposable
             _playersCards[player] = dealtPlayerCombo;
         }
 
+        _history.VillainCards = GetRemainingVillainCards().Select(v => $"{v.Key}:{string.Concat(v.Value)}").ToList();
         // The game state is rebuilt so it shows the villain cards just dealt.
         _gameState = await _belrirelSolver!.GetGameState(_currentNode, _playersCards, token);
     }

@@ -18,6 +18,8 @@ public sealed class DrillGameHistory
 
     public DrillType DrillType { get; set; }
 
+    public Guid SimLibraryId { get; set; }
+
     public Guid PokerSimId { get; set; }
 
     public AbsolutePosition HeroPosition { get; set; }
@@ -27,6 +29,17 @@ public sealed class DrillGameHistory
     public string HeroHand { get; set; } = "";
 
     public List<string> Board { get; set; } = new List<string>();
+
+    /// <summary>
+    /// Each dealt villain's cards as "position:cards", as the replay snapshot writes them; null
+    /// until they are dealt.
+    /// </summary>
+    public List<string>? VillainCards { get; set; }
+
+    /// <summary>
+    /// The hand's score, set by the table when it submits the finished hand.
+    /// </summary>
+    public decimal? HandScore { get; set; }
 
     public List<DrillHeroAction> HeroActions { get; set; } = new List<DrillHeroAction>();
 

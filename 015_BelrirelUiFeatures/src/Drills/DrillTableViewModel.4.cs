@@ -321,6 +321,9 @@ public partial class DrillTableViewModel
 
         DrillGameHistories.Insert(0, hand);
 
+        var scoreInfo = drillGame.GetHandScoreInfo(CurrentStreak);
+        hand.HandScore = (decimal)DrillScoring.GetScoreFromScoreInfo(scoreInfo);
+
         // Save the hand locally and sync it to the cloud in the background; scoring proceeds regardless.
         if (_drillConfiguration is not null)
         {
@@ -340,8 +343,6 @@ public partial class DrillTableViewModel
                 _logger.LogError(ex, "Error saving drill hand locally");
             }
         }
-
-        var scoreInfo = drillGame.GetHandScoreInfo(CurrentStreak);
 
         float? scoreShown = null;
         // Preflop scores come from the leaderboard post. Unary scores are computed locally and

@@ -19,14 +19,21 @@ public static class DrillHandHistoryMapper
         return new DrillHandHistory
         {
             Id = handId,
+            SessionId = history.SessionId,
+            SimLibraryId = history.SimLibraryId,
             PokerSimId = history.PokerSimId,
+            DrillType = (DrillType)history.DrillType,
             HeroPosition = history.HeroPosition,
             StartingNodeId = history.StartingNodeId,
-            EndingNodeId = history.HeroActions.Count > 0 ? history.HeroActions[^1].NodeId : history.StartingNodeId,
+            // A hand still being played has no ending node yet: its last hero decision stands in.
+            EndingNodeId = history.EndingNodeId is { Length: > 0 } endingNodeId ? endingNodeId
+                : history.HeroActions.Count > 0 ? history.HeroActions[^1].NodeId : history.StartingNodeId,
             HeroCards = [.. history.HeroCards],
             Board = [.. history.Board],
+            VillainCards = history.VillainCards is null ? null : [.. history.VillainCards],
             AvgAccuracy = history.AvgAccuracy,
             AvgEvDiff = history.AvgEvDiff,
+            HandScore = history.HandScore,
             IsIncorrect = history.HeroActionIsIncorrect,
             Street = StreetOfBoard(history.Board.Count),
             PlayedAt = DateTime.UtcNow,
@@ -38,11 +45,15 @@ public static class DrillHandHistoryMapper
                 NodeId = action.NodeId,
                 EvDiffBb = action.EvDiff,
                 Accuracy = action.Accuracy,
+                ActionRating = action.DecisionRating,
                 HeroAction = action.HeroAction,
                 SolverAction = action.SolverAction,
                 IsIncorrect = action.IsIncorrect,
                 IsFirstAttempt = action.IsFirstAttempt,
+                PotSizeBb = action.DecisionMetrics?.PotSizeBb ?? 0,
+                SolverFrequency = action.DecisionMetrics?.SolverFrequency ?? 0,
                 DecisionOrder = index,
+                Rng = action.DecisionMetrics?.RandomNumber ?? 0,
                 BoardSnapshot = [.. action.BoardSnapshot]
             }).ToList()
         };
