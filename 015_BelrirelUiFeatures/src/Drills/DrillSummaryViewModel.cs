@@ -49,10 +49,12 @@ public partial class DrillSummaryViewModel : RequestViewModelBase<DrillSummaryRe
     // --- Shared Properties ---
     private static readonly DecisionRating[] _displayedRatings =
     [
+        DecisionRating.Brilliant,
         DecisionRating.Best,
         DecisionRating.Excellent,
         DecisionRating.Good,
         DecisionRating.Inaccuracy,
+        DecisionRating.Mistake,
         DecisionRating.Blunder
     ];
     /// <summary>
@@ -110,8 +112,8 @@ public partial class DrillSummaryViewModel : RequestViewModelBase<DrillSummaryRe
         var countsByRating = firstAttemptActions
             .GroupBy(d => d.DecisionRating)
             .ToDictionary(g => g.Key, g => g.Count());
-        // There are always five tallies in a fixed order, and a missing rating shows 0. Ratings
-        // outside the list, such as Unknown, still count toward the DecisionCount denominator.
+        // There is a tally for every rating in a fixed order, and a missing rating shows 0.
+        // Unrated, outside the list, still counts toward the DecisionCount denominator.
         RatingTallies = new ObservableCollection<DrillRatingTallyViewModel>(
             _displayedRatings.Select(rating => new DrillRatingTallyViewModel(
                 rating,
