@@ -218,9 +218,10 @@ public partial class FlopFilterViewModel : ViewModelBase
 
         // Runs the full filter every time the command's CanExecute is queried, so each edit that
         // notifies SaveConfigCommand recomputes PotentialFlopCount over all of _flops.
+        // The filter reads the text as the validation does, trimmed.
         PotentialFlopCount = Poker.FlopFilter.Filter(
             _flops,
-            TopCardFilter, MidCardFilter, LowCardFilter,
+            TopCardFilter.Trim(), MidCardFilter.Trim(), LowCardFilter.Trim(),
             MaxTopMidDistance.ValueOrFallback(0), MaxMidLowDistance.ValueOrFallback(0),
             IncludeUnpaired, IncludePaired, IncludeTrips, IncludeRainbow, IncludeTwoTone, IncludeMonotone).Count;
         // Short-circuits: with zero matches IsConfigUnchanged is not called, so
@@ -328,12 +329,13 @@ public partial class FlopFilterViewModel : ViewModelBase
             return;
         }
 
-        // Filter strings are stored as typed; comparisons canonicalize them.
+        // Filter strings are stored as typed but trimmed, as validated; comparisons canonicalize
+        // them.
         FlopFilter = new FlopFilterOptions()
         {
-            TopCard = TopCardFilter,
-            MidCard = MidCardFilter,
-            LowCard = LowCardFilter,
+            TopCard = TopCardFilter.Trim(),
+            MidCard = MidCardFilter.Trim(),
+            LowCard = LowCardFilter.Trim(),
             MaxTopMidDistance = MaxTopMidDistance.ValueOrFallback(0),
             MaxMidLowDistance = MaxMidLowDistance.ValueOrFallback(0),
             IncludeUnpaired = IncludeUnpaired,
@@ -346,7 +348,7 @@ public partial class FlopFilterViewModel : ViewModelBase
 
         var flops = Poker.FlopFilter.Filter(
             _flops,
-            TopCardFilter, MidCardFilter, LowCardFilter,
+            FlopFilter.TopCard, FlopFilter.MidCard, FlopFilter.LowCard,
             MaxTopMidDistance.ValueOrFallback(0), MaxMidLowDistance.ValueOrFallback(0),
             IncludeUnpaired, IncludePaired, IncludeTrips, IncludeRainbow, IncludeTwoTone, IncludeMonotone);
 
