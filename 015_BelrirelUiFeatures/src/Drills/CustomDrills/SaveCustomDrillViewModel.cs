@@ -155,6 +155,7 @@ public sealed partial class SaveCustomDrillViewModel : RequestViewModelBase<bool
                 }
                 else
                 {
+                    _drillConfiguration.CreatedOn = _drillConfiguration.UpdatedOn;
                     await dbContext.DrillConfigs.AddAsync(_drillConfiguration).ConfigureAwait(true);
                 }
 
