@@ -1,6 +1,7 @@
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Belrirel.AvaloniaControls;
+using DrillHandHistory = Belrirel.Api.Contracts.Drills.Models.DrillHandHistory;
 using Belrirel.Core.Drills.Models;
 using Belrirel.Core.Solving;
 using Belrirel.Ui.Features.Shared.Services;
@@ -35,17 +36,18 @@ public class DrillTableTests
 
     /// <summary>
     /// The drill window as the shell opens it: the table view model from the app's services deals
-    /// a hand from the test's sim, offers the hero the sim's options at r:0 and scores the answer.
+    /// a hand from the test's sim, offers the hero the sim's options at r:0, scores the answer and,
+    /// when the hand ends, saves it to the local database with what the game knows of it.
     /// </summary>
     [AvaloniaFact]
-    public async Task DrillWindowDealsAHandAndScoresTheHerosAnswer()
+    public async Task DrillWindowDealsAHandScoresTheHerosAnswerAndSavesTheHand()
     {
         GlobalValues.IsHeadlessTesting = true;
         UserConfig.Settings = new UserSettings();
         using var db = new TempDbFactory();
         await using (var context = db.CreateDbContext())
             await context.Database.MigrateAsync();
-        var preflopId = Guid.NewGuid();
+        var (preflopId, libraryId) = (Guid.NewGuid(), Guid.NewGuid());
         var services = new ServiceCollection();
         ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
         services.AddSingleton<ICloudSimService>(new CloudSims(preflopId, DrillGameTests.PreflopSim()));
@@ -74,7 +76,7 @@ public class DrillTableTests
             DrillType = DrillType.Normal,
             Configuration = new Belrirel.Ui.Data.Models.Drills.DrillConfiguration
             {
-                PokerSimIds = [sim.Id], PokerSims = [sim],
+                SimLibraryId = libraryId, PokerSimIds = [sim.Id], PokerSims = [sim],
                 HeroPosition = AbsolutePosition.SB, VillainPosition = AbsolutePosition.BB,
             },
         });
@@ -90,6 +92,21 @@ public class DrillTableTests
         await Until(() => table.LastActionResult is not null);
         Assert.Equal(DecisionRating.Best, table.LastActionResult!.DecisionRating);
         Assert.Equal(0m, table.LastActionResult.EvDiff);
+
+        // The sim has no flop, so the hand ends after BB's call and goes to the local database.
+        DrillHandHistory? saved = null;
+        await Until(() =>
+        {
+            using var context = db.CreateDbContext();
+            return (saved = context.DrillHandHistories.Include(h => h.Decisions).SingleOrDefault()) is not null;
+        });
+        Assert.NotNull(saved!.SessionId);
+        Assert.Equal((libraryId, sim.Id), (saved.SimLibraryId, saved.PokerSimId));
+        Assert.Equal(0.2m, saved.HandScore!.Value, 6);
+        Assert.StartsWith("BB:", Assert.Single(saved.VillainCards!));
+        var decision = Assert.Single(saved.Decisions);
+        Assert.Equal((DecisionRating.Best, 1.5f, 1f, table.RandomNumber),
+            (decision.ActionRating, decision.PotSizeBb, decision.SolverFrequency, decision.Rng));
         window.Close();
     }
 }
