@@ -215,7 +215,7 @@ public sealed partial class Api
         api.MapGet("v2/drills/leaderboards/eligibility", (HttpContext context) =>
         {
             var limit = CapabilitiesOf(UserOf(context)).FirstOrDefault(c => c.Capability == LeaderboardDrillsDaily);
-            return new CanPlayLeaderboardResponse { CanPlay = limit is null || limit.Limit is null || limit.Remaining > 0 };
+            return new CanPlayLeaderboardResponse { CanPlay = limit is null || limit.Limit is null || limit.Remaining > 0, RemainingPlays = limit?.Remaining ?? 0 };
         });
 
         api.MapGet("v2/drills/leaderboards/best-performance", () => new GetUsersBestLeaderboardPerformanceResponse { GameFormatGroups = [] });
