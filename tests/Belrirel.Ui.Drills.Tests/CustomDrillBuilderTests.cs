@@ -1,6 +1,7 @@
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Belrirel.Api.Contracts.Notifications.Models;
+using Belrirel.Core.Drills;
 using Belrirel.Core.Shared;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Ui.Data;
@@ -90,5 +91,27 @@ public class CustomDrillBuilderTests
         Assert.Equal(("My drill", library.Id, sim.Id), (stored.Name, stored.SimLibraryId, stored.PokerSimIds.Single()));
         Assert.Equal(stored.Id, Assert.Single(cloud.Created).ClientConfigId);
         Assert.True(stored.IsSynced);
+    }
+
+    /// <summary>
+    /// The builder's flop filter reads a rank typed with a trailing space as that rank, as its
+    /// validation does, and saves it trimmed.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task FlopFilterCountsATrailingSpaceRankAsTheRank()
+    {
+        var services = new ServiceCollection();
+        ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
+        await using var provider = services.BuildServiceProvider();
+        TestIoc.Use(provider);
+        var filter = provider.GetRequiredService<FlopFilterViewModel>();
+        filter.SetFilters(new FlopFilterOptions(), new Dictionary<string, double> { ["Kh7d2c"] = 1, ["As5d3c"] = 1 });
+
+        filter.TopCardFilter = "K ";
+
+        Assert.True(filter.SaveConfigCommand.CanExecute(null));
+        Assert.Equal(1, filter.PotentialFlopCount);
+        filter.SaveConfigCommand.Execute(null);
+        Assert.Equal(("K", 1), (filter.FlopFilter.TopCard, filter.FlopCount));
     }
 }

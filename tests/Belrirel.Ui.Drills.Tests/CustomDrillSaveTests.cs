@@ -71,6 +71,7 @@ public class CustomDrillSaveTests
         {
             var stored = await context.DrillConfigs.SingleAsync();
             Assert.Equal("BTN vs BB", stored.Name);
+            Assert.NotEqual(default, stored.CreatedOn);
             Assert.False(stored.IsSynced);
         }
 
