@@ -66,7 +66,11 @@ public sealed partial class Api
         }).ToList();
     }
 
-    private static DateOnly LocalDay(DateTimeOffset? localTime) => DateOnly.FromDateTime((localTime ?? DateTimeOffset.UtcNow).DateTime);
+    /// <summary>Today in the user's time zone: the offset is the program's, the time the server's own.</summary>
+    private static DateOnly LocalDay(DateTimeOffset? localTime) => DateOnly.FromDateTime(DateTimeOffset.UtcNow.ToOffset((localTime ?? DateTimeOffset.UtcNow).Offset).DateTime);
+
+    /// <summary>Whether the user's plan holds the quiz archive: teltetec.archive unmetered, as <see cref="CapabilitiesOf"/> reads it.</summary>
+    private bool HasArchive(string userId) => PlanOf(userId).Capabilities.Any(c => c.Capability == "teltetec.archive" && c.Limit is null);
 
     public void MapContent(RouteGroupBuilder api)
     {
@@ -78,17 +82,21 @@ public sealed partial class Api
                 : Results.NotFound());
 
         // A postflop sim is a folder of one file per flop (e.g. Kh7d2c.luc); "sample" is its first flop.
+        // Any other flop is written on its first request (SimFiles), into the store's sims/ folder.
         api.MapGet("v2/sims/postflop/{id:guid}/{flop}", (HttpContext context, Guid id, string flop, int? feature) =>
         {
             if (SimPathOf(id) is not { } folder || !Directory.Exists(data.PathOf(Path.Combine("sims", folder))))
                 return Results.NotFound();
             var files = Directory.GetFiles(data.PathOf(Path.Combine("sims", folder)), "*.luc").Select(Path.GetFileNameWithoutExtension).Order().ToList();
-            var name = flop == "sample" ? files.FirstOrDefault() : files.FirstOrDefault(f => string.Equals(f, flop, StringComparison.OrdinalIgnoreCase));
+            var name = flop == "sample" ? files.FirstOrDefault()
+                : files.FirstOrDefault(f => string.Equals(f, flop, StringComparison.OrdinalIgnoreCase)) ?? (SimFiles.IsFlop(flop) ? flop : null);
             if (name is null)
                 return Results.NotFound();
             if (flop != "sample" && feature is { } f && PostflopCapabilityByFeature.TryGetValue(f, out var capability)
                 && Use(context, capability, $"{id}/{name}") is { } refusal)
                 return refusal;
+            if (SimFileOf($"{folder}/{name}.luc") is null)
+                SimFiles.WriteFlop(Path.Combine(store.Folder, "sims", folder), name);
             return Results.Json(LinkTo(context.Request, $"{folder}/{name}.luc"));
         });
 
@@ -102,9 +110,13 @@ public sealed partial class Api
             se is null || sig is null || !DateTime.TryParse(se, null, System.Globalization.DateTimeStyles.RoundtripKind, out var expiry)
             || expiry <= DateTime.UtcNow || !CryptographicOperations.FixedTimeEquals(Encoding.ASCII.GetBytes(sig), Encoding.ASCII.GetBytes(Signature(path, se)))
                 ? Results.StatusCode(403)
-                : File.Exists(data.PathOf(Path.Combine("sims", path)))
-                    ? Results.File(data.PathOf(Path.Combine("sims", path)), "application/octet-stream", enableRangeProcessing: true)
+                : SimFileOf(path) is { } file
+                    ? Results.File(file, "application/octet-stream", enableRangeProcessing: true)
                     : Results.NotFound());
+
+    /// <summary>A sim file of data/sims, else one written on request under the store's sims/; null when neither is there.</summary>
+    private string? SimFileOf(string simPath)
+        => new[] { data.PathOf(Path.Combine("sims", simPath)), Path.Combine(store.Folder, "sims", simPath) }.FirstOrDefault(File.Exists);
 
     private void MapQuizzes(RouteGroupBuilder api)
     {
@@ -127,7 +139,7 @@ public sealed partial class Api
                         CompletedDate = result?.CompletedDate,
                         IsCompleted = result is not null,
                         CountsTowardsStreak = result?.CompletedDate == q.PublishDate,
-                        HasProgress = store.Read(_ => user.QuizAnswers.Any(a => a.TeltetecId == q.Id)),
+                        HasProgress = result is null && store.Read(_ => user.QuizAnswers.Any(a => a.TeltetecId == q.Id)),
                     };
                 }).ToList();
             var offset = (localTime ?? DateTimeOffset.UtcNow).Offset;
@@ -142,6 +154,9 @@ public sealed partial class Api
         {
             if (Quizzes().FirstOrDefault(q => q.Id == id && q.PublishDate <= LocalDay(localTime)) is not { } quiz)
                 return Results.NotFound();
+            // Past days are the archive: without the plan's teltetec.archive they come without hands.
+            if (quiz.PublishDate < LocalDay(localTime) && !HasArchive(UserOf(context)))
+                quiz.Hands = [];
             if (includeProgress == true)
                 quiz.UserAnswers = store.Read(s => s.User(UserOf(context)).QuizAnswers.Where(a => a.TeltetecId == id).ToList());
             return Results.Json(quiz);
