@@ -6,9 +6,10 @@ using Poker.Enums;
 namespace Belrirel.Api.Server;
 
 /// <summary>
-/// Writes a heads-up 100bb preflop sim (LucPreflopReader's layout) and one flop of a postflop sim
-/// (LucPostflopFile's layout: a gzip segment "flop" of the plain float payload). Strategies come
-/// from a rough hand-strength score, not from a solver: enough to browse and drill against.
+/// Writes a heads-up 100bb preflop sim (LucPreflopReader's layout) and flops of a postflop sim
+/// (LucPostflopFile's layout: a gzip segment "flop" of the plain float payload), both in chips of a
+/// 10-chip big blind. Strategies come from a rough hand-strength score, not from a solver: enough
+/// to browse and drill against.
 /// </summary>
 public static class SimFiles
 {
@@ -19,7 +20,23 @@ public static class SimFiles
         Directory.CreateDirectory(Path.Combine(folder, "preflop"));
         Directory.CreateDirectory(Path.Combine(folder, "postflop", "hu-srp"));
         File.WriteAllBytes(Path.Combine(folder, "preflop", "hu-100bb.luc"), Preflop());
-        File.WriteAllBytes(Path.Combine(folder, "postflop", "hu-srp", "Kh7d2c.luc"), Postflop());
+        WriteFlop(Path.Combine(folder, "postflop", "hu-srp"), "Kh7d2c");
+    }
+
+    /// <summary>Whether the text names a flop: three different cards, e.g. Kh7d2c.</summary>
+    public static bool IsFlop(string flop)
+    {
+        var cards = PokerHelper.GetCardsFromString(flop);
+        return flop.Length == 6 && cards.Distinct().Count() == 3 && cards.All(PokerHelper.GetNewDeck().Contains);
+    }
+
+    /// <summary>Writes the flop's file (e.g. Kh7d2c.luc) into the folder of a postflop sim.</summary>
+    public static void WriteFlop(string folder, string flop)
+    {
+        Directory.CreateDirectory(folder);
+        var temp = Path.Combine(folder, $"{flop}.{Guid.NewGuid():N}.tmp");
+        File.WriteAllBytes(temp, Postflop(string.Join(' ', PokerHelper.GetCardsFromString(flop))));
+        File.Move(temp, Path.Combine(folder, flop + ".luc"), overwrite: true);
     }
 
     /// <summary>0 (72o) … 1 (AA): both ranks, pairs and suitedness, scaled to 0..1 by rank order.</summary>
@@ -105,21 +122,22 @@ public static class SimFiles
     }
 
     /// <summary>
-    /// Flop Kh 7d 2c, 100 behind: OOP shoves every hand, IP calls a quarter of the time; OOP wins 4
-    /// after a call and 8 after a fold (the plain-float payload of a postflop segment).
+    /// A flop after the SB's raise to 2.5bb is called: pot 50, 975 behind. OOP shoves every hand, IP
+    /// calls a quarter of the time; OOP wins 20 after a call and 40 after a fold (the plain-float
+    /// payload of a postflop segment).
     /// </summary>
-    private static byte[] Postflop()
+    private static byte[] Postflop(string board)
     {
         var payload = new MemoryStream();
         var w = new BinaryWriter(payload);
         void Values(float value) { for (int i = 0; i < 1326; i++) w.Write(value); }
         for (int i = 0; i < 5; i++) w.Write(0f);
-        w.Write("Kh 7d 2c"); w.Write(100); w.Write(0); w.Write(0); w.Write(10);
+        w.Write(board); w.Write(975); w.Write(0); w.Write(0); w.Write(50);
         Values(1); Values(1);
-        w.Write("r r:0 r:0:b100 r:0:b100:c r:0:b100:f");
+        w.Write("r r:0 r:0:b975 r:0:b975:c r:0:b975:f");
         w.Write(2); w.Write(0); w.Write(1);
         Values(0.25f);
-        foreach (var (call, fold) in new[] { (4f, 8f), (0f, 0f) }) { Values(call); Values(fold); }
+        foreach (var (call, fold) in new[] { (20f, 40f), (0f, 0f) }) { Values(call); Values(fold); }
 
         var gzip = new MemoryStream();
         using (var zip = new GZipStream(gzip, CompressionLevel.Optimal)) zip.Write(payload.ToArray());

@@ -20,10 +20,14 @@ public sealed class Store
 
     public Store(string directory)
     {
+        Folder = directory;
         Directory.CreateDirectory(directory);
         _path = Path.Combine(directory, "state.json");
         _state = File.Exists(_path) ? JsonSerializer.Deserialize<State>(File.ReadAllText(_path), Json)! : new State();
     }
+
+    /// <summary>The store folder; the sim files written on request go under its sims/.</summary>
+    public string Folder { get; }
 
     /// <summary>Reads under the store's lock.</summary>
     public T Read<T>(Func<State, T> read)
