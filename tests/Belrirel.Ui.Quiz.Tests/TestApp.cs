@@ -40,6 +40,9 @@ static class StandIn
         GlobalValues.IsHeadlessTesting = true;
         var app = ApiServer.Build(["--urls", "http://127.0.0.1:0", "--StoreDirectory", Directory.CreateTempSubdirectory().FullName]);
         await app.StartAsync();
+        // The signed-in session is kept under the local application data (DesktopSessionHandler):
+        // here in a temporary folder, not in the user's profile.
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName);
         UserConfig.Settings = new UserSettings();
         UserConfig.Settings.Server.BaseUri = new Uri(app.Urls.First() + "/");
         var clientSettings = (await ServiceRegistry.BuildBootstrapProvider().GetRequiredService<ClientSettingsService>().FetchSettingsAsync()).Value;
