@@ -90,12 +90,12 @@ public class SimBrowserTests
         var sim = new PokerSim
         {
             Id = Guid.NewGuid(), SimLibraryId = library.Id, TableSize = 2, StartingStacksInBb = [100, 100], StorageLocation = StorageLocation.Cloud,
-            PreflopSimInfo = new PreflopSimInfo { Id = Guid.NewGuid(), StorageLocation = StorageLocation.Cloud, FileType = SimFileType.LucPre, TableSize = 2, SmallBlind = 0.5f, BigBlind = 1, StartingStacksInBb = [100, 100] },
+            PreflopSimInfo = new PreflopSimInfo { Id = Guid.NewGuid(), StorageLocation = StorageLocation.Cloud, FileType = SimFileType.LucPre, TableSize = 2, SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100, 100] },
         };
         sim.PostflopSimInfos.Add(new PostflopSimInfo
         {
             Id = Guid.NewGuid(), PokerSimId = sim.Id, StorageLocation = StorageLocation.Cloud, Path = "postflop/hu-srp", FileType = SimFileType.LucPost, TableSize = 2,
-            SmallBlind = 0.5f, BigBlind = 1, StartingStacksInBb = [100, 100], PreflopLine = "r:0:b25:c", Position1 = AbsolutePosition.BB, Position2 = AbsolutePosition.SB,
+            SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100, 100], PreflopLine = "r:0:b25:c", Position1 = AbsolutePosition.BB, Position2 = AbsolutePosition.SB,
         });
         library.PokerSims.Add(sim);
         var services = new ServiceCollection();
