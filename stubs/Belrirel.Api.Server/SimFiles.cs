@@ -18,7 +18,6 @@ public static class SimFiles
     public static void Write(string folder)
     {
         Directory.CreateDirectory(Path.Combine(folder, "preflop"));
-        Directory.CreateDirectory(Path.Combine(folder, "postflop", "hu-srp"));
         File.WriteAllBytes(Path.Combine(folder, "preflop", "hu-100bb.luc"), Preflop());
         WriteFlop(Path.Combine(folder, "postflop", "hu-srp"), "Kh7d2c");
     }
