@@ -65,8 +65,8 @@ public static class DrillConfigurationMapper
         target.CreatedOn = dto.CreatedOn;
         target.UpdatedOn = dto.UpdatedOn;
         target.Name = dto.Name;
-        // Always set to Cloud, whatever the local row held.
-        target.SimStorageLocation = Belrirel.Core.Shared.StorageLocation.Cloud;
+        // Always set to Local, the value a locally saved drill holds, whatever the local row held.
+        target.SimStorageLocation = Belrirel.Core.Shared.StorageLocation.Local;
         target.SimLibraryId = dto.SimLibraryId;
         target.PokerSimIds = [.. dto.PokerSimIds];
         target.ForcedNodeId = dto.ForcedNodeId;
