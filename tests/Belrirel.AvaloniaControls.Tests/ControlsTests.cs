@@ -69,7 +69,7 @@ public class ControlsTests
 
         var shown = layer.ShowMediator(prompt);
         Assert.Single(layer.Children.OfType<DialogHost>());
-        await prompt.AcceptCommand.ExecuteAsync(null);
+        await prompt.PrimaryCommand.ExecuteAsync(null);
         await shown;
 
         Assert.Equal(PromptResult.Accepted, prompt.RequestResult);

@@ -21,12 +21,12 @@ public partial class PromptViewModel : RequestViewModelBase<PromptResult>
     /// <summary>
     /// Contains the text to be displayed in the first button.
     /// </summary>
-    [ObservableProperty] private string _acceptText;
+    [ObservableProperty] private string _primaryText;
     
     /// <summary>
     /// Contains the text to be displayed in the second button.
     /// </summary>
-    [ObservableProperty] private string _rejectText;
+    [ObservableProperty] private string _secondaryText;
     
     /// <summary>
     /// Contains the text to be displayed in the title bar button.
@@ -44,8 +44,8 @@ public partial class PromptViewModel : RequestViewModelBase<PromptResult>
     /// </summary>
     public PromptViewModel(PromptChoice choices, string title, string message)
     {
-        AcceptText = choices.Accept;
-        RejectText = choices.Reject;
+        PrimaryText = choices.Accept;
+        SecondaryText = choices.Reject;
         CancelText = choices.Cancel;
         Title = title;
         Message = message;
@@ -63,7 +63,7 @@ public partial class PromptViewModel : RequestViewModelBase<PromptResult>
     public override PromptResult ProduceResult() => _result ?? PromptResult.Canceled;
 
     [RelayCommand]
-    private async Task Accept()
+    private async Task Primary()
     {
         // Set before TryClose because TryClose reads it through ProduceResult. If a Closing
         // listener vetoes, the value is kept.
@@ -72,7 +72,7 @@ public partial class PromptViewModel : RequestViewModelBase<PromptResult>
     }
 
     [RelayCommand]
-    private async Task Reject()
+    private async Task Secondary()
     {
         _result = PromptResult.Rejected;
         await TryClose();
