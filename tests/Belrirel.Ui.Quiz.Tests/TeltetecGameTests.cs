@@ -1,8 +1,18 @@
+using System.Text.Json.Nodes;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Belrirel.Api.Contracts.Teltetec.Models;
+using Belrirel.AvaloniaControls;
 using Belrirel.Core.Scoring;
+using Belrirel.Ui.Features.Routes.States;
 using Belrirel.Ui.Features.Teltetec;
+using Belrirel.Ui.Features.Teltetec.Services;
+using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Configs;
 using Belrirel.Ui.Shared.UserConfiguration;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using Poker;
 using Poker.Enums;
@@ -55,5 +65,66 @@ public class TeltetecGameTests
         // 0.9 bb lost against a 1.5 bb pot is past the preflop blunder line.
         Assert.Equal((0.0, DecisionRating.Blunder), (wrong.Score, wrong.Rating));
         Assert.Equal((1.0 + close.Score) / 3, game.GetScore(), 6);
+    }
+
+    [AvaloniaFact]
+    public async Task Play_next_hand_deals_the_next_hand_up_to_the_heros_decision()
+    {
+        // The stand-in's data with today's quiz made three hands long: its hand twice more, under
+        // other ids.
+        var source = Path.Combine(AppContext.BaseDirectory, "data");
+        var data = Directory.CreateTempSubdirectory().FullName;
+        foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            var target = Path.Combine(data, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+            File.Copy(file, target);
+        }
+        var quizFile = Directory.GetFiles(Path.Combine(data, "cardles")).Order().First();
+        var quiz = JsonNode.Parse(File.ReadAllText(quizFile))!;
+        var hands = quiz["hands"]!.AsArray();
+        for (var i = 2; i <= 3; i++)
+        {
+            var hand = hands[0]!.DeepClone();
+            hand["id"] = Guid.NewGuid().ToString();
+            hands.Add(hand);
+        }
+        File.WriteAllText(quizFile, quiz.ToJsonString());
+        var (server, provider) = await StandIn.SignedInProgram(null, "--DataDirectory", data);
+        await using var _ = server;
+        await using var __ = provider;
+        var today = (await provider.GetRequiredService<TeltetecManager>().GetCardles()).Value.Items[0];
+
+        // The game page as the router presents it for today's quiz.
+        await using var appScope = provider.CreateAsyncScope();
+        var scope = appScope.ServiceProvider.GetRequiredService<IPresentationFactory>().CreateNewPresentationScopeFor<TeltetecGameViewModel>();
+        var view = scope.Owner!;
+        var game = (TeltetecGameViewModel)view.DataContext!;
+        await game.Rehydrate(new TeltetecGameRouteState { Id = today.TeltetecId, Hand = 1 });
+        var router = new RouteContainer();
+        var window = new Window { Width = 1240, Height = 800, Content = router };
+        PresentationScope.SetScope(window, scope);
+        window.Show();
+        var shown = await router.TryDirectNavigateTo(new DirectRouteModel(view, game), NavigationPlacement.ReplaceRoot);
+        await shown.PresentedTask!;
+        await Until(() => game.HeroActionOptions is { Count: > 0 });
+        game.ChooseActionCommand.Execute(game.HeroActionOptions!.First());
+        await Until(() => game.IsShowingNextHandButton);
+
+        var next = view.GetVisualDescendants().OfType<Button>().Single(b => b.IsEffectivelyVisible && b.Content as string == "Play Next Hand");
+        next.Command!.Execute(next.CommandParameter);
+
+        await Until(() => game.CurrentHandNumber == 2 && game.HeroActionOptions is { Count: > 0 });
+        window.Close();
+    }
+
+    private static async Task Until(Func<bool> done)
+    {
+        for (var i = 0; i < 500 && !done(); i++)
+        {
+            Dispatcher.UIThread.RunJobs();
+            await Task.Delay(20);
+        }
+        Assert.True(done());
     }
 }

@@ -35,10 +35,10 @@ public class TestApp : Application
 static class StandIn
 {
     // The program's services against the stand-in server, signed in as its test account.
-    public static async Task<(IAsyncDisposable Server, ServiceProvider Provider)> SignedInProgram(Action<IServiceCollection>? configure = null)
+    public static async Task<(IAsyncDisposable Server, ServiceProvider Provider)> SignedInProgram(Action<IServiceCollection>? configure = null, params string[] serverArgs)
     {
         GlobalValues.IsHeadlessTesting = true;
-        var app = ApiServer.Build(["--urls", "http://127.0.0.1:0", "--StoreDirectory", Directory.CreateTempSubdirectory().FullName]);
+        var app = ApiServer.Build(["--urls", "http://127.0.0.1:0", "--StoreDirectory", Directory.CreateTempSubdirectory().FullName, .. serverArgs]);
         await app.StartAsync();
         UserConfig.Settings = new UserSettings();
         UserConfig.Settings.Server.BaseUri = new Uri(app.Urls.First() + "/");
