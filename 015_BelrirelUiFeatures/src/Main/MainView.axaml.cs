@@ -492,7 +492,7 @@ public partial class MainView : UserControl
                         $"External windows are not supported for '{message.RouteModel.Endpoint}'");
                 }
             }
-            else if (await navigator.TryNavigateTo(message.RouteModel, message.Placement) is { } navigationResult)
+            else if (await NavigateAsync(message.RouteModel, message.Placement) is { } navigationResult)
             {
                 // First paint is when navigation returns, and interactive also waits for
                 // PresentedTask. For example, navigation returning at 120 ms and presentation
@@ -537,6 +537,19 @@ public partial class MainView : UserControl
                     $"Failed to navigate to page due to an exception\n \n{ex.Message}");
             }
         }
+    }
+
+    /// <summary>
+    /// A section request replaces the root page, and the router swaps a root that sits behind an
+    /// open page without showing it. The pages open on top of the root are closed first, so the
+    /// section shows whatever page was open.
+    /// </summary>
+    private async Task<NavigationResult> NavigateAsync(RouteModel routeModel, NavigationPlacement placement)
+    {
+        if (placement == NavigationPlacement.ReplaceRoot)
+            await navigator.TryNavigateBackToRoot();
+
+        return await navigator.TryNavigateTo(routeModel, placement);
     }
 
     private async void Receive(NavigationUrlMessage message)
@@ -596,9 +609,10 @@ public partial class MainView : UserControl
     {
         try
         {
-            // The side navigation's sections replace the root page, so when home is no longer the
-            // root there is nothing to go back to: home becomes the root again.
-            if (!(await navigator.TryNavigateBackToRoot()).HasNavigated && navigator.CurrentView?.DataContext is not Belrirel.Ui.Features.Home.HomeViewModel)
+            // The side navigation's sections replace the root page, so once the open pages are
+            // closed, a root that is no longer home is replaced by home again.
+            await navigator.TryNavigateBackToRoot();
+            if (navigator.CurrentView?.DataContext is not Belrirel.Ui.Features.Home.HomeViewModel)
                 await navigator.TryNavigateTo("belrirel://home", NavigationPlacement.ReplaceRoot);
         }
         catch (Exception ex)
