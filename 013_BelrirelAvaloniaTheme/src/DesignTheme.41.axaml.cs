@@ -41,6 +41,15 @@ namespace Belrirel.AvaloniaTheme
                 resources.Add("Brush" + ((string)key)[5..], new SolidColorBrush((Color)color!));
             }
             resources.Add("GradientPurple1", CreatePurpleShineGradientBrush());
+            // The action cards' surface, between the row (Greyscale800) and its hovered icon tile
+            // (Greyscale600), and their soft edge, the gradient the practice widget gives its cards.
+            resources.Add("BrushActionCardSurface", resources["BrushGreyscale700"]);
+            resources.Add("ActionCardSoftEdge", new LinearGradientBrush
+            {
+                StartPoint = new RelativePoint(0, 0, RelativeUnit.Relative),
+                EndPoint = new RelativePoint(0, 1, RelativeUnit.Relative),
+                GradientStops = { new GradientStop((Color)resources["ColorGreyscale600"]!, 0), new GradientStop((Color)resources["ColorGreyscale700"]!, 1) }
+            });
 
             // Assigned once after filling, so the styles see the complete set instead of a
             // dictionary that is still growing.
