@@ -50,15 +50,21 @@ public class AggregatedReportTests
             Task.FromResult<Result<FlopReportCategoryTotalsResponse, ApiError>>(None);
     }
 
-    [AvaloniaFact]
-    public async Task Totals_average_the_flops_that_pass_the_filter_by_their_weights()
+    // The program's services with the report source above.
+    static ServiceProvider ReportServices()
     {
         GlobalValues.IsHeadlessTesting = true;
         UserConfig.Settings = new UserSettings();
         var services = new ServiceCollection();
         ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
         services.AddScoped<ICloudFlopReportService, Reports>();
-        await using var provider = services.BuildServiceProvider();
+        return services.BuildServiceProvider();
+    }
+
+    [AvaloniaFact]
+    public async Task Totals_average_the_flops_that_pass_the_filter_by_their_weights()
+    {
+        await using var provider = ReportServices();
         await using var scope = provider.CreateAsyncScope();
         var report = scope.ServiceProvider.GetRequiredService<AggregatedReportViewModel>();
 
@@ -81,12 +87,7 @@ public class AggregatedReportTests
     [AvaloniaFact]
     public async Task An_error_before_any_report_has_loaded_shows()
     {
-        GlobalValues.IsHeadlessTesting = true;
-        UserConfig.Settings = new UserSettings();
-        var services = new ServiceCollection();
-        ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
-        services.AddScoped<ICloudFlopReportService, Reports>();
-        await using var provider = services.BuildServiceProvider();
+        await using var provider = ReportServices();
         await using var scope = provider.CreateAsyncScope();
         var report = scope.ServiceProvider.GetRequiredService<AggregatedReportViewModel>();
 
