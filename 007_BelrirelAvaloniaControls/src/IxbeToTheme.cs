@@ -21,9 +21,10 @@ public partial class IxbeToTheme : Styles
         // Fills this collection from its paired XAML; without this call the theme adds no styles.
         AvaloniaXamlLoader.Load(sp, this);
         // The Sheet's theme and its backdrop brush are built in code (IxbeToTheme.10.axaml.cs), as
-        // is the Toast's (IxbeToTheme.6.axaml.cs).
+        // are the Toast's (IxbeToTheme.6.axaml.cs) and the ActionButton's (IxbeToTheme.2.axaml.cs).
         Resources[typeof(Sheet)] = CreateSheetTheme();
         Resources["SheetSkrimBackground"] = CreateBlackBrush();
         Resources[typeof(Toast)] = CreateToastTheme();
+        Resources[typeof(ActionButton)] = BuildActionButtonTheme();
     }
 }
