@@ -1,5 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Presenters;
 using Avalonia.Data;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
@@ -139,6 +140,30 @@ public class ControlsTests
         Assert.Equal("AKo", range.LockedComboGroup);
         Assert.Equal("AKo", range.ActiveComboGroup);
         Assert.Equal(3 * 36, combos.Bounds.Height);
+    }
+
+    [AvaloniaFact]
+    public void Table_action_button_draws_its_surface_and_a_click_beside_its_text_runs_its_command()
+    {
+        UserConfig.Settings ??= new UserSettings();
+        PlayerStrategyOption? clicked = null;
+        var buttons = new PokerActionButtons { ActionClickedCommand = new RelayCommand<PlayerStrategyOption>(o => clicked = o) };
+        var window = new Window { Width = 600, Height = 200, Content = buttons };
+        var scope = new PresentationScope();
+        scope.Initialize(buttons, null!, null!, new ServiceCollection().AddSingleton<ISoundPlayer>(new NullSoundPlayer()).BuildServiceProvider());
+        PresentationScope.SetScope(window, scope);
+        window.Show();
+        buttons.ActionOptions = [new(0, 1, 0, ActionType.Fold, "", ""), new(0, 1, 0, ActionType.Call, "", "")];
+        Dispatcher.UIThread.RunJobs();
+
+        var fold = buttons.FindControl<ActionButton>("foldButton")!;
+        Assert.NotNull(Assert.IsType<ContentPresenter>(Assert.Single(fold.GetVisualChildren())).Background);
+        // Near the bottom-left corner, well away from the centred "Fold".
+        var corner = fold.TranslatePoint(new Point(8, fold.Bounds.Height - 8), window)!.Value;
+        window.MouseDown(corner, MouseButton.Left);
+        window.MouseUp(corner, MouseButton.Left);
+
+        Assert.Equal(ActionType.Fold, clicked?.ActionType);
     }
 
     private static NodeNavigationNode Node(string id, ActionType? action, params NodeNavigationNode[] children) =>
