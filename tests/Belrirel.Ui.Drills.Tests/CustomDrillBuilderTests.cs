@@ -5,6 +5,7 @@ using Belrirel.Core.Drills;
 using Belrirel.Core.Shared;
 using Belrirel.Core.Sims.Models;
 using Belrirel.Ui.Data;
+using Belrirel.Ui.Data.Models.Drills;
 using Belrirel.Ui.Features.Drills.CustomDrills;
 using Belrirel.Ui.Features.Drills.Services;
 using Belrirel.Ui.Features.Shared.Services;
@@ -15,6 +16,7 @@ using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Poker.Enums;
 using Poker.Solvers.UniversalSolver;
 using System.ComponentModel;
 
@@ -91,6 +93,37 @@ public class CustomDrillBuilderTests
         Assert.Equal(("My drill", library.Id, sim.Id), (stored.Name, stored.SimLibraryId, stored.PokerSimIds.Single()));
         Assert.Equal(stored.Id, Assert.Single(cloud.Created).ClientConfigId);
         Assert.True(stored.IsSynced);
+    }
+
+    /// <summary>
+    /// Edit loads a saved postflop drill on a named line into the builder: it reopens as that
+    /// line (not as a custom action tree), so Update keeps the node it was saved with.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task SavedNamedLineDrillReopensAsItsLine()
+    {
+        UserConfig.Settings = new UserSettings();
+        var services = new ServiceCollection();
+        ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
+        await using var provider = services.BuildServiceProvider();
+        TestIoc.Use(provider);
+        var sim = new PokerSim
+        {
+            Id = Guid.NewGuid(), TableSize = 2, StartingStacksInBb = [100], StorageLocation = StorageLocation.Cloud,
+            PreflopSimInfo = new PreflopSimInfo { StorageLocation = StorageLocation.Cloud, TableSize = 2, SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100] },
+            PostflopSimInfos = [new PostflopSimInfo { StorageLocation = StorageLocation.Cloud, TableSize = 2, SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100], PreflopLine = "r:0:b25:c" }],
+        };
+        var library = new SimLibrary { Id = Guid.NewGuid(), Name = "HU", GameFormatName = "Cash", TableSize = 2, PokerSims = [sim] };
+        var saved = new DrillConfiguration
+        {
+            PreflopOrPostflop = PreflopOrPostflop.Postflop, SimLibraryId = library.Id, PokerSimIds = [sim.Id],
+            ForcedNodeId = "r:0:b25:c:FLOP", HeroPosition = AbsolutePosition.BB, VillainPosition = AbsolutePosition.SB,
+        };
+        var builder = provider.GetRequiredService<CustomDrillsViewModel>();
+
+        await builder.SelectPackAsync(library, saved);
+
+        Assert.Equal(("SRP", "r:0:b25:c:FLOP"), (builder.Setup!.SelectedStartingAction, builder.Setup.GetStartingNodeId().Value));
     }
 
     /// <summary>

@@ -311,10 +311,10 @@ public partial class CustomDrillSetupState
         }
         
         // For postflop configs with a named line (e.g. "SRP"), look up the original
-        // CommonPostflopLine via PreflopLine
+        // CommonPostflopLine via PreflopLine, which GetStartingNodeId saved with ":FLOP" appended
         if (config.PreflopOrPostflop == PreflopOrPostflop.Postflop && SelectedPokerSim is not null)
         {
-            var postflopSimInfo = SelectedPokerSim.PostflopSimInfos.FirstOrDefault(si => si.PreflopLine == nodeId);
+            var postflopSimInfo = SelectedPokerSim.PostflopSimInfos.FirstOrDefault(si => si.PreflopLine + ":FLOP" == nodeId);
             if (postflopSimInfo?.CommonPostflopLine is not null)
             {
                 return postflopSimInfo.CommonPostflopLine;
