@@ -17,7 +17,7 @@ public partial class IxbeToTheme : Styles
 {
     private partial class Builders
     {
-        public static object Build_109(IServiceProvider serviceProvider)
+        public static object Build_109()
         {
             return new SolidColorBrush()
             {
@@ -29,7 +29,7 @@ public partial class IxbeToTheme : Styles
         /// Control theme for DialogHost: zero padding, the template below, and one style block for
         /// each DialogPlacement value.
         /// </summary>
-        public static object Build_110(IServiceProvider serviceProvider)
+        public static object Build_110()
         {
             var theme = new ControlTheme
             {
@@ -41,11 +41,11 @@ public partial class IxbeToTheme : Styles
             });
             theme.Add(new Setter
             {
-                Property = TemplatedControl.TemplateProperty, Value = new FuncControlTemplate((_, nameScope) => Build_111(serviceProvider, nameScope))
+                Property = TemplatedControl.TemplateProperty, Value = new FuncControlTemplate(Build_111)
             });
             // Placement styles are nested under the theme and select template parts by name, so
             // renaming a PART_ in the template silently stops these setters from applying.
-            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Center))
+            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Popup))
             {
                 Children =
                 {
@@ -65,7 +65,7 @@ public partial class IxbeToTheme : Styles
                         {
                             new Setter
                             {
-                                // Center gives the dialog a fixed 16-unit margin from every edge
+                                // Popup gives the dialog a fixed 16-unit margin from every edge
                                 // of the host instead of using ContentInset.
                                 Property = Decorator.PaddingProperty, Value = new Thickness(16, 16, 16, 16)
                             },
@@ -81,9 +81,9 @@ public partial class IxbeToTheme : Styles
                     }
                 }
             });
-            // Host placement has no backdrop and no padding, so the content fills the host edge to
+            // Panel placement has no backdrop and no padding, so the content fills the host edge to
             // edge.
-            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Host))
+            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Panel))
             {
                 Children =
                 {
@@ -117,9 +117,9 @@ public partial class IxbeToTheme : Styles
                     }
                 }
             });
-            // Right, Fullscreen and Bottom set no padding on the content border, so their padding
+            // Drawer, Viewport and Sheet set no padding on the content border, so their padding
             // comes from the ContentInset binding in the template.
-            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Right))
+            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Drawer))
             {
                 Children =
                 {
@@ -129,13 +129,13 @@ public partial class IxbeToTheme : Styles
                         {
                             new Setter
                             {
-                                // The skrim is hidden only for Host placement, so every placement
+                                // The skrim is hidden only for Panel placement, so every placement
                                 // that shows it sets IsVisible to true again here.
                                 Property = Visual.IsVisibleProperty, Value = true
                             },
                             new Setter
                             {
-                                Property = Visual.OpacityProperty, Value = new StaticResourceExtension("DialogHostOverlaySkrimOpacity").ProvideValue(serviceProvider)
+                                Property = Visual.OpacityProperty, Value = new DynamicResourceExtension("DialogHostOverlaySkrimOpacity")
                             }
                         }
                     },
@@ -145,7 +145,7 @@ public partial class IxbeToTheme : Styles
                         {
                             new Setter
                             {
-                                // Right keeps full height and hugs the right edge; its width comes
+                                // Drawer keeps full height and hugs the right edge; its width comes
                                 // from the content.
                                 Property = Layoutable.HorizontalAlignmentProperty, Value = HorizontalAlignment.Right
                             },
@@ -157,7 +157,7 @@ public partial class IxbeToTheme : Styles
                     }
                 }
             });
-            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Fullscreen))
+            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Viewport))
             {
                 Children =
                 {
@@ -171,7 +171,7 @@ public partial class IxbeToTheme : Styles
                             },
                             new Setter
                             {
-                                Property = Visual.OpacityProperty, Value = new StaticResourceExtension("DialogHostOverlaySkrimOpacity").ProvideValue(serviceProvider)
+                                Property = Visual.OpacityProperty, Value = new DynamicResourceExtension("DialogHostOverlaySkrimOpacity")
                             }
                         }
                     },
@@ -191,9 +191,9 @@ public partial class IxbeToTheme : Styles
                     }
                 }
             });
-            // Bottom keeps full width and sits on the bottom edge; its height comes from the
+            // Sheet keeps full width and sits on the bottom edge; its height comes from the
             // content.
-            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Bottom))
+            theme.Add(new Style(x => x.Nesting().PropertyEquals(DialogHost.PlacementProperty, DialogPlacement.Sheet))
             {
                 Children =
                 {
@@ -207,7 +207,7 @@ public partial class IxbeToTheme : Styles
                             },
                             new Setter
                             {
-                                Property = Visual.OpacityProperty, Value = new StaticResourceExtension("DialogHostOverlaySkrimOpacity").ProvideValue(serviceProvider)
+                                Property = Visual.OpacityProperty, Value = new DynamicResourceExtension("DialogHostOverlaySkrimOpacity")
                             }
                         }
                     },
@@ -234,7 +234,7 @@ public partial class IxbeToTheme : Styles
         /// Builds the DialogHost template: a Panel that stacks the skrim and, above it, a border
         /// around the dialog content.
         /// </summary>
-        public static Control Build_111(IServiceProvider serviceProvider, INameScope nameScope)
+        public static Control Build_111(TemplatedControl owner, INameScope nameScope)
         {
             var container = new Panel
             {
@@ -252,19 +252,21 @@ public partial class IxbeToTheme : Styles
             // reversing the two Add calls would cover the dialog with the backdrop.
             container.Children.Add(skrim);
             nameScope.Register("PART_Skrim", skrim);
-            skrim.SetValue(Panel.BackgroundProperty, new StaticResourceExtension("DialogHostSkrimBackground").ProvideValue(serviceProvider), BindingPriority.Template);
-            // Set at Template priority so the Right, Fullscreen and Bottom placement styles can
-            // replace it with DialogHostOverlaySkrimOpacity; Center keeps this value.
-            skrim.SetValue(Visual.OpacityProperty, new StaticResourceExtension("DialogHostSkrimOpacity").ProvideValue(serviceProvider), BindingPriority.Template);
+            SetFromResource(owner, skrim, Panel.BackgroundProperty, "DialogHostSkrimBackground");
+            // Set at Template priority so the Drawer, Viewport and Sheet placement styles can
+            // replace it with DialogHostOverlaySkrimOpacity; Popup keeps this value.
+            SetFromResource(owner, skrim, Visual.OpacityProperty, "DialogHostSkrimOpacity");
 
             // The padding comes from the host's ContentInset and the corner radius from the host's
             // CornerRadius, so those two properties can be set on the DialogHost directly.
+            // Bound as TemplateBinding values, not local ones, so the Popup and Panel placement
+            // styles can replace the padding.
             var contentBorder = new Border
             {
-                Name = "PART_ContentBorder",
-                [!Decorator.PaddingProperty] = new TemplateBinding(DialogHost.ContentInsetProperty),
-                [!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty)
+                Name = "PART_ContentBorder"
             };
+            contentBorder.Bind(Decorator.PaddingProperty, new TemplateBinding(DialogHost.ContentInsetProperty).ProvideValue());
+            contentBorder.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty).ProvideValue());
             container.Children.Add(contentBorder);
             nameScope.Register("PART_ContentBorder", contentBorder);
 
@@ -284,7 +286,7 @@ public partial class IxbeToTheme : Styles
         /// Control theme for DialogFrame. Colours and the corner radius are DynamicResource
         /// lookups, so they follow theme resource changes at runtime.
         /// </summary>
-        public static object Build_112(IServiceProvider serviceProvider)
+        public static object Build_112()
         {
             var theme = new ControlTheme
             {
@@ -292,15 +294,15 @@ public partial class IxbeToTheme : Styles
             };
             theme.Add(new Setter
             {
-                Property = TemplatedControl.BackgroundProperty, Value = new DynamicResourceExtension("BrushGreyscale800").ProvideValue(serviceProvider)
+                Property = TemplatedControl.BackgroundProperty, Value = new DynamicResourceExtension("BrushGreyscale800")
             });
             theme.Add(new Setter
             {
-                Property = TemplatedControl.ForegroundProperty, Value = new DynamicResourceExtension("ButtonForeground").ProvideValue(serviceProvider)
+                Property = TemplatedControl.ForegroundProperty, Value = new DynamicResourceExtension("ButtonForeground")
             });
             theme.Add(new Setter
             {
-                Property = TemplatedControl.BorderBrushProperty, Value = new DynamicResourceExtension("BrushGreyscale700").ProvideValue(serviceProvider)
+                Property = TemplatedControl.BorderBrushProperty, Value = new DynamicResourceExtension("BrushGreyscale700")
             });
             theme.Add(new Setter
             {
@@ -308,7 +310,7 @@ public partial class IxbeToTheme : Styles
             });
             theme.Add(new Setter
             {
-                Property = TemplatedControl.CornerRadiusProperty, Value = new DynamicResourceExtension("DialogCornerRadius").ProvideValue(serviceProvider)
+                Property = TemplatedControl.CornerRadiusProperty, Value = new DynamicResourceExtension("DialogCornerRadius")
             });
             theme.Add(new Setter
             {
@@ -323,9 +325,39 @@ public partial class IxbeToTheme : Styles
             // template instance and its own name scope.
             theme.Add(new Setter
             {
-                Property = TemplatedControl.TemplateProperty, Value = new FuncControlTemplate((_, nameScope) => Build_113(serviceProvider, nameScope))
+                Property = TemplatedControl.TemplateProperty, Value = new FuncControlTemplate((_, nameScope) => Build_113(nameScope))
             });
             return theme;
+        }
+
+        /// <summary>
+        /// Builds the DialogFrame template: a border drawing the frame's background, border and
+        /// padding around an inner border that clips the content to the rounded corners.
+        /// </summary>
+        public static Control Build_113(INameScope nameScope)
+        {
+            var border = new Border();
+            border.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty).ProvideValue());
+            border.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty).ProvideValue());
+            border.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty).ProvideValue());
+            border.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty).ProvideValue());
+            border.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty).ProvideValue());
+
+            // The outer border cannot clip, since the theme leaves ClipToBounds off on the frame.
+            var clip = new Border { ClipToBounds = true };
+            border.Child = clip;
+            clip.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty).ProvideValue());
+
+            // Content controls look up their presenter by this name.
+            var presenter = new ContentPresenter { Name = "PART_ContentPresenter", RecognizesAccessKey = true };
+            clip.Child = presenter;
+            nameScope.Register("PART_ContentPresenter", presenter);
+            presenter.Bind(ContentPresenter.HorizontalContentAlignmentProperty, new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty).ProvideValue());
+            presenter.Bind(ContentPresenter.VerticalContentAlignmentProperty, new TemplateBinding(ContentControl.VerticalContentAlignmentProperty).ProvideValue());
+            presenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty).ProvideValue());
+            presenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty).ProvideValue());
+
+            return border;
         }
     }
 }

@@ -21,9 +21,15 @@ public partial class IxbeToTheme : Styles
         // Fills this collection from its paired XAML; without this call the theme adds no styles.
         AvaloniaXamlLoader.Load(sp, this);
         // The Sheet's theme and its backdrop brush are built in code (IxbeToTheme.10.axaml.cs), as
-        // is the Toast's (IxbeToTheme.6.axaml.cs).
+        // are the Toast's (IxbeToTheme.6.axaml.cs) and the dialog host's and frame's (Dialog.axaml.cs).
         Resources[typeof(Sheet)] = CreateSheetTheme();
         Resources["SheetSkrimBackground"] = CreateBlackBrush();
         Resources[typeof(Toast)] = CreateToastTheme();
+        Resources["DialogHostSkrimBackground"] = Builders.Build_109();
+        Resources["DialogHostSkrimOpacity"] = 0.85;
+        Resources["DialogHostOverlaySkrimOpacity"] = 0.6;
+        Resources[typeof(DialogHost)] = Builders.Build_110();
+        Resources["DialogCornerRadius"] = new Avalonia.CornerRadius(16);
+        Resources[typeof(DialogFrame)] = Builders.Build_112();
     }
 }
