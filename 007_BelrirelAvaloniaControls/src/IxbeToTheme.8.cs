@@ -4,19 +4,69 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Layout;
+using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using Avalonia.Styling;
 
 using Belrirel.AvaloniaTheme;
+using Belrirel.Ui.Shared.Dialogs;
 
 #endregion
 
 namespace Belrirel.AvaloniaControls;
 
 public partial class IxbeToTheme : Styles {
+	/// <summary>
+	///     The <see cref="DialogContent" /> theme: the template below, and for each placement the
+	///     alignment, corners and border of its frame (PART_Frame).
+	/// </summary>
+	internal static ControlTheme CreateDialogContentTheme() {
+		var theme = new ControlTheme(typeof(DialogContent));
+		theme.Add(new Setter(TemplatedControl.BackgroundProperty, new DynamicResourceExtension("BrushGreyscale800")));
+		theme.Add(new Setter(ContentControl.HorizontalContentAlignmentProperty, HorizontalAlignment.Stretch));
+		theme.Add(new Setter(DialogContent.ContentPaddingProperty, new DynamicResourceExtension("DialogContentPadding")));
+		theme.Add(new Setter(DialogContent.DrawerWidthProperty, 400d));
+		theme.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<DialogContent>((_, scope) => BuildDialogContentTemplate(scope))));
+
+		var radius = new DynamicResourceExtension("DialogCornerRadius");
+		// Panels and sheets round only their two top corners.
+		var panelRadius = new CornerRadius(16, 16, 0, 0);
+		theme.Add(CreateFrameStyle(DialogPlacement.Popup, HorizontalAlignment.Center, VerticalAlignment.Center, radius, null));
+		// A drawer hugs the right edge at full height.
+		theme.Add(CreateFrameStyle(DialogPlacement.Drawer, HorizontalAlignment.Right, VerticalAlignment.Stretch, radius, null));
+		theme.Add(CreateFrameStyle(DialogPlacement.Viewport, HorizontalAlignment.Stretch, VerticalAlignment.Stretch, new CornerRadius(0), new Thickness(0)));
+		theme.Add(CreateFrameStyle(DialogPlacement.Panel, HorizontalAlignment.Stretch, VerticalAlignment.Stretch, panelRadius, new Thickness(0)));
+		theme.Add(CreateFrameStyle(DialogPlacement.Sheet, HorizontalAlignment.Stretch, VerticalAlignment.Bottom, panelRadius, new Thickness(0)));
+
+		var header = new Style(x => x.Nesting().Template().OfType<ContentPresenter>().Name("PART_HeaderPresenter"));
+		header.Add(new Setter(Layoutable.MarginProperty, new Thickness(0, 20, 0, 20)));
+		theme.Add(header);
+		var footer = new Style(x => x.Nesting().Template().OfType<ContentPresenter>().Name("PART_FooterPresenter"));
+		footer.Add(new Setter(Layoutable.MarginProperty, new Thickness(20, 0, 20, 20)));
+		theme.Add(footer);
+		// After the plain footer style, so the stretch-footer class replaces its margin.
+		var stretchFooter = new Style(x => x.Nesting().Class("stretch-footer").Template().OfType<ContentPresenter>().Name("PART_FooterPresenter"));
+		stretchFooter.Add(new Setter(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Stretch));
+		stretchFooter.Add(new Setter(Layoutable.MarginProperty, new Thickness(0, 4, 0, 0)));
+		theme.Add(stretchFooter);
+		return theme;
+	}
+
+	private static Style CreateFrameStyle(DialogPlacement placement, HorizontalAlignment horizontal, VerticalAlignment vertical, object cornerRadius, Thickness? borderThickness) {
+		var style = new Style(x => x.Nesting().PropertyEquals(DialogContent.PlacementProperty, placement).Template().OfType<DialogFrame>().Name("PART_Frame"));
+		style.Add(new Setter(Layoutable.HorizontalAlignmentProperty, horizontal));
+		style.Add(new Setter(Layoutable.VerticalAlignmentProperty, vertical));
+		style.Add(new Setter(TemplatedControl.CornerRadiusProperty, cornerRadius));
+		if (borderThickness is { } thickness) {
+			style.Add(new Setter(TemplatedControl.BorderThicknessProperty, thickness));
+		}
+		return style;
+	}
+
 	/// <summary>
 	///     Builds the template tree of <see cref="DialogContent" />: a <see cref="DialogFrame" />
 	///     (PART_Frame) holding a three-row grid with the header, the body presenter and the
@@ -30,7 +80,9 @@ public partial class IxbeToTheme : Styles {
 		frame[!Layoutable.WidthProperty] = new TemplateBinding(DialogContent.FrameWidthProperty);
 		frame[!Layoutable.MinWidthProperty] = new TemplateBinding(Layoutable.MinWidthProperty);
 		frame[!Layoutable.MaxWidthProperty] = new TemplateBinding(Layoutable.MaxWidthProperty);
-		frame[!TemplatedControl.PaddingProperty] = new TemplateBinding(DialogContent.FramePaddingProperty);
+		// ContentPadding pads the whole frame, body included: Avalonia 11's ScrollViewer leaves its
+		// Padding out of the measure, so an edge padding on a body's ScrollViewer cut off its last line.
+		frame[!TemplatedControl.PaddingProperty] = new TemplateBinding(DialogContent.ContentPaddingProperty);
 		frame[!TemplatedControl.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
 
 		var layout = new Grid();

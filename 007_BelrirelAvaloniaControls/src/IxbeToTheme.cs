@@ -21,7 +21,8 @@ public partial class IxbeToTheme : Styles
         // Fills this collection from its paired XAML; without this call the theme adds no styles.
         AvaloniaXamlLoader.Load(sp, this);
         // The Sheet's theme and its backdrop brush are built in code (IxbeToTheme.10.axaml.cs), as
-        // are the Toast's (IxbeToTheme.6.axaml.cs) and the dialog host's and frame's (Dialog.axaml.cs).
+        // are the Toast's (IxbeToTheme.6.axaml.cs), the dialog host's and frame's (Dialog.axaml.cs)
+        // and the dialog content's (IxbeToTheme.8.cs).
         Resources[typeof(Sheet)] = CreateSheetTheme();
         Resources["SheetSkrimBackground"] = CreateBlackBrush();
         Resources[typeof(Toast)] = CreateToastTheme();
@@ -31,5 +32,6 @@ public partial class IxbeToTheme : Styles
         Resources[typeof(DialogHost)] = Builders.Build_110();
         Resources["DialogCornerRadius"] = new Avalonia.CornerRadius(16);
         Resources[typeof(DialogFrame)] = Builders.Build_112();
+        Resources[typeof(DialogContent)] = CreateDialogContentTheme();
     }
 }

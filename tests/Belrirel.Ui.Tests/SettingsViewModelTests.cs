@@ -57,13 +57,12 @@ public class SettingsViewModelTests
         TestIoc.Use(provider);
         await using var scope = provider.CreateAsyncScope();
         // The dialog layer under the scope's owner, as MainView carries it, with the view locator
-        // and the dialog theme that App adds.
+        // that App adds (the dialog theme comes with the test app's IxbeToTheme).
         var owner = new Panel();
         var layer = new DialogHostLayer();
         DialogHostLayer.SetDialogLayer(owner, layer);
         var window = new Window { Width = 1000, Height = 700, Content = new Panel { Children = { owner, layer } } };
         window.DataTemplates.Add(scope.ServiceProvider.GetRequiredService<ViewLocator>());
-        window.Styles.Add(new BelrirelTheme());
         window.Show();
         scope.ServiceProvider.GetRequiredService<IPresentationScope>().Initialize(
             owner, scope.ServiceProvider.GetRequiredService<IPresentationFactory>(), scope, scope.ServiceProvider);
