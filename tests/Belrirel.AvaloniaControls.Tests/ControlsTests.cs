@@ -83,6 +83,28 @@ public class ControlsTests
     }
 
     [AvaloniaFact]
+    public async Task Dialog_host_draws_a_backdrop_whose_click_cancels_the_prompt()
+    {
+        var layer = new DialogHostLayer();
+        var window = new Window { Width = 800, Height = 600, Content = layer };
+        window.Show();
+        var prompt = new PromptViewModel(new PromptChoice("Yes", "No", "Cancel"), "Title", "Message");
+
+        var shown = layer.ShowMediator(prompt);
+        Dispatcher.UIThread.RunJobs();
+        var host = Assert.Single(layer.Children.OfType<DialogHost>());
+        var parts = host.GetVisualDescendants().Select(c => (c as Control)?.Name).ToList();
+        Assert.Contains("PART_Skrim", parts);
+        Assert.Contains("PART_ContentBorder", parts);
+        // The prompt's SkrimAction is Cancel: a click beside the centred dialog cancels it.
+        window.MouseDown(new Point(5, 5), MouseButton.Left);
+        window.MouseUp(new Point(5, 5), MouseButton.Left);
+        await shown;
+
+        Assert.Equal(PromptResult.Canceled, prompt.RequestResult);
+    }
+
+    [AvaloniaFact]
     public void Selecting_a_child_node_raises_it_and_a_dead_one_only_alerts()
     {
         var call = Node("r:0:c", ActionType.Call, Node("r:0:c:x", ActionType.Check));

@@ -62,6 +62,16 @@ public partial class PromptViewModel : RequestViewModelBase<PromptResult>
     /// </summary>
     public override PromptResult ProduceResult() => _result ?? PromptResult.Canceled;
 
+    /// <summary>
+    /// A dismissal without a button (the backdrop, Escape) answers Canceled; the base would leave
+    /// the zero value, Accepted.
+    /// </summary>
+    public override Task<bool> TryCancel()
+    {
+        _result = PromptResult.Canceled;
+        return TryClose();
+    }
+
     [RelayCommand]
     private async Task Primary()
     {
