@@ -21,10 +21,18 @@ public partial class IxbeToTheme : Styles
         // Fills this collection from its paired XAML; without this call the theme adds no styles.
         AvaloniaXamlLoader.Load(sp, this);
         // The Sheet's theme and its backdrop brush are built in code (IxbeToTheme.10.axaml.cs), as
-        // are the Toast's (IxbeToTheme.6.axaml.cs) and the ActionButton's (IxbeToTheme.2.axaml.cs).
+        // are the Toast's (IxbeToTheme.6.axaml.cs), the ActionButton's (IxbeToTheme.2.axaml.cs), the
+        // dialog host's and frame's (Dialog.axaml.cs) and the dialog content's (IxbeToTheme.8.cs).
         Resources[typeof(Sheet)] = CreateSheetTheme();
         Resources["SheetSkrimBackground"] = CreateBlackBrush();
         Resources[typeof(Toast)] = CreateToastTheme();
         Resources[typeof(ActionButton)] = BuildActionButtonTheme();
+        Resources["DialogHostSkrimBackground"] = Builders.Build_109();
+        Resources["DialogHostSkrimOpacity"] = 0.85;
+        Resources["DialogHostOverlaySkrimOpacity"] = 0.6;
+        Resources[typeof(DialogHost)] = Builders.Build_110();
+        Resources["DialogCornerRadius"] = new Avalonia.CornerRadius(16);
+        Resources[typeof(DialogFrame)] = Builders.Build_112();
+        Resources[typeof(DialogContent)] = CreateDialogContentTheme();
     }
 }
