@@ -1,6 +1,7 @@
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Belrirel.Api.Contracts.Notifications.Models;
+using Belrirel.AvaloniaControls;
 using Belrirel.Core.Drills;
 using Belrirel.Core.Shared;
 using Belrirel.Core.Sims.Models;
@@ -124,6 +125,57 @@ public class CustomDrillBuilderTests
         await builder.SelectPackAsync(library, saved);
 
         Assert.Equal(("SRP", "r:0:b25:c:FLOP"), (builder.Setup!.SelectedStartingAction, builder.Setup.GetStartingNodeId().Value));
+    }
+
+    /// <summary>
+    /// A Custom postflop line picked in the action tree on the stand-in's sim files (SB raises,
+    /// BB calls, BB shoves the flop) reaches the flop and is the drill's node; Edit replays it
+    /// to the same node.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task CustomLineReachesTheFlopAndReopensOnIt()
+    {
+        UserConfig.Settings = new UserSettings();
+        var preflopId = Guid.NewGuid();
+        var sims = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(sims.FullName, "Belrirel.sln")))
+            sims = sims.Parent!;
+        var file = (string path) => File.ReadAllBytes(Path.Combine(sims.FullName, "stubs/Belrirel.Api.Server/data/sims", path));
+        var services = new ServiceCollection();
+        ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
+        services.AddSingleton<ICloudSimService>(new CloudSims(preflopId, file("preflop/hu-100bb.luc"), file("postflop/hu-srp/Kh7d2c.luc")));
+        await using var provider = services.BuildServiceProvider();
+        TestIoc.Use(provider);
+        var sim = new PokerSim
+        {
+            Id = Guid.NewGuid(), TableSize = 2, StartingStacksInBb = [100], StorageLocation = StorageLocation.Cloud,
+            PreflopSimInfo = new PreflopSimInfo { Id = preflopId, StorageLocation = StorageLocation.Cloud, FileType = SimFileType.LucPre, TableSize = 2, SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100] },
+            PostflopSimInfos = [new PostflopSimInfo { Id = Guid.NewGuid(), StorageLocation = StorageLocation.Cloud, FileType = SimFileType.LucPost, TableSize = 2, SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100], PreflopLine = "r:0:b25:c", Position1 = AbsolutePosition.BB, Position2 = AbsolutePosition.SB }],
+        };
+        var library = new SimLibrary { Id = Guid.NewGuid(), Name = "HU", GameFormatName = "Cash", TableSize = 2, PokerSims = [sim] };
+        var builder = provider.GetRequiredService<CustomDrillsViewModel>();
+        async Task Pick(string nodeIdEnd)
+        {
+            var nav = builder.Setup!.Navigation;
+            ChildNodeDisplay? child = null;
+            for (int i = 0; i < 250 && child is null; i++, await Task.Delay(20))
+            {
+                Dispatcher.UIThread.RunJobs();
+                child = nav.PreflopParentDisplayNodes.Concat(nav.FlopParentDisplayNodes).SelectMany(p => p.Children).FirstOrDefault(c => c.NodeId.EndsWith(nodeIdEnd));
+            }
+            nav.SelectChildNodeCommand.Execute(Assert.IsType<ChildNodeDisplay>(child));
+        }
+
+        await builder.SelectPackAsync(library, null);
+        builder.Setup!.SelectedStartingStreet = PreflopOrPostflop.Postflop;
+        builder.Setup.SelectedStartingAction = "Custom";
+        await Pick("r:0:b25");
+        await Pick("r:0:b25:c");
+        await Pick(":b975");
+        Assert.Equal("r:0:b25:c:FLOP:b975", builder.Setup.GetStartingNodeId().Value);
+
+        await builder.SelectPackAsync(library, builder.Setup.CreateDrillConfig());
+        Assert.Equal("r:0:b25:c:FLOP:b975", builder.Setup.GetStartingNodeId().Value);
     }
 
     /// <summary>

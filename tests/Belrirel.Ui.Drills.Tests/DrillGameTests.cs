@@ -26,9 +26,9 @@ sealed class MemorySource(byte[] data) : ILucFileSource
 }
 
 /// <summary>
-/// The cloud side of the sims: serves one preflop sim file.
+/// The cloud side of the sims: serves one preflop sim file and, where given, one flop file for every flop.
 /// </summary>
-sealed class CloudSims(Guid preflopId, byte[] file) : ICloudSimService
+sealed class CloudSims(Guid preflopId, byte[] file, byte[]? postflop = null) : ICloudSimService
 {
     public Task<Result<ILucFileSource, ApiError>> OpenPreflopSource(Guid preflopSimInfoId, CancellationToken token = default) =>
         Task.FromResult<Result<ILucFileSource, ApiError>>(preflopSimInfoId == preflopId
@@ -37,7 +37,8 @@ sealed class CloudSims(Guid preflopId, byte[] file) : ICloudSimService
 
     public Task<Result<SimLibrary[], ApiError>> GetSimLibraries(CancellationToken token = default) => throw new NotSupportedException();
     public Task<Result<SimLibrary[], ApiError>> GetLeaderboardSimLibraries(CancellationToken token = default) => throw new NotSupportedException();
-    public Task<Result<ILucFileSource, ApiError>> OpenPostflopSource(Guid simInfoId, string board, BelrirelFeature? featureContext = null, CancellationToken token = default) => throw new NotSupportedException();
+    public Task<Result<ILucFileSource, ApiError>> OpenPostflopSource(Guid simInfoId, string board, BelrirelFeature? featureContext = null, CancellationToken token = default) =>
+        postflop is null ? throw new NotSupportedException() : Task.FromResult<Result<ILucFileSource, ApiError>>(new MemorySource(postflop));
     public Task<Result<byte[], ApiError>> GetRiverSolveData(RiverSolveInfo riverSolveInfo, CancellationToken token = default) => throw new NotSupportedException();
     public Task<Result<ILucFileSource, ApiError>> SubmitRecalcAndOpenSource(Belrirel.Api.Contracts.Sims.RecalcRequest request, Action<float>? onProgress = null, CancellationToken token = default) => throw new NotSupportedException();
 }

@@ -62,8 +62,8 @@ public partial class CustomDrillSetupState
         try
         {
             var node = await _navigation.GetNodeAsync(nodeId, token);
-            // Only action nodes load a next street.
-            if (node.Type != NodeType.Decision)
+            // Only chance nodes (a card to deal, e.g. after the preflop call) load a next street.
+            if (node.Type != NodeType.Chance)
             {
                 return;
             }
@@ -370,7 +370,7 @@ public partial class CustomDrillSetupState
                 using var segmentCts = new CancellationTokenSource(TimeSpan.FromSeconds(30));
                 var parentNode = await _navigation.GetNodeAsync(currentNodeId, segmentCts.Token);
                 
-                if (parentNode.Type != NodeType.Decision)
+                if (parentNode.Type != NodeType.Chance)
                 {
                     continue;
                 }
