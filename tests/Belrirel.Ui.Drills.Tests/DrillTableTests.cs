@@ -24,6 +24,8 @@ namespace Belrirel.Ui.Drills.Tests;
 
 public class DrillTableTests
 {
+    static readonly Guid LibraryId = Guid.NewGuid(), SimId = Guid.NewGuid();
+
     static async Task Until(Func<bool> done)
     {
         for (int i = 0; i < 500 && !done(); i++)
@@ -35,19 +37,17 @@ public class DrillTableTests
     }
 
     /// <summary>
-    /// The drill window as the shell opens it: the table view model from the app's services deals
-    /// a hand from the test's sim, offers the hero the sim's options at r:0, scores the answer and,
-    /// when the hand ends, saves it to the local database with what the game knows of it.
+    /// Opens the drill window as the shell does, with the table view model from the app's services
+    /// dealing from the test's sim, and runs <paramref name="play"/> on it.
     /// </summary>
-    [AvaloniaFact]
-    public async Task DrillWindowDealsAHandScoresTheHerosAnswerAndSavesTheHand()
+    static async Task OnDrillTable(Belrirel.Ui.Data.Models.Drills.DrillSessionConfiguration? session, Func<DrillTableViewModel, TempDbFactory, Task> play)
     {
         GlobalValues.IsHeadlessTesting = true;
         UserConfig.Settings = new UserSettings();
         using var db = new TempDbFactory();
         await using (var context = db.CreateDbContext())
             await context.Database.MigrateAsync();
-        var (preflopId, libraryId) = (Guid.NewGuid(), Guid.NewGuid());
+        var preflopId = Guid.NewGuid();
         var services = new ServiceCollection();
         ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
         services.AddSingleton<ICloudSimService>(new CloudSims(preflopId, DrillGameTests.PreflopSim()));
@@ -64,7 +64,7 @@ public class DrillTableTests
         PresentationScope.SetScope(window, scope);
         var sim = new PokerSim
         {
-            Id = Guid.NewGuid(), TableSize = 2, StartingStacksInBb = [100], StorageLocation = StorageLocation.Cloud,
+            Id = SimId, TableSize = 2, StartingStacksInBb = [100], StorageLocation = StorageLocation.Cloud,
             PreflopSimInfo = new PreflopSimInfo
             {
                 Id = preflopId, StorageLocation = StorageLocation.Cloud, FileType = SimFileType.LucPre,
@@ -76,14 +76,26 @@ public class DrillTableTests
             DrillType = DrillType.Normal,
             Configuration = new Belrirel.Ui.Data.Models.Drills.DrillConfiguration
             {
-                SimLibraryId = libraryId, PokerSimIds = [sim.Id], PokerSims = [sim],
+                SimLibraryId = LibraryId, PokerSimIds = [sim.Id], PokerSims = [sim],
                 HeroPosition = AbsolutePosition.SB, VillainPosition = AbsolutePosition.BB,
             },
+            SessionConfiguration = session,
         });
         window.Show();
         var shown = await window.FindControl<RouteContainer>("Router")!.TryDirectNavigateTo(new DirectRouteModel(view, table), NavigationPlacement.ReplaceRoot);
         await shown.PresentedTask!;
+        await play(table, db);
+        window.Close();
+    }
 
+    /// <summary>
+    /// The drill window deals a hand from the test's sim, offers the hero the sim's options at
+    /// r:0, scores the answer and, when the hand ends, saves it to the local database with what
+    /// the game knows of it.
+    /// </summary>
+    [AvaloniaFact]
+    public Task DrillWindowDealsAHandScoresTheHerosAnswerAndSavesTheHand() => OnDrillTable(null, async (table, db) =>
+    {
         await Until(() => table.PlayerActionOptions.Count == 2);
         Assert.Equal(2, table.PokerTable.Players.Single(p => p.AbsolutePosition == AbsolutePosition.SB).Cards.Count);
         var raise = table.PlayerActionOptions.Single(o => o.ActionType == ActionType.Raise);
@@ -101,12 +113,29 @@ public class DrillTableTests
             return (saved = context.DrillHandHistories.Include(h => h.Decisions).SingleOrDefault()) is not null;
         });
         Assert.NotNull(saved!.SessionId);
-        Assert.Equal((libraryId, sim.Id), (saved.SimLibraryId, saved.PokerSimId));
+        Assert.Equal((LibraryId, SimId), (saved.SimLibraryId, saved.PokerSimId));
         Assert.Equal(0.2m, saved.HandScore!.Value, 6);
         Assert.StartsWith("BB:", Assert.Single(saved.VillainCards!));
         var decision = Assert.Single(saved.Decisions);
         Assert.Equal((DecisionRating.Best, 1.5f, 1f, table.RandomNumber),
             (decision.ActionRating, decision.PotSizeBb, decision.SolverFrequency, decision.Rng));
-        window.Close();
-    }
+    });
+
+    /// <summary>
+    /// A one-hand session whose hand the hero misplays (a fold the sim never makes) and skips
+    /// with "Play next hand": the end-of-session dialog comes, and the hand is counted and saved
+    /// once.
+    /// </summary>
+    [AvaloniaFact]
+    public Task MisplayedLastHandSkippedEndsTheSessionCountedOnce() => OnDrillTable(new Belrirel.Ui.Data.Models.Drills.DrillSessionConfiguration { TargetHandCount = 1 }, async (table, db) =>
+    {
+        await Until(() => table.PlayerActionOptions.Count == 2);
+        table.SetHeroActionCommand.Execute(table.PlayerActionOptions.Single(o => o.ActionType == ActionType.Fold));
+        await Until(() => table.IsShowing0FreqPlayError);
+        table.CloseDialogAndStartNextDrillCommand.Execute(null);
+
+        await Until(() => table.ActivePosthandDialog is { ForceSessionEnd: true });
+        using var context = db.CreateDbContext();
+        Assert.Equal((1, 1), (table.GamesCount, context.DrillHandHistories.Count()));
+    });
 }

@@ -237,8 +237,9 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
         }
 
         // An ErrorRetry hand is never written to history. ErrorEndSession has already returned
-        // above without saving anything.
-        if (reason != HandEndReason.ErrorRetry && _drillGame != null)
+        // above without saving anything. TargetHandsReached ends no hand of its own: the game it
+        // finds is the last hand, written when that hand ended.
+        if (reason != HandEndReason.ErrorRetry && reason != HandEndReason.TargetHandsReached && _drillGame != null)
             await SubmitGameToHistory();
         
         // Save the last-used sim so the picker reopens where the user left off next session.
