@@ -5,6 +5,7 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Belrirel.Api.Contracts.Notifications.Models;
 using Belrirel.AvaloniaControls;
+using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.Ui.Features.Blitz;
 using Belrirel.Ui.Features.Drills;
 using Belrirel.Ui.Features.Home;
@@ -12,6 +13,9 @@ using Belrirel.Ui.Features.Main;
 using Belrirel.Ui.Features.Shared.Messages;
 using Belrirel.Ui.Shared;
 using Belrirel.Ui.Data;
+using Belrirel.Ui.Features.UserLogin;
+using Belrirel.Ui.Utilities.UserSessions;
+using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.Extensions.DependencyInjection;
@@ -89,6 +93,38 @@ public class MainViewTests
 
         await Until(() => view.Navigator.CurrentView!.GetVisualDescendants().OfType<Toast>().Any(toast => toast.Bounds.Height > 0
             && toast.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == "Three new drills" && t.IsEffectivelyVisible)));
+        window.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task An_expiry_reported_while_the_startup_sign_in_is_open_leaves_no_sign_in_behind()
+    {
+        var (server, provider) = await SignedInWithOwnDatabase();
+        await using var _ = server;
+        await using var __ = provider;
+        // As setup leaves a restored session whose refresh failed: signed out, the expiry posted.
+        await provider.GetRequiredService<UserSessionManager>().Logout();
+        var view = (MainView)provider.GetRequiredService<IPresentationFactory>().CreateNewPresentationScopeFor<MainViewModel>().Owner!;
+        var window = new Window { Width = 1600, Height = 1000, Content = view };
+        window.Show();
+        var layer = DialogHostLayer.GetDialogLayer(view)!;
+        object? Top() => layer.Children.OfType<DialogHost>().LastOrDefault(host => !host.IsClosing)?.Content;
+        async Task Settle() { for (var i = 0; i < 30; i++) { Dispatcher.UIThread.RunJobs(); await Task.Delay(10); } }
+        await Until(() => Top() is LoginViewModel);
+
+        WeakReferenceMessenger.Default.Send(new SessionExpiredMessage());
+        await Settle();
+        if (Top() is AlertViewModel alert)
+        {
+            await alert.TryClose();
+            await Settle();
+        }
+        var login = (LoginViewModel)Top()!;
+        login.Email = "test@example.com";
+        login.Password = "stand-in-password";
+        await login.SignInWithSolvovanCommand.ExecuteAsync(null);
+
+        await Until(() => view.LoadedTask.IsCompleted && !layer.HasOpenDialog);
         window.Close();
     }
 }

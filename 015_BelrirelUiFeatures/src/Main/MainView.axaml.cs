@@ -232,7 +232,6 @@ public partial class MainView : UserControl
             _launcherService = scope.GetRequiredService<ILauncherService>();
             _analyticsReporter = scope.GetOptionalService<IAnalyticsReporter>();
             _userSessionManager = scope.GetRequiredService<UserSessionManager>();
-            _sessionExpiredPrompt = scope.GetRequiredService<SessionExpiredPrompt>();
 
             var topLevel = TopLevel.GetTopLevel(this);
             if (topLevel is null)
@@ -283,6 +282,10 @@ public partial class MainView : UserControl
                     return;
                 }
             }
+
+            // Taken only once startup's own sign-in is done: an expiry reported while that dialog
+            // is open (a restored session whose refresh failed in setup) would open a second one.
+            _sessionExpiredPrompt = scope.GetRequiredService<SessionExpiredPrompt>();
 
             if (!GlobalValues.IsHeadlessTesting && _userSessionManager.IsLoggedIn)
             {
