@@ -10,8 +10,10 @@ using Belrirel.Ui.Features.Blitz;
 using Belrirel.Ui.Features.Drills;
 using Belrirel.Ui.Features.Home;
 using Belrirel.Ui.Features.Main;
+using Belrirel.Ui.Features.Settings;
 using Belrirel.Ui.Features.Shared.Messages;
 using Belrirel.Ui.Shared;
+using Belrirel.Ui.Shared.UserConfiguration;
 using Belrirel.Ui.Data;
 using Belrirel.Ui.Features.UserLogin;
 using Belrirel.Ui.Utilities.UserSessions;
@@ -75,6 +77,26 @@ public class MainViewTests
         main.GoToHomeCommand.Execute(null);
 
         await Until(Shows<HomeViewModel>(view));
+        window.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task A_route_typed_with_a_leading_slash_in_settings_opens_that_page()
+    {
+        var (server, provider) = await SignedInWithOwnDatabase();
+        await using var _ = server;
+        await using var __ = provider;
+        // The stand-in listed among the servers, as the live settings list it, so Settings asks no switch.
+        UserConfig.Settings.Server.ApiEndpoints["Stand-in"] = UserConfig.Settings.Server.BaseUri;
+        var (window, view, main) = await OpenOnHome(provider);
+        main.GoToSettingsSectionCommand.Execute(null);
+        await Until(Shows<SettingsViewModel>(view));
+        var settings = (SettingsViewModel)view.Navigator.CurrentView!.DataContext!;
+
+        settings.RouteNavigatorInput = "/drills";
+        settings.NavigateToRouteCommand.Execute(null);
+
+        await Until(Shows<DrillsLandingViewModel>(view));
         window.Close();
     }
 

@@ -560,11 +560,12 @@ public partial class SettingsViewModel : PageViewModelBase
 
         static string NormalizeRouteInput(string rawRoute) {
             var trimmed = rawRoute.Trim();
-            if (Uri.TryCreate(trimmed, UriKind.Absolute, out _)) {
+            if (!trimmed.StartsWith('/') && Uri.TryCreate(trimmed, UriKind.Absolute, out _)) {
                 return trimmed;
             }
             // Leading slashes are removed and the app scheme is prefixed, so " /drills " becomes
-            // the scheme followed by "drills". Absolute URIs pass through trimmed.
+            // the scheme followed by "drills" (on Linux and macOS Uri reads "/drills" as an
+            // absolute file path, hence the slash test above). Absolute URIs pass through trimmed.
             return "belrirel://" + trimmed.TrimStart('/');
         }
     }
