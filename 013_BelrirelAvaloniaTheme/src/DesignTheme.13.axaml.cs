@@ -16,9 +16,12 @@ namespace Belrirel.AvaloniaTheme
 {
     public partial class DesignTheme : Avalonia.Styling.Styles
     {
-        private static ControlTheme BuildSolidButtonTheme()
+        private static ControlTheme BuildSolidButtonTheme(IServiceProvider serviceProvider)
         {
-            var theme = new ControlTheme(typeof(SolidButton));
+            var theme = new ControlTheme(typeof(SolidButton))
+            {
+                BasedOn = (ControlTheme)new StaticResourceExtension(typeof(BelrirelButton)).ProvideValue(serviceProvider)
+            };
 
             theme.Setters.Add(DynamicSetter(TemplatedControl.BackgroundProperty, "BrushPurple500"));
             theme.Setters.Add(DynamicSetter(TemplatedControl.ForegroundProperty, "BrushPurple050"));

@@ -69,9 +69,9 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(TextField)] = CreateTextFieldTheme();
             resources[typeof(BadgeCount)] = ThemeFactories.BuildBadgeCountTheme(null!);
             resources[typeof(Avatar)] = d.Build_17(null!);
-            resources[typeof(SolidButton)] = BuildSolidButtonTheme();
             var services = new ThemeServices(this);
             resources[typeof(BelrirelButton)] = resources["BelrirelButtonBase"] = d.Build_173(services);
+            resources[typeof(SolidButton)] = BuildSolidButtonTheme(services);
             resources[typeof(OutlineButton)] = CreateOutlineButtonTheme();
             resources[typeof(BadgeStatus)] = XamlClosure_4.Build_128(services);
             resources[typeof(IconButton)] = resources[typeof(BackButton)] = resources[typeof(CloseButton)] = BuildIconButtonTheme(services);
