@@ -50,6 +50,8 @@ namespace Belrirel.AvaloniaTheme
                 EndPoint = new RelativePoint(0, 1, RelativeUnit.Relative),
                 GradientStops = { new GradientStop((Color)resources["ColorGreyscale600"]!, 0), new GradientStop((Color)resources["ColorGreyscale700"]!, 1) }
             });
+            // The edge of a card with the "edge-highlight" class: the accent its hover edge takes.
+            resources.Add("ActionCardHighlightEdge", resources["BrushPurple500"]);
 
             // Assigned once after filling, so the styles see the complete set instead of a
             // dictionary that is still growing.
@@ -102,6 +104,7 @@ namespace Belrirel.AvaloniaTheme
             resources[typeof(ComboBoxItem)] = XamlClosure_4.Build_120(services);
             resources["BelrirelComboBoxChevron"] = Builders.CreateChevronGeometry();
             resources[typeof(CreateActionCard)] = XamlClosure.Build_12(services);
+            resources[typeof(ActionCard)] = BuildActionCardTheme(services);
             resources[typeof(SelectChip)] = d.Build_14(services);
             resources[typeof(SelectionToggleCard)] = XamlClosure_4.Build_122(services);
             resources[typeof(ToggleSwitch)] = XamlBuilders.Build_203(services);

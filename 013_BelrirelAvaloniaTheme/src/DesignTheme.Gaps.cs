@@ -176,6 +176,64 @@ public partial class DesignTheme
     private static object Build_123(IServiceProvider serviceProvider) =>
         BuildSelectionToggleCardTemplate((INameScope)serviceProvider.GetService(typeof(INameScope))!);
 
+    /// <summary>
+    /// The action card's face, as the deferred template factory calls it: PART_Border (the card's
+    /// surface, edge, corners and shadow) clipping the padded content, the faded icon on the right
+    /// under the badge, title and description stacked at the bottom.
+    /// </summary>
+    private static object BuildActionCardTemplate(IServiceProvider serviceProvider)
+    {
+        var scope = (INameScope)serviceProvider.GetService(typeof(INameScope))!;
+        var icon = new SingleToneSvg(new Uri("avares://Belrirel.AvaloniaTheme/"))
+        {
+            Name = "PART_Icon", HorizontalAlignment = HorizontalAlignment.Right, VerticalAlignment = VerticalAlignment.Center,
+            IsHitTestVisible = false, Stretch = Avalonia.Media.Stretch.Fill,
+            OpacityMask = new Avalonia.Media.LinearGradientBrush
+            {
+                StartPoint = new RelativePoint(0, 0, RelativeUnit.Relative),
+                EndPoint = new RelativePoint(0, 1, RelativeUnit.Relative),
+                GradientStops = { new Avalonia.Media.GradientStop(Avalonia.Media.Color.FromUInt32(0xFFFFFFFF), 0), new Avalonia.Media.GradientStop(Avalonia.Media.Color.FromUInt32(0x52FFFFFF), 1) }
+            }
+        };
+        icon[!Layoutable.WidthProperty] = new TemplateBinding(ActionCard.IconWidthProperty);
+        icon[!Layoutable.HeightProperty] = new TemplateBinding(ActionCard.IconHeightProperty);
+        icon[!SingleToneSvg.FillProperty] = new TemplateBinding(ActionCard.IconFillProperty);
+        icon[!SingleToneSvg.StrokeProperty] = new TemplateBinding(ActionCard.IconStrokeProperty);
+        icon[!Avalonia.Svg.Skia.Svg.PathProperty] = new TemplateBinding(ActionCard.IconSourceProperty);
+        icon[!Visual.RenderTransformProperty] = new TemplateBinding(ActionCard.IconTransformProperty);
+        var badge = new ContentPresenter { Name = "PART_Badge", HorizontalAlignment = HorizontalAlignment.Left };
+        badge[!ContentPresenter.ContentProperty] = new TemplateBinding(ActionCard.BadgeProperty);
+        badge[!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ActionCard.BadgeTemplateProperty);
+        badge[!Visual.IsVisibleProperty] = new TemplateBinding(ActionCard.BadgeProperty) { Converter = ObjectConverters.IsNotNull };
+        var title = new TextBlock { Name = "PART_Title", Classes = { "h4" }, TextTrimming = Avalonia.Media.TextTrimming.CharacterEllipsis };
+        title.Bind(TextBlock.ForegroundProperty, title.GetResourceObservable("BrushGreyscale050"), BindingPriority.Template);
+        title[!TextBlock.TextProperty] = new TemplateBinding(ActionCard.TitleProperty);
+        var description = new TextBlock { Name = "PART_Description", Classes = { "caption" }, TextTrimming = Avalonia.Media.TextTrimming.CharacterEllipsis };
+        description.Bind(TextBlock.ForegroundProperty, description.GetResourceObservable("BrushGreyscale300"), BindingPriority.Template);
+        description[!Visual.IsVisibleProperty] = new TemplateBinding(ActionCard.DescriptionProperty) { Converter = ObjectConverters.IsNotNull };
+        description[!TextBlock.TextProperty] = new TemplateBinding(ActionCard.DescriptionProperty);
+        var clip = new ClippingBorder
+        {
+            Name = "PART_Clip",
+            Child = new Panel { Children = { icon, new StackPanel { VerticalAlignment = VerticalAlignment.Bottom, Spacing = 4, Children = { badge, title, description } } } }
+        };
+        clip[!Decorator.PaddingProperty] = new TemplateBinding(TemplatedControl.PaddingProperty);
+        clip[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
+        var border = new Border { Name = "PART_Border", ClipToBounds = false, Child = clip };
+        border[!Border.BackgroundProperty] = new TemplateBinding(TemplatedControl.BackgroundProperty);
+        border[!Border.BorderBrushProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty);
+        border[!Border.BorderThicknessProperty] = new TemplateBinding(TemplatedControl.BorderThicknessProperty);
+        border[!Border.CornerRadiusProperty] = new TemplateBinding(TemplatedControl.CornerRadiusProperty);
+        border.Bind(Border.BoxShadowProperty, border.GetResourceObservable("Elevation3"), BindingPriority.Template);
+        scope.Register("PART_Border", border);
+        scope.Register("PART_Clip", clip);
+        scope.Register("PART_Icon", icon);
+        scope.Register("PART_Badge", badge);
+        scope.Register("PART_Title", title);
+        scope.Register("PART_Description", description);
+        return border;
+    }
+
     /// <summary>The menu flyout's panel, as the context menu's.</summary>
     private static Control BuildMenuFlyoutPresenterTemplate(MenuFlyoutPresenter presenter, INameScope scope) => BuildMenuPanel(scope);
 }
