@@ -331,8 +331,8 @@ public partial class IxbeToTheme : Styles
         }
 
         /// <summary>
-        /// Builds the DialogFrame template: a border drawing the frame's background, border and
-        /// padding around an inner border that clips the content to the rounded corners.
+        /// Builds the DialogFrame template: a border drawing the frame's background and border
+        /// around an inner border that clips at the frame's rounded edge and pads the content.
         /// </summary>
         public static Control Build_113(INameScope nameScope)
         {
@@ -341,12 +341,14 @@ public partial class IxbeToTheme : Styles
             border.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty).ProvideValue());
             border.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty).ProvideValue());
             border.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty).ProvideValue());
-            border.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty).ProvideValue());
 
             // The outer border cannot clip, since the theme leaves ClipToBounds off on the frame.
             var clip = new Border { ClipToBounds = true };
             border.Child = clip;
             clip.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty).ProvideValue());
+            // The padding sits inside the clip, so the rounded clip is the frame's edge and not
+            // the content's.
+            clip.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty).ProvideValue());
 
             // Content controls look up their presenter by this name.
             var presenter = new ContentPresenter { Name = "PART_ContentPresenter", RecognizesAccessKey = true };

@@ -106,6 +106,25 @@ public class ControlsTests
     }
 
     [AvaloniaFact]
+    public void Padded_dialog_frame_clips_at_its_own_edge_so_its_rounded_corners_cut_none_of_its_content()
+    {
+        // As the drill table's solver-never prompt: a padded frame around a text and a button.
+        var content = new StackPanel { Children = { new TextBlock { Text = "The solver would never Fold here." }, new Button { Content = "Try again" } } };
+        var frame = new DialogFrame { Padding = new Thickness(24), Content = content };
+        new Window { Width = 600, Height = 400, Content = frame }.Show();
+
+        var clip = Assert.IsType<Border>(frame.Presenter!.GetVisualParent());
+        var topLeft = content.TranslatePoint(default, clip)!.Value;
+        var bottomRight = content.TranslatePoint(new Point(content.Bounds.Width, content.Bounds.Height), clip)!.Value;
+
+        // Inset from the clip by its corner radius, the content lies clear of the rounded corners.
+        Assert.True(clip.ClipToBounds && clip.CornerRadius.TopLeft > 0);
+        Assert.True(topLeft.X >= clip.CornerRadius.TopLeft && topLeft.Y >= clip.CornerRadius.TopLeft, $"content at {topLeft}");
+        Assert.True(bottomRight.X <= clip.Bounds.Width - clip.CornerRadius.BottomRight
+                    && bottomRight.Y <= clip.Bounds.Height - clip.CornerRadius.BottomRight, $"content ends at {bottomRight} in {clip.Bounds.Size}");
+    }
+
+    [AvaloniaFact]
     public void Selecting_a_child_node_raises_it_and_a_dead_one_only_alerts()
     {
         var call = Node("r:0:c", ActionType.Call, Node("r:0:c:x", ActionType.Check));
