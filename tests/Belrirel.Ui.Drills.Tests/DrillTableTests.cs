@@ -138,4 +138,23 @@ public class DrillTableTests
         using var context = db.CreateDbContext();
         Assert.Equal((1, 1), (table.GamesCount, context.DrillHandHistories.Count()));
     });
+
+    /// <summary>
+    /// "Review hands" on a one-hand session's last hand opens the session's summary and deals no
+    /// further hand.
+    /// </summary>
+    [AvaloniaFact]
+    public Task ReviewHandsOnTheLastHandOpensTheSummary() => OnDrillTable(new Belrirel.Ui.Data.Models.Drills.DrillSessionConfiguration { TargetHandCount = 1 }, async (table, db) =>
+    {
+        await Until(() => table.PlayerActionOptions.Count == 2);
+        table.SetHeroActionCommand.Execute(table.PlayerActionOptions.Single(o => o.ActionType == ActionType.Raise));
+        await Until(() => table.ActivePosthandDialog is { ForceSessionEnd: true });
+        table.ActivePosthandDialog!.ReviewHandsCommand.Execute(null);
+
+        await Until(() => table.SessionState == DrillSessionState.ShowingSummary);
+        await Task.Delay(500);
+        Dispatcher.UIThread.RunJobs();
+        using var context = db.CreateDbContext();
+        Assert.Equal((1, 1), (table.GamesCount, context.DrillHandHistories.Count()));
+    });
 }

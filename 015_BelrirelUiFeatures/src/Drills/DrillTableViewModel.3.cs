@@ -342,7 +342,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
                 await Task.Delay(500);
                 IsSessionPanelOpen = true;
             }
-            else if (pauseDecision == DrillPauseDecision.EndSession)
+            else if (pauseDecision is DrillPauseDecision.EndSession or DrillPauseDecision.ReviewHands)
             {
                 await EndSession();
             }
