@@ -1,5 +1,6 @@
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Belrirel.AvaloniaControls;
 using DrillHandHistory = Belrirel.Api.Contracts.Drills.Models.DrillHandHistory;
 using Belrirel.Core.Drills.Models;
@@ -40,7 +41,7 @@ public class DrillTableTests
     /// Opens the drill window as the shell does, with the table view model from the app's services
     /// dealing from the test's sim, and runs <paramref name="play"/> on it.
     /// </summary>
-    static async Task OnDrillTable(Belrirel.Ui.Data.Models.Drills.DrillSessionConfiguration? session, Func<DrillTableViewModel, TempDbFactory, Task> play)
+    static async Task OnDrillTable(Belrirel.Ui.Data.Models.Drills.DrillSessionConfiguration? session, Func<DrillTableViewModel, TempDbFactory, Window, Task> play)
     {
         GlobalValues.IsHeadlessTesting = true;
         UserConfig.Settings = new UserSettings();
@@ -84,7 +85,7 @@ public class DrillTableTests
         window.Show();
         var shown = await window.FindControl<RouteContainer>("Router")!.TryDirectNavigateTo(new DirectRouteModel(view, table), NavigationPlacement.ReplaceRoot);
         await shown.PresentedTask!;
-        await play(table, db);
+        await play(table, db, window);
         window.Close();
     }
 
@@ -94,7 +95,7 @@ public class DrillTableTests
     /// the game knows of it.
     /// </summary>
     [AvaloniaFact]
-    public Task DrillWindowDealsAHandScoresTheHerosAnswerAndSavesTheHand() => OnDrillTable(null, async (table, db) =>
+    public Task DrillWindowDealsAHandScoresTheHerosAnswerAndSavesTheHand() => OnDrillTable(null, async (table, db, _) =>
     {
         await Until(() => table.PlayerActionOptions.Count == 2);
         Assert.Equal(2, table.PokerTable.Players.Single(p => p.AbsolutePosition == AbsolutePosition.SB).Cards.Count);
@@ -127,7 +128,7 @@ public class DrillTableTests
     /// once.
     /// </summary>
     [AvaloniaFact]
-    public Task MisplayedLastHandSkippedEndsTheSessionCountedOnce() => OnDrillTable(new Belrirel.Ui.Data.Models.Drills.DrillSessionConfiguration { TargetHandCount = 1 }, async (table, db) =>
+    public Task MisplayedLastHandSkippedEndsTheSessionCountedOnce() => OnDrillTable(new Belrirel.Ui.Data.Models.Drills.DrillSessionConfiguration { TargetHandCount = 1 }, async (table, db, _) =>
     {
         await Until(() => table.PlayerActionOptions.Count == 2);
         table.SetHeroActionCommand.Execute(table.PlayerActionOptions.Single(o => o.ActionType == ActionType.Fold));
@@ -144,7 +145,7 @@ public class DrillTableTests
     /// further hand.
     /// </summary>
     [AvaloniaFact]
-    public Task ReviewHandsOnTheLastHandOpensTheSummary() => OnDrillTable(new Belrirel.Ui.Data.Models.Drills.DrillSessionConfiguration { TargetHandCount = 1 }, async (table, db) =>
+    public Task ReviewHandsOnTheLastHandOpensTheSummary() => OnDrillTable(new Belrirel.Ui.Data.Models.Drills.DrillSessionConfiguration { TargetHandCount = 1 }, async (table, db, _) =>
     {
         await Until(() => table.PlayerActionOptions.Count == 2);
         table.SetHeroActionCommand.Execute(table.PlayerActionOptions.Single(o => o.ActionType == ActionType.Raise));
@@ -156,5 +157,32 @@ public class DrillTableTests
         Dispatcher.UIThread.RunJobs();
         using var context = db.CreateDbContext();
         Assert.Equal((1, 1), (table.GamesCount, context.DrillHandHistories.Count()));
+    });
+
+    /// <summary>
+    /// "Play again" on a finished session's summary starts a new session: its hands are saved
+    /// under a session id of their own.
+    /// </summary>
+    [AvaloniaFact]
+    public Task PlayAgainSavesTheNextHandsUnderANewSession() => OnDrillTable(new Belrirel.Ui.Data.Models.Drills.DrillSessionConfiguration { TargetHandCount = 1 }, async (table, db, window) =>
+    {
+        await Until(() => table.PlayerActionOptions.Count == 2);
+        table.SetHeroActionCommand.Execute(table.PlayerActionOptions.Single(o => o.ActionType == ActionType.Raise));
+        await Until(() => table.ActivePosthandDialog is { ForceSessionEnd: true });
+        table.ActivePosthandDialog!.ReviewHandsCommand.Execute(null);
+        // The drill window's dialog layer holds the summary.
+        DrillSummaryViewModel? summary = null;
+        await Until(() => (summary = window.GetVisualDescendants().OfType<DialogHost>().Select(h => h.Content).OfType<DrillSummaryViewModel>().SingleOrDefault()) is not null);
+        summary!.PlayAgainCommand.Execute(null);
+
+        await Until(() => table.PlayerActionOptions.Count == 2);
+        table.SetHeroActionCommand.Execute(table.PlayerActionOptions.Single(o => o.ActionType == ActionType.Raise));
+        await Until(() =>
+        {
+            using var context = db.CreateDbContext();
+            return context.DrillHandHistories.Count() == 2;
+        });
+        using var context = db.CreateDbContext();
+        Assert.Equal(2, context.DrillHandHistories.Select(h => h.SessionId).Distinct().Count());
     });
 }

@@ -459,6 +459,9 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
         }
 
         ResetSessionState();
+        // A new session gets a new session id and rotation from the factory, as the page's first
+        // presentation starts them.
+        _drillGameFactory.StartPrefetch(_drillType, _rotationConfigurations ?? new List<DrillConfiguration> { _drillConfiguration }, _opponentDrillBehavior);
         RunSessionAsync();
     }
 
