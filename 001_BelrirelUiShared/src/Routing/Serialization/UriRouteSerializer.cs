@@ -85,7 +85,9 @@ public static partial class UriRouteSerializer
                 if (prop.Converter is not null && prop.Converter.CanConvert(prop.PropertyType))
                     value = prop.Converter.WriteAsObject(val);
                 else
-                    value = val.ToString();
+                    value = val is IFormattable formattable
+                        ? formattable.ToString(null, CultureInfo.InvariantCulture)
+                        : val.ToString();
             }
             else
             {
@@ -115,9 +117,9 @@ public static partial class UriRouteSerializer
             else
                 builder.Append('&');
 
-            builder.Append(key);
+            builder.Append(Uri.EscapeDataString(key));
             builder.Append('=');
-            builder.Append(value);
+            builder.Append(Uri.EscapeDataString(value));
 
             index++;
         }
@@ -197,7 +199,7 @@ public static partial class UriRouteSerializer
             if (prop.Ignore is RouteIgnore.Always or RouteIgnore.WhenDeserializing)
                 continue;
 
-            var key = prop.PropertySchemaName;
+            var key = prop.PropertySchemaName ?? prop.PropertyMemberName;
             // An absent parameter leaves the property at whatever value the creator gave it.
             if (!queryParams.TryGetValue(key, out var queryValue))
                 continue;
