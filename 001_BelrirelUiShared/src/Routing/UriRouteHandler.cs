@@ -7,7 +7,7 @@ namespace Belrirel.Ui.Shared.Routing;
 public abstract class UriRouteHandler : IRouteHandler
 {
     private readonly List<IRouteFactory> _routeFactories = new();
-    private readonly Dictionary<string, Type> _stateMap = new();
+    private readonly Dictionary<string, Type> _stateMap = new(StringComparer.OrdinalIgnoreCase);
     
     protected readonly Dictionary<Type, RouteTypeInfo> _typeInfos = new();
 
@@ -21,7 +21,7 @@ public abstract class UriRouteHandler : IRouteHandler
     public virtual void RegisterEndpoint<TRouteState>(string endpoint)
         where TRouteState : RouteState
     {
-        // Throws on a repeated endpoint, and lookups here are case-sensitive, unlike factory
+        // Throws on a repeated endpoint, and lookups here are case-insensitive, like factory
         // endpoint matching.
         _stateMap.Add(endpoint, typeof(TRouteState));
     }
