@@ -323,13 +323,16 @@ namespace Poker.HandEvaluation
             if (IsUnderPair(hand, highestBoardCard, lowestBoardCard))
                 return MadeHandValue.UnderPair;
 
-            if (IsSecondPair(hand, highestBoardCard, firstUniqueCard, secondUniqueCard))
+            // Pair positions below the top count every distinct board rank, paired or not.
+            var (firstDistinctRank, secondDistinctRank, thirdDistinctRank, fourthDistinctRank, fifthDistinctRank) = GetUniqueCardsByRank(new string(boardRanks.Distinct().ToArray()));
+
+            if (IsSecondPair(hand, highestBoardCard, firstDistinctRank, secondDistinctRank))
                 return MadeHandValue.SecondPair;
 
-            if (IsThirdPair(hand, highestBoardCard, firstUniqueCard, secondUniqueCard, thirdUniqueCard))
+            if (IsThirdPair(hand, highestBoardCard, firstDistinctRank, secondDistinctRank, thirdDistinctRank))
                 return MadeHandValue.ThirdPair;
 
-            if (IsLowPair(hand, lowestBoardCard, fourthUniqueCard, fifthUniqueCard))
+            if (IsLowPair(hand, lowestBoardCard, fourthDistinctRank, fifthDistinctRank))
                 return MadeHandValue.LowPair;
 
             if (IsAceHigh(categoryWithHand, hand))
