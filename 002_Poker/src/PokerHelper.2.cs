@@ -626,7 +626,7 @@ namespace Poker
             var flopIsMonotone = originalFlopRanks[0] == originalFlopRanks[1] && originalFlopRanks[1] == originalFlopRanks[2];
             var isPaired = !flopIsMonotone && originalFlopRanks[0] == originalFlopRanks[1];
             var isTricolor = !flopIsMonotone && originalFlopRanks[1] == originalFlopRanks[2];
-            var colorAlingmentIsEligibleForSimilarityCheck = (isPaired || isTricolor) && (originalFlopSuitedness == FlopSuitedness.SXS || originalFlopSuitedness == FlopSuitedness.XSS);
+            var colorAlingmentIsEligibleForSimilarityCheck = (isPaired || isTricolor) && (originalFlopSuitedness == FlopSuitedness.SXS || originalFlopSuitedness == FlopSuitedness.SSX || originalFlopSuitedness == FlopSuitedness.XSS);
 
             var newFlopSuits = GetCardsFromString(sampleFlop).Select(c => c[1]).ToList();
             var turnCard = originalBoard[3];
@@ -635,7 +635,7 @@ namespace Poker
 
             char newTurnSuit;
             // A turn suit already on the flop keeps the same role on the new flop. On paired or
-            // similar boards with SXS or XSS patterns it is matched by how often the suit appears
+            // similar boards with SXS, SSX or XSS patterns it is matched by how often the suit appears
             // rather than by position. A suit not on the flop becomes the first suit missing from
             // the new flop.
             var originalTurnSuitIndexOnFlop = originalFlopSuits.ToList().IndexOf(turnSuit);
