@@ -595,7 +595,7 @@ namespace Poker
 			bool isMonotone = originalFlopSuitedness == FlopSuitedness.SSS;
 			// On a paired flop with one shared suit, either paired card may hold that suit, so
 			// suits are matched by how often they appear on the flop rather than by position.
-			bool isPairedWith2ToneFlop = (isPaired || isPairedLow) && (originalFlopSuitedness == FlopSuitedness.SXS || originalFlopSuitedness == FlopSuitedness.XSS);
+			bool isPairedWith2ToneFlop = (isPaired || isPairedLow) && (originalFlopSuitedness == FlopSuitedness.SSX || originalFlopSuitedness == FlopSuitedness.SXS || originalFlopSuitedness == FlopSuitedness.XSS);
 
 			// These suits keep the order in which the matched entry is written, while the original
 			// suits are sorted. Turn and river suits therefore map by position only when
