@@ -181,7 +181,7 @@ internal abstract class FrameChain<TFrameType, TCodecSelector>
             {
                 // Takes the first slot in stamp order that is neither being filled nor already
                 // taken. When none is ready, it returns false and keeps the current frame.
-                var target = _owner._frames.Find(f => f is { claimed: false, pending: false });
+                var target = _owner._frames.Find(f => f is { claimed: false, pending: false } && f.order != 0);
                 if (target == null)
                 {
                     return false;
