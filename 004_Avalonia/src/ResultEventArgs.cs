@@ -6,6 +6,10 @@ internal class ResultEventArgs<T> : EventArgs
 
     public T Value
     {
+        get
+        {
+            return this.value;
+        }
         set
         {
             this.value = value;
