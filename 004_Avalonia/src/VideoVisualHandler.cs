@@ -17,6 +17,8 @@ internal class VideoVisualHandler : CompositionCustomVisualHandler
             case HandlerCommand.Start when payload.Consumer is not null:
                 // A Start message without a cursor matches no case and is ignored.
                 _displaySize = new Rect(new Size(payload.DisplaySize.Width, payload.DisplaySize.Height));
+                if (!ReferenceEquals(_consumer, payload.Consumer))
+                    _consumer?.Dispose();
                 _consumer = payload.Consumer;
                 _running = true;
                 RegisterForNextAnimationFrameUpdate();
@@ -96,6 +98,8 @@ internal class VideoVisualHandler : CompositionCustomVisualHandler
             if (_disposed) return;
             _disposed = true;
             _running = false;
+            _consumer?.Dispose();
+            _consumer = null;
         }
     }
 
