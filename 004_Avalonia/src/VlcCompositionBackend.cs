@@ -234,7 +234,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             // while frames are still decoded into the old buffers.
             if (State == BackendState.Playing)
             {
-                ParseMediaAsync().ConfigureAwait(false).GetAwaiter().GetResult();
+                Task.Run(() => ParseMediaAsync()).GetAwaiter().GetResult();
             }
 
             try
@@ -438,6 +438,11 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         {
             case BackendState.Playing or BackendState.Paused or BackendState.Stopped or BackendState.Ended or BackendState.Stopping:
                 {
+                    if (State is BackendState.Playing or BackendState.Paused)
+                    {
+                        await ParseMediaAsync();
+                    }
+
                     State = BackendState.Releasing;
                     try
                     {
@@ -494,32 +499,28 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     }
 
     /// <summary>
-    /// The copy runs on the thread pool so the decoder thread is not held up by the bitmap lock.
-    /// The picture pointer is still read after this returns, so a frame may be overwritten while it
-    /// is copied.
+    /// The copy runs on the decoder thread, so the picture is fully read before this returns and
+    /// before the decoder reuses or frees the buffer.
     /// </summary>
     private unsafe void OnVideoOutputDisplay(void* opaque, void* picture)
     {
-        ThreadPool.QueueUserWorkItem(_ =>
+        // When not playing, for example after a seek while paused, up to _pendingRenders
+        // frames (10) are still drawn so the new position becomes visible. The visual is
+        // resumed for each one and paused again once the count reaches zero.
+        if (State != BackendState.Playing && _pendingRenderFramesCounter > 0)
         {
-            // When not playing, for example after a seek while paused, up to _pendingRenders
-            // frames (10) are still drawn so the new position becomes visible. The visual is
-            // resumed for each one and paused again once the count reaches zero.
-            if (State != BackendState.Playing && _pendingRenderFramesCounter > 0)
+            UpdateBitmap(picture);
+            Dispatcher.UIThread.Post(() => _compositionVisual?.SendHandlerMessage(new HandlerMessage(HandlerCommand.Resume, null, default)), DispatcherPriority.Render);
+            _pendingRenderFramesCounter--;
+            if (_pendingRenderFramesCounter == 0)
             {
-                UpdateBitmap(picture);
-                Dispatcher.UIThread.Post(() => _compositionVisual?.SendHandlerMessage(new HandlerMessage(HandlerCommand.Resume, null, default)), DispatcherPriority.Render);
-                _pendingRenderFramesCounter--;
-                if (_pendingRenderFramesCounter == 0)
-                {
-                    Dispatcher.UIThread.Post(() => _compositionVisual?.SendHandlerMessage(new HandlerMessage(HandlerCommand.Pause, null, default)), DispatcherPriority.Render);
-                }
+                Dispatcher.UIThread.Post(() => _compositionVisual?.SendHandlerMessage(new HandlerMessage(HandlerCommand.Pause, null, default)), DispatcherPriority.Render);
             }
-            else if (State == BackendState.Playing)
-            {
-                UpdateBitmap(picture);
-            }
-        });
+        }
+        else if (State == BackendState.Playing)
+        {
+            UpdateBitmap(picture);
+        }
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
