@@ -55,9 +55,12 @@ public class LocalDataService(LocalDbContext context) : ILocalDataService
 
     public List<Session> GetMySessions()
     {
-        // Sessions is stored as JSON on the account row, so this list is that column, not rows of
-        // the Sessions table.
-        return GetCurrentAccount()?.Sessions ?? [];
+        // Sessions are read as rows of the Sessions table that belong to the current account.
+        var userId = GetUserId();
+        return context.Sessions
+            .Include(s => s.Account)
+            .Where(s => s.Account.Id == userId)
+            .ToList();
     }
 
     public List<Session> GetOtherSessions()
