@@ -143,8 +143,8 @@ public sealed class MediaPlayerSoundPlayer(ISoundCache soundCache) : ISoundPlaye
                 await player.InitializeAsync().ConfigureAwait(false);
             }
 
-            // Manual loaded behaviour means loading the source does not start playback on its own.
-            player.LoadedBehavior = MediaPlayerLoadedBehavior.Manual;
+            // Auto-play loaded behaviour starts playback once the source is prepared.
+            player.LoadedBehavior = MediaPlayerLoadedBehavior.AutoPlay;
 
             // Set the media source and prepare it
             player.Source = new UriSource(new Uri(filePath));
@@ -152,8 +152,14 @@ public sealed class MediaPlayerSoundPlayer(ISoundCache soundCache) : ISoundPlaye
         }
         catch (Exception)
         {
+            using (_playersLock.EnterScope())
+            {
+                _activePlayers.Remove(player);
+            }
+
             // Return to pool on error
             await StopAndPool(player).ConfigureAwait(false);
+            throw;
         }
     }
 
