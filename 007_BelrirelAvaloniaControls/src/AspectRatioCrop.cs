@@ -45,7 +45,7 @@ public partial class AspectRatioCrop : TemplatedControl
         }
 
         //Set the top row height
-        _topRow.RowDefinitions[0].SetCurrentValue(RowDefinition.HeightProperty, new GridLength((Bounds.Height - Bounds.Width) / 2, GridUnitType.Pixel));
+        _topRow.RowDefinitions[0].SetCurrentValue(RowDefinition.HeightProperty, new GridLength(System.Math.Max(0d, (Bounds.Height - Bounds.Width) / 2), GridUnitType.Pixel));
 
         //Set the corner radius of both rows
         if (CornerRadius != null)
