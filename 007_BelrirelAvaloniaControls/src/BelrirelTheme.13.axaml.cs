@@ -7,7 +7,7 @@ namespace Belrirel.AvaloniaControls;
 /// <summary>
 /// Code-behind for the XAML styles; the theme's resources and control themes live there.
 /// </summary>
-public class BelrirelTheme : Avalonia.Styling.Styles
+public partial class BelrirelTheme : Avalonia.Styling.Styles
 {
     public BelrirelTheme()
     {
