@@ -36,8 +36,8 @@ namespace Belrirel.AvaloniaControls
             {
                 return new LinearGradientBrush
                 {
-                    StartPoint = new RelativePoint(0.5, 0.0, RelativeUnit.Absolute),
-                    EndPoint = new RelativePoint(0.5, 1.0, RelativeUnit.Absolute),
+                    StartPoint = new RelativePoint(0.5, 0.0, RelativeUnit.Relative),
+                    EndPoint = new RelativePoint(0.5, 1.0, RelativeUnit.Relative),
                     GradientStops =
                     {
                         new GradientStop(Color.FromUInt32(0xFF1F1F1F), 0),
@@ -50,8 +50,8 @@ namespace Belrirel.AvaloniaControls
             {
                 return new LinearGradientBrush
                 {
-                    StartPoint = new RelativePoint(0.5, 0.0, RelativeUnit.Absolute),
-                    EndPoint = new RelativePoint(0.5, 1.0, RelativeUnit.Absolute),
+                    StartPoint = new RelativePoint(0.5, 0.0, RelativeUnit.Relative),
+                    EndPoint = new RelativePoint(0.5, 1.0, RelativeUnit.Relative),
                     GradientStops =
                     {
                         new GradientStop(Color.FromUInt32(0xFF726E8C), 0),
