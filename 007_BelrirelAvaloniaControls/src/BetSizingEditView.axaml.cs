@@ -275,6 +275,7 @@ public partial class BetSizingEditView : UserControl
         if (e.Action == NotifyCollectionChangedAction.Reset)
         {
             RefreshSlotSubscriptions();
+            ApplySuffixMappingToSlots();
             return;
         }
 
