@@ -68,6 +68,7 @@ namespace Belrirel.AvaloniaControls
         private void OnEditClicked(CardId cardId, SizeCategory category)
         {
             // Dismiss existing edit
+            ValidateAndSortEditingSlots();
             if (_editingCardId != CardId.None) SetEditingFlag(_editingCardId, false);
 
             _editingCardId = cardId;
