@@ -39,7 +39,7 @@ public class BusyContainer : ContentControl
 
 	/// <summary>Defines the <see cref="IndicatorTheme"/> property.</summary>
 	public static readonly StyledProperty<ControlTheme?> IndicatorThemeProperty =
-		AvaloniaProperty.Register<BusyIndicator, ControlTheme?>(nameof(IndicatorTheme));
+		AvaloniaProperty.Register<BusyContainer, ControlTheme?>(nameof(IndicatorTheme));
 
 	/// <summary>Defines the <see cref="MessageForeground"/> property.</summary>
 	public static readonly StyledProperty<IBrush?> MessageForegroundProperty =
