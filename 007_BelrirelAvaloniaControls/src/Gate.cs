@@ -54,6 +54,7 @@ public class Gate : Control
 
     protected override void OnLoaded(RoutedEventArgs e)
     {
+        base.OnLoaded(e);
         // Evaluates on load as well as on every Condition or Fallback change.
         Update();
     }
