@@ -19,6 +19,11 @@ namespace Belrirel.AvaloniaControls
         public static readonly StyledProperty<float> PercentOfRangeProperty =
             AvaloniaProperty.Register<HandCategoryBar, float>(nameof(PercentOfRange));
 
+        static HandCategoryBar()
+        {
+            AffectsRender<HandCategoryBar>(StrategyFrequenciesProperty, StrategyColorsProperty);
+        }
+
         public IList<float>? StrategyFrequencies
         {
             get => GetValue(StrategyFrequenciesProperty);
