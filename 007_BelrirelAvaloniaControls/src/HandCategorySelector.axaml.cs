@@ -201,7 +201,7 @@ public partial class HandCategorySelector : UserControl
 
 				var rows = new List<HandCategoryDisplayModel>();
 
-				foreach (var (value, combos) in handsByValue)
+				foreach (var (value, combos) in handsByValue ?? new Dictionary<TValue, HashSet<string>>())
 				{
 						var stratCombos = new List<float>();
 
