@@ -8,7 +8,7 @@ using Avalonia.Interactivity;
 
 namespace Belrirel.AvaloniaControls
 {
-  public class ItemPicker : ScrollViewer
+  public partial class ItemPicker
   {
     /// <summary>
     /// Defines the <see cref="ItemHeight"/> property.
