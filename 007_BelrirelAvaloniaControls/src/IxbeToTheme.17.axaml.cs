@@ -44,7 +44,7 @@ public partial class IxbeToTheme : Styles
             theme.Setters.Add(new Setter(TemplatedControl.LetterSpacingProperty, 0d));
             theme.Setters.Add(new Setter(TextBox.CaretBrushProperty, new DynamicResourceExtension("BrushGreyscale050")));
             theme.Setters.Add(new Setter(TextBox.SelectionBrushProperty, new DynamicResourceExtension("BrushSizeListSelection")));
-            theme.Setters.Add(new Setter(TextBox.SelectionForegroundBrushProperty, new ImmutableSolidColorBrush(0x00FFFFFFu)));
+            theme.Setters.Add(new Setter(TextBox.SelectionForegroundBrushProperty, new DynamicResourceExtension("BrushGreyscale050")));
             theme.Setters.Add(new Setter(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Stretch));
             theme.Setters.Add(new Setter(TextBox.VerticalContentAlignmentProperty, VerticalAlignment.Center));
             theme.Setters.Add(new Setter(TextBox.PlaceholderTextProperty, "None"));
