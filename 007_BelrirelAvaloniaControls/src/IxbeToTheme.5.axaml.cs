@@ -6,6 +6,6 @@ namespace Belrirel.AvaloniaControls;
 /// <summary>
 /// Style resources for Belrirel's library-specific controls.
 /// </summary>
-public class IxbeToTheme : Styles
+public partial class IxbeToTheme : Styles
 {
 }
