@@ -104,7 +104,7 @@ public partial class IxbeToTheme : Styles
         scope.Register("PART_AcceptButton", acceptButton);
         Grid.SetRow(acceptButton, 2);
         // Dynamic resources let the green and its hover shade follow theme changes at runtime.
-        acceptButton.Bind(TemplatedControl.BackgroundProperty, new DynamicResourceExtension("SuccessBrush"));
+        acceptButton.Bind(TemplatedControl.BackgroundProperty, acceptButton.GetResourceObservable("SuccessBrush"), BindingPriority.Template);
         acceptButton.Bind(ContentControl.ContentProperty, new TemplateBinding(ItemPicker.AcceptButtonContentProperty));
         acceptButton.Styles.Add(new Style(x => x.Is<Button>().Class(":pointerover"))
         {
