@@ -128,8 +128,8 @@ public partial class IxbeToTheme : Styles
     {
         LinearGradientBrush linearGradientBrush = new LinearGradientBrush
         {
-            StartPoint = new RelativePoint(0.5, 0.0, RelativeUnit.Absolute),
-            EndPoint = new RelativePoint(0.5, 1.0, RelativeUnit.Absolute)
+            StartPoint = new RelativePoint(0.5, 0.0, RelativeUnit.Relative),
+            EndPoint = new RelativePoint(0.5, 1.0, RelativeUnit.Relative)
         };
         LinearGradientBrush brush = linearGradientBrush;
         brush.GradientStops.Add(new GradientStop
@@ -149,8 +149,8 @@ public partial class IxbeToTheme : Styles
     {
         LinearGradientBrush linearGradientBrush = new LinearGradientBrush
         {
-            StartPoint = new RelativePoint(0.5, 0.0, RelativeUnit.Absolute),
-            EndPoint = new RelativePoint(0.5, 1.0, RelativeUnit.Absolute)
+            StartPoint = new RelativePoint(0.5, 0.0, RelativeUnit.Relative),
+            EndPoint = new RelativePoint(0.5, 1.0, RelativeUnit.Relative)
         };
         LinearGradientBrush brush = linearGradientBrush;
         brush.GradientStops.Add(new GradientStop
