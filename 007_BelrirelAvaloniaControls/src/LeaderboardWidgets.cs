@@ -71,7 +71,7 @@ namespace Belrirel.AvaloniaControls
 
             // The current player gets a separate row only when their name is not already shown; a
             // name match counts, regardless of rank or score.
-            CurrentPlayer = players.Any(p => p.DisplayName == currentPlayer?.DisplayName) ? null : currentPlayer;
+            CurrentPlayer = players.Take(10).Any(p => p.DisplayName == currentPlayer?.DisplayName) ? null : currentPlayer;
         }
     }
 
