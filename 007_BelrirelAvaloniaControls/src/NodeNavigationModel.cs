@@ -323,6 +323,7 @@ public partial class NodeNavigationModel : ObservableObject
         
         // Reset internal state
         _fullNodeId = "r:0";
+        _internalCurrentNodeId = "r:0";
         FlopCards = [];
         TurnCard = "";
         RiverCard = "";
