@@ -287,7 +287,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator
                     if (TableCanvas.Children.Contains(transientChip))
                         TableCanvas.Children.Remove(transientChip);
                 });
-            }, token));
+            }));
         }
 
         await Task.WhenAll(tasks);
