@@ -33,6 +33,7 @@ namespace Belrirel.AvaloniaControls {
         private AvaloniaList<Control>   _cardHolders     = new AvaloniaList<Control>();
 
         private readonly ConcurrentQueue<Func<Task>> _animationQueue = new ConcurrentQueue<Func<Task>>();
+        private TaskCompletionSource? _animationQueueDrained;
 
         // Index i holds the resource keys for seat i+1, so the array has one entry per seat,
         // ten in all.
@@ -242,8 +243,21 @@ namespace Belrirel.AvaloniaControls {
         private async Task ProcessAnimationQueueAsync() {
             // Each animation is awaited before the next is dequeued, so they play strictly in
             // enqueue order. Items added while one is running are picked up by the same loop.
-            while (_animationQueue.TryDequeue(out var animation)) {
-                await animation();
+            // A call made while the queue is being drained waits for that drain, which also
+            // plays what this call queued.
+            if (_animationQueueDrained is not null) {
+                await _animationQueueDrained.Task;
+                return;
+            }
+
+            var drained = _animationQueueDrained = new TaskCompletionSource();
+            try {
+                while (_animationQueue.TryDequeue(out var animation)) {
+                    await animation();
+                }
+            } finally {
+                _animationQueueDrained = null;
+                drained.TrySetResult();
             }
         }
 
