@@ -257,7 +257,7 @@ public partial class PokerTable : UserControl, IPokerTableAnimator
                                     TableCanvas.Children.Remove(transientChip);
                             });
                         },
-                        token
+                        CancellationToken.None
                     )
             );
         }
