@@ -259,7 +259,7 @@ public sealed partial class PokerTableModel(bool playSounds, bool playAnimations
         TotalPot = ChipsToBb(gameState.TotalPot, gameState.BbInChips);
 
         // If the board has been updated, then we must be on a new betting round.
-        if (gameState.LastAction is not null && Board.SequenceEqual(gameState.Board))
+        if (gameState.LastAction is not null && Board.SequenceEqual(gameState.Board) && SoundsEnabled)
             PlayActionSound(gameState.LastAction.Type);
         if (!Board.SequenceEqual(gameState.Board))
         {
