@@ -111,7 +111,7 @@ namespace Belrirel.AvaloniaControls
             // collection being replaced. In-place edits redraw through
             // HandleSelectedComboGroupsChanged.
             AffectsRender<PreflopHandSelectorBase>(SelectedComboGroupsProperty, UseCategoryColorsProperty,
-                ShowLabelsProperty, BackgroundProperty, SelectedBrushProperty);
+                ShowLabelsProperty, BackgroundProperty, SelectedBrushProperty, ForegroundProperty);
             AffectsMeasure<PreflopHandSelectorBase>(KeepSquareProperty);
         }
 
@@ -231,6 +231,11 @@ namespace Belrirel.AvaloniaControls
         protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
         {
             base.OnPropertyChanged(change);
+            if (change.Property == ForegroundProperty)
+            {
+                // The cached texts carry the brush they were built with.
+                _comboTextCache.Clear();
+            }
             if (change.Property == SelectedComboGroupsProperty)
             {
                 // Moves the CollectionChanged subscription to the new collection, so in-place
@@ -325,7 +330,12 @@ namespace Belrirel.AvaloniaControls
 
             // Cleared before the hit test, so the drag ends even when the release is outside every
             // cell.
+            var wasPressed = _isPointerPressed;
             _isPointerPressed = false;
+            if (!wasPressed)
+            {
+                return;
+            }
 
             var point = e.GetPosition(this);
             var comboGroup = GetComboGroupAtPosition(point);
