@@ -118,12 +118,12 @@ public partial class RangeDisplay : ObservableObject
             StrategyColors,
             MatrixTextBrush);
 
-        Applyfilters();
-
         if (isShowingHandCats)
         {
             SetHandCategories(gameState.Board);
         }
+
+        Applyfilters();
     }
 
     private IReadOnlyList<Color> GetStrategyColors(IReadOnlyList<PlayerActionOption> strategy)
@@ -392,6 +392,12 @@ public partial class RangeDisplay : ObservableObject
             strategy,
             StrategyColors,
             MatrixTextBrush);
+
+        if (DisplayMode == MatrixDisplayMode.Evs && SelectedStrategyIndex >= 0)
+        {
+            ShowRangeView(SelectedStrategyIndex);
+            return;
+        }
 
         DisplayRangeModel = new PlayerRangeDisplayModel(
             DisplayMode,
