@@ -202,6 +202,7 @@ public class RouteContainer : TemplatedControl
 
                 if (context != null)
                 {
+                    var removedIndex = _history.IndexOf(context);
                     _history.Remove(context);
 
                     // The reused view may still be shown in one of the three slots; clearing it
@@ -210,9 +211,12 @@ public class RouteContainer : TemplatedControl
                     CurrentView = CurrentView != context.View ? CurrentView : null;
                     NextView = NextView != context.View ? NextView : null;
 
-                    // One entry was removed from the history, so the index moves back one step; at
-                    // index 0 it becomes null, meaning the root page is current.
-                    _currentIndex = _currentIndex > 0 ? _currentIndex - 1 : null;
+                    // When the removed entry sat at or before the current index, the index moves back
+                    // one step; at index 0 it becomes null, meaning the root page is current.
+                    if (_currentIndex is not null && removedIndex <= _currentIndex)
+                    {
+                        _currentIndex = _currentIndex > 0 ? _currentIndex - 1 : null;
+                    }
                 }
             }
 
@@ -281,6 +285,10 @@ public class RouteContainer : TemplatedControl
                 {
                     _history.Remove(context);
 
+                    PreviousView = PreviousView != context.View ? PreviousView : null;
+                    CurrentView = CurrentView != context.View ? CurrentView : null;
+                    NextView = NextView != context.View ? NextView : null;
+
                     _currentIndex = _currentIndex > 0 ? _currentIndex - 1 : null;
                 }
             }
@@ -323,17 +331,22 @@ public class RouteContainer : TemplatedControl
                 // ReplaceHistory starts again from the root: with a null index,
                 // ReleaseForwardRoutes releases every history entry and the new page lands at
                 // index 0.
+                dismissingContext = _history.FirstOrDefault(x => x.View == CurrentView);
                 _currentIndex = null;
             }
             else if (placement is NavigationPlacement.Push && _currentIndex is not null)
             {
                 dismissingContext = _history[_currentIndex.Value];
             }
+            else if (placement is NavigationPlacement.PushWithReuse)
+            {
+                dismissingContext = _history.FirstOrDefault(x => x.View == CurrentView);
+            }
 
             // Everything after the current index is released before the new page is appended, so a
             // push always drops any forward history.
-            await ReleaseForwardRoutes();
             await RaiseDismissing(dismissingContext, token);
+            await ReleaseForwardRoutes();
 
             // Appel après RaiseDismissing pour garder le même RtlAwareness pendant la durée de la transition
             ViewportContext?.UpdateSafeArea();
