@@ -297,6 +297,7 @@ namespace Belrirel.AvaloniaControls
                     context = _history.FirstOrDefault(x => x.Model.Endpoint == routeModel.Endpoint);
                     if (context is not null)
                     {
+                        var reusedIndex = _history.IndexOf(context);
                         _history.Remove(context);
 
                         // Any view slot still holding the reused view is emptied so it is not left
@@ -306,9 +307,10 @@ namespace Belrirel.AvaloniaControls
                         NextView = !ReferenceEquals(NextView, context.View) ? NextView : null;
 
 
-                        // The removed entry shortens the history by one, so the index is shifted
-                        // down one. Index 0 becomes null, which marks the root as current.
-                        _currentIndex = _currentIndex is > 0 ? _currentIndex - 1 : null;
+                        // When the removed entry lay at or before the current one, the index is
+                        // shifted down one. Index 0 becomes null, which marks the root as current.
+                        if (reusedIndex <= _currentIndex)
+                            _currentIndex = _currentIndex is > 0 ? _currentIndex - 1 : null;
                     }
                 }
 
@@ -436,7 +438,7 @@ namespace Belrirel.AvaloniaControls
 
                     _currentIndex = lastIndex > 0 ? lastIndex - 1 : null;
                 }
-                else if (placement == NavigationPlacement.Push && _currentIndex is not null)
+                else if ((placement == NavigationPlacement.Push || placement == NavigationPlacement.PushWithReuse) && _currentIndex is not null)
                 {
                     dismissingContext = _history[_currentIndex.Value];
                 }
@@ -791,13 +793,12 @@ namespace Belrirel.AvaloniaControls
             {
                 SetCurrentValue(IsNavigatingProperty, true);
 
-                _currentIndex = null;
-
                 await StartTransitionAnimation();
                 await RaiseDismissing(dismissingContext, token);
                 await RaisePresenting(presentingContext, isFirstPresent: false, token);
                 await AwaitTransitionFrom(presentingContext.View);
 
+                _currentIndex = null;
                 PreviousView = null;
 
                 CurrentView = presentingContext.View;
