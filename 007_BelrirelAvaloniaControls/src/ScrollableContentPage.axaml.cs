@@ -133,6 +133,8 @@ public class ScrollableContentPage : ContentControl
 
     protected override void OnLoaded(RoutedEventArgs e)
     {
+        base.OnLoaded(e);
+
         // An inline header takes priority. A sticky header alone is shown at full opacity at once.
         // With neither header, both presenters keep their template state.
         if (InlineHeader is not null)
