@@ -308,9 +308,8 @@ public class ScrollableContentPage : ContentControl
         }
         // The sticky header is toggled only when the offset crosses the threshold, not on every
         // scroll event, so the fade runs once per crossing. An offset landing exactly on the
-        // threshold counts as past it when scrolling down but as back above it when scrolling up,
-        // so the two branches never both fire.
-        if (_lastScrollOffset < inlineHeaderHeight && newOffset >= inlineHeaderHeight)
+        // threshold counts as above it in both directions, so the two branches never both fire.
+        if (_lastScrollOffset <= inlineHeaderHeight && newOffset > inlineHeaderHeight)
         {
             RevealStickyHeader();
         }
