@@ -140,14 +140,14 @@ public class SelectionOption<T> : SelectionOption, IEquatable<SelectionOption<T>
     public static bool operator ==(SelectionOption<T>? left, SelectionOption<T>? right)
     {
         if (left is null || right is null)
-            return false;
+            return left is null && right is null;
 
         return left.Equals(right);
     }
     public static bool operator !=(SelectionOption<T>? left, SelectionOption<T>? right)
     {
         if (left is null || right is null)
-            return false;
+            return !(left is null && right is null);
 
         return !left.Equals(right);
     }
