@@ -94,11 +94,13 @@ public partial class Sheet : ContentControl {
 	private bool? _allowSheetDragOverScroll;
 	private long? _lastMoveTimestamp;
 	private double? _lastMovePointerY;
+	private double? _lastMoveVelocity;
 	private const double _velocityThreshold = 300; // pixels per second
 	private const double _closeThreshold = 20;
 	private FlexLength? _closedLength = null;
 	private bool _isOpening;
 	private bool _isClosing;
+	private bool _isApplyingIsOpen;
 
 	private int? _snappedDetentIndex;
 	private int? _lastSnappedDetentIndex;
@@ -178,6 +180,7 @@ public partial class Sheet : ContentControl {
 		_allowSheetDragOverScroll = null;
 		_lastMoveTimestamp = null;
 		_lastMovePointerY = null;
+		_lastMoveVelocity = null;
 	}
 
 	private async void HandleGrabberButtonClick(object? sender, RoutedEventArgs e) {
@@ -237,7 +240,7 @@ public partial class Sheet : ContentControl {
 		}
 
 		// Handle resize for snapped detents (rotation changes, etc.)
-		if (_snappedDetentIndex.HasValue && IsOpen) {
+		if (_snappedDetentIndex.HasValue && _snappedDetentIndex.Value < Detents.Count && IsOpen) {
 			var detent = Detents[_snappedDetentIndex.Value];
 			RepositionSheetInstant(detent);
 			e.Handled = true;
@@ -384,6 +387,11 @@ public partial class Sheet : ContentControl {
 		newGap = Math.Clamp(newGap, 0, Bounds.Height);
 		_sheetBorder.Height = Bounds.Height - newGap;
 		_sheetBorder.Margin = new(0, newGap, 0, 0);
+		if (_lastMoveTimestamp.HasValue && _lastMovePointerY.HasValue) {
+			var moveSeconds = Stopwatch.GetElapsedTime(_lastMoveTimestamp.Value).TotalSeconds;
+			if (moveSeconds > 0)
+				_lastMoveVelocity = (currentY - _lastMovePointerY.Value) / moveSeconds;
+		}
 		_lastMoveTimestamp = Stopwatch.GetTimestamp();
 		_lastMovePointerY = currentY;
 		IsSnappedToLongestDetent = false;
@@ -417,7 +425,7 @@ public partial class Sheet : ContentControl {
 			if (elapsedSeconds > 0 && elapsedSeconds < 0.1) { // Within 100ms of last move
 				var currentY = e.GetPosition(this).Y;
 				var pixelDelta = currentY - _lastMovePointerY.Value;
-				velocity = pixelDelta / elapsedSeconds;
+				velocity = _lastMoveVelocity ?? pixelDelta / elapsedSeconds;
 			}
 		}
 
@@ -600,12 +608,12 @@ public partial class Sheet : ContentControl {
 	/// Open the sheet invoking reopen animation.
 	/// </summary>
 	public async Task OpenSheet() {
-		if (IsOpen || _isOpening) return;
+		if ((IsOpen && !_isApplyingIsOpen) || _isOpening) return;
 		try {
 			_isOpening = true;
 			_snapOperation.Cancel();
 			// Setting IsOpen raises OnIsOpenChanged, which calls OpenSheet again; that call
-			// returns at once because IsOpen is already true.
+			// returns at once because an open is already running.
 			SetCurrentValue(IsOpenProperty, true);
 
 			// Force layout so Bounds.Height is valid for positioning calculations
@@ -658,7 +666,7 @@ public partial class Sheet : ContentControl {
 	/// Close the sheet invoking close animation.
 	/// </summary>
 	public async Task CloseSheet() {
-		if (CanClose is false || IsOpen is false || _isClosing) return;
+		if (CanClose is false || (IsOpen is false && !_isApplyingIsOpen) || _isClosing) return;
 		try {
 			_isClosing = true;
 			_snapOperation.Cancel();
@@ -715,10 +723,20 @@ public partial class Sheet : ContentControl {
 	}
 
 	private async void OnIsOpenChanged(AvaloniaPropertyChangedEventArgs e) {
-		if (e.NewValue is bool { } open && open)
-			await OpenSheet();
-		else if (e.NewValue is bool { } close && close is false)
-			await CloseSheet();
+		if (_sheetBorder is null)
+			return;
+		if (e.NewValue is bool { } open && open) {
+			_isApplyingIsOpen = true;
+			var opening = OpenSheet();
+			_isApplyingIsOpen = false;
+			await opening;
+		}
+		else if (e.NewValue is bool { } close && close is false) {
+			_isApplyingIsOpen = true;
+			var closing = CloseSheet();
+			_isApplyingIsOpen = false;
+			await closing;
+		}
 	}
 
 	private async void OnSnapToHighestDetentChanged(AvaloniaPropertyChangedEventArgs e) {
