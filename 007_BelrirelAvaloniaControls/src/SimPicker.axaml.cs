@@ -171,9 +171,12 @@ public partial class SimPicker : UserControl
     
     private void PickerSelect_Click(object? sender, RoutedEventArgs e)
     {
-        // Every bubbled button click arrives here, so PickerState must already exist. It is
-        // created only when SimLibraries is set to a non-null value.
-        ArgumentNullException.ThrowIfNull(PickerState);
+        // Every bubbled button click arrives here, including clicks made before PickerState
+        // exists. It is created only when SimLibraries is set to a non-null value.
+        if (PickerState is null)
+        {
+            return;
+        }
 
         // Confirm is honoured only in full mode and a pack button only in pack-only mode. Every
         // templated pack button carries the same Name, so its DataContext identifies which pack
