@@ -43,13 +43,14 @@ public sealed class ExclusiveOperation(Func<CancellationToken, Task> operation) 
             }
             finally
             {
-                localCts.Dispose();
-                if (wasCompleted)
+                using (_ctsLock.EnterScope())
                 {
-                    // The field is cleared only on success. A cancelled call's source stays there,
-                    // already cancelled, and the next Begin call then skips cancelling it.
-                    _currentCts = null;
+                    // The field is cleared only while it still holds this call's source, so a
+                    // newer call's source stays in place and can still be cancelled.
+                    if (ReferenceEquals(_currentCts, localCts))
+                        _currentCts = null;
                 }
+                localCts.Dispose();
 
                 // Released in finally so that a body that throws or is cancelled never blocks
                 // later calls.
@@ -98,11 +99,12 @@ public sealed class ExclusiveOperation<TParam>(Func<TParam, CancellationToken, T
             }
             finally
             {
-                localCts.Dispose();
-                if (wasCompleted)
+                using (_ctsLock.EnterScope())
                 {
-                    _currentCts = null;
+                    if (ReferenceEquals(_currentCts, localCts))
+                        _currentCts = null;
                 }
+                localCts.Dispose();
 
                 _semaphore.Release();
             }
