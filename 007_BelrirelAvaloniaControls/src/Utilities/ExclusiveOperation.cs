@@ -33,6 +33,7 @@ public sealed class ExclusiveOperation(Func<CancellationToken, Task> operation) 
             }
             finally
             {
+                _runningTask = null;
                 using (_ctsLock.EnterScope())
                 {
                     // Only clear the field if it still holds this call's source; a newer call may
@@ -81,6 +82,7 @@ public sealed class ExclusiveOperation<TParam>(Func<TParam,CancellationToken, Ta
             }
             finally
             {
+                _runningTask = null;
                 using (_ctsLock.EnterScope())
                 {
                     if (ReferenceEquals(_currentCts,localCts))
