@@ -5,7 +5,7 @@ using Poker.Enums;
 
 namespace Belrirel.AvaloniaControls.Utilities;
 
-public static class TextFormatters
+public static partial class TextFormatters
 {
     /// <summary>
     /// All-equal stacks collapse to one value, e.g. [100, 100] gives "100" and [100, 50] gives
