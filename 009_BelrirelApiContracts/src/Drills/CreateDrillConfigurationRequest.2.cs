@@ -25,8 +25,8 @@ namespace Belrirel.Api.Contracts.Drills;
 /// <param name="OopRangeLoose">Exact loose OOP range (all aggressive split types). Null when Composite is not used.</param>
 /// <param name="FixedPreset">Fixed preset ranges (RFI Open, MDF+Rake 3-bet, Short-stack jam, Active qualifier jam).</param>
 public sealed record CreateDrillConfigurationRequest(
-    [property: Range(5, 60)] string Name,
-    [property: Range(5, 60)] string Topic,
+    [property: StringLength(60, MinimumLength = 5)] string Name,
+    [property: StringLength(60, MinimumLength = 5)] string Topic,
     GameFormatType GameFormat,
     [property: Range(5, 500)] float EffectiveStackBb,
     string? Base = null,
