@@ -6,7 +6,7 @@ namespace Belrirel.Api.Contracts.Drills.Models;
 /// <summary>
 /// Drill configuration DTO returned by the API.
 /// </summary>
-public class DrillConfigurationDto
+public partial class DrillConfigurationDto
 {
     /// <summary>
     /// Id and the audit fields below have no counterpart in UpdateDrillConfigurationRequest. The
