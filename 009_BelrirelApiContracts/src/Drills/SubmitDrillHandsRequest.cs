@@ -23,7 +23,7 @@ namespace Belrirel.Api.Contracts.Drills;
 /// Prevents unauthorized users from storing hands while still allowing analytics.
 /// If true, hand will only be stored if user is authenticated.
 /// </param>
-public sealed class SubmitDrillHandsRequest(
+public sealed record SubmitDrillHandsRequest(
     [property: Required]
     DrillSessionDto Session,
     [property: Required]
