@@ -23,8 +23,8 @@ namespace Belrirel.Api.Contracts.Drills;
 /// <param name="OopRangeLoose">Exact loose OOP range (all aggressive split types). Null when Composite is not used.</param>
 /// <param name="FixedPreset">Fixed preset ranges - takes priority over Composite if populated.</param>
 public sealed record UpdateDrillConfigurationRequest(
-    [property: Range(5, 60)] string Name,
-    [property: Range(5, 60)] string Topic,
+    [property: StringLength(60, MinimumLength = 5)] string Name,
+    [property: StringLength(60, MinimumLength = 5)] string Topic,
     GameFormatType GameFormat,
     [property: Range(5, 500)] float EffectiveStackBb,
     PositionType? IpPosition = null,
