@@ -213,7 +213,7 @@ public class V2PostflopSimInfo
         return new PostflopSimInfo()
         {
             Id = Id,
-            StorageLocation = StorageLocation,
+            StorageLocation = Belrirel.Core.Shared.StorageLocation.Local, // while we're at it, we'll drop the previous record of storage location
             Path = Path,
             SaveType = SaveType,
             FileType = SimFileType,
