@@ -445,6 +445,7 @@ public class DrillGame : INotifyPropertyChanged
                 {
                     // The small blind's hand is redrawn at most 501 times (iters 0 to 500). The
                     // new hand is stored only once the sampled action index is above 0.
+                    var originalCards = cards;
                     var iters = 0;
                     do
                     {
@@ -464,6 +465,15 @@ public class DrillGame : INotifyPropertyChanged
 
                         iters++;
                     } while (iters <= 500);
+
+                    if (actionIndex == 0)
+                    {
+                        // No redrawn hand bet, so the small blind keeps its original hand.
+                        _dealer.ReturnCards(cards);
+                        _dealer.RemoveCards(originalCards);
+                        cards = originalCards;
+                        cardsString = string.Join("", cards);
+                    }
                 }
             }
 
