@@ -32,7 +32,20 @@ public class DrillGameFactory(SimManagerFactory simManagerFactory, IDbContextFac
         
         // The boards are copied so that later changes by the caller cannot reach the background
         // loop.
-        Task.Run(async () => await LoadGamesAsync(drillConfig, solverOptions, boards?.ToDictionary(), drillType, cancellationToken), cancellationToken);
+        var channel = _gameChannel;
+        Task.Run(async () =>
+        {
+            try
+            {
+                await LoadGamesAsync(drillConfig, solverOptions, boards?.ToDictionary(), drillType, cancellationToken);
+                channel.Writer.TryComplete();
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, "Game production failed for {FactoryId}", _factoryId);
+                channel.Writer.TryComplete(ex);
+            }
+        }, cancellationToken);
     }
     
     private async Task LoadGamesAsync(DrillConfiguration drillConfig, BelrirelSolverOptions solverOptions, Dictionary<string, double>? boards, DrillType drillType, CancellationToken token)
