@@ -72,15 +72,15 @@ public class PostflopSimInfo: ISimInfo
 
 
             // These segments do not advance i, so they do not take up a seat.
-            if (upperAction is "R" or "0")
+            if (upperAction is "R" or "0" or "")
             {
                 //  These cases represent adoption, so are of no concern here.
             }
 
             else
             {
-                // Only the first letter is read, so sizes after it are ignored. An empty segment,
-                // including an empty PreflopLine, throws IndexOutOfRangeException here.
+                // Only the first letter is read, so sizes after it are ignored. Empty segments,
+                // including an empty PreflopLine, are skipped above and never reach here.
                 var aggLetter = upperAction[0];
                 // Wraps to the first remaining position so the action continues around the table.
                 if (i > positions.Count - 1) i = 0;
