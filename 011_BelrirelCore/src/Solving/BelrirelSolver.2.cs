@@ -298,7 +298,7 @@ public class BelrirelSolver : INotifyPropertyChanged, IDisposable
         if (_state.SuitMask.IsMaskNotNeeded)
             return playerRange;
 
-        var replacement = playerRange.ToDictionary();
+        var replacement = new Dictionary<string, float>(playerRange.Count);
         foreach (var (hand, ev) in playerRange)
         {
             var mappedHand = _state.SuitMask.ToPublicCards(hand);
@@ -416,7 +416,8 @@ public class BelrirelSolver : INotifyPropertyChanged, IDisposable
 
                     foreach (var option in strategy)
                     {
-                        option.NodeId = AddBaseNodeIdToNodeId(_state.PublicBaseNodeId, option.NodeId);
+                        option.NodeId = AddBaseNodeIdToNodeId(_state.SuitMask.ToInternalNodeId(_state.PublicBaseNodeId), option.NodeId);
+                        option.NodeId = _state.SuitMask.ToPublicNodeId(option.NodeId);
                         option.ComboEvs = TransformPlayerRange(option.ComboEvs);
                         option.ComboFrequencies = TransformPlayerRange(option.ComboFrequencies);
                     }
