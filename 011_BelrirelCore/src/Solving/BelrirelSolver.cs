@@ -201,7 +201,7 @@ public class BelrirelSolver : INotifyPropertyChanged, IDisposable
             c.Board = PokerHelper.GetCardsFromString(_state.SuitMask.ToPublicCards( c.Board)); 
             // The base line is added before converting to public form, so the whole id is
             // suit-masked together.
-            c.Id = AddBaseNodeIdToNodeId(_state.PublicBaseNodeId, c.Id);
+            c.Id = AddBaseNodeIdToNodeId(_state.SuitMask.ToInternalNodeId(_state.PublicBaseNodeId), c.Id);
             c.Id = _state.SuitMask.ToPublicNodeId( c.Id);
         });
         return children;
@@ -282,7 +282,7 @@ public class BelrirelSolver : INotifyPropertyChanged, IDisposable
         if (_state.SuitMask.IsMaskNotNeeded)
             return playerRange;
 
-        var adjustedRange = playerRange.ToDictionary();
+        var adjustedRange = new Dictionary<string, float>(playerRange.Count);
 
         foreach (var (combo, value) in playerRange)
         {
