@@ -356,8 +356,8 @@ public class SolverState : IDisposable
         }
 
         var fileType = PokerSim.PreflopSimInfo.FileType;
-        // The solver is assigned before the file is fetched. If the fetch fails, the next call
-        // returns this unloaded instance from the cache check above.
+        // The solver is assigned before the file is fetched. If the fetch fails, it is cleared so
+        // the next call tries again.
         _preflopSolver = fileType switch
         {
             SimFileType.Hrc => new HrcUniversalSolver(_simManagerFactory),
@@ -373,6 +373,7 @@ public class SolverState : IDisposable
             .ConfigureAwait(false);
         if (simFile.IsError)
         {
+            _preflopSolver = null;
             return simFile.Error;
         }
 
@@ -490,9 +491,9 @@ public class SolverState : IDisposable
         var turnCard = boardCards[3];
         var turnCardIndex = publicNodeId.IndexOf(turnCard, StringComparison.Ordinal);
         var publicBaseNodeId = publicNodeId.Substring(0, turnCardIndex + turnCard.Length);
-        // This is converted while the old turn prefix is still set. The id can therefore map
-        // through the previous turn's prefix rather than the flop's.
-        var previousInternalNodeId = ConvertPublicNodeIdToInternalNodeId(publicNodeId);
+        // The id is mapped relative to the flop prefix, which the flop solver and the lookup
+        // table use.
+        var previousInternalNodeId = ConvertPublicNodeIdToInternalNodeId(publicNodeId, _postflopPublicBaseNodeId);
         var internalBoard = SuitMask.ToInternalCards(boardCards);
         UpiSolver? upiSolver = null;
         // Decides by the PokerSim's storage location, not the flop sim info's. Local sims, or the
@@ -638,9 +639,12 @@ public class SolverState : IDisposable
                 throw new InvalidOperationException("There is no local solver to recalculate the turn with");
             }
 
-            // The river starts from the turn solver when one exists, otherwise from the flop
-            // solver.
-            var previousSolver = _turnSolver ?? _postflopSolver;
+            // The river starts from the turn solver when the node lies under its prefix, otherwise
+            // from the flop solver.
+            var previousSolver = _turnSolver is not null && !string.IsNullOrWhiteSpace(_turnPublicBaseNodeId) &&
+                                 publicNodeId.StartsWith(_turnPublicBaseNodeId, StringComparison.Ordinal)
+                ? _turnSolver
+                : _postflopSolver;
             var upiScript = await BuildScriptConfiguration(internalNodeId, previousSolver!, internalBoard, token)
                 .ConfigureAwait(false);
             var script = ScriptGenerator.GenerateScript(upiScript);
@@ -938,10 +942,10 @@ public class SolverState : IDisposable
 
     private (AbsolutePosition ip, AbsolutePosition oop) GetIpOopPositions()
     {
-        // Heads-up, the big blind is in position postflop.
+        // Heads-up, the small blind is in position postflop.
         if (_currentPostflopSimInfo!.TableSize == 2)
         {
-            return (AbsolutePosition.BigBlind, AbsolutePosition.SmallBlind);
+            return (AbsolutePosition.SmallBlind, AbsolutePosition.BigBlind);
         }
         
         var currentPlayers = NodeId.GetActivePlayersAtNode(_currentPostflopSimInfo.PreflopLine,
