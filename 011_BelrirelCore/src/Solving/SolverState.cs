@@ -237,6 +237,17 @@ public class SolverState : IDisposable
                     "Subscription required to download more postflop simulations");
             }
             
+            // The turn and river tiers read the flop tree of this node's flop and preflop line.
+            var flopResult = await GetPostflopSolver(publicNodeId, token).ConfigureAwait(false);
+            if (flopResult.IsError)
+            {
+                throw CreateLoadException(
+                    flopResult.Error,
+                    SolverLoadOperation.PostflopSim,
+                    publicNodeId,
+                    "Subscription required to download more postflop simulations");
+            }
+
             // After GetPostflopSolver call, it should be impossible for _currentPostflopSimInfo to be null
             if (_currentPostflopSimInfo == null)
             {
@@ -718,16 +729,27 @@ public class SolverState : IDisposable
                 throw new InvalidOperationException("There is no local solver to recalculate the turn with");
             }
 
-            var turnScript = ScriptGenerator.GenerateScript(
-                await BuildScriptConfiguration(internalNodeId, _postflopSolver, internalBoard,
-                    token).ConfigureAwait(false));
+            try
+            {
+                var turnScript = ScriptGenerator.GenerateScript(
+                    await BuildScriptConfiguration(internalNodeId, _postflopSolver, internalBoard,
+                        token).ConfigureAwait(false));
             
-            var turnPlayerPositions = NodeId.GetActivePlayersAtNode(_currentPostflopSimInfo.PreflopLine,
-                _currentPostflopSimInfo.TableSize, _currentPostflopSimInfo.StraddleType);
-            await turnSolver.SolveScript(turnScript, 
-                _currentPostflopSimInfo.BigBlind, _currentPostflopSimInfo.TableSize, turnPlayerPositions,
-                RecalcProgress, token, token).ConfigureAwait(false);
-            IsRecalculating = false;
+                var turnPlayerPositions = NodeId.GetActivePlayersAtNode(_currentPostflopSimInfo.PreflopLine,
+                    _currentPostflopSimInfo.TableSize, _currentPostflopSimInfo.StraddleType);
+                await turnSolver.SolveScript(turnScript,
+                    _currentPostflopSimInfo.BigBlind, _currentPostflopSimInfo.TableSize, turnPlayerPositions,
+                    RecalcProgress, token, token).ConfigureAwait(false);
+            }
+            catch
+            {
+                turnSolver.Dispose();
+                throw;
+            }
+            finally
+            {
+                IsRecalculating = false;
+            }
         }
         else
         {
@@ -763,7 +785,7 @@ public class SolverState : IDisposable
     /// <summary>
     /// Reuses the cached river tree while the node lies inside it, unless ForceRecalcOneTime is
     /// set. Cloud-stored sims use the cloud river recalc unless UseRecalcOnRiver asks for a local
-    /// solve. The parent is the turn tree when one is loaded, otherwise the flop tree.
+    /// solve. The parent is the turn tree when the node lies inside it, otherwise the flop tree.
     /// </summary>
     private async Task<Result<IUniversalSolver, ApiError>> GetRiverRecalcSolver(string publicNodeId, CancellationToken token)
     {
@@ -818,21 +840,32 @@ public class SolverState : IDisposable
                 throw new InvalidOperationException("There is no local solver to recalculate the turn with");
             }
 
-            var parentSolver = _turnSolver ?? _postflopSolver;
-            var riverScript = ScriptGenerator.GenerateScript(
-                await BuildScriptConfiguration(internalNodeId, parentSolver,
-                        internalBoard, token)
-                    .ConfigureAwait(false));
+            try
+            {
+                var parentSolver = GetOnDemandParentSolver(Street.River, publicNodeId).Solver;
+                var riverScript = ScriptGenerator.GenerateScript(
+                    await BuildScriptConfiguration(internalNodeId, parentSolver,
+                            internalBoard, token)
+                        .ConfigureAwait(false));
             
-            var riverPlayerPositions = NodeId.GetActivePlayersAtNode(_currentPostflopSimInfo.PreflopLine,
-                _currentPostflopSimInfo.TableSize, _currentPostflopSimInfo.StraddleType);
-            // IsRecalculating is set only around the local solve, not on the cloud path.
-            IsRecalculating = true;
-            await solver.SolveScript(riverScript,
-                _currentPostflopSimInfo.BigBlind, _currentPostflopSimInfo.TableSize, riverPlayerPositions,
-                RecalcProgress, token,
-                token).ConfigureAwait(false);
-            IsRecalculating = false;
+                var riverPlayerPositions = NodeId.GetActivePlayersAtNode(_currentPostflopSimInfo.PreflopLine,
+                    _currentPostflopSimInfo.TableSize, _currentPostflopSimInfo.StraddleType);
+                // IsRecalculating is set only around the local solve, not on the cloud path.
+                IsRecalculating = true;
+                await solver.SolveScript(riverScript,
+                    _currentPostflopSimInfo.BigBlind, _currentPostflopSimInfo.TableSize, riverPlayerPositions,
+                    RecalcProgress, token,
+                    token).ConfigureAwait(false);
+            }
+            catch
+            {
+                solver.Dispose();
+                throw;
+            }
+            finally
+            {
+                IsRecalculating = false;
+            }
         }
 
         _riverSolver = solver;
@@ -906,7 +939,11 @@ public class SolverState : IDisposable
         }
 
         var previousInternalNodeId = internalNodeId[..internalNodeId.LastIndexOf(':')];
-        var previousSolver = _turnSolver ?? _postflopSolver;
+        // An id relative to the turn tree holds only the river card; one relative to the flop
+        // tree also holds the turn card.
+        var previousSolver = CARD_REGEX.Matches(internalNodeId).Count < 2
+            ? _turnSolver ?? _postflopSolver
+            : _postflopSolver;
         var previousNode = await previousSolver!.GetNode(previousInternalNodeId, token).ConfigureAwait(false);
 
         var (ipPos, oopPos) = GetIpOopPositions();
@@ -1150,5 +1187,10 @@ public class SolverState : IDisposable
 
     public void Dispose()
     {
+        _riverSolver?.Dispose();
+        _turnSolver?.Dispose();
+        _postflopSolver?.Dispose();
+        _preflopSolver?.Dispose();
+        _solverStateLock.Dispose();
     }
 }
