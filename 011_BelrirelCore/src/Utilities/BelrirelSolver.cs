@@ -226,7 +226,7 @@ public class BelrirelSolver : INotifyPropertyChanged
         if (_state.SuitMask.IsMaskNotNeeded)
             return playerRange;
 
-        var internalPr = playerRange.ToDictionary();
+        var internalPr = new Dictionary<string, float>();
         foreach (var (itemKey, itemValue) in playerRange)
         {
             var publicCards = _state.SuitMask.ToPublicCards(itemKey);
@@ -283,7 +283,8 @@ public class BelrirelSolver : INotifyPropertyChanged
                         strategy = await solver.GetPlayerStrategy(internalNodeId, true, token);
                         foreach (var action in strategy)
                         {
-                            action.NodeId = AddBaseNodeIdToNodeId(_state.PublicBaseNodeId, action.NodeId);
+                            action.NodeId = AddBaseNodeIdToNodeId(_state.SuitMask.ToInternalNodeId(_state.PublicBaseNodeId), action.NodeId);
+                            action.NodeId = _state.SuitMask.ToPublicNodeId(action.NodeId);
                             action.ComboEvs = TransformPlayerRange(action.ComboEvs);
                             action.ComboFrequencies = TransformPlayerRange(action.ComboFrequencies);
                         }
@@ -372,7 +373,7 @@ public class BelrirelSolver : INotifyPropertyChanged
         
         if (rngMode == DrillRngMode.Fold)
         {
-            rngValue = strategySum - rngValue;
+            rngValue = 1 - rngValue;
         }
 
         // Check probability threshold
