@@ -70,7 +70,7 @@ public class SimManager
         {
             if (String.IsNullOrWhiteSpace(board))
             {
-                filePath = PokerHelper.ChooseRandomBoard(boards);
+                filePath = pathsByBoard[PokerHelper.ChooseRandomBoard(boards)];
             }
             else
             {
