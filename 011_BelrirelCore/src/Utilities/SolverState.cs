@@ -303,6 +303,7 @@ public class SolverState : IDisposable
         _postflopPublicBaseNodeId = publicNodeId[..(flopIndex + publicRequestedFlop.Length)];
         _currentPostflopSimInfo = simInfo;
         _postflopSimFile = simFile;
+        _postflopSolver?.Dispose();
         _postflopSolver = solver;
         return _postflopSolver;
     }
@@ -330,15 +331,12 @@ public class SolverState : IDisposable
         var turnIndex = publicNodeId.IndexOf(publicTurnCard, StringComparison.Ordinal);
         var baseNodeId = publicNodeId[..(turnIndex + publicTurnCard.Length)];
         
-        var internalNodeId = ConvertPublicNodeIdToInternalNodeId(publicNodeId);
+        var internalNodeId = ConvertPublicNodeIdToInternalNodeId(baseNodeId);
         // Board cards are translated into the stored sim's suits so the new solve matches the
         // ranges taken from the flop tree.
-        var internalFlopAndTurn = SuitMask.ToInternalCards(boardCards);
+        var internalFlopAndTurn = SuitMask.ToInternalCards(NodeId.GetBoardCards(baseNodeId));
 
         UpiSolver? solver = null;
-        // This flag stays true if the solve throws or is cancelled, because it is only reset after
-        // success.
-        IsRecalculating = true;
             
         if (_postflopSolver == null)
         {
@@ -356,21 +354,35 @@ public class SolverState : IDisposable
         if (solver == null)
             throw new InvalidOperationException("There is no local solver to recalculate the turn with");
 
-        var scriptConfig = await BuildScriptConfiguration(internalNodeId, _postflopSolver, internalFlopAndTurn, token);
-
-        var script = ScriptGenerator.GenerateScript(scriptConfig);
-
-        var currentPosition = new List<AbsolutePosition>(2)
+        // This flag is reset when the recalculation ends, whether it succeeds, throws or is cancelled.
+        IsRecalculating = true;
+        try
         {
-            _currentPostflopSimInfo!.Position1,
-            _currentPostflopSimInfo.Position2
-        };
+            var scriptConfig = await BuildScriptConfiguration(internalNodeId, _postflopSolver, internalFlopAndTurn, token);
 
-        // The same token is passed for both cancellation parameters of SolveScript.
-        await solver.SolveScript(script, _currentPostflopSimInfo.BigBlindInChips, _currentPostflopSimInfo.TableSize, 
-            currentPosition, RecalcProgress, token, token);
+            var script = ScriptGenerator.GenerateScript(scriptConfig);
+
+            var currentPosition = new List<AbsolutePosition>(2)
+            {
+                _currentPostflopSimInfo!.Position1,
+                _currentPostflopSimInfo.Position2
+            };
+
+            // The same token is passed for both cancellation parameters of SolveScript.
+            await solver.SolveScript(script, _currentPostflopSimInfo.BigBlindInChips, _currentPostflopSimInfo.TableSize,
+                currentPosition, RecalcProgress, token, token);
+        }
+        catch
+        {
+            solver.Dispose();
+            throw;
+        }
+        finally
+        {
+            IsRecalculating = false;
+        }
         
-        IsRecalculating = false;
+        _turnSolver?.Dispose();
         _turnSolver = solver;
         _turnPublicBaseNodeId = baseNodeId;
         return _turnSolver;
@@ -408,9 +420,9 @@ public class SolverState : IDisposable
         if (solver == null)
             throw new InvalidOperationException("There is no local solver to recalculate the river with");
 
-        // A river recalc starts from the turn recalc tree when one exists, otherwise from the flop
-        // tree. The null-forgiving operator assumes one of them is loaded.
-        var previousNodeSolver = _turnSolver ?? _postflopSolver;
+        // A river recalc starts from the turn recalc tree when the node lies under its base, otherwise
+        // from the flop tree. The null-forgiving operator assumes one of them is loaded.
+        var previousNodeSolver = _turnSolver != null && !string.IsNullOrWhiteSpace(_turnPublicBaseNodeId) && publicNodeId.StartsWith(_turnPublicBaseNodeId) ? _turnSolver : _postflopSolver;
         var scriptConfig = await BuildScriptConfiguration(internalNodeId, previousNodeSolver!, internalFlopTurnRiver, token);
         var script = ScriptGenerator.GenerateScript(scriptConfig);
 
@@ -421,10 +433,19 @@ public class SolverState : IDisposable
         };
 
         IsRecalculating = true;
-        await solver.SolveScript(script, _currentPostflopSimInfo.BigBlindInChips, _currentPostflopSimInfo.TableSize, 
-            currentPosition, RecalcProgress, token, token);
+        try
+        {
+            await solver.SolveScript(script, _currentPostflopSimInfo.BigBlindInChips, _currentPostflopSimInfo.TableSize,
+                currentPosition, RecalcProgress, token, token);
+        }
+        catch
+        {
+            solver.Dispose();
+            throw;
+        }
         
         IsRecalculating = false;
+        _riverSolver?.Dispose();
         _riverPublicBaseNodeId = publicBaseNodeId;
         return _riverSolver = solver;
     }
