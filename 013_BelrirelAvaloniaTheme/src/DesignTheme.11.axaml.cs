@@ -56,7 +56,7 @@ namespace Belrirel.AvaloniaTheme
 
         private SolidColorBrush CreateCardSuitRedOnDarkBrush() => CreateBrushFromColorResource("CardSuitRedOnDarkColor");
         private SolidColorBrush CreateCardSuitBlackOnDarkBrush() => CreateBrushFromColorResource("CardSuitBlackOnDarkColor");
-        private SolidColorBrush CreateCardSuitGreenOnDarkBrush() => CreateBrushFromColorResource("CardSuitGreenColor");
+        private SolidColorBrush CreateCardSuitGreenOnDarkBrush() => CreateBrushFromColorResource("CardSuitGreenOnDarkColor");
         private SolidColorBrush CreateCardSuitBlueOnDarkBrush() => CreateBrushFromColorResource("CardSuitBlueOnDarkColor");
 
         /// <summary>
