@@ -142,7 +142,7 @@ namespace Belrirel.AvaloniaTheme
 			chevron.SetValue(Visual.RenderTransformOriginProperty, new RelativePoint(0.5, 0.5, RelativeUnit.Relative), BindingPriority.Template);
 			// The geometry is scaled to fit the 15 by 8 box while keeping its aspect ratio.
 			chevron.SetValue(Shape.StretchProperty, Stretch.Uniform, BindingPriority.Template);
-			chevron.Bind(Shape.StrokeProperty, new DynamicResourceExtension("BrushGreyscale050"));
+			chevron.Bind(Shape.StrokeProperty, chevron.GetResourceObservable("BrushGreyscale050"), BindingPriority.Template);
 			chevron.SetValue(Shape.StrokeThicknessProperty, 1.5, BindingPriority.Template);
 			// This RotateTransform is what the chevron keyframes set the angle on.
 			chevron.SetValue(Visual.RenderTransformProperty, new RotateTransform(), BindingPriority.Template);
