@@ -26,7 +26,7 @@ namespace Belrirel.AvaloniaTheme;
 /// Root style set for the theme; its styles and resources are defined in the XAML file paired with
 /// this class, so it only takes effect once loaded.
 /// </summary>
-public class DesignTheme : Styles
+public partial class DesignTheme : Styles
 {
     public DesignTheme()
     {
