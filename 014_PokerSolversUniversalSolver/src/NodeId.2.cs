@@ -59,7 +59,11 @@ public class NodeId
                 continue;
 
             if (action == "f")
+            {
                 positions.RemoveAt(index);
+                if (index >= positions.Count)
+                    index = 0;
+            }
             else
             {
                 index++;
@@ -137,7 +141,7 @@ public class NodeId
         var multiplier = bbChipsPost > 0 ? bbChipsPost / bbChipsPre : 1;
         // The opening bet to call preflop is one big blind, so a preflop call with no raise still
         // commits a big blind plus the ante.
-        var lastBetSizeInChips = bbChipsPre * multiplier;
+        var lastBetSizeInChips = bbChipsPre;
         var parts = new List<string>();
         var nodeIdParts = nodeId.Split(':');
 
@@ -265,8 +269,8 @@ public class NodeId
             }
             else if (part[0] == 'b')
             {
-                // Example: with bbChipsPre 2 and bbChipsPost 4, "b10" becomes 20 chips.
-                lastBetSizeInChips = float.Parse(part[1..]) * multiplier;
+                // Example: with bbChipsPre 2 and bbChipsPost 4, a postflop "b10" becomes 20 chips.
+                lastBetSizeInChips = float.Parse(part[1..]) * (isFlopHit ? multiplier : 1);
                 lastPositionChips[position].CurrentStreet = isFlopHit == false ? lastBetSizeInChips + ante : lastBetSizeInChips;
                 var total = 0f;
                 if (preflopChips.ContainsKey(position))
@@ -439,6 +443,8 @@ public class NodeId
                 // The snapshot is stored before the seat is removed, so the fold node still lists
                 // the folder.
                 positions.RemoveAt(idx);
+                if (idx >= positions.Count)
+                    idx = 0;
                 continue;
             }
             else if (action == "c")
@@ -462,6 +468,8 @@ public class NodeId
                 // check - reset bet
                 currentBbChipBet = 0;
                 idx = 0;
+                foreach (var chips in chipsOut.Values)
+                    chips[1] = 0;
                 allNodes[nodeId] = chipsOut.ToDictionary(x => x.Key, x => x.Value.ToList());
                 continue;
             }
@@ -492,7 +500,7 @@ public class NodeId
         // postflop actions yet, so every remaining seat starts with nothing committed.
         if (parts.Count == 1 && PokerHelper.CARD_REGEX.IsMatch(nodeId))
         {
-            var positions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize);
+            var positions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize, straddleType);
             
             return new Dictionary<string, Dictionary<AbsolutePosition, List<float>>>
             {
@@ -509,7 +517,7 @@ public class NodeId
         if (parts.Count > 1)
         {
             var postflopNodeId = parts[1];
-            var positions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize);
+            var positions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize, straddleType);
             positions = positions.Count != 2 ? positions.OrderBy(x => (int)x).ToList() : new List<AbsolutePosition>(){AbsolutePosition.BB, AbsolutePosition.SB};
             var postflopActions = GetPlayersChipsOutPostflop(postflopNodeId, positions, straddleType);
             // The greedy pattern captures everything up to and including the last three-card run,
@@ -709,6 +717,7 @@ public class NodeId
                 foreach (var pos in positions)
                 {
                     isActedUpon[pos] = false;
+                    playerChipsLeft[pos] = playerChipsOut[pos];
                 }
 
                 continue;
@@ -848,11 +857,11 @@ public class NodeId
             // segment cut off.
             var chipsOutCur = GetPlayersChipsOut2(nodeId.ToString(), tableSize, sbChips, bbChips, ante, straddleType)[cur.ToString()];
 
-            var actingPos = GetActingPlayerPosition(nodeId.ToString(), tableSize, straddleType);
+            var actingPos = GetActingPlayerPosition(cur.ToString(), tableSize, straddleType);
             var actingPosCur = chipsOutCur[actingPos.Value].CurrentStreet;
             // Cost is what the acting seat owes to match the highest other amount on this street.
             var cost = chipsOutCur.Where(p => p.Key != actingPos).Max(p => p.Value.CurrentStreet) - actingPosCur;
-            var pot = chipsOutCur.Sum(p => p.Value.CurrentStreet) + cost;
+            var pot = chipsOutCur.Sum(p => p.Value.CurrentStreet);
             // Size is the raise beyond the call as a share of the pot after calling; e.g. pot 10,
             // cost 2, amount 14 with 0 in gives (14-0-2)/12 = 1.
             var sizePercent = (amountInBBs - actingPosCur - cost) / (pot + cost);
