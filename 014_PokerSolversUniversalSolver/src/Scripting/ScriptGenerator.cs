@@ -59,7 +59,7 @@ public static class ScriptGenerator
         return string.Join('\n', new List<string>(9)
         {
             $"set_threads {threads}",
-            $"set_accuracy {startingPot * (accuracy / 100.0f)}",
+            FormattableString.Invariant($"set_accuracy {startingPot * (accuracy / 100.0f)}"),
             $"set_range OOP {string.Join(' ', oopRange)}",
             $"set_range IP {string.Join(' ', ipRange)}",
             $"set_board {string.Join("", boards[0])}",
@@ -439,7 +439,7 @@ public static class ScriptGenerator
                 throw new ApplicationException("invalid bet size syntax " + sizeInSyntax);
             }
 
-            sizeInChips = (lastBetOnCurrenStreet * minBetMultiple) - rawDiff - oopChipsOut;
+            sizeInChips = (lastBetOnCurrenStreet * minBetMultiple) - lastBetOnCurrenStreet;
         }
         else if (sizeInSyntax.EndsWith("x"))
         {
