@@ -291,7 +291,7 @@ public class LucPostflopSolver : BaseSolver, IUniversalSolver
             {
                 // A check or call counts as all-in only when both mapped players have no effective
                 // stack left.
-                bool isAllin = actionType == ActionType.AllIn
+                bool isAllin = actionType == ActionType.Call
                     && _absolutePositionLookup.Values.All(position => PlayerAction.IsStackAllIn(node.PlayerStacks[position], LoadInfo.BigBlindInChips));
 
                 node.PlayerAction = new PlayerAction(actionType, 0f, LoadInfo.BigBlindInChips, 0, isAllin);
