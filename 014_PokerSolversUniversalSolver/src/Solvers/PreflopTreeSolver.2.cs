@@ -31,15 +31,15 @@ public class PreflopTreeSolver : IUniversalSolver
             fileType: SimFileType.NodeIdTree
         );
         // Builds parent-to-child links from every prefix of each ':'-separated id; for "a:b" this
-        // records a->a:b and a:b->a:b.
+        // records a->a:b and an empty child list for a:b.
         foreach (var nodeId in _allNodeIds)
         {
             var actions = nodeId.Split(':');
             for (int i = 0; i < actions.Length; i++)
             {
                 var node = string.Join(":", actions.Take(i + 1)); // Take actions up to i (inclusive)
-                // On the last action Take(i + 2) returns the whole id, so every full id lists
-                // itself as its own child.
+                // On the last action Take(i + 2) returns the whole id, which is not added as
+                // its own child.
                 var child = string.Join(":", actions.Take(i + 2)); // Take actions up to i + 1 (next action)
         
                 if (!_nodeChildLookup.ContainsKey(node))
@@ -49,7 +49,7 @@ public class PreflopTreeSolver : IUniversalSolver
         
                 // List.Contains keeps children unique across ids sharing a prefix, at linear cost
                 // per check.
-                if (!_nodeChildLookup[node].Contains(child))
+                if (child != node && !_nodeChildLookup[node].Contains(child))
                 {
                     _nodeChildLookup[node].Add(child);
                 }
