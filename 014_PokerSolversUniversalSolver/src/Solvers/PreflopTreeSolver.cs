@@ -55,6 +55,9 @@ public class PreflopTreeSolver : IUniversalSolver {
                     _nodeChildLookup.Add(parentId, []);
                 }
 
+                // The full id has no longer prefix, so it stays a key without children.
+                if (i + 1 == nodes.Length)
+                    continue;
                 // Skipping duplicates keeps each child listed once, in the order first met.
                 if (_nodeChildLookup[parentId].Contains(childId))
                     continue;
