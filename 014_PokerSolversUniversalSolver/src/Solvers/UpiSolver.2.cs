@@ -37,6 +37,8 @@ public class UpiSolver : BaseSolver, IUniversalSolver
         // The lookup is rebuilt on each load. Both Add calls below would throw on a duplicate key
         // if a relative position came out the same for both seats.
         _absolutePositionLookup.Clear();
+        _preIpChips = 0;
+        _preOopChips = 0;
 
         var activePlayerPositions = _loadedSimFile.ActivePlayerPositions;
         if (_loadedSimFile.IsPreflop)
@@ -89,8 +91,7 @@ public class UpiSolver : BaseSolver, IUniversalSolver
                 if (!firstNodeBelrirel.Board.Any())
                 {
                     // Chips invested at the root are kept only for preflop trees. They shift the
-                    // action labels parsed from node IDs. On postflop trees the values from any
-                    // earlier load stay as they were.
+                    // action labels parsed from node IDs. On postflop trees they stay at zero.
                     _preIpChips = firstNodeBelrirel.IpChipsInvested;
                     _preOopChips = firstNodeBelrirel.OopChipsInvested;
                 }
@@ -108,14 +109,14 @@ public class UpiSolver : BaseSolver, IUniversalSolver
     }
 
     /// <summary>
-    /// Unlike LoadSim, this does not clear the position lookup and does not set _preIpChips or
-    /// _preOopChips. Calling it after another load or solve throws on the duplicate Add.
+    /// Unlike LoadSim, this does not set _preIpChips or _preOopChips.
     /// </summary>
     public async Task SolveScript(string script, float bbInChips, int tableSize, List<AbsolutePosition> positions, Progress<float> progress,
         CancellationToken cancelSolveToken, CancellationToken token)
     {
         await _upiSolver.SolveScriptAsync(script, progress, cancelSolveToken).ConfigureAwait(false);
         var rootNode = await _upiSolver.ShowNodeAsync("r:0", token).ConfigureAwait(false);
+        _absolutePositionLookup.Clear();
         if (rootNode.IsPreflop)
         {
             var firstRelativePosition = PokerHelper.GetRelativePositionPreflop(positions[0], positions[1]);
