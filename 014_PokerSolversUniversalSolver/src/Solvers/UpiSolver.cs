@@ -112,6 +112,7 @@ public class UpiSolver : BaseSolver, IUniversalSolver
 
         var preFlopNode = await _upiSolver.ShowNodeAsync("r:0", token).ConfigureAwait(false);
 
+        _absolutePositionLookup.Clear();
         if (preFlopNode.IsPreflop)
         {
             var relativePositionForPlayer1 = PokerHelper.GetRelativePositionPreflop(positions[0], positions[1]);
