@@ -280,6 +280,7 @@ public class App(
             // Ioc.Default is process-wide and accepts a provider only once; calling
             // ConfigureServices a second time throws.
             Ioc.Default.ConfigureServices(appServiceProvider);
+            _isInitialized = true;
         }
 
         var viewLocator = appServiceProvider.GetRequiredService<ViewLocator>();
