@@ -113,9 +113,17 @@ public class ImageLoader
         }
 
         // Write the stream to disk
-        await using (var fileStream = File.Create(localPath))
+        try
         {
-            await sourceStream.CopyToAsync(fileStream, token).ConfigureAwait(false);
+            await using (var fileStream = File.Create(localPath))
+            {
+                await sourceStream.CopyToAsync(fileStream, token).ConfigureAwait(false);
+            }
+        }
+        catch
+        {
+            File.Delete(localPath);
+            throw;
         }
 
         return File.OpenRead(localPath);
