@@ -191,7 +191,7 @@ public partial class PresentationFactory : IPresentationFactory
         
         view.DataContext = viewModel;
         
-        presentationScope.Initialize(view, this, serviceScope, serviceScope.ServiceProvider);
+        presentationScope.Initialize(view, presentationFactory, serviceScope, serviceScope.ServiceProvider);
         
         PresentationScope.SetScope(view, presentationScope);
 
