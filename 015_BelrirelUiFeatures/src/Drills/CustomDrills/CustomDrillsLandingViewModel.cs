@@ -195,13 +195,14 @@ public partial class CustomDrillsLandingViewModel : PageViewModelBase
 
         foreach (var config in configs)
         {
-            // A config whose sims are stored in the cloud never resolves to a local library here,
-            // so it is counted as unplayable and deleted below along with configs whose library is
-            // gone.
-            var library = config.SimStorageLocation == StorageLocation.Cloud ? null : _simLibraries.FirstOrDefault(candidate => candidate.Id == config.SimLibraryId);
+            // A config whose sims are stored in the cloud resolves against the loaded libraries
+            // like any other. If none matches, it is skipped but kept, and only other configs
+            // whose library is gone are deleted below.
+            var library = _simLibraries.FirstOrDefault(candidate => candidate.Id == config.SimLibraryId);
             if (library == null)
             {
-                unplayable.Add(config);
+                if (config.SimStorageLocation != StorageLocation.Cloud)
+                    unplayable.Add(config);
                 continue;
             }
 
