@@ -20,7 +20,7 @@ public static class PresetDrillCardFactory
             CreatePresetCard(SimConfigs.CashLowRake100Bb, "Cbetting Flop in 3bet Pot", AbsolutePosition.BB, AbsolutePosition.BTN, "r:0:f:f:f:b2500:f:b12500:c:FLOP"),
             CreatePresetCard(SimConfigs.CashLowRake200Bb, "(Deep) 4bet Spot in BB Against BTN Raise and SB 3bet", AbsolutePosition.BB, null, "r:0:f:f:f:b2500:b11000"),
             CreatePresetCard(SimConfigs.CashLowRake100Bb, "Delay Turn Cbet", AbsolutePosition.BTN, AbsolutePosition.BB, "r:0:f:f:f:b2500:f:c:FLOP:c:c:TURN:c"),
-            CreatePresetCard(SimConfigs.CashLowRake100Bb, "Probe Turn Bet", AbsolutePosition.BB, AbsolutePosition.SB, "r:0:f:f:f:b2500:f:b12500:c:FLOP:c:c:TURN"),
+            CreatePresetCard(SimConfigs.CashLowRake100Bb, "Probe Turn Bet", AbsolutePosition.BB, AbsolutePosition.BTN, "r:0:f:f:f:b2500:f:b12500:c:FLOP:c:c:TURN"),
             CreatePresetCard(SimConfigs.CashLowRake100Bb, "Turn Continuation After Flop Check-Raise", AbsolutePosition.BB, AbsolutePosition.BTN, "r:0:f:f:f:b2500:f:c:FLOP:c:b350:b1027:c:TURN")
         };
     }
