@@ -50,6 +50,7 @@ public sealed class SolverDrillNavigationSource : IDrillNavigationSource, IDispo
         if (_solver is not null)
         {
             _solver.DownloadingSimStatusChanged -= OnDownloadingSimStatusChanged;
+            _solver.Dispose();
         }
 
         _pokerSim = pokerSim;
