@@ -692,9 +692,9 @@ public partial class DrillGame : IDisposable
             {
                 var (combo, frequency) = strategyFreq;
                 // An action's weight is the sum, over combos, of the villain's range weight times
-                // how often that combo takes the action. Each term is rounded to 2 decimals.
-                // Example: range 0.5 times frequency 0.37 is 0.185, which adds 0.18 or 0.19.
-                strategyActionFrequencies[i] += Math.Round((decimal)(villainRange[combo] * frequency), 2);
+                // how often that combo takes the action. Each term is added without rounding.
+                // Example: range 0.5 times frequency 0.37 adds 0.185.
+                strategyActionFrequencies[i] += (decimal)(villainRange[combo] * frequency);
             }
         }
 
