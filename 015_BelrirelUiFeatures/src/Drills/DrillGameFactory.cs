@@ -353,7 +353,8 @@ public class DrillGameFactory
         var positions = PokerHelper.GetAbsolutePositions(_simLibrary.TableSize, _simLibrary.StraddleType);
         // Reads _gameCount before FetchNextGame increments it, so hand 0 always draws a sim. If
         // the library yields 6 positions, a new sim is drawn at hands 0, 6, 12 and so on.
-        if (_gameCount % positions.Count == 0)
+        if (_gameCount % positions.Count == 0 ||
+            (_pokerSim != null && _simLibrary.PokerSims.All(p => p.Id != _pokerSim.Id)))
         {
             var filteredSims = _simLibrary.PokerSims.ToList();
             // Sims with BiggestStack under 6 are never drawn.
@@ -443,12 +444,12 @@ public class DrillGameFactory
     }
 
     /// <summary>
-    /// A cached library is reused whatever its Id; the fetch runs only when none is cached, and it
+    /// A cached library is reused only when its Id matches; otherwise the fetch runs, and it
     /// cannot be cancelled.
     /// </summary>
     internal async Task<Result<ApiError>> AssignHeroLeaderboardSeat(DrillConfiguration drillGameConfigClone)
     {
-        if (_simLibrary == null)
+        if (_simLibrary?.Id != drillGameConfigClone.SimLibraryId)
         {
             var simLibraries = await _cloudSimService.GetLeaderboardSimLibraries(CancellationToken.None)
                 .ConfigureAwait(false);
