@@ -63,7 +63,7 @@ public sealed class DrillGameHistory
     /// Averages EvDiff over first attempts only, so retries never shift it, e.g. first attempts of
     /// -0.5 and -1.5 give -1.0.
     /// </summary>
-    public decimal AvgEvDiff => HeroActions.Count > 0 ? HeroActions.Where(a => a.IsFirstAttempt).Sum(a => a.EvDiff) / HeroActions.Where(a => a.IsFirstAttempt).Count() : 0.0M;
+    public decimal AvgEvDiff => HeroActions.Any(a => a.IsFirstAttempt) ? HeroActions.Where(a => a.IsFirstAttempt).Sum(a => a.EvDiff) / HeroActions.Where(a => a.IsFirstAttempt).Count() : 0.0M;
 
     /// <summary>
     /// Unlike AvgEvDiff, this averages every action, including retries.
