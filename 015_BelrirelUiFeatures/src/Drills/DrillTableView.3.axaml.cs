@@ -279,7 +279,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
         _callBalanceService.OnDecisionEvaluated(
             LastNextActionResult.PreviewActionResult.IsCorrectDecision,
             LastNextActionResult.PreviewActionResult.AggregateActionPercentage,
-            LastNextActionResult.PreviewActionResult.NextAction.DrillType == DrillType.Preflop);
+            LastNextActionResult.PreviewActionResult.NextAction?.DrillType == DrillType.Preflop);
 
         ActiveDecisionDetail = DrillDecisionDetailViewModel.FromResult(LastNextActionResult, ActiveDrill!);
     }
