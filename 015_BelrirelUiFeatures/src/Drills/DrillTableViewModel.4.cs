@@ -175,7 +175,7 @@ public partial class DrillTableViewModel
             }
         }
 
-        return ReplayOutcome.Completed;
+        return _hasSessionEnded || _currentHandCts.IsCancellationRequested ? ReplayOutcome.Stopped : ReplayOutcome.Completed;
     }
 
     /// <summary>
