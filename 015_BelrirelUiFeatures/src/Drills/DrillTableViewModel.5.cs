@@ -136,6 +136,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
         RandomNumber = Random.Shared.Next(1, 101);
         // The count is what CanRollRandomizer checks, so it goes up after every roll.
         _randomizerCount++;
+        RollRandomizerCommand.NotifyCanExecuteChanged();
     }
 
     /// <summary>
