@@ -817,7 +817,7 @@ namespace Belrirel.Ui.Features.Drills.LeaderboardDrills
             signInButton.Classes.Add("primary");
             signInButton.Bind(Button.CommandProperty, new Binding("LoginCommand"));
             signInButton.Content = "Sign in";
-            signInButton.Bind(Visual.IsVisibleProperty, new Binding("IsLoggedIn"));
+            signInButton.Bind(Visual.IsVisibleProperty, new Binding("!IsLoggedIn"));
 
             var playButton = new SolidButton();
             footerGrid.Children.Add(playButton);
@@ -828,7 +828,7 @@ namespace Belrirel.Ui.Features.Drills.LeaderboardDrills
             playButton.Classes.Add("primary");
             playButton.Bind(Button.CommandProperty, new Binding("PlayCommand"));
             playButton.Content = "Play Now";
-            playButton.Bind(Visual.IsVisibleProperty, new Binding("!IsLoggedIn"));
+            playButton.Bind(Visual.IsVisibleProperty, new Binding("IsLoggedIn"));
 
             NameScope.SetNameScope(view, nameScope);
             nameScope.Complete();
