@@ -139,8 +139,8 @@ public partial class LeaderboardDrillsViewModel : PageViewModelBase, IRouteHydra
 
 	partial void OnSelectedSimLibraryChanged(SimLibrariesDisplay? value)
 	{
-		// No new leaderboard request starts while a load is in progress.
-		if (value != null && !IsLoading)
+		// A new selection always starts a leaderboard request, superseding any load in progress.
+		if (value != null)
 		{
 			// Cancelling the previous token makes the older load end at its cancellation check or
 			// at an avatar load.
