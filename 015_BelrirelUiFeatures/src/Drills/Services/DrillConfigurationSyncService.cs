@@ -287,37 +287,42 @@ public class DrillConfigurationSyncService : IDrillConfigurationSyncService
         }
 
         var pushedCount = 0;
-        foreach (var config in unsynced)
+        try
         {
-            if (!IsSyncable(config))
+            foreach (var config in unsynced)
             {
-                continue;
+                if (!IsSyncable(config))
+                {
+                    continue;
+                }
+
+                var result = await _cloudService.CreateDrillConfigurationAsync(
+                    DrillConfigurationMapper.ToCreateRequest(config), ct).ConfigureAwait(false);
+                if (result.IsError)
+                {
+                    _logger.LogError("Failed to upload drill configuration {Id}: {Error}", config.Id, result.Error.Details);
+                    // A failed create leaves the row unsynced, and the next pass retries it.
+                    continue;
+                }
+
+                config.IsSynced = true;
+                config.ServerConfigId = result.Value.Id;
+                config.CreatedOn = result.Value.CreatedOn;
+                config.UpdatedOn = result.Value.UpdatedOn;
+                pushedCount++;
+
+                _logger.LogInformation("Pushed drill configuration {Id} '{Name}' to cloud as {ServerConfigId}",
+                    config.Id, config.Name, result.Value.Id);
             }
-
-            var result = await _cloudService.CreateDrillConfigurationAsync(
-                DrillConfigurationMapper.ToCreateRequest(config), ct).ConfigureAwait(false);
-            if (result.IsError)
-            {
-                _logger.LogError("Failed to upload drill configuration {Id}: {Error}", config.Id, result.Error.Details);
-                // A failed create leaves the row unsynced, and the next pass retries it.
-                continue;
-            }
-
-            config.IsSynced = true;
-            config.ServerConfigId = result.Value.Id;
-            config.CreatedOn = result.Value.CreatedOn;
-            config.UpdatedOn = result.Value.UpdatedOn;
-            pushedCount++;
-
-            _logger.LogInformation("Pushed drill configuration {Id} '{Name}' to cloud as {ServerConfigId}",
-                config.Id, config.Name, result.Value.Id);
         }
-
-        if (pushedCount > 0)
+        finally
         {
-            // A pass where every create failed, or where only Exchange rows were pending, writes
-            // nothing.
-            await db.SaveChangesAsync(ct).ConfigureAwait(false);
+            if (pushedCount > 0)
+            {
+                // A pass where every create failed, or where only Exchange rows were pending, writes
+                // nothing. Stamps already made are saved even when the pass stops early.
+                await db.SaveChangesAsync(CancellationToken.None).ConfigureAwait(false);
+            }
         }
 
         return pushedCount;
