@@ -43,7 +43,7 @@ public partial class OnboardingQuestionnaireView : UserControl
 
     private void OnDetachedFromVisualTree(object? sender, VisualTreeAttachmentEventArgs e)
     {
-        var topLevel = TopLevel.GetTopLevel(this);
+        var topLevel = e.Root as TopLevel ?? TopLevel.GetTopLevel(this);
         if (topLevel is not null)
         {
             topLevel.KeyDown -= OnTopLevelKeyDown;
