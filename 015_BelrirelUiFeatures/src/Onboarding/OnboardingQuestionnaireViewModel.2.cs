@@ -84,6 +84,7 @@ public sealed partial class OnboardingQuestionnaireViewModel : ObservableObject,
     internal CancellationTokenSource? CurrentAnswerEvaluation => _answerEvaluationCancellation;
 
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(ContinueCommand))]
     private QuestionnaireQuestion? _currentQuestion;
 
     [ObservableProperty]
@@ -96,12 +97,15 @@ public sealed partial class OnboardingQuestionnaireViewModel : ObservableObject,
     private float _progressRatio;
 
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(ContinueCommand))]
     private QuestionnaireQuestionOption? _selectedOption;
 
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(ContinueCommand))]
     private ObservableCollection<QuestionnaireQuestionOption> _selectedOptions = [];
 
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(ContinueCommand))]
     private bool _isBusy;
 
     [ObservableProperty]
@@ -114,12 +118,15 @@ public sealed partial class OnboardingQuestionnaireViewModel : ObservableObject,
     private bool _shouldFocusFreeTextAnswer;
 
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(ContinueCommand))]
     private string? _freeTextAnswer;
 
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(ContinueCommand))]
     private int? _numericAnswer;
 
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(ContinueCommand))]
     private bool? _booleanAnswer;
 
     public event Action<string>? ErrorPresented;
@@ -365,7 +372,7 @@ public sealed partial class OnboardingQuestionnaireViewModel : ObservableObject,
 
             // The active flow is resolved again on every submission, and its key addresses the
             // answer.
-            var activeFlow = await GetActiveFlowAsync(answerToken).ConfigureAwait(false);
+            var activeFlow = await GetActiveFlowAsync(answerToken);
 
             answerToken.ThrowIfCancellationRequested();
 
@@ -378,7 +385,7 @@ public sealed partial class OnboardingQuestionnaireViewModel : ObservableObject,
                     OptionKeys = selectedOptionKeys,
                     AnswerText = answerText
                 },
-                answerToken).ConfigureAwait(false);
+                answerToken);
 
             // Checked after each await, so a superseded call never applies its result.
             answerToken.ThrowIfCancellationRequested();
@@ -427,7 +434,7 @@ public sealed partial class OnboardingQuestionnaireViewModel : ObservableObject,
                 }
 
                 await Task.Yield();
-                await ContinueAsync().ConfigureAwait(false);
+                await ContinueAsync();
                 return;
             }
 
@@ -599,8 +606,11 @@ public sealed partial class OnboardingQuestionnaireViewModel : ObservableObject,
 
     private void OnSelectedOptionsCollectionChanged(
         object? sender,
-        System.Collections.Specialized.NotifyCollectionChangedEventArgs e) =>
+        System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+    {
         OnPropertyChanged(nameof(CanContinue));
+        ContinueCommand.NotifyCanExecuteChanged();
+    }
 
     /// <summary>
     /// Options are matched by OptionKey, not by reference. In multi-select a matching key is
