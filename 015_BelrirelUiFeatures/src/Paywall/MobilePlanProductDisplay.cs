@@ -54,7 +54,7 @@ public sealed record MobilePlanProductDisplay(
 
     /// <summary>The per-period price as it actually stands: the sale price
     /// while a sale is active, the regular price otherwise.</summary>
-    public string EffectivePrice => SaleFormattedPrice ?? Price;
+    public string EffectivePrice => HasSalePrice ? SaleFormattedPrice! : Price;
 
     /// <summary>The effective price formatted per period of the plan's
     /// cadence.</summary>
