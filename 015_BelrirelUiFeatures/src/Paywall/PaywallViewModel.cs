@@ -252,6 +252,7 @@ public partial class PaywallViewModel : RequestViewModelBase<bool>
         _featureFlagService = featureFlagService;
         _stopwatch = new Stopwatch();
 
+        _iosPaymentService = featureService.TryGetIosPaymentService();
         _androidPaymentService = featureService.TryGetAndroidPaymentService();
         _stripePaymentService = featureService.GetStripePaymentsService();
     }
