@@ -163,7 +163,7 @@ namespace Belrirel.Ui.Features.PlayerInsights.Drills
             attemptedText.Bind(Visual.IsVisibleProperty, ViewModelBinding<bool>(XamlIlHelpers.wvc()));
 
             var scoredText = new TextBlock { Classes = { "label-xs" }, Text = "Scored" };
-            scoredText.Bind(Visual.IsVisibleProperty, NegatedBinding(XamlIlHelpers.wvf()));
+            scoredText.Bind(Visual.IsVisibleProperty, NegatedBinding(XamlIlHelpers.wvc()));
 
             var compactToggle = new SelectionChip
             {
