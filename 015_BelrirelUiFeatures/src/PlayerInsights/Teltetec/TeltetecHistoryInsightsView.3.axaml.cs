@@ -45,7 +45,7 @@ public partial class TeltetecHistoryInsightsView : UserControl
 
             var bar = new Border { CornerRadius = new CornerRadius(4.0) };
             bar.Bind(Layoutable.HeightProperty, new Binding(nameof(TeltetecActivityBarViewModel.BarHeight)));
-            bar.Bind(Border.BackgroundProperty, new Binding(nameof(TeltetecActivityBarViewModel.Tone))
+            bar.Bind(Border.BackgroundProperty, new Binding(nameof(TeltetecActivityBarViewModel.ActivityTone))
             {
                 Converter = TeltetecHistoryInsightsConverters.BarFill
             });
