@@ -528,13 +528,20 @@ public partial class TeltetecHistoryInsightsViewModel : PageViewModelBase
     async Task LoadHistory()
     {
         var version = ++_loadVersion;
-        // No cancellation token. A stale or unavailable answer is ignored below.
-        var history = await _insightsService.GetHistoryAsync(_rangeStart, _rangeEnd, _loadedDays);
-        // Still the newest range and a live answer: never wipe rows that are
-        // on screen over a transient failure.
-        if (version == _loadVersion && !history.IsUnavailable)
+        try
         {
-            ShowHistory(history);
+            // No cancellation token. A stale or unavailable answer is ignored below.
+            var history = await _insightsService.GetHistoryAsync(_rangeStart, _rangeEnd, _loadedDays);
+            // Still the newest range and a live answer: never wipe rows that are
+            // on screen over a transient failure.
+            if (version == _loadVersion && !history.IsUnavailable)
+            {
+                ShowHistory(history);
+            }
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError(ex, "Failed to load more Teltetec history");
         }
     }
 
