@@ -69,6 +69,8 @@ public partial class AggregatedReportMobileView : UserControl
     // being observed twice.
     _filterSheetOpen?.Dispose();
     _graphSheetOpen?.Dispose();
+    // Subscribing replays each sheet's current state; that replay must not overwrite the flags.
+    _syncingSheets = true;
     // A sheet's own dismissal flips its open flag so the page can clear its one-way signal.
     _filterSheetOpen = FilterSheet.GetObservable(Sheet.IsOpenProperty).Subscribe(isOpen =>
     {
@@ -85,6 +87,7 @@ public partial class AggregatedReportMobileView : UserControl
         viewModel.IsGraphOptionsOpen = isOpen;
       }
     });
+    _syncingSheets = false;
     // Applies flags that changed while the view was not loaded.
     SyncSheets();
   }
