@@ -95,10 +95,10 @@ public static class ReportNavigationNodes
             foreach (var (action, (type, sizeChips)) in children)
             {
                 bool hasChild = action.ChildLineIndex >= 0;
-                // Only a check, or an all-in call, with no follow-up line ends the flop. Any other
+                // Only a fold, or an all-in call, with no follow-up line ends the hand. Any other
                 // leaf is left as a non-end node, which ClosesTheFlop and PathTo pick up.
                 bool closesTheFlop = !hasChild
-                    && (type == ActionType.Check || (type == ActionType.Call && callIsAllIn));
+                    && (type == ActionType.Fold || (type == ActionType.Call && callIsAllIn));
 
                 // Token T under the root gives "{PreflopLine}:AsKdQh:T". PathTo matches ancestors
                 // by this prefix plus ":", so "…:b1" is not taken as an ancestor of "…:b10".
