@@ -176,7 +176,8 @@ public static class ReportRangeModel
 
     /// <inheritdoc cref="At(List{List{double?}?}, int)"/>
     private static List<double?>? At(List<List<int?>?> columns, int index) =>
-        index >= 0 && index < columns.Count ? Doubles(columns[index]) : null;
+        index >= 0 && index < columns.Count && columns[index] is { } column
+            ? Doubles(column) : null;
 
     /// <summary>
     /// Null ints stay null, so missing values remain distinguishable after conversion.
