@@ -204,7 +204,7 @@ public static class RouteStateSerializers
 			new RoutePropertyInfo<global::Belrirel.Core.Drills.Models.DrillType>
 			{
 				IsPublic = true,
-				IsRequiredInit = false,
+				IsRequiredInit = true,
 				CanSerialize = true,
 				CanDeserialize = true,
 				Converter = null,
@@ -220,7 +220,7 @@ public static class RouteStateSerializers
 			new RoutePropertyInfo<global::Belrirel.Ui.Data.Models.Drills.DrillConfiguration>
 			{
 				IsPublic = true,
-				IsRequiredInit = false,
+				IsRequiredInit = true,
 				CanSerialize = true,
 				CanDeserialize = true,
 				Converter = null,
@@ -298,7 +298,41 @@ public static class RouteStateSerializers
 				PropertySchemaName = "replaysnapshot",
 			},
 		],
-		PropertyInitializers = [],
+		PropertyInitializers =
+		[
+			new RoutePropertyInfo<global::Belrirel.Core.Drills.Models.DrillType>
+			{
+				IsPublic = true,
+				IsRequiredInit = true,
+				CanSerialize = true,
+				CanDeserialize = true,
+				Converter = null,
+				Getter = static o => ((global::Belrirel.Ui.Features.Drills.DrillTableRouteState)o).DrillType,
+				Setter = static (o, x) => ((global::Belrirel.Ui.Features.Drills.DrillTableRouteState)o).DrillType = x!,
+				TargetType = typeof(global::Belrirel.Ui.Features.Drills.DrillTableRouteState),
+				PropertyType = typeof(global::Belrirel.Core.Drills.Models.DrillType),
+				Ignore = global::Belrirel.Ui.Shared.Routing.Serialization.RouteIgnore.Never,
+				IsNullable = false,
+				PropertyMemberName = "DrillType",
+				PropertySchemaName = "drilltype",
+			},
+			new RoutePropertyInfo<global::Belrirel.Ui.Data.Models.Drills.DrillConfiguration>
+			{
+				IsPublic = true,
+				IsRequiredInit = true,
+				CanSerialize = true,
+				CanDeserialize = true,
+				Converter = null,
+				Getter = static o => ((global::Belrirel.Ui.Features.Drills.DrillTableRouteState)o).Configuration,
+				Setter = static (o, x) => ((global::Belrirel.Ui.Features.Drills.DrillTableRouteState)o).Configuration = x!,
+				TargetType = typeof(global::Belrirel.Ui.Features.Drills.DrillTableRouteState),
+				PropertyType = typeof(global::Belrirel.Ui.Data.Models.Drills.DrillConfiguration),
+				Ignore = global::Belrirel.Ui.Shared.Routing.Serialization.RouteIgnore.Never,
+				IsNullable = false,
+				PropertyMemberName = "Configuration",
+				PropertySchemaName = "configuration",
+			},
+		],
 	};
 
 	[GeneratedCode("Belrirel.Ui.Generators.RouteSerializableGenerator", "1.0.0.0")]
