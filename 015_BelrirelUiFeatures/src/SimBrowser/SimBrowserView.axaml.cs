@@ -104,7 +104,14 @@ public partial class SimBrowserView : UserControl
 	private void Initialize()
 	{
 		BindSlotDataContexts();
-		TrackMatrixScrollOffsets(ComboMatrixBase);
+		// Emits the current matrix now and each matrix assigned later.
+		this.GetObservable(ComboMatrixBaseProperty).Subscribe(comboMatrix =>
+		{
+			if (comboMatrix is not null)
+			{
+				TrackMatrixScrollOffsets(comboMatrix);
+			}
+		});
 		// If the size is still Unknown here, the slots are placed by the size subscription made on
 		// attach.
 		ApplyHosts(ResponsiveSizing.GetSize(this));
