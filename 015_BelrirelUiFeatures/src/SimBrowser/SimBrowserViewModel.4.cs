@@ -394,7 +394,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
                     // Fill range display
                     RangeDisplay.BetSizeDisplayMode = UserConfig.Settings.BetSizeDisplayMode;
                     _gameState = gameState;
-                    UpdateDisplay(gameState);
+                    await UpdateDisplay(gameState);
                 }
             }
 
