@@ -35,6 +35,7 @@ public static class FlopSolveConfigMapper
         // street is named for that before its board or ranges are checked.
         problem = setup switch
         {
+            null => "Pick a spot to solve.",
             { StartStreet: not Street.Flop } => "Only a flop can be solved here.",
             { IsBoardComplete: false } => "Pick the flop.",
             _ when setup!.Players.Any(player => player.RangeWeights == null) => "This spot has no ranges to solve.",
@@ -99,6 +100,7 @@ public static class FlopSolveConfigMapper
         // Ranges are not checked here, because a turn or river player config never reads them.
         problem = setup switch
         {
+            null => "Pick a spot to solve.",
             { StartStreet: not (Street.Turn or Street.River) } => "Only a turn or river can be solved here.",
             { IsBoardComplete: false } => setup.StartStreet == Street.Turn ? "Pick the turn." : "Pick the river.",
             { Advanced: { IncludeRake: true, RakePercent: null } } => "Set the rake.",
