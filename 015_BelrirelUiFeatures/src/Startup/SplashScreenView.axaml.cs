@@ -11,12 +11,12 @@ public partial class SplashScreenView : UserControl, IAppStartupReporter
 {
     public static readonly StyledProperty<string> StatusProperty =
         AvaloniaProperty.Register<
-            SplashScreenWindow,
+            SplashScreenView,
             string>(nameof(Status));
 
     public static readonly StyledProperty<SplashState> StateProperty =
         AvaloniaProperty.Register<
-            SplashScreenWindow,
+            SplashScreenView,
             SplashState>(nameof(State), SplashState.Loading);
 
     private const string LinuxInsidersUrl =
