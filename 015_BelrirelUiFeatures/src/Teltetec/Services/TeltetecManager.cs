@@ -50,7 +50,8 @@ public class TeltetecManager
     public async Task<Result<TeltetecQuiz, ApiError>> GetTeltetec(Guid id, bool includeProgress, CancellationToken token)
     {
         // Organization members always get a fresh fetch and never read or fill the cache.
-        if (_userSessionManager.HasOrganizationMemberRole())
+        // Requests without progress also fetch fresh, so the cache only holds quizzes with progress.
+        if (_userSessionManager.HasOrganizationMemberRole() || !includeProgress)
             return await GetTeltetecFromAPI()
                 .ConfigureAwait(false);
         else
