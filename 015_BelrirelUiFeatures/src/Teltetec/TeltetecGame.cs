@@ -199,7 +199,7 @@ public class TeltetecGame(TeltetecQuiz teltetecQuiz, ILogger<TeltetecGame> logge
         var board = NodeId.GetBoardCards(_currentNodeId);
         // Small blind as a fraction of the bb. For example, 50 over 100 gives 0.5.
         var smallBlindBB = _currentHand.SbInChips / _currentHand.BbInChips;
-        var anteBB = _currentHand.AnteInChips;
+        var anteBB = _currentHand.AnteInChips / _currentHand.BbInChips;
         var straddle = _currentHand.StraddleType;
         var nodeId = _currentNodeId;
 
