@@ -84,7 +84,7 @@ public static class TeltetecRater
     {
         var numPlayers = hand.StartingStacks.Count;
         var bbInBb = hand.SbInChips / hand.BbInChips;
-        var ante = hand.AnteInChips;
+        var ante = hand.AnteInChips / hand.BbInChips;
         var straddleType = hand.StraddleType;
 
         var street = NodeId.GetStreet(decisionNodeId.AsSpan());
