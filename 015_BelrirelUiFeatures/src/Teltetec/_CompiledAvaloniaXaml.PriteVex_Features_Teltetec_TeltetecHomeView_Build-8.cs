@@ -207,9 +207,9 @@ namespace Belrirel.Ui.Features.Teltetec {
                 content.Children.Add(actions);
                 context.PushParent(actions);
                 Bind(actions, Visual.IsVisibleProperty, FromRoot(isLocked, negate: true));
-                AddArrowButton(actions, toggleTellMeWhy, "Tell Me Why", replayAvailable);
+                AddArrowButton(actions, toggleTellMeWhy, "Tell Me Why");
                 AddArrowButton(actions, toggleStudyInSim, "Study In Sim Browser");
-                AddArrowButton(actions, toggleReplay, "Replay Hand");
+                AddArrowButton(actions, toggleReplay, "Replay Hand", replayAvailable);
                 context.PopParent();
 
                 var upgrade = new StackPanel
