@@ -239,7 +239,9 @@ public class LoginService(
         return LoginError.OAuthFlowFailed("Failed to open browser for authentication");
       }
 
-      return await this.ListenForCallbackAsync(this._oAuthRedirectUrl, cancellationToken).ConfigureAwait(false);
+      using var timeoutCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+      timeoutCts.CancelAfter(timeout);
+      return await this.ListenForCallbackAsync(this._oAuthRedirectUrl, timeoutCts.Token).ConfigureAwait(false);
     }
     catch (OperationCanceledException)
     {
