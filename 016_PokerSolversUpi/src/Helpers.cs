@@ -75,10 +75,10 @@ public static class Helpers
                     // Preflop the blinds count as an opening bet, so the first bet there is
                     // already a raise.
                     string label = bet || isPreflopHeadsup ? "RAISE" : "BET";
-                    // The amount comes from the whole nodeId, so it is the last street's figure
-                    // for this actor, not this action's street.
+                    // The amount comes from the id built so far plus this code, so it is this
+                    // action's figure for this actor on this street.
                     int amount = ChipsOutOnCurrentStreet(
-                        nodeId,
+                        $"{runningNode}:{code}",
                         oopPreflopChips,
                         ipPreflopChips
                     )[$"{actor}"];
