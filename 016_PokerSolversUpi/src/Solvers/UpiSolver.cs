@@ -168,64 +168,71 @@ public class UpiSolver : IUpiSolver
     public string SendCommand(string command, bool isMultilineResponse = false)
     {
         _logger.LogInformation("Sending {Command} to solver", command);
-        // This synchronous path does not take the semaphore. A call made while an asynchronous
-        // command is running can interleave with it on the same pipes.
-        WaitUntilSolverReady();
-
+        // This synchronous path takes the same semaphore as the asynchronous commands, so a call
+        // made while an asynchronous command is running waits for it instead of interleaving.
+        _solverSemaphore.Wait();
         try
         {
-            _solverProcess.StandardInput.WriteLine(command);
-        }
-        catch (ObjectDisposedException ex)
-        {
-            _logger.LogError(ex, "Sending solver {Command} failed", command);
-            throw;
-        }
-        catch (IOException ex)
-        {
-            _logger.LogError(ex, "Sending solver {Command} failed", command);
-            throw;
-        }
+            WaitUntilSolverReady();
 
-        var processOutput = new StringBuilder();
-        while (true)
-        {
-            var outputLine = _solverProcess.StandardOutput.ReadLine()?.Trim();
-            // A null from ReadLine means the output stream has ended. This branch retries without
-            // blocking, so a solver that has exited keeps this loop spinning.
-            if (outputLine == null)
+            try
             {
-                continue;
+                _solverProcess.StandardInput.WriteLine(command);
+            }
+            catch (ObjectDisposedException ex)
+            {
+                _logger.LogError(ex, "Sending solver {Command} failed", command);
+                throw;
+            }
+            catch (IOException ex)
+            {
+                _logger.LogError(ex, "Sending solver {Command} failed", command);
+                throw;
             }
 
-            // In this method an error line ends the reply and is returned inside the text rather
-            // than thrown. The asynchronous overload throws instead.
-            if (outputLine.StartsWith("ERROR:", StringComparison.OrdinalIgnoreCase))
+            var processOutput = new StringBuilder();
+            while (true)
             {
-                _logger.LogError("Solver responded with {Error}", outputLine);
+                var outputLine = _solverProcess.StandardOutput.ReadLine()?.Trim();
+                // A null from ReadLine means the output stream has ended, so no reply can follow.
+                if (outputLine == null)
+                {
+                    throw new IOException("Solver output stream ended");
+                }
+
+                // In this method an error line ends the reply and is returned inside the text rather
+                // than thrown. The asynchronous overload throws instead.
+                if (outputLine.StartsWith("ERROR:", StringComparison.OrdinalIgnoreCase))
+                {
+                    _logger.LogError("Solver responded with {Error}", outputLine);
+                    processOutput.AppendLine(outputLine);
+                    break;
+                }
+
+                if (outputLine.Equals("END", StringComparison.OrdinalIgnoreCase) ||
+                    outputLine.StartsWith("SOLVER: STOPPED", StringComparison.OrdinalIgnoreCase) ||
+                    outputLine.StartsWith("__end__", StringComparison.OrdinalIgnoreCase))
+                {
+                    break;
+                }
+
                 processOutput.AppendLine(outputLine);
-                break;
+                // Without the end-string protocol, a reply counts as finished after its first line
+                // unless the caller asked for multiline. In version 2, the loop always waits for a
+                // terminator instead.
+                if (!isMultilineResponse &&
+                    !IsVersion2)
+                {
+                    break;
+                }
             }
 
-            if (outputLine.Equals("END", StringComparison.OrdinalIgnoreCase) ||
-                outputLine.StartsWith("SOLVER: STOPPED", StringComparison.OrdinalIgnoreCase) ||
-                outputLine.StartsWith("__end__", StringComparison.OrdinalIgnoreCase))
-            {
-                break;
-            }
-
-            processOutput.AppendLine(outputLine);
-            // Without the end-string protocol, a reply counts as finished after its first line
-            // unless the caller asked for multiline. In version 2, the loop always waits for a
-            // terminator instead.
-            if (!isMultilineResponse &&
-                !IsVersion2)
-            {
-                break;
-            }
+            return processOutput.ToString();
         }
-
-        return processOutput.ToString();
+        finally
+        {
+            _ = _solverSemaphore.Release();
+        }
     }
 
     public async Task<string> SendCommandAsync(
@@ -269,7 +276,7 @@ public class UpiSolver : IUpiSolver
                                                .ConfigureAwait(false);
                     if (line == null)
                     {
-                        continue;
+                        throw new IOException("Solver output stream ended");
                     }
 
                     line = line.Trim();
@@ -406,7 +413,7 @@ public class UpiSolver : IUpiSolver
                                                    .ConfigureAwait(false);
                     if (lastLine == null)
                     {
-                        continue;
+                        break;
                     }
 
                     // Upper-casing lets the matches below work whatever case the solver uses.
@@ -439,10 +446,11 @@ public class UpiSolver : IUpiSolver
 
                 if (lastLine.Contains("EXPLOITABLE FOR"))
                 {
-                    // For example, "EXPLOITABLE FOR: 0.5" reports 0.5. The parse uses the current
-                    // culture, so a comma-decimal culture could reject or misread the value.
+                    // For example, "EXPLOITABLE FOR: 0.5" reports 0.5. The parse uses the invariant
+                    // culture, matching the solver's dot-decimal output.
                     var exploitabilityString = lastLine.Replace("EXPLOITABLE FOR:", "");
-                    if (!float.TryParse(exploitabilityString, out var exploitability))
+                    if (!float.TryParse(exploitabilityString, System.Globalization.NumberStyles.Float,
+                            System.Globalization.CultureInfo.InvariantCulture, out var exploitability))
                     {
                         _logger.LogError("{Response} was not a number", exploitabilityString);
                         throw new ApplicationException("Exploitablity reported was not a number");
@@ -482,17 +490,22 @@ public class UpiSolver : IUpiSolver
         }
         finally
         {
-            // The semaphore is released before the end string is restored, so another command
-            // could start and run before "set_end_string" is sent.
-            _ = _solverSemaphore.Release();
-
-            // flush out the solver after the solve is done
-            if (IsVersion2)
+            // The semaphore is released only after the end string is restored, so no other
+            // command can start before "set_end_string" is sent.
+            try
             {
-                await _solverProcess.StandardInput.WriteLineAsync("set_end_string __end__")
-                                    .ConfigureAwait(false);
-                _ = await _solverProcess.StandardOutput.ReadLineAsync(cancelToken)
+                // flush out the solver after the solve is done
+                if (IsVersion2)
+                {
+                    await _solverProcess.StandardInput.WriteLineAsync("set_end_string __end__")
                                         .ConfigureAwait(false);
+                    _ = await _solverProcess.StandardOutput.ReadLineAsync(cancelToken)
+                                            .ConfigureAwait(false);
+                }
+            }
+            finally
+            {
+                _ = _solverSemaphore.Release();
             }
         }
     }
@@ -755,7 +768,8 @@ public class UpiSolver : IUpiSolver
                       .Split(' ');
         for (var i = 0; i < evLines.Length; i++)
         {
-            if (float.TryParse(evLines[i], out var ev))
+            if (float.TryParse(evLines[i], System.Globalization.NumberStyles.Float,
+                    System.Globalization.CultureInfo.InvariantCulture, out var ev))
             {
                 evs[i] = ev + chipsOut;
             }
