@@ -423,10 +423,13 @@ public class UpiSolverRaw : IUpiSolver
 
         _nodeLookup = new Dictionary<string, Node>();
 
-        var currentBoard = _sim.Board.ToList();
-
         foreach (var nodeId in _sim.AllNodeIds)
         {
+            // Each node starts from its parent's board, which was built earlier in AllNodeIds.
+            var currentBoard = nodeId == "r"
+                ? _sim.Board.ToList()
+                : _nodeLookup[nodeId.Remove(nodeId.LastIndexOf(':'))].Board.ToList();
+
             // NodeType
             var type = GetNodeType(nodeId, _sim.EffectiveStack);
 
