@@ -78,6 +78,8 @@ namespace Belrirel.Ui.Desktop
 
             ConfigureServices();
 
+            builder.Services.AddHostedService<HostedBackgroundService>();
+
             var host = builder.Build();
 
             var viewLocator = Ioc.Default.GetRequiredService<ViewLocator>();
