@@ -66,6 +66,9 @@ public partial class MainWindowViewModel : ConductorOneActive, IRecipient<MainVi
         LoginVm = Ioc.Default.GetRequiredService<LoginViewModel>();
         LoginVm.LoginSucceeded += OnLoginSucceeded;
 
+        WeakReferenceMessenger.Default.Register<MainViewRequest>(this);
+        WeakReferenceMessenger.Default.Register<UserAuthChangedMessage>(this);
+
         HomeBtnClick();
     }
 
