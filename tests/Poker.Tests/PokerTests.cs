@@ -51,6 +51,17 @@ public class PokerTests
         HandValues river = BoardEvaluator.GetHandValues("Kh7d2c9s3h");
         Assert.Equal(MadeHandValue.LowPair, river.MadeHandValues["4s3s"]);
         Assert.Equal(DrawHandValue.NoDraw, river.DrawHandValues["JhTh"]);
+
+        // The paired 7 still counts as a rank, so pairing the 2 is third pair.
+        HandValues pairedMiddle = BoardEvaluator.GetHandValues("Kh7d7c2s");
+        Assert.Equal(MadeHandValue.ThirdPair, pairedMiddle.MadeHandValues["3h2h"]);
+    }
+
+    [Fact]
+    public void SimilarBoardKeepsTurnSuitOnPairedLowTwoToneFlop()
+    {
+        // The turn's diamond matches the lone suit of the flop, so it becomes the entry's lone spade.
+        Assert.Equal("Kc5s5c2s", PokerHelper.GetSimilarBoardFromList(["Kh", "5h", "5d", "2d"], ["Kc5s5c"]));
     }
 
     [Fact]
