@@ -23,8 +23,8 @@ public class RouteParsingTests
                 ObjectCreator = () => new DrillState(),
                 Properties =
                 [
-                    new RoutePropertyInfo<int> { PropertyType = typeof(int), TargetType = typeof(DrillState), PropertyMemberName = "Hands", PropertySchemaName = "hands", Setter = (o, v) => ((DrillState)o).Hands = v },
-                    new RoutePropertyInfo<string?> { PropertyType = typeof(string), TargetType = typeof(DrillState), PropertyMemberName = "Name", PropertySchemaName = "name", Setter = (o, v) => ((DrillState)o).Name = v },
+                    new RoutePropertyInfo<int> { PropertyType = typeof(int), TargetType = typeof(DrillState), PropertyMemberName = "Hands", PropertySchemaName = "hands", Getter = o => ((DrillState)o).Hands, Setter = (o, v) => ((DrillState)o).Hands = v },
+                    new RoutePropertyInfo<string?> { PropertyType = typeof(string), TargetType = typeof(DrillState), PropertyMemberName = "Name", PropertySchemaName = "name", Getter = o => ((DrillState)o).Name, Setter = (o, v) => ((DrillState)o).Name = v },
                 ],
             });
         }
@@ -40,6 +40,16 @@ public class RouteParsingTests
         var state = Assert.IsType<DrillState>(uriModel.State);
         Assert.Equal(25, state.Hands);
         Assert.Equal("btn-vs-bb", state.Name);
+    }
+
+    [Fact]
+    public void SerializedRouteReadsBackANameWithSpacesAndAmpersand()
+    {
+        var handler = new TestRouteHandler();
+        var route = handler.Serialize("belrirel", "drill", new DrillState { Hands = 25, Name = "BTN vs BB & SB" });
+
+        var state = Assert.IsType<DrillState>(handler.Deserialize(route)!.State);
+        Assert.Equal("BTN vs BB & SB", state.Name);
     }
 
     [Fact]
