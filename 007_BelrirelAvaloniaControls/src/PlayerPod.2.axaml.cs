@@ -76,6 +76,12 @@ public partial class PlayerPod : UserControl
         {
             newPlayer.Cards.CollectionChanged += pod.HandleCardsChanged;
             newPlayer.PropertyChanged += pod.HandlePlayerPropertyChanged;
+            pod.Card1 = newPlayer.Cards.ElementAtOrDefault(0) ?? "";
+            pod.Card2 = newPlayer.Cards.ElementAtOrDefault(1) ?? "";
+            if (pod.TimerDashArray is not null)
+            {
+                pod.UpdateTimerDashArray(newPlayer.TimerProgress);
+            }
         }
     }
     private void HandlePlayerPropertyChanged(object sender, PropertyChangedEventArgs e)
