@@ -13,6 +13,7 @@ using Belrirel.AvaloniaControls.SoundPlayer;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.Configs;
 using Belrirel.Ui.Shared.UserConfiguration;
+using Belrirel.Ui.Shared.UserConfiguration.Configs;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
 using Poker;
@@ -65,6 +66,28 @@ public class ControlsTests
         Assert.Equal(6, seats.Distinct().Count());
         Assert.All(seats, s => Assert.True(s.X > 0 && s.X < canvas.Width && s.Y > 0 && s.Y < canvas.Height));
         Assert.Equal(seats.Max(s => s.Y), seats[0].Y);
+    }
+
+    [AvaloniaFact]
+    public void Player_pod_shows_the_cards_of_a_player_who_already_holds_them()
+    {
+        var pod = new PlayerPod { Player = new PokerTablePlayer { Cards = ["As", "Kd"] } };
+
+        Assert.Equal(("As", "Kd"), (pod.Card1, pod.Card2));
+    }
+
+    [AvaloniaFact]
+    public void Opening_another_sizes_edit_then_saving_stores_the_first_edit_sorted()
+    {
+        var config = new OnDemandSolveConfig();
+        var wizard = new BetSizingWizard { Configuration = config };
+
+        wizard.IpTurnBetEditCommand.Execute(null);
+        wizard.IpTurnBets[0].Value = "200";
+        wizard.IpRiverBetEditCommand.Execute(null);
+        wizard.SaveSizesCommand.Execute(null);
+
+        Assert.Equal(["60", "120", "200"], OnDemandSolveConfig.ParsePresets(config.IpTurnBetPresetSizes).Select(p => p.Value));
     }
 
     [AvaloniaFact]
@@ -151,6 +174,22 @@ public class ControlsTests
 
         Assert.Equal(["r:0:c"], selected);
         Assert.Equal(NodeNavigationSelectionAlertKind.NeverReached, Assert.Single(alerts).Kind);
+    }
+
+    [AvaloniaFact]
+    public void After_the_tree_reloads_the_host_can_select_the_node_chosen_before()
+    {
+        var call = Node("r:0:c", ActionType.Call, Node("r:0:c:x", ActionType.Check));
+        var root = Node("r:0", null, call);
+        var selected = new List<string>();
+        var model = new NodeNavigationModel { NodeSelectedCommand = new RelayCommand<string>(id => selected.Add(id!)) };
+        model.PreflopNodes = [root, call, call.Children[0]];
+        model.SelectChildNodeCommand.Execute(model.PreflopParentDisplayNodes.Single().Children.Single());
+
+        model.PreflopNodes = [root, call, call.Children[0]];
+        model.CurrentNodeId = "r:0:c";
+
+        Assert.Equal(["r:0:c", "r:0:c"], selected);
     }
 
     [AvaloniaFact]
