@@ -95,6 +95,7 @@ public class Spinner : TemplatedControl
 
     protected override void OnLoaded(Avalonia.Interactivity.RoutedEventArgs e)
     {
+        base.OnLoaded(e);
         // The animation spins the element's own composition visual. The code expects that visual
         // to exist once the control is loaded.
         var visual = ElementComposition.GetElementVisual(this)!;
