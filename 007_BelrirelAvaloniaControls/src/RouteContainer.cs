@@ -376,8 +376,15 @@ namespace Belrirel.AvaloniaControls
                     context = _history.FirstOrDefault(x => x.Model.Endpoint == routeModel.Endpoint);
                     if (context is not null)
                     {
+                        var reusedIndex = _history.IndexOf(context);
                         _history.Remove(context);
-                        _currentIndex = _currentIndex is > 0 ? _currentIndex - 1 : null;
+
+                        PreviousView = !ReferenceEquals(PreviousView, context.View) ? PreviousView : null;
+                        CurrentView = !ReferenceEquals(CurrentView, context.View) ? CurrentView : null;
+                        NextView = !ReferenceEquals(NextView, context.View) ? NextView : null;
+
+                        if (reusedIndex <= _currentIndex)
+                            _currentIndex = _currentIndex is > 0 ? _currentIndex - 1 : null;
                     }
                 }
 
