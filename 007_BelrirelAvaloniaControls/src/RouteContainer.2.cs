@@ -283,13 +283,17 @@ public class RouteContainer : TemplatedControl
 
                 if (context != null)
                 {
+                    var removedIndex = _history.IndexOf(context);
                     _history.Remove(context);
 
                     PreviousView = PreviousView != context.View ? PreviousView : null;
                     CurrentView = CurrentView != context.View ? CurrentView : null;
                     NextView = NextView != context.View ? NextView : null;
 
-                    _currentIndex = _currentIndex > 0 ? _currentIndex - 1 : null;
+                    if (_currentIndex is not null && removedIndex <= _currentIndex)
+                    {
+                        _currentIndex = _currentIndex > 0 ? _currentIndex - 1 : null;
+                    }
                 }
             }
 
