@@ -430,6 +430,8 @@ namespace Belrirel.AvaloniaControls
                 if (placement == NavigationPlacement.ReplaceHistory ||
                     placement == NavigationPlacement.BackOrReplaceHistory)
                 {
+                    if (_currentIndex is not null)
+                        dismissingContext = _history[_currentIndex.Value];
                     _currentIndex = null;
                 }
                 else if (placement == NavigationPlacement.UnwindOrReplaceHistory)
@@ -458,6 +460,8 @@ namespace Belrirel.AvaloniaControls
                     dismissingContext = _rootContext;
                 }
 
+                await RaiseDismissing(dismissingContext, token);
+
                 // Drops every entry after the current index before the new page is appended. After
                 // ReplaceHistory set the index to null, this empties the history. After an unwind
                 // it cuts the history at the matched entry. Example: with history A,B,C,D,
@@ -465,7 +469,6 @@ namespace Belrirel.AvaloniaControls
                 // index 2.
                 await ReleaseForwardRoutes();
 
-                await RaiseDismissing(dismissingContext, token);
                 await RaisePresenting(presentingContext, isFirstPresent: true, token);
 
                 _history.Add(presentingContext);
