@@ -1167,14 +1167,14 @@ public class SolverState : IDisposable
     }
 
     /// <summary>
-    /// Heads-up, the big blind is in position postflop. Otherwise the first two active players at
+    /// Heads-up, the small blind is in position postflop. Otherwise the first two active players at
     /// the preflop line are compared, and the one with the greater AbsolutePosition is in position.
     /// </summary>
     private (AbsolutePosition IpPos, AbsolutePosition OopPos) GetIpOopPositions()
     {
         if (_currentPostflopSimInfo!.TableSize == 2)
         {
-            return (AbsolutePosition.BB, AbsolutePosition.SB);
+            return (AbsolutePosition.SB, AbsolutePosition.BB);
         }
 
         var players = NodeId.GetActivePlayersAtNode(_currentPostflopSimInfo.PreflopLine,
