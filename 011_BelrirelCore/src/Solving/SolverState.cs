@@ -697,7 +697,7 @@ public class SolverState : IDisposable
         var turnCard = cards[3];
         var turnIndex = publicNodeId.IndexOf(turnCard, StringComparison.Ordinal);
         var baseNodeId = publicNodeId[..(turnIndex + turnCard.Length)];
-        var internalNodeId = ConvertPublicNodeIdToInternalNodeId(publicNodeId);
+        var internalNodeId = ConvertPublicNodeIdToInternalNodeId(publicNodeId, _postflopPublicBaseNodeId);
         var internalBoard = SuitMask.ToInternalCards(cards);
 
         IUniversalSolver? turnSolver = null;
@@ -807,7 +807,8 @@ public class SolverState : IDisposable
         var riverCard = cards[4];
         var riverIndex = publicNodeId.IndexOf(riverCard, StringComparison.Ordinal);
         var publicBaseNodeId = publicNodeId[..(riverIndex + riverCard.Length)];
-        var internalNodeId = ConvertPublicNodeIdToInternalNodeId(publicNodeId);
+        var internalNodeId = ConvertPublicNodeIdToInternalNodeId(publicNodeId,
+            GetOnDemandParentSolver(Street.River, publicNodeId).BaseNodeId);
         var internalBoard = SuitMask.ToInternalCards(cards);
 
         IUniversalSolver? solver = null;
