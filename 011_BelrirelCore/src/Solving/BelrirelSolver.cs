@@ -388,7 +388,8 @@ public class BelrirelSolver : INotifyPropertyChanged, IDisposable
                     // Process strategy if it exists
                     foreach (var s in strategy)
                     {
-                        s.NodeId = AddBaseNodeIdToNodeId(_state.PublicBaseNodeId, s.NodeId);
+                        s.NodeId = AddBaseNodeIdToNodeId(_state.SuitMask.ToInternalNodeId(_state.PublicBaseNodeId), s.NodeId);
+                        s.NodeId = _state.SuitMask.ToPublicNodeId(s.NodeId);
                         s.ComboEvs = TransformPlayerRange( s.ComboEvs);
                         s.ComboFrequencies = TransformPlayerRange( s.ComboFrequencies);
                     }
