@@ -225,7 +225,7 @@ public class BelrirelSolver : INotifyPropertyChanged, IDisposable
             c.Board = PokerHelper.GetCardsFromString(_state.SuitMask.ToPublicCards(c.Board));
             // The base prefix is added before the mask is applied, so the whole id, prefix
             // included, goes through ToPublicNodeId.
-            c.Id = AddBaseNodeIdToNodeId(_state.PublicBaseNodeId, c.Id);
+            c.Id = AddBaseNodeIdToNodeId(_state.SuitMask.ToInternalNodeId(_state.PublicBaseNodeId), c.Id);
             c.Id = _state.SuitMask.ToPublicNodeId(c.Id);
         });
 
