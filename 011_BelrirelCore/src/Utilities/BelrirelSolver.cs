@@ -185,7 +185,7 @@ public class BelrirelSolver : INotifyPropertyChanged
         children.ForEach(c =>
         {
             c.Board = _state.SuitMask.ToPublicCards(c.Board).GetCardsFromString();
-            c.Id = AddBaseNodeIdToNodeId(_state.PublicBaseNodeId, c.Id);
+            c.Id = AddBaseNodeIdToNodeId(_state.SuitMask.ToInternalNodeId(_state.PublicBaseNodeId), c.Id);
             c.Id = _state.SuitMask.ToPublicNodeId(c.Id);
         });
         return children;
