@@ -4,6 +4,7 @@ using Belrirel.Core.Sims.Models;
 using Belrirel.Core.Solving;
 using Belrirel.Results;
 using Poker.Enums;
+using Poker.Solvers.LucFiles;
 using Poker.Solvers.UniversalSolver;
 using Poker.Solvers.UniversalSolver.Solvers;
 
@@ -22,6 +23,61 @@ public class SolverStateTests
         public Dictionary<string, double> GetAvailableFlops(PostflopSimInfo simInfo) => throw new NotSupportedException();
         public Task<Result<SolverLoadInput, ApiError>> OpenOnDemandRecalc(PostflopSimInfo simInfo, OnDemandSolveInfo solveInfo, Action<float>? onProgress = null, CancellationToken token = default) => throw new NotSupportedException();
         public Task<Result<SolverLoadInput, ApiError>> OpenRiverCloudRecalc(PostflopSimInfo simInfo, RiverSolveInfo riverSolveInfo, CancellationToken token = default) => throw new NotSupportedException();
+    }
+
+    private sealed class MemorySource(byte[] data) : ILucFileSource
+    {
+        public Task<long> GetLengthAsync(CancellationToken token = default) => Task.FromResult((long)data.Length);
+        public Task<byte[]> ReadRangeAsync(long start, long endExclusive, CancellationToken token = default) => Task.FromResult(data[(int)start..(int)endExclusive]);
+    }
+
+    /// <summary>The stand-in server's heads-up sim, whose only stored flop is Kh7d2c (after the SB's raise is called).</summary>
+    private sealed class StoredFlop : ISimManagerFactory, ISimManager
+    {
+        public ISimManager Create() => this;
+        public event Action<bool>? DownloadingSimStatusChanged { add { } remove { } }
+        public Task<Result<SimLibrary[], ApiError>> GetSimLibraries(CancellationToken token = default) => throw new NotSupportedException();
+        public Task<Result<SimLibrary[], ApiError>> GetLeaderboardSimLibraries(CancellationToken token = default) => throw new NotSupportedException();
+        public Task<Result<SolverLoadInput, ApiError>> OpenPreflopSim(PreflopSimInfo simInfo, BelrirelFeature? featureContext = null, CancellationToken token = default) => throw new NotSupportedException();
+        public Task<Result<SolverLoadInput, ApiError>> OpenPostflopSim(PostflopSimInfo simInfo, string? board, BelrirelFeature? featureContext = null, CancellationToken token = default)
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Belrirel.sln")))
+                dir = dir.Parent!;
+            var file = File.ReadAllBytes(Path.Combine(dir.FullName, "stubs/Belrirel.Api.Server/data/sims/postflop/hu-srp", board + ".luc"));
+            var loadInfo = new SolverLoadInfo(simInfo.Id, simInfo.FileType, false, simInfo.TableSize, [AbsolutePosition.SB, AbsolutePosition.BB], simInfo.BigBlind);
+            return Task.FromResult<Result<SolverLoadInput, ApiError>>(new LucPostflopLoadInput(new MemorySource(file), "flop", loadInfo));
+        }
+        public Dictionary<string, double> GetAvailableFlops(PostflopSimInfo simInfo) => new() { ["Kh7d2c"] = 1 };
+        public Task<Result<SolverLoadInput, ApiError>> OpenOnDemandRecalc(PostflopSimInfo simInfo, OnDemandSolveInfo solveInfo, Action<float>? onProgress = null, CancellationToken token = default) => throw new NotSupportedException();
+        public Task<Result<SolverLoadInput, ApiError>> OpenRiverCloudRecalc(PostflopSimInfo simInfo, RiverSolveInfo riverSolveInfo, CancellationToken token = default) => throw new NotSupportedException();
+    }
+
+    private static PokerSim HeadsUpSrp() => new()
+    {
+        Id = Guid.NewGuid(),
+        TableSize = 2,
+        StartingStacksInBb = [100, 100],
+        PostflopSimInfos =
+        [
+            new PostflopSimInfo
+            {
+                Id = Guid.NewGuid(), FileType = SimFileType.LucPost, TableSize = 2, SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100, 100],
+                PreflopLine = "r:0:b25:c", Position1 = AbsolutePosition.BB, Position2 = AbsolutePosition.SB,
+            },
+        ]
+    };
+
+    [Fact]
+    public async Task ChildrenOfAFlopDealtInOtherSuitsThanTheStoredOneKeepTheDealtFlop()
+    {
+        // Ks7h2d is served from the stored Kh7d2c, with the suits mapped.
+        using var solver = new BelrirelSolver(HeadsUpSrp(), new BelrirelSolverOptions(), new StoredFlop());
+
+        var children = await solver.GetNodeChildren("r:0:b25:c:Ks7h2d");
+
+        Assert.Equal(["r:0:b25:c:Ks7h2d:b975"], children.Select(n => n.Id));
+        Assert.NotNull(await solver.GetNode(children[0].Id));
     }
 
     [Fact]
