@@ -49,7 +49,13 @@ public class SolverStateTests
             return Task.FromResult<Result<SolverLoadInput, ApiError>>(new LucPostflopLoadInput(new MemorySource(file), "flop", loadInfo));
         }
         public Dictionary<string, double> GetAvailableFlops(PostflopSimInfo simInfo) => new() { ["Kh7d2c"] = 1 };
-        public Task<Result<SolverLoadInput, ApiError>> OpenOnDemandRecalc(PostflopSimInfo simInfo, OnDemandSolveInfo solveInfo, Action<float>? onProgress = null, CancellationToken token = default) => throw new NotSupportedException();
+        /// <summary>The last on-demand recalc asked for; the cloud answers it with 404.</summary>
+        public OnDemandSolveInfo? OnDemandRequest { get; private set; }
+        public Task<Result<SolverLoadInput, ApiError>> OpenOnDemandRecalc(PostflopSimInfo simInfo, OnDemandSolveInfo solveInfo, Action<float>? onProgress = null, CancellationToken token = default)
+        {
+            OnDemandRequest = solveInfo;
+            return Task.FromResult<Result<SolverLoadInput, ApiError>>(new ApiError(ApiErrorKind.NotFound, "Server returned 404 (NotFound)", System.Net.HttpStatusCode.NotFound));
+        }
         public Task<Result<SolverLoadInput, ApiError>> OpenRiverCloudRecalc(PostflopSimInfo simInfo, RiverSolveInfo riverSolveInfo, CancellationToken token = default) => throw new NotSupportedException();
     }
 
@@ -78,6 +84,25 @@ public class SolverStateTests
 
         Assert.Equal(["r:0:b25:c:Ks7h2d:b975"], children.Select(n => n.Id));
         Assert.NotNull(await solver.GetNode(children[0].Id));
+    }
+
+    [Fact]
+    public async Task AHeadsUpTurnRecalcSendsTheSmallBlindsRangeAsInPosition()
+    {
+        // On the stored flop the big blind (out of position) shoves every hand and the small blind
+        // calls a quarter of the time.
+        var sims = new StoredFlop();
+        var options = new BelrirelSolverOptions
+        {
+            UseOnDemandRecalc = true,
+            RecalcConfiguration = new RecalcConfiguration { BettingConfigurations = [new UpiBettingConfiguration()] },
+        };
+        using var state = new SolverState(HeadsUpSrp(), sims, options, Serilog.Log.Logger);
+
+        await Assert.ThrowsAsync<SolverLoadException>(() => state.GetSolver("r:0:b25:c:Kh7d2c:b975:c:Td", CancellationToken.None));
+
+        Assert.Equal(0.25f, sims.OnDemandRequest!.IpRange.Distinct().Single());
+        Assert.Equal(1f, sims.OnDemandRequest.OopRange.Distinct().Single());
     }
 
     [Fact]
