@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -51,7 +52,7 @@ public static class ScriptGenerator
 
         // filter lines that end with a jam
         var jamLines = lines
-            .Where(l => l.EndsWith($"{startingEffStack}"))
+            .Where(l => l.EndsWith(FormattableString.Invariant($"{startingEffStack}")))
             .ToList();
 
         // Accuracy is given as a percent of the starting pot, e.g. a pot of 20 and accuracy 0.5
@@ -60,12 +61,12 @@ public static class ScriptGenerator
         {
             $"set_threads {threads}",
             FormattableString.Invariant($"set_accuracy {startingPot * (accuracy / 100.0f)}"),
-            $"set_range OOP {string.Join(' ', oopRange)}",
-            $"set_range IP {string.Join(' ', ipRange)}",
+            $"set_range OOP {string.Join(' ', oopRange.Select(r => r.ToString(CultureInfo.InvariantCulture)))}",
+            $"set_range IP {string.Join(' ', ipRange.Select(r => r.ToString(CultureInfo.InvariantCulture)))}",
             $"set_board {string.Join("", boards[0])}",
-            $"set_eff_stack {startingEffStack}",
+            FormattableString.Invariant($"set_eff_stack {startingEffStack}"),
             "set_isomorphism 1 0",
-            $"set_pot 0 0 {startingPot}",
+            FormattableString.Invariant($"set_pot 0 0 {startingPot}"),
             "clear_lines"
         }.Concat(jamLines.Select(l => "add_line " + l)).Concat(
             Enumerable.Range(0, boards.Count).SelectMany(i =>
@@ -83,9 +84,9 @@ public static class ScriptGenerator
                         .FilterNotNull()
                         .Concat(new List<string> { "build_tree" })
                         .Concat((rakePercentOfPot > 0.0f)
-                            ? [$"set_rake {rakePercentOfPot / 100} {rakeCapInChips}"]
+                            ? [FormattableString.Invariant($"set_rake {rakePercentOfPot / 100} {rakeCapInChips}")]
                             : Array.Empty<string>())
-                        .Concat(new List<string> { (goSeconds > -1.0f) ? $"go {goSeconds} seconds" : "go" })
+                        .Concat(new List<string> { (goSeconds > -1.0f) ? FormattableString.Invariant($"go {goSeconds} seconds") : "go" })
                         .Concat(new List<string> { "wait_for_solver" })
                         .Concat((saveType != 0 || !string.IsNullOrWhiteSpace(saveDirectory))
                             ?
@@ -147,7 +148,7 @@ public static class ScriptGenerator
         {
             // Lines hold only numbers separated by spaces, so the last token always parses as the
             // previous action's size.
-            var lastSize = float.Parse(currentLine.Split(' ').Last());
+            var lastSize = float.Parse(currentLine.Split(' ').Last(), CultureInfo.InvariantCulture);
             if (sizesInChips.Contains(lastSize))
             {
                 lastSizeToIgnore = lastSize;
@@ -159,7 +160,7 @@ public static class ScriptGenerator
         foreach (var size in sizesInChips)
         {
             // Each entry is the acting player's total chips put in on the line, not the increment.
-            var newLine = $"{currentLine} {size}".Trim();
+            var newLine = FormattableString.Invariant($"{currentLine} {size}").Trim();
 
             // terminal node
             if (size == startingEffStack || (hasBetOnCurrentStreet && actingPosition == RelativePosition.IP && size == ipChipsOut)
