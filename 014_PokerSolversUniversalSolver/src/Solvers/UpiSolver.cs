@@ -47,6 +47,8 @@ public class UpiSolver : BaseSolver, IUniversalSolver
         // Cleared before rebuilding because Dictionary.Add throws on a role that is already
         // present.
         _absolutePositionLookup.Clear();
+        _preIpChips = 0;
+        _preOopChips = 0;
         var positions = _loadInfo.ActivePlayerPositions;
         if (_loadInfo.IsPreflop)
         {
