@@ -225,11 +225,11 @@ public class UpiSolver : BaseSolver, IUniversalSolver
         var splits = label.Split(' ');
         // The first word is parsed case-insensitively, and an unrecognised word throws.
         var actionType = (ActionType)Enum.Parse(typeof(ActionType), splits[0], true);
-        // Actions up to Check in the enum carry no size. A check counts as all-in only when every
+        // Actions up to Check in the enum carry no size. A call counts as all-in only when every
         // mapped seat's stack is all-in.
         if (actionType <= ActionType.Check)
         {
-            var impliedIsAllIn = actionType == ActionType.Check &&
+            var impliedIsAllIn = actionType == ActionType.Call &&
                                  _absolutePositionLookup.Values.All(position => PlayerAction.IsStackAllIn(node.PlayerStacks[position], _loadInfo.BigBlindInChips));
             node.PlayerAction = new PlayerAction(actionType, 0, _loadInfo.BigBlindInChips, 0, impliedIsAllIn);
             return node;
