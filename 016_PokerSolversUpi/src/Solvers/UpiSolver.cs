@@ -120,6 +120,10 @@ public class UpiSolver : IUpiSolver
         do
         {
             line = _solverProcess.StandardOutput.ReadLine();
+            if (line == null)
+            {
+                throw new IOException("Solver output stream ended");
+            }
 
             if (line == "is_ready ok!")
             {
@@ -148,6 +152,10 @@ public class UpiSolver : IUpiSolver
         {
             line = await _solverProcess.StandardOutput.ReadLineAsync(token)
                                        .ConfigureAwait(false);
+            if (line == null)
+            {
+                throw new IOException("Solver output stream ended");
+            }
 
             if (line == "is_ready ok!")
             {
