@@ -93,6 +93,10 @@ public class NodeId
 			{
 				// No advance, because the next seat slides into nextIdx.
 				preflopPositions.RemoveAt(nextIdx);
+				if (nextIdx >= preflopPositions.Count)
+				{
+					nextIdx = 0;
+				}
 				continue;
 			}
 
@@ -577,7 +581,7 @@ public class NodeId
 		// The id ends on the flop, so every remaining seat starts the flop with nothing in.
 		if (nodeIdSplit.Count == 1 && PokerHelper.CARD_REGEX.IsMatch(nodeId))
 		{
-			var preflopPositions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize);
+			var preflopPositions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize, straddleType);
 
 			return new Dictionary<string, Dictionary<AbsolutePosition, List<float>>>()
 			{
@@ -588,7 +592,7 @@ public class NodeId
 		if (nodeIdSplit.Count > 1)
 		{
 			var postflopNodeId = nodeIdSplit[1];
-			var preflopPositions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize);
+			var preflopPositions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize, straddleType);
 			var flopPositions = preflopPositions.Count != 2 ? [.. preflopPositions.OrderBy(x => x)] : new List<AbsolutePosition>
 			{
 				AbsolutePosition.BB, AbsolutePosition.SB
