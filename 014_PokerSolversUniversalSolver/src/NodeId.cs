@@ -544,9 +544,11 @@ public class NodeId
             else
             {
                 // Any segment other than f, c or bN clears the level and restarts at the first
-                // seat, and seat amounts are left as they were.
+                // seat, and each seat's running street total restarts at 0.
                 currentBetSize = 0;
                 currentIdx = 0;
+                foreach (var chips in postflopTotalChipsOut.Values)
+                    chips[1] = 0;
                 result[uniqueNodeSegments] = postflopTotalChipsOut.ToDictionary(x => x.Key, x => x.Value.ToList());
                 continue;
             }
