@@ -1,3 +1,4 @@
+using System.Globalization;
 using Poker.Enums;
 using Poker.Solvers.LucFiles;
 using Poker.Solvers.UniversalSolver.Scripting;
@@ -42,6 +43,16 @@ public class UniversalSolverTests
         Assert.Equal(0.6f, strategy[1].ComboFrequencies["AhKh"]);
         Assert.Equal(0.6f, (await solver.GetPlayerRangeAtNode(AbsolutePosition.SB, "r:0:b30", default))["7c2d"]);
         Assert.Null(await solver.TryGetNode("r:0:b40", default));
+    }
+
+    [Fact]
+    public async Task PreflopTreeSolverGivesTheEndOfALineNoChildren()
+    {
+        var solver = new PreflopTreeSolver(["r:0:c:c", "r:0:b30:c"], 2, 5, 10, 0, [1000, 1000]);
+
+        Assert.Empty(await solver.GetNodeChildren("r:0:c:c", default));
+        Assert.Empty(await solver.GetNodeChildren("r:0:b30:c", default));
+        Assert.Equal(["r:0:b30:c"], (await solver.GetNodeChildren("r:0:b30", default)).Select(n => n.Id));
     }
 
     [Fact]
@@ -92,5 +103,55 @@ public class UniversalSolverTests
             "skip_if_done Ks7d2c.cfr next", "build_tree", "set_rake 0.05 3", "go", "wait_for_solver",
             "dump_tree \"Ks7d2c.cfr\" no_turns", "LABEL: next",
         ], lines.SkipWhile(l => !l.StartsWith("skip_if_done")).Take(7));
+    }
+
+    [Fact]
+    public void ScriptGeneratorWritesDecimalPointsUnderACommaCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        string script;
+        try
+        {
+            script = ScriptGenerator.GenerateScript(new ScriptConfiguration
+            {
+                BettingConfigurations = [new BettingConfiguration { MaxSpr = 100 }],
+                OopRange = [1, 0.5f], IpRange = [0.25f, 1],
+                Boards = [["Ks", "7d", "2c"]],
+                StartingPot = 100, StartingEffStack = 100, Threads = 2,
+                SaveType = SaveType.Flop, RakePercentOfPot = 5, RakeCapInChips = 3,
+            });
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        var lines = script.Split('\n');
+
+        Assert.Equal(["set_threads 2", "set_accuracy 0.5", "set_range OOP 1 0.5", "set_range IP 0.25 1"], lines[..4]);
+        Assert.Contains("set_rake 0.05 3", lines);
+    }
+
+    [Fact]
+    public void ScriptGeneratorSizesATurnMRaiseAsAMultipleOfTheTurnBet()
+    {
+        var script = ScriptGenerator.GenerateScript(new ScriptConfiguration
+        {
+            BettingConfigurations =
+            [
+                new BettingConfiguration
+                {
+                    MaxSpr = 100, AllinThresholdStartingStack = 100, AllinThresholdCurrentStack = 100,
+                    OopFlopBetSizes = ["50"], OopTurnBetSizes = ["50"], IpTurnRaiseSizes = ["3m"], OopTurnRaiseSizes = ["ai"],
+                },
+            ],
+            OopRange = [1], IpRange = [1],
+            Boards = [["Ks", "7d", "2c"]],
+            StartingPot = 100, StartingEffStack = 1000,
+        });
+
+        // Flop 50 called; OOP bets 100 into 200 on the turn, and IP's 3m makes its turn amount
+        // 300, a total of 350.
+        Assert.Contains("add_line 50 50 150 350 1000", script.Split('\n'));
     }
 }
