@@ -154,4 +154,37 @@ public class UniversalSolverTests
         // 300, a total of 350.
         Assert.Contains("add_line 50 50 150 350 1000", script.Split('\n'));
     }
+
+    [Fact]
+    public async Task UpiSolverReadsEvsWithDecimalPointsUnderACommaCulture()
+    {
+        var folder = Directory.CreateTempSubdirectory();
+        var exe = Path.Combine(folder.FullName, "solver");
+        File.WriteAllText(exe, """
+            #!/bin/sh
+            echo "PioSOLVER"
+            while read -r line; do
+              case "$line" in
+                is_ready) echo "is_ready ok!" ;;
+                calc_ev*) echo "1.5 -0.25"; echo "END" ;;
+              esac
+            done
+            """);
+        File.SetUnixFileMode(exe, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        var solver = new Poker.Solvers.Upi.Solvers.UpiSolver(exe);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var evs = await solver.CalcEvAsync(RelativePosition.OOP, "r:0");
+
+            Assert.Equal([1.5f, -0.25f], evs[..2]);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            solver.Dispose();
+            folder.Delete(true);
+        }
+    }
 }
