@@ -511,6 +511,7 @@ public partial class DrillTableViewModel : PageViewModelBase, IRouteHydrator
         // The upper bound is exclusive, giving 1 to 100 inclusive.
         RandomNumber = Random.Shared.Next(1, 101);
         _randomizerCount = 0;
+        RollRandomizerCommand.NotifyCanExecuteChanged();
         SetHeroOptions(options);
         _heroActionStartTime = DateTime.UtcNow;
 
