@@ -40,8 +40,13 @@ sealed class UploadOnlyCloud : ICloudDrillConfigurationService, ICloudSyncGate, 
     public bool CanDownload(CloudSyncFeature feature) => false;
     public string UserId => "user-1";
 
+    /// <summary>The create at this count of earlier creates throws, as a dropped connection does.</summary>
+    public int? ThrowOnCreate { get; set; }
+
     public Task<Result<CreateDrillConfigurationResponse, ApiError>> CreateDrillConfigurationAsync(CreateDrillConfigurationRequest request, CancellationToken ct = default)
     {
+        if (Created.Count == ThrowOnCreate)
+            throw new HttpRequestException("connection lost");
         Created.Add(request);
         return Task.FromResult<Result<CreateDrillConfigurationResponse, ApiError>>(
             new CreateDrillConfigurationResponse(ServerId, DateTime.UtcNow, DateTime.UtcNow));
@@ -88,4 +93,29 @@ public class CustomDrillSaveTests
             Assert.Equal(cloud.ServerId, stored.ServerConfigId);
         }
     }
+
+    /// <summary>
+    /// A sync pass that breaks off at its second upload keeps the first drill marked synced, so
+    /// the next pass uploads only the second and the cloud holds no duplicate.
+    /// </summary>
+    [Fact]
+    public async Task DrillUploadedBeforeAFailedUploadIsNotUploadedAgain()
+    {
+        using var db = new TempDbFactory();
+        await using (var context = db.CreateDbContext())
+            await context.Database.MigrateAsync();
+        foreach (var name in new[] { "BTN vs BB", "SB vs BB" })
+            await new SaveCustomDrillViewModel(db, new DrillConfiguration { PokerSimIds = [Guid.NewGuid()], HeroPosition = AbsolutePosition.BTN }, name)
+                .SaveDrillCommand.ExecuteAsync(null);
+        var cloud = new UploadOnlyCloud { ThrowOnCreate = 1 };
+        var sync = new DrillConfigurationSyncService(db, cloud, cloud, cloud, NullLogger<DrillConfigurationSyncService>.Instance);
+
+        await sync.SyncAsync();
+        cloud.ThrowOnCreate = null;
+        await sync.SyncAsync();
+
+        Assert.Equal(2, cloud.Created.Count);
+        Assert.Equal(2, cloud.Created.Select(c => c.ClientConfigId).Distinct().Count());
+    }
+
 }
