@@ -1,14 +1,18 @@
+using Avalonia.Headless.XUnit;
 using Belrirel.Api.Contracts.Drills;
 using Belrirel.Api.Contracts.Drills.Models;
 using Belrirel.Api.Contracts.Sync;
+using Belrirel.Core.Shared;
 using Belrirel.Results;
 using Belrirel.Ui.Data;
 using Belrirel.Ui.Data.Models.Drills;
 using Belrirel.Ui.Features.Drills.CustomDrills;
 using Belrirel.Ui.Features.Drills.Services;
 using Belrirel.Ui.Features.Shared.Services;
+using Belrirel.Ui.Features.Startup;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using Poker.Enums;
 
@@ -118,4 +122,33 @@ public class CustomDrillSaveTests
         Assert.Equal(2, cloud.Created.Select(c => c.ClientConfigId).Distinct().Count());
     }
 
+    /// <summary>
+    /// Coming back to the saved-drills page reloads the list; a saved drill whose sims are in the
+    /// cloud stays in the local database.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task SavedCloudDrillIsKeptWhenTheSavedDrillsPageReloads()
+    {
+        using var db = new TempDbFactory();
+        await using (var context = db.CreateDbContext())
+            await context.Database.MigrateAsync();
+        var configuration = new DrillConfiguration
+        {
+            PokerSimIds = [Guid.NewGuid()], HeroPosition = AbsolutePosition.BTN,
+            SimStorageLocation = StorageLocation.Cloud, SimLibraryId = Guid.NewGuid(),
+        };
+        await new SaveCustomDrillViewModel(db, configuration, "BTN vs BB").SaveDrillCommand.ExecuteAsync(null);
+        var services = new ServiceCollection();
+        ServiceRegistry.AddAppServices(services, BootstrapContext.Default);
+        services.AddSingleton<IDbContextFactory<LocalDbContext>>(db);
+        await using var provider = services.BuildServiceProvider();
+        TestIoc.Use(provider);
+        var landing = provider.GetRequiredService<CustomDrillsLandingViewModel>();
+        landing.HasLoaded = true;
+
+        await landing.OnRoutePresented(isFirstPresent: false);
+
+        await using var check = db.CreateDbContext();
+        Assert.Equal(configuration.Id, (await check.DrillConfigs.SingleAsync()).Id);
+    }
 }
