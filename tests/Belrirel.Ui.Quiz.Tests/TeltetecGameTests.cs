@@ -67,6 +67,15 @@ public class TeltetecGameTests
         Assert.Equal((1.0 + close.Score) / 3, game.GetScore(), 6);
     }
 
+    [Fact]
+    public void The_ante_counts_in_big_blinds_in_the_pot()
+    {
+        var hand = new TeltetecHand { StartingStacks = [10000f, 10000f], SbInChips = 50, BbInChips = 100, AnteInChips = 10 };
+
+        // 0.5 + 1 bb of blinds and two antes of 0.1 bb.
+        Assert.Equal(1.7f, TeltetecRater.TotalPotBb("r:0", hand), 3);
+    }
+
     [AvaloniaFact]
     public async Task Play_next_hand_deals_the_next_hand_up_to_the_heros_decision()
     {
