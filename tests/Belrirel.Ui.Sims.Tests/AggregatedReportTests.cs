@@ -1,6 +1,7 @@
 using Avalonia.Headless.XUnit;
 using Belrirel.Api.Contracts.Reports;
 using Belrirel.Api.Contracts.Reports.Models;
+using Belrirel.Core.Sims.Models;
 using Belrirel.Results;
 using Belrirel.Ui.Features.Reports;
 using Belrirel.Ui.Features.Reports.Filters;
@@ -10,6 +11,7 @@ using Belrirel.Ui.Shared;
 using Belrirel.Ui.Shared.Configs;
 using Belrirel.Ui.Shared.UserConfiguration;
 using Microsoft.Extensions.DependencyInjection;
+using Poker.Enums;
 
 namespace Belrirel.Ui.Sims.Tests;
 
@@ -95,5 +97,29 @@ public class AggregatedReportTests
         report.ShowUnavailable("No aggregated report endpoint answered for this sim (HTTP 404).");
 
         Assert.Equal("No aggregated report endpoint answered for this sim (HTTP 404).", report.ErrorMessage);
+    }
+
+    [Fact]
+    public void A_check_back_closes_the_flop_and_a_fold_ends_the_hand()
+    {
+        // OOP checks or bets; IP checks back, or folds or calls the bet.
+        var meta = new FlopReportMetaResponse
+        {
+            BigBlindChips = 100, EffectiveStackChips = 10000, RootPotChips = 600,
+            Lines =
+            [
+                new ReportLine { Key = "r:0", Actor = "OOP", PotChips = 600, Actions = [new() { Token = "x", ChildLineIndex = 1 }, new() { Token = "b300", ChildLineIndex = 2 }] },
+                new ReportLine { Key = "r:0:x", Actor = "IP", PotChips = 600, Actions = [new() { Token = "x", ChildLineIndex = -1 }] },
+                new ReportLine { Key = "r:0:b300", Actor = "IP", PotChips = 900, Actions = [new() { Token = "f", ChildLineIndex = -1 }, new() { Token = "c", ChildLineIndex = -1 }] },
+            ],
+        };
+        var simInfo = new PostflopSimInfo { TableSize = 2, SmallBlind = 5, BigBlind = 10, StartingStacksInBb = [100], PreflopLine = "r:0:b25:c" };
+        var nodes = ReportNavigationNodes.Create(meta, simInfo, 2, StraddleType.None);
+        var root = $"r:0:b25:c:{ReportNavigationNodes.PlaceholderBoard}";
+
+        Assert.True(nodes.Single(n => n.NodeId == root + ":b300:f").IsEndNode);
+        var (path, closesTheFlop) = ReportNavigationNodes.PathTo(nodes, root + ":x:x");
+        Assert.True(closesTheFlop);
+        Assert.Equal(root + ":x", path[^1].NodeId);
     }
 }
