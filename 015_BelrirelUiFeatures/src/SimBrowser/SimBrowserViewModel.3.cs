@@ -263,19 +263,10 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         /// <summary>Solves a confirmed setup, whose players carry their ranges, and browses the result.</summary>
         public async Task<bool> RunCustomSolve(SimResolverSetup setup, CustomSolve? continues = null)
         {
-            // The slot is released in finally only after a successful acquire. Returning here
-            // releases nothing.
             if (IsShowingBoardSelector || !await _resolverAccess.TryAcquireAsync())
                 return false;
-            try
-            {
-                BoardCards = setup.Board;
-                return await AddCustomSolve(setup, continues);
-            }
-            finally
-            {
-                _resolverAccess.Release();
-            }
+            BoardCards = setup.Board;
+            return await AddCustomSolve(setup, continues);
         }
 
         /// <summary>
