@@ -226,7 +226,7 @@ public static partial class UriRouteSerializer
     {
         // Slot i holds the value for PropertyInitializers[i], and ObjectCreatorWithInitializers
         // depends on that order.
-        var two = new object[typeInfo.PropertyInitializers.Count];
+        var initializerValues = new object[typeInfo.PropertyInitializers.Count];
 
         for (int i = 0; i < typeInfo.PropertyInitializers.Count; i++)
         {
@@ -240,13 +240,13 @@ public static partial class UriRouteSerializer
             if (!queryParams.TryGetValue(schemaName, out var queryValue))
                 throw new RouteSerializerException($"'{schemaName}' was not present in the query parameters.");
 
-            two[i] = ResolvePropertyValue(prop, queryValue);
+            initializerValues[i] = ResolvePropertyValue(prop, queryValue);
 
             if (useStrictValidation)
                 queryParams.Remove(schemaName);
         }
 
-        return two;
+        return initializerValues;
     }
 
     /// <summary>
