@@ -679,7 +679,7 @@ namespace Poker
 
 			// Turn and river mappings are recorded first; the ContainsKey check below keeps the
 			// flop-based mappings from replacing them.
-			if (originalBoard.Count == 5)
+			if (originalBoard.Count == RIVER_BOARD_CARD_COUNT)
 			{
 				suitAssociations[originalBoardSuits[4]] = isomorphicBoardSuits[4];
 				suitAssociations[originalBoardSuits[3]] = isomorphicBoardSuits[3];

@@ -40,7 +40,7 @@ namespace Poker.HandEvaluation
         private static DrawHandValue GetDrawHandValue(string board, List<string> boardCards, string handString, List<string> handCards, MadeHandValue oldMadeHandValue)
         {
             int boardLength = boardCards.Count;
-            if (boardLength == 5)
+            if (boardLength == PokerHelper.RIVER_BOARD_CARD_COUNT)
                 return DrawHandValue.NoDraw;
 
             // The deck excludes board and hole cards so an out is never counted for a card already
@@ -154,12 +154,12 @@ namespace Poker.HandEvaluation
             string boardRanks = GetSortedBoardRanks(boardCards);
             // Before the river the board is compared against its worst possible completion, the
             // highest evaluator value over every runout.
-            int boardRankValue = boardCards.Count == 5 ? Eval.Eval5String(board) : GetWorstRunoutRank(board);
+            int boardRankValue = boardCards.Count == PokerHelper.RIVER_BOARD_CARD_COUNT ? Eval.Eval5String(board) : GetWorstRunoutRank(board);
             string boardRankDescription = DescribeRank(boardRankValue);
             var (firstUniqueCard, secondUniqueCard, thirdUniqueCard, fourthUniqueCard, fifthUniqueCard) = GetUniqueCardsByRank(boardRanks);
 
             //for each hand (combos[hand]), check for hands
-            _ = Parallel.For(0, 1326, i =>
+            _ = Parallel.For(0, PokerHelper.TWO_CARD_HANDS_COUNT, i =>
             {
                 string hand = PokerHelper.HandOrder[i];
                 List<string> handCards = PokerHelper.GetCardsFromString(hand);
