@@ -1,8 +1,0 @@
-using Avalonia.Styling;
-
-namespace Belrirel.AvaloniaTheme;
-
-public partial class DesignTheme : Styles
-{
-    
-}
