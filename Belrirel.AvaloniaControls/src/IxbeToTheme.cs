@@ -20,9 +20,10 @@ public partial class IxbeToTheme : Styles
     {
         // Fills this collection from its paired XAML; without this call the theme adds no styles.
         AvaloniaXamlLoader.Load(sp, this);
-        // The Sheet's theme and its backdrop brush are built in code (IxbeToTheme.10.axaml.cs), as
-        // are the Toast's (IxbeToTheme.6.axaml.cs), the ActionButton's (IxbeToTheme.2.axaml.cs), the
-        // dialog host's and frame's (Dialog.axaml.cs) and the dialog content's (IxbeToTheme.8.cs).
+        // The Sheet's theme and its backdrop brush are built in code
+        // (IxbeToTheme.SheetTheme.axaml.cs), as are the Toast's (IxbeToTheme.ToastTheme.axaml.cs),
+        // the ActionButton's (IxbeToTheme.ActionButtonTheme.axaml.cs), the dialog host's and
+        // frame's (Dialog.axaml.cs) and the dialog content's (IxbeToTheme.DialogContentTheme.cs).
         Resources[typeof(Sheet)] = CreateSheetTheme();
         Resources["SheetSkrimBackground"] = CreateBlackBrush();
         Resources[typeof(Toast)] = CreateToastTheme();
