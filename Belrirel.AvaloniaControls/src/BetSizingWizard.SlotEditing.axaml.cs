@@ -37,7 +37,7 @@ namespace Belrirel.AvaloniaControls
 
             // Check limit before enabling
             var enabledCount = collection.Count(s => s.IsEnabled);
-            if (enabledCount >= 3)
+            if (enabledCount >= MaxEnabledSlotsPerCollection)
             {
                 ShowSelectionLimitWarning();
                 return;
