@@ -72,7 +72,7 @@ public partial class LeaderboardWidget : UserControl
 		Grid.SetColumn(scoreText, 2);
 		// Shows at most two decimals and drops trailing zeros, so 3.456 shows as "3.46" and 7.0 as
 		// "7".
-		scoreText.Bind(TextBlock.TextProperty, new Binding("Score") { StringFormat = "{0:0.##}" });
+		scoreText.Bind(TextBlock.TextProperty, new Binding("Score") { StringFormat = ScoreFormat });
 		grid.Children.Add(scoreText);
 
 		return row;
