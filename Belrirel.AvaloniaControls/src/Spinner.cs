@@ -125,7 +125,7 @@ public class Spinner : TemplatedControl
         if (change.Property == IsVisibleProperty || change.Property == BoundsProperty)
         {
             // This property is used in order to try to prevent crashes when the visual doesn't exist. However, there is no way to check if the visual is valid, which can cause undocumented crashes.
-            // Issue: https://github.com/CynoNor/Avalonia/issues/20237
+            // Issue: https://github.com/AvaloniaUI/Avalonia/issues/20237
             var visual = ElementComposition.GetElementVisual(this);
             if (visual is null)
             {
