@@ -768,16 +768,14 @@ public partial class Sheet : ContentControl {
 		if (Detents.Count is 0)
 			return null;
 		var detentsWithIndex = Detents.Select((x, i) => (x, i, Math.Abs(x.ToPixels(Bounds.Height))));
-		var index = detentsWithIndex.MaxBy(x => x.Item3).i;
-		return index;
+		return detentsWithIndex.MaxBy(x => x.Item3).i;
 	}
 	
 	private int? GetShortestDetentIndex() {
 		if (Detents.Count is 0)
 			return null;
 		var detentsWithIndex = Detents.Select((x, i) => (x, i, Math.Abs(x.ToPixels(Bounds.Height))));
-		var index = detentsWithIndex.MinBy(x => x.Item3).i;
-		return index;
+		return detentsWithIndex.MinBy(x => x.Item3).i;
 	}
 
 	public AvaloniaList Detents {

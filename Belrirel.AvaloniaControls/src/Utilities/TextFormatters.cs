@@ -72,12 +72,11 @@ public static partial class TextFormatters
     /// </summary>
     public static string FormatActionName(ActionType actionType, bool isAllIn)
     {
-        var formatedActionName = (actionType, isAllIn) switch
+        return (actionType, isAllIn) switch
         {
             (ActionType.Bet or ActionType.Raise, true) => "All-in",
             _ => actionType.ToString()
         };
-        return formatedActionName;
     }
 
     public static string FormatAction(
