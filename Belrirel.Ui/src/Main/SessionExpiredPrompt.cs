@@ -33,7 +33,7 @@ public sealed class SessionExpiredPrompt
     }
 
     /// <summary>
-    /// Scheduling is injectable; the public constructor posts work to the CynoNor thread.
+    /// Scheduling is injectable; the public constructor posts work to the Avalonia thread.
     /// </summary>
     internal SessionExpiredPrompt(
         IInteractionService interactions,

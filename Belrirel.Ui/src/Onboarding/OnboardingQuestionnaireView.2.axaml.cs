@@ -14,7 +14,7 @@ namespace Belrirel.Ui.Features.Onboarding;
 public partial class OnboardingQuestionnaireView : UserControl
 {
     private readonly ILogger<OnboardingQuestionnaireViewModel> _logger;
-    private CynoNorDispatcher? _uiDispatcher;
+    private AvaloniaDispatcher? _uiDispatcher;
     private OnboardingQuestionnaireViewModel? _observedViewModel;
 
     public OnboardingQuestionnaireView()
@@ -32,7 +32,7 @@ public partial class OnboardingQuestionnaireView : UserControl
     {
         // A fresh dispatcher is made on every attach and disposed on detach, so it exists only
         // while the view is in the tree.
-        _uiDispatcher = new CynoNorDispatcher();
+        _uiDispatcher = new AvaloniaDispatcher();
         var topLevel = TopLevel.GetTopLevel(this);
         if (topLevel is not null)
         {
