@@ -1,5 +1,3 @@
-using System.Windows.Input;
-
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -110,7 +108,7 @@ public partial class DrillTableWindow : Window, IForceCloseable
             await RootHostLayer.ShowMediator(prompt);
             if (prompt.ProduceResult() == PromptResult.Accepted)
             {
-                ((ICommand)vm.EndSessionCommand).Execute(null);
+                vm.EndSessionCommand.Execute(null);
             }
         }
         catch (Exception ex)

@@ -139,13 +139,13 @@ public partial class MainView : UserControl
         // Resolved here with ??= so startup reuses the same router instance.
         _notificationRouter ??= scope.GetRequiredService<NotificationRouter>();
         WeakReferenceMessenger.Default.Register<ToastNavigationMessage>(this,
-            static (r, m) => ((MainView)r).Receive((ToastNavigationMessage)m));
+            static (r, m) => ((MainView)r).Receive(m));
         WeakReferenceMessenger.Default.Register<ToastUriMessage>(this,
-            static (r, m) => ((MainView)r).Receive((ToastUriMessage)m));
+            static (r, m) => ((MainView)r).Receive(m));
         WeakReferenceMessenger.Default.Register<SessionExpiredMessage>(this,
             static (r, _) => ((MainView)r).OnSessionExpired());
         WeakReferenceMessenger.Default.Register<PromoLinkRequestedMessage>(this,
-            static (r, m) => ((MainView)r).ReceivePromoLink((PromoLinkRequestedMessage)m));
+            static (r, m) => ((MainView)r).ReceivePromoLink(m));
 
         base.OnAttachedToLogicalTree(e);
     }
