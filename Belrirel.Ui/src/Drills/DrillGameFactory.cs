@@ -222,8 +222,7 @@ public class DrillGameFactory
 
         try
         {
-            var result = await _gameQueue.DequeueAsync(ct).ConfigureAwait(false);
-            return result;
+            return await _gameQueue.DequeueAsync(ct).ConfigureAwait(false);
         }
         catch (ChannelClosedException ex)
         {

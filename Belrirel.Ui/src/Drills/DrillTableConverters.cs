@@ -36,14 +36,12 @@ public static class DrillTableConverters
             }
 
             // Three separate runs keep the color on the action text only.
-            var inlines = new InlineCollection
+            return new InlineCollection
             {
                 new Run("The solver would never "),
                 fullRun,
                 new Run(" here.")
             };
-
-            return inlines;
         }
 
         /// <summary>

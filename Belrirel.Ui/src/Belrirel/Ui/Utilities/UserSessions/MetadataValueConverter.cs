@@ -41,8 +41,7 @@ internal sealed class MetadataValueConverter : JsonConverter<object>
       default:
         // Objects and arrays stay as JsonElement; ParseValue consumes the whole nested value and
         // leaves the reader at its end.
-        var jsonElement = JsonElement.ParseValue(ref reader);
-        return jsonElement;
+        return JsonElement.ParseValue(ref reader);
     }
   }
 
