@@ -72,7 +72,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
     }
 
     /// <summary>
-    /// The in-flight initial load: the requested sim + node, or its fallback (§5.3).
+    /// The in-flight initial load: the requested sim + node, or its fallback.
     /// Completed once presentation has awaited and consumed it.
     /// </summary>
     public Task InitialLoad => _routeLoading ?? Task.CompletedTask;
@@ -410,7 +410,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
     /// <summary>
     /// Follows the report line shown when this page returns: walks to the node the line was
     /// tapped at, matching the board rather than just the branch, so one tapped from any node
-    /// on the line lands exactly there (§4.2).
+    /// on the line lands exactly there.
     /// </summary>
     private async Task FollowReportLine()
     {
@@ -466,7 +466,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
 
     /// <summary>
     /// Walks the parent chain one step at a time, the way the table navigates, so each
-    /// predecessor refreshes the timeline and node arrows and overlays the required card (§4.2).
+    /// predecessor refreshes the timeline and node arrows and overlays the required card.
     /// </summary>
     private async Task WalkToReportNode(string target)
     {
@@ -502,10 +502,10 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
         }
     }
 
-    /// <summary>The turn report for the flop this sim continues from (§3.1).</summary>
+    /// <summary>The turn report for the flop this sim continues from.</summary>
     public TurnHeatmapViewModel TurnHeatmap { get; }
 
-    /// <summary>Opens the turn report on this line's flop chance node (§3.1, §4.4).</summary>
+    /// <summary>Opens the turn report on this line's flop chance node.</summary>
     [RelayCommand]
     async Task OpenTurnReport()
     {
@@ -527,7 +527,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             return;
         }
 
-        // Nowhere on the line to open the report from, so go to this line's flop chance node (§4.4).
+        // Nowhere on the line to open the report from, so go to this line's flop chance node.
         if (TurnLine.FromNodeId(CurrentNodeId) is null && !await GoToLineTurnNode())
         {
             return;

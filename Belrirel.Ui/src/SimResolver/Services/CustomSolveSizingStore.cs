@@ -9,8 +9,8 @@ using Config = Belrirel.Ui.Shared.UserConfiguration.Configs.CustomSolveConfig;
 namespace Belrirel.Ui.Features.SimResolver.Services;
 
 /// <summary>
-/// Custom Solve sizings, <b>backed by the app's UserConfig</b> (§17,
-/// §20.4 item 8) and kept to the Sim Resolver's model so its panel need
+/// Custom Solve sizings, <b>backed by the app's UserConfig</b>
+/// and kept to the Sim Resolver's model so its panel need
 /// not know the config's classes — Settings is the place that surfaces
 /// the same stored sizings for editing, both directions through the
 /// shared fields.
@@ -23,7 +23,7 @@ namespace Belrirel.Ui.Features.SimResolver.Services;
 /// </summary>
 public sealed class CustomSolveSizingStore
 {
-    /// <summary>The postflop streets the block spans (§6.1).</summary>
+    /// <summary>The postflop streets the block spans.</summary>
     private static readonly Street[] PostflopStreets = { Street.Flop, Street.Turn, Street.River };
 
     private readonly Func<Config> _config;
@@ -62,7 +62,7 @@ public sealed class CustomSolveSizingStore
 
     /// <summary>The sizings of every shared postflop street from
     /// <paramref name="startStreet"/> — one entry per street. The
-    /// panel's block length is this list's length (§17.1).</summary>
+    /// panel's block length is this list's length.</summary>
     public IReadOnlyList<SimResolverStreetSizes> Streets(
         bool isOutOfPosition, Street startStreet)
         => PostflopStreets
@@ -81,7 +81,7 @@ public sealed class CustomSolveSizingStore
         return new SimResolverStreetSizes(
             SizeListText.FromField(configured.Bet),
             SizeListText.FromField(configured.Raise),
-            // Donk only where it is legal (§14) — on the out-of-position
+            // Donk only where it is legal — on the out-of-position
             // seat, OOP's band.
             SimResolverStreetSizes.CanDonk(isOutOfPosition, street)
                 ? SizeListText.FromField(configured.Donk)
@@ -89,7 +89,7 @@ public sealed class CustomSolveSizingStore
             configured.AddAllIn);
     }
 
-    /// <summary>The app's tree settings (§14) and rake layer (§15), in
+    /// <summary>The app's tree settings and rake layer, in
     /// the panel's model.</summary>
     public SimResolverAdvancedSettings Advanced
     {
@@ -131,7 +131,7 @@ public sealed class CustomSolveSizingStore
         CustomSolveAdvancedSettings kept = config.Advanced;
         // An unset all-in threshold or pot multiple falls back to the kept
         // value. When the rake comes from the sim, the stored rake is kept;
-        // otherwise the panel's rake is written (§15).
+        // otherwise the panel's rake is written.
         CustomSolveAdvancedSettings? rake = sizing.IsRakeFromSim
             ? kept
             : null;
@@ -157,7 +157,7 @@ public sealed class CustomSolveSizingStore
         SaveSettings();
     }
 
-    // ---- Saved custom sizings (§17.2/§17.5) ----------------------------
+    // ---- Saved custom sizings ----------------------------
     // Custom Solve's own panel-owned list of named snapshots: an opening
     // size picks one sized to the board it deals, and one is removed or
     // adopted from Settings / the sim panel's chip menu.
@@ -214,7 +214,7 @@ public sealed class CustomSolveSizingStore
     private static bool IsNamed(CustomSolveSavedSizing sizing, string name)
         => string.Equals(sizing.Name, name, StringComparison.OrdinalIgnoreCase);
 
-    // ---- Saved solver profiles (§18,§20.4) -----------------------------
+    // ---- Saved solver profiles -----------------------------
     // The saved solver incentive profiles — same panel-owned, settings-backed
     // shape as the saved sizings above.
 
