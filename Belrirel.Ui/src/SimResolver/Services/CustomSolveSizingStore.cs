@@ -107,7 +107,7 @@ public sealed class CustomSolveSizingStore
                 advanced.TurnBetCap,
                 advanced.RiverBetCap,
                 advanced.IncludeRake,
-                5,
+                FlopSolveConfigMapper.MaxBetCap,
                 advanced.RakePercent,
                 advanced.RakeCapBb);
         }

@@ -216,7 +216,7 @@ public static class FlopSolveConfigMapper
             (int)tree.BetCaps.Turn,
             (int)tree.BetCaps.River,
             rake != null,
-            5,
+            MaxBetCap,
             rake?.Pct,
             rake?.CapBb);
 }
