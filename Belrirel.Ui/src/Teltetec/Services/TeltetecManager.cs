@@ -114,8 +114,7 @@ public class TeltetecManager
             SubscriptionId = userResult.SubscriptionId
         };
 
-        // Converts the Flurl Url, which now carries localTime, to the string the builder takes.
-        using var request = ApiHttpRequestBuilder.BuildWithJsonContent((string)url, HttpMethod.Post, payload, BelrirelApiJsonContext.Default.SubmitTeltetecResultRequest);
+        using var request = ApiHttpRequestBuilder.BuildWithJsonContent(url, HttpMethod.Post, payload, BelrirelApiJsonContext.Default.SubmitTeltetecResultRequest);
 
         var result = await _httpClientFactory.CreateAuthenticatedClient()
             .SendResultAsync(request, token)
