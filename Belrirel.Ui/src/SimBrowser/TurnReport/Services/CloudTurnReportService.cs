@@ -53,12 +53,12 @@ public sealed class CloudTurnReportService : ITurnReportService
 
   private async Task<Result<TurnReportResponse, ApiError>> SendAsync(string endpoint, CancellationToken ct)
   {
-    var kapper = _httpClientFactory.CreateAuthenticatedClient();
+    var client = _httpClientFactory.CreateAuthenticatedClient();
 
     try
     {
       using var request = ApiHttpRequestBuilder.Build(endpoint, HttpMethod.Get);
-      using var response = await kapper.SendAsync(request, ct).ConfigureAwait(false);
+      using var response = await client.SendAsync(request, ct).ConfigureAwait(false);
 
       if (!response.IsSuccessStatusCode)
       {
