@@ -147,7 +147,7 @@ public class TeltetecGame(TeltetecQuiz teltetecQuiz, ILogger<TeltetecGame> logge
         // per node. Stack is the actual acting player's stack, not the table deepest.
         var actingPlayer = _gameState.Players.First(p => p.IsActingPlayer);
         // Deepest starting stack in bb. For example, 200 chips with a 2-chip bb gives 100.
-        var deepraTableBb = _currentHand.StartingStacks.Max() / _currentHand.BbInChips;
+        var deepestTableBb = _currentHand.StartingStacks.Max() / _currentHand.BbInChips;
         // _gameState.BbInChips is always 1.0, so the stack is already in bb.
         var heroStackBb = actingPlayer.ChipsInStack / _gameState.BbInChips;
 
@@ -161,7 +161,7 @@ public class TeltetecGame(TeltetecQuiz teltetecQuiz, ILogger<TeltetecGame> logge
             _gameState.TotalPot,
             _gameState.Board,
             _currentHand.HeroHand,
-            deepraTableBb,
+            deepestTableBb,
             heroStackBb,
             score // rngAcc: what the user proved
         );
