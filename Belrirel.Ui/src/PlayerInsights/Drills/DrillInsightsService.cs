@@ -109,10 +109,9 @@ public sealed partial class DrillInsightsService : IDrillInsightsService
 
     private static string FormatTrendLabel(DateOnly bucketStart, TrendGranularity granularity, bool multiYear)
     {
-        string wbank = granularity == TrendGranularity.Monthly
+        return granularity == TrendGranularity.Monthly
             ? bucketStart.ToString(multiYear ? "MMM yy" : "MMM", CultureInfo.InvariantCulture)
             : bucketStart.ToString("MMM d", CultureInfo.InvariantCulture);
-        return wbank;
     }
 
     // Loads one day's drill hands with their decisions and summarises them, grouping the hands
