@@ -57,7 +57,7 @@ public sealed record ReportHandCard(
             // The unsigned cast rejects negative combo indices and those at or above 1326 in one
             // compare, before Groups is indexed. Hands outside the group or with no reach add
             // nothing.
-            if ((uint)combo >= 1326u || ReportCombos.Groups[combo] != comboGroup || mine <= 0)
+            if ((uint)combo >= ReportCombos.Count || ReportCombos.Groups[combo] != comboGroup || mine <= 0)
             {
                 continue;
             }
