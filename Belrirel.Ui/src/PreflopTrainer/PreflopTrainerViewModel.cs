@@ -411,7 +411,7 @@ public partial class PreflopTrainerViewModel : PageViewModelBase
         // Endless, a missing selection, or a non-positive value all mean no target count.
         // Otherwise the enum's numeric value is used directly as the hand count, so each
         // HandCountOption member must hold its hand count as its value.
-        if (SelectedHandCount is null || (HandCountOption)SelectedHandCount.Value == HandCountOption.Endless || (int)SelectedHandCount.Value <= 0)
+        if (SelectedHandCount is null || SelectedHandCount.Value == HandCountOption.Endless || (int)SelectedHandCount.Value <= 0)
 			return new DrillSessionConfiguration { TargetHandCount = null };
 
         return new DrillSessionConfiguration { TargetHandCount = (int)SelectedHandCount.Value };

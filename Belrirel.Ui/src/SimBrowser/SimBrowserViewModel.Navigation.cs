@@ -785,11 +785,11 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
                 {
                     MinSpr = 0,
                     MaxSpr = 0,
-                    AllinThresholdStartingStack = (float)OnDemandSolveConfig.AllinThresholdStartingStack,
-                    AllinThresholdCurrentStack = (float)OnDemandSolveConfig.AllinThresholdCurrentStack,
+                    AllinThresholdStartingStack = OnDemandSolveConfig.AllinThresholdStartingStack,
+                    AllinThresholdCurrentStack = OnDemandSolveConfig.AllinThresholdCurrentStack,
                     BettingCapTurn = OnDemandSolveConfig.BettingCapTurn,
                     BettingCapRiver = OnDemandSolveConfig.BettingCapRiver,
-                    AddAllinIfLessThanPercentOfPot = (float)OnDemandSolveConfig.AddAllinIfLessThanPercentOfPot,
+                    AddAllinIfLessThanPercentOfPot = OnDemandSolveConfig.AddAllinIfLessThanPercentOfPot,
 
                     // IP Turn
                     IpTurnBetSizes = BettingConfiguration.ConvertStringToBetSizes(OnDemandSolveConfig.IpTurnBetSizes),
@@ -942,7 +942,7 @@ public partial class SimBrowserViewModel : PageViewModelBase, IRouteHydrator
             throw new InvalidOperationException("Cannot compute preflop frequencies before a sim is loaded.");
         }
         // Throws until both a solver and a sim are loaded.
-        return NodeFrequencyCalculator.ComputeAsync((IBelrirelSolver)_solver, PokerSim, parentNodeId, _cts?.Token ?? CancellationToken.None);
+        return NodeFrequencyCalculator.ComputeAsync(_solver, PokerSim, parentNodeId, _cts?.Token ?? CancellationToken.None);
     }
 
     private void UpdatePotAndStackFromGameState(GameState gameState)

@@ -44,7 +44,7 @@ public sealed partial class SaveSolverProfileDialogViewModel : RequestViewModelB
         Title = "Save profile";
 
         // Receipt (display only) — reuses the dropdown's plain-English wording.
-        Chips = new SimResolverPresetViewModel(new SolverProfile("", incentives, (string?)null), null).Chips;
+        Chips = new SimResolverPresetViewModel(new SolverProfile("", incentives, null), null).Chips;
     }
 
     public IReadOnlyList<SimResolverIncentiveChip> Chips { get; }

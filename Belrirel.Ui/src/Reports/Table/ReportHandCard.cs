@@ -102,13 +102,13 @@ public sealed record ReportHandCard(
                 action.Label,
                 action.Color,
                 frequency[a] / mass,
-                evMass[a] > 0 ? ev[a] / evMass[a] * ChipScale : (double?)null,
+                evMass[a] > 0 ? ev[a] / evMass[a] * ChipScale : null,
                 chipsPerBigBlind)).ToList()
             : new List<ReportHandCardAction>();
         return new ReportHandCard(
             comboGroup,
             rows,
-            equityWeight > 0 ? equityMass / equityWeight * EquityScale : (double?)null);
+            equityWeight > 0 ? equityMass / equityWeight * EquityScale : null);
     }
 
     private static T? At<T>(List<List<T?>> columns, int column, int row) where T : struct

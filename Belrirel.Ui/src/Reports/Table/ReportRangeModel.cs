@@ -156,7 +156,7 @@ public static class ReportRangeModel
             options.Add(new PlayerActionOption
             {
                 NodeId = $"{line.Key}:{action.DataIndex}",
-                PlayerAction = new PlayerAction(action.Type, (float)action.SizeChips,
+                PlayerAction = new PlayerAction(action.Type, action.SizeChips,
                     bbInChips, ReportActions.PercentOfPot(action.SizeChips, line.PotChips,
                         line.Key), action.IsAllIn),
                 ComboFrequencies = PokerHelper.MapComboFloatsToComboNames(frequencies[index]),

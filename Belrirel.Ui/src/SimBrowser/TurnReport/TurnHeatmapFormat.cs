@@ -31,7 +31,7 @@ public static class TurnHeatmapFormat
         TextFormatters.FormatAction(
             new PlayerAction(
                 TurnHeatmapModelBuilder.ToActionType(action.ActionType),
-                (float)action.AmountChips,
+                action.AmountChips,
                 bbInChips > 0 ? bbInChips : action.AmountBb > 0 ? action.AmountChips / action.AmountBb : 0,
                 action.PercentOfPot,
                 action.IsAllIn),

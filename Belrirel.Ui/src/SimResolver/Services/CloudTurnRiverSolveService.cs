@@ -52,7 +52,7 @@ public sealed partial class CloudTurnRiverSolveService : ICustomSolveService, IS
         // not in _solves.
         var (request, parent) = continues switch
         {
-            null => (new TurnRiverSolveSubmitRequest(setup.SourcePokerSimId, null, null, setup.BaseNodeId, config), (SolveEntry?)null),
+            null => (new TurnRiverSolveSubmitRequest(setup.SourcePokerSimId, null, null, setup.BaseNodeId, config), null),
             { IsFlopSolve: true } flop => (new TurnRiverSolveSubmitRequest(null, flop.SolveId, null,
                 flop.ToApiNodeId(setup.BaseNodeId), config), null),
             { StartStreet: Street.Turn } turn => (new TurnRiverSolveSubmitRequest(null, null, GetServingSolveId(turn.SolveId),

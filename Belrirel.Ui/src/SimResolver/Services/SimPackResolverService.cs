@@ -33,7 +33,7 @@ public sealed class SimPackResolverService : ISimResolverService
         // The deal node closes a street, so the re-solve starts on the next one. This relies on
         // Street values being consecutive.
         var startStreet =
-            (Street)(NodeId.GetStreet(dealNodeId.AsSpan()) + 1);
+            NodeId.GetStreet(dealNodeId.AsSpan()) + 1;
 
         // Matches the continuing player by out-of-position side, not by seat. It is null without a
         // continuing setup, and First throws if neither player has that side.
@@ -184,7 +184,7 @@ public sealed class SimPackResolverService : ISimResolverService
             SourceName: sourceName,
             SourcePokerSimId: simId,
             DealNodeId: dealNodeId,
-            StartStreet: (Street)(NodeId.GetStreet(dealNodeId.AsSpan()) + 1),
+            StartStreet: NodeId.GetStreet(dealNodeId.AsSpan()) + 1,
             Board: string.Join("", NodeId.GetBoardCards(dealNodeId)),
             Pot: spotNode.TotalPot / bbInChips,
             EffectiveStack: Math.Min(spotNode.PlayerStacks[oop], spotNode.PlayerStacks[ip]) / bbInChips,
