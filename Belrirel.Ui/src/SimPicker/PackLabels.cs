@@ -16,8 +16,7 @@ public static class PackLabels
     {
         int size = library.TableSize;
         // Any size other than 2 takes the numeric form, so 9 gives "9max".
-        string sizeWord = size == 2 ? "Heads-Up" : $"{size}max";
-        return sizeWord;
+        return size == 2 ? "Heads-Up" : $"{size}max";
     }
 
     /// <summary>A pack's variant: its <see cref="SimLibrary.ShortName"/> when set, otherwise its
