@@ -90,13 +90,13 @@ public sealed partial class Api(Data data, Store store, Auth auth)
         app.MapGet("v2/app/client-settings", (HttpRequest request) =>
         {
             var server = data.Load<ServerData>("server.json");
-            // Where the sign-in service is and its anon key: what 015's bootstrap reads.
+            // Where the sign-in service is and its anon key: what Belrirel.Ui's bootstrap reads.
             return new GetClientSettingsResponse { SupabaseUrl = BaseOf(request), SupabaseAnonKey = server.AnonKey, Environment = server.Environment };
         });
 
         app.MapGet("v2/app/feature-flags", (string? machineId) => data.Load<ServerData>("server.json").FeatureFlags);
 
-        // Application Insights ingestion, for the analytics traces 015 exports when the setting
+        // Application Insights ingestion, for the analytics traces Belrirel.Ui exports when the setting
         // Server.TelemetryIngestionUri points here: items come as JSON lines, gzipped or plain, and
         // all are accepted (and counted in the log).
         app.MapPost("v2.1/track", async (HttpRequest request, ILoggerFactory logs) =>
@@ -262,7 +262,7 @@ public sealed partial class Api(Data data, Store store, Auth auth)
             return Results.Json(new CreateCheckoutSessionResponse($"{BaseOf(context.Request)}/payments/checkout/{session.Id}"));
         });
 
-        // The desktop's checkout and billing portal (017's DesktopStripePaymentsService) ask at v1.
+        // The desktop's checkout and billing portal (Belrirel.Ui.Desktop's DesktopStripePaymentsService) ask at v1.
         api.MapPost("v1/payments/checkout", (HttpContext context, DesktopCheckoutRequest request) =>
         {
             if (data.Load<List<SubscriptionTierV2>>("tiers.json").All(t => t.TierId != request.Tier))

@@ -1,4 +1,4 @@
-// Stand-in for the product's sim storage, which can't be had here: writes the small sims of data/sims in the layouts 019 reads
+// Stand-in for the product's sim storage, which can't be had here: writes the small sims of data/sims in the layouts Poker.Solvers.LucFiles reads
 using System.IO.Compression;
 using Poker;
 using Poker.Enums;

@@ -1,4 +1,4 @@
-// Shared by the test projects that load a preflop sim: a small LUC file written in the layout 019 reads.
+// Shared by the test projects that load a preflop sim: a small LUC file written in the layout Poker.Solvers.LucFiles reads.
 using Poker.Enums;
 
 static class HeadsUpPreflopLuc
