@@ -129,7 +129,7 @@ public static class SimFiles
     {
         var payload = new MemoryStream();
         var w = new BinaryWriter(payload);
-        void Values(float value) { for (int i = 0; i < 1326; i++) w.Write(value); }
+        void Values(float value) { for (int i = 0; i < PokerHelper.TWO_CARD_HANDS_COUNT; i++) w.Write(value); }
         for (int i = 0; i < 5; i++) w.Write(0f);
         w.Write(board); w.Write(975); w.Write(0); w.Write(0); w.Write(50);
         Values(1); Values(1);

@@ -2,6 +2,7 @@ using Belrirel.Results;
 using Belrirel.Ui.Features.SimBrowser.Solving;
 using Belrirel.Ui.Features.SimResolver;
 using Belrirel.Ui.Features.SimResolver.Services;
+using Poker;
 using Poker.Enums;
 
 namespace Belrirel.Ui.Sims.Tests;
@@ -33,8 +34,8 @@ public class FlopSolveBrowserTests
     {
         var check = new ActionOptionView { NodeId = "api:x", ActionType = "check", ChildKind = "decision" };
         var bet = new ActionOptionView { NodeId = "api:b10", ActionType = "bet", AmountChips = 10, PercentOfPot = 50, ChildKind = "decision" };
-        var rows = new[] { 0.25f, 0.75f }.Select(f => (IReadOnlyList<float>)Enumerable.Repeat(f, 1326).ToList()).ToList();
-        var data = new SolverNodeData { Actions = [new("api:x"), new("api:b10")], Weights = Enumerable.Repeat(1f, 1326).ToList(), Frequencies = rows };
+        var rows = new[] { 0.25f, 0.75f }.Select(f => (IReadOnlyList<float>)Enumerable.Repeat(f, PokerHelper.TWO_CARD_HANDS_COUNT).ToList()).ToList();
+        var data = new SolverNodeData { Actions = [new("api:x"), new("api:b10")], Weights = Enumerable.Repeat(1f, PokerHelper.TWO_CARD_HANDS_COUNT).ToList(), Frequencies = rows };
         var setup = new SimResolverSetup("sim", Guid.NewGuid(), "r:0:c", Street.Flop, "AsKdQh", 20, 90,
             [new("BB", true, null, [], []), new("BTN", false, null, [], [])], null!);
         var solve = new CustomSolve(Guid.NewGuid(), Street.Flop, Root, setup.SourcePokerSimId, "AsKdQh", setup, ApiRootNodeId: "api");

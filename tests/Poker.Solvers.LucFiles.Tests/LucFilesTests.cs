@@ -22,7 +22,7 @@ public class LucFilesTests
             w.Write(type); w.Write(15);
             decision?.Invoke();
         }
-        void Floats(float value) { for (int i = 0; i < 169; i++) w.Write(value); }
+        void Floats(float value) { for (int i = 0; i < PokerHelper.TWO_CARD_COMBO_GROUP_COUNT; i++) w.Write(value); }
         Node("r:0", 0, () =>
         {
             w.Write((byte)AbsolutePosition.SB); Floats(1); w.Write(2);

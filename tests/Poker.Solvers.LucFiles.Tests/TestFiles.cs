@@ -27,7 +27,7 @@ static class TestFiles
         {
             if (masked)
                 for (int b = 0; b < 166; b++)
-                    w.Write((byte)Enumerable.Range(0, 8).Sum(bit => b * 8 + bit < 1326 && range(b * 8 + bit) != 0 ? 1 << bit : 0));
+                    w.Write((byte)Enumerable.Range(0, 8).Sum(bit => b * 8 + bit < PokerHelper.TWO_CARD_HANDS_COUNT && range(b * 8 + bit) != 0 ? 1 << bit : 0));
             Values(w, masked, range, range, true);
         }
         w.Write("r r:0 r:0:b100 r:0:b100:c r:0:b100:f");
@@ -43,7 +43,7 @@ static class TestFiles
 
     static void Values(BinaryWriter w, bool masked, Func<int, float> mask, Func<int, float> value, bool frequency)
     {
-        for (int i = 0; i < 1326; i++)
+        for (int i = 0; i < PokerHelper.TWO_CARD_HANDS_COUNT; i++)
         {
             if (!masked) w.Write(value(i));
             else if (mask(i) != 0 && frequency) w.Write((ushort)Math.Round(value(i) * 65535));

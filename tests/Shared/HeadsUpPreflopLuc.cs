@@ -1,4 +1,5 @@
 // Shared by the test projects that load a preflop sim: a small LUC file written in the layout Poker.Solvers.LucFiles reads.
+using Poker;
 using Poker.Enums;
 
 static class HeadsUpPreflopLuc
@@ -19,7 +20,7 @@ static class HeadsUpPreflopLuc
             w.Write(type); w.Write(15);
             decision?.Invoke();
         }
-        void Floats(float value) { for (int i = 0; i < 169; i++) w.Write(value); }
+        void Floats(float value) { for (int i = 0; i < PokerHelper.TWO_CARD_COMBO_GROUP_COUNT; i++) w.Write(value); }
         void Option(string id, ActionType type, float amount, float frequency, float ev)
         {
             w.Write(id); w.Write((byte)type); w.Write(amount); Floats(frequency); Floats(ev);
