@@ -99,8 +99,7 @@ public sealed class SingleInstanceService : IDisposable
             // Waits up to 2000 ms for the running copy's server; a timeout is swallowed below.
             client.Connect(2000);
             // The listener never checks the value; any single byte counts as a request.
-            byte[] payload = [1];
-            client.WriteByte(payload[0]);
+            client.WriteByte(1);
             client.Flush();
         }
         catch (TimeoutException)
