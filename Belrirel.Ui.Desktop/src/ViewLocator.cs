@@ -17,20 +17,20 @@ namespace Belrirel.Ui.Desktop;
 public class ViewLocator(IEnumerable<ViewLocator.ViewLocationDescriptor> descriptors)
     : IDataTemplate
 {
-    private readonly Dictionary<Type, Func<Control>> _dic = descriptors.ToDictionary(x => x.ViewModel,
+    private readonly Dictionary<Type, Func<Control>> _viewFactories = descriptors.ToDictionary(x => x.ViewModel,
         x => x.Factory);
 
     public Control Build(object param)
     {
         // Only valid after Match has returned true. An unregistered type throws
         // KeyNotFoundException here.
-        return _dic[param.GetType()]();
+        return _viewFactories[param.GetType()]();
     }
 
     public bool Match(object? param)
     {
         // Null never matches, so it falls through to other templates.
-        return param != null && _dic.ContainsKey(param.GetType());
+        return param != null && _viewFactories.ContainsKey(param.GetType());
     }
 
     public record ViewLocationDescriptor(Type ViewModel, Func<Control> Factory);
