@@ -60,9 +60,9 @@ namespace Belrirel.Ui.Desktop.ViewModels
             // The first screen is never popped here.
             if (ViewModels.Count <= 1) return;
 
-            var ret = ViewModels.Last();
-            ViewModels.Remove(ret);
-            ret.CloseRequested -= ViewModel_RequestClose;
+            var last = ViewModels.Last();
+            ViewModels.Remove(last);
+            last.CloseRequested -= ViewModel_RequestClose;
 
             ActiveItem = ViewModels.LastOrDefault();
         }
