@@ -55,9 +55,9 @@ public class DrillTableTests
         services.AddSingleton<IDbContextFactory<LocalDbContext>>(db);
         await using var provider = services.BuildServiceProvider();
         TestIoc.Use(provider);
-        using var services2 = provider.CreateScope();
+        using var appScope = provider.CreateScope();
 
-        var scope = services2.ServiceProvider.GetRequiredService<IPresentationFactory>()
+        var scope = appScope.ServiceProvider.GetRequiredService<IPresentationFactory>()
             .CreateNewPresentationScopeFor<DrillTableViewModel>();
         var view = scope.Owner!;
         var table = (DrillTableViewModel)view.DataContext!;
