@@ -10,7 +10,7 @@ namespace Belrirel.Ui.Data.Tests;
 public sealed class TempDb : IDisposable
 {
     public string Dir { get; } = Directory.CreateTempSubdirectory("belrirel-data-").FullName;
-    public string File(string name) => $"Data Source={Path.Combine(Dir, name)}";
+    public string ConnectionString(string name) => $"Data Source={Path.Combine(Dir, name)}";
 
     public void Dispose()
     {
@@ -27,7 +27,7 @@ public class LocalDbContextTests
     public async Task NewFileMigratesToTheModelAndKeepsConfigsAndHandsWithDecisions()
     {
         using var tmp = new TempDb();
-        var cs = tmp.File("local.db");
+        var cs = tmp.ConnectionString("local.db");
         var simId = Guid.NewGuid();
         await using (var db = Open(cs))
         {

@@ -12,7 +12,7 @@ public class V2DbContextTests
     public async Task ReadsAV2FileWithEnumsStoredByNameAndConvertsTheDrill()
     {
         using var tmp = new TempDb();
-        var options = new DbContextOptionsBuilder<V2DbContext>().UseSqlite(tmp.File("v2.db")).Options;
+        var options = new DbContextOptionsBuilder<V2DbContext>().UseSqlite(tmp.ConnectionString("v2.db")).Options;
         var pack = new V2SimPack { Id = Guid.NewGuid(), TableSize = 6, SimPackLibrary = new V2SimPackLibrary { Id = Guid.NewGuid(), Title = "Cash 100bb" } };
         await using (var db = new V2DbContext(options))
         {
