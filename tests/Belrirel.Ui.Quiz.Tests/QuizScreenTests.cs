@@ -22,7 +22,7 @@ using Poker.Enums;
 
 namespace Belrirel.Ui.Quiz.Tests;
 
-public class QuizScreenFaultTests
+public class QuizScreenTests
 {
     [AvaloniaFact]
     public async Task Quiz_home_overview_shows_the_days_quiz_and_the_players_numbers()
