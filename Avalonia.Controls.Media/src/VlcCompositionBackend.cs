@@ -452,13 +452,6 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                             return;
                         }
 
-                        // State was set to Releasing just above, so this check never matches and
-                        // ParseMediaAsync is never called from here.
-                        if (State is BackendState.Playing or BackendState.Paused)
-                        {
-                            await ParseMediaAsync();
-                        }
-
                         State = BackendState.Initialized;
                     }
                     catch (Exception ex)
