@@ -479,23 +479,23 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
         switch (data.Kind)
         {
             case EventKind.Kind11:
-                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step3));
+                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Playing));
                 Playing?.Invoke(this, EventArgs.Empty);
                 break;
             case EventKind.Kind12:
-                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step4));
+                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Paused));
                 break;
             case EventKind.Kind9:
-                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step1));
+                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Opening));
                 break;
-            // This kind raises two events: a state change to Phase.Step2 first, then Buffering
+            // This kind raises two events: a state change to Phase.Buffering first, then Buffering
             // with the percentage from the payload.
             case EventKind.Kind10:
-                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step2));
+                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Buffering));
                 MediaPlayerBuffering?.Invoke(this, new ProgressEventArgs(data.Event->Payload.AsScale.Scale));
                 break;
             case EventKind.Kind13:
-                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step5));
+                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Stopped));
                 break;
             case EventKind.Kind14:
                 Forward?.Invoke(this, EventArgs.Empty);
@@ -504,7 +504,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
                 Backward?.Invoke(this, EventArgs.Empty);
                 break;
             case EventKind.Kind16:
-                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step6));
+                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Ended));
                 break;
             case EventKind.Kind7:
                 // The media pointer is passed on as a raw nint. Subscribers can resolve it through
@@ -512,7 +512,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
                 MediaChanged?.Invoke(this, new ValueEventArgs<nint>((nint)data.Event->Payload.AsContext.Context));
                 break;
             case EventKind.Kind8:
-                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step0));
+                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.NothingSpecial));
                 break;
             case EventKind.Kind21:
                 // Payload integers map to bool as "greater than zero", so zero and negative values
@@ -545,7 +545,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
                 LengthChanged?.Invoke(this, new ValueEventArgs<TimeSpan>(TimeSpanConverter.FromMilliseconds(data.Event->Payload.AsDuration.Duration)));
                 break;
             case EventKind.Kind17:
-                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Step7));
+                MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Error));
                 break;
             case EventKind.Kind25:
                 VideoOutChanged?.Invoke(this, new ValueEventArgs<int>(data.Event->Payload.AsTrack.Track));

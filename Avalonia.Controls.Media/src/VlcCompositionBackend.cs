@@ -407,7 +407,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                     {
                         // Stop is skipped when the player already reports that state, avoiding a
                         // second stop call.
-                        if (_vlcMediaPlayer!.State != Phase.Step5)
+                        if (_vlcMediaPlayer!.State != Phase.Stopped)
                         {
                             _vlcMediaPlayer.Stop();
                         }
@@ -697,14 +697,14 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             // Playing state.
             if (Volatile.Read(ref _loopRestartPending) != 0)
             {
-                if (playerState == Phase.Step3)
+                if (playerState == Phase.Playing)
                 {
                     State = BackendState.Playing;
                     Interlocked.Exchange(ref _loopRestartPending, 0);
                     return;
                 }
 
-                if (playerState is Phase.Step5 or Phase.Step6)
+                if (playerState is Phase.Stopped or Phase.Ended)
                 {
                     return;
                 }
@@ -712,7 +712,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
 
             // On end of media with looping on, playback restarts instead of moving to Ended. Stop
             // and Play run off the UI thread because both can block.
-            if (_isLooping && playerState == Phase.Step6)
+            if (_isLooping && playerState == Phase.Ended)
             {
                 _bufferProgressTracker?.Dispose();
                 if (IsSeekable)
@@ -760,11 +760,11 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
 
             // Without looping, a stop or end releases the playback state. On end the position is
             // rewound when seekable, so Play starts from the beginning.
-            if (playerState is Phase.Step5 or Phase.Step6)
+            if (playerState is Phase.Stopped or Phase.Ended)
             {
                 _bufferProgressTracker?.Dispose();
                 await ParseMediaAsync();
-                if (playerState == Phase.Step6)
+                if (playerState == Phase.Ended)
                 {
                     if (IsSeekable)
                     {
@@ -865,7 +865,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     private void ResetStates()
     {
         // Check if STOP event is effectively reached.
-        if (_vlcMediaPlayer is not ({ State: Phase.Step5 } or { State: Phase.Step6 }))
+        if (_vlcMediaPlayer is not ({ State: Phase.Stopped } or { State: Phase.Ended }))
         {
             return;
         }
@@ -947,7 +947,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     {
         Dispatcher.UIThread.Post(() =>
         {
-            if (eventArgs.State == Phase.Step7)
+            if (eventArgs.State == Phase.Error)
             {
                 RaiseError("The media source raised an error event.");
                 MediaFailed?.Invoke(this, new MediaPlayerErrorEventArgs("The media source raised an error event."));

@@ -143,14 +143,14 @@ internal enum AccessFlags
 }
 internal enum Phase
 {
-    Step0 = 0,
-    Step1 = 1,
-    Step2 = 2,
-    Step3 = 3,
-    Step4 = 4,
-    Step5 = 5,
-    Step6 = 6,
-    Step7 = 7,
+    NothingSpecial = 0,
+    Opening = 1,
+    Buffering = 2,
+    Playing = 3,
+    Paused = 4,
+    Stopped = 5,
+    Ended = 6,
+    Error = 7,
 }
 /// <summary>
 /// A negative value is the only failure case. Zero and the positive values are non-failure
