@@ -53,8 +53,8 @@ internal unsafe class Media2 : INativeInstance, INativeHandle, IDisposable
         this.streamHandle = streamHandle;
         ObjectRegistry.Register(this);
         events = new EventManager2(this, LibVlc.LibvlcMediaEventManager(pointer));
-        events.Attach(EventKind.Kind3);
-        events.Attach(EventKind.Kind5);
+        events.Attach(EventKind.MediaParsedChanged);
+        events.Attach(EventKind.MediaStateChanged);
         events.Raised += HandleNativeEvent;
     }
 
@@ -125,10 +125,10 @@ internal unsafe class Media2 : INativeInstance, INativeHandle, IDisposable
     {
         switch (data.Kind)
         {
-            case EventKind.Kind3:
+            case EventKind.MediaParsedChanged:
                 ParsedChanged?.Invoke(this, new ParseEventArgs((Priority)data.Event->Payload.AsCount.Count));
                 break;
-            case EventKind.Kind5:
+            case EventKind.MediaStateChanged:
                 StateChanged?.Invoke(this, new StateEventArgs((Phase)data.Event->Payload.AsIndex.Index));
                 break;
         }

@@ -138,8 +138,8 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
     public InstanceContainer Owner => owner;
 
     /// <summary>
-    /// Raised together with PositionUpdated for each Kind19 event, so it fires as often as position
-    /// updates.
+    /// Raised together with PositionUpdated for each MediaPlayerPositionChanged event, so it fires
+    /// as often as position updates.
     /// </summary>
     public event EventHandler StatisticsChanged
     {
@@ -410,36 +410,36 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
         events = new EventManager2(this, LibVlc.LibvlcMediaPlayerEventManager(NativePointer));
         // Keep this list in step with the switch in HandleNativeEvent. The switch throws
         // ArgumentOutOfRangeException for any kind it has no case for.
-        Events.Attach(EventKind.Kind11);
-        Events.Attach(EventKind.Kind12);
-        Events.Attach(EventKind.Kind9);
-        Events.Attach(EventKind.Kind10);
-        Events.Attach(EventKind.Kind13);
-        Events.Attach(EventKind.Kind14);
-        Events.Attach(EventKind.Kind15);
-        Events.Attach(EventKind.Kind16);
-        Events.Attach(EventKind.Kind7);
-        Events.Attach(EventKind.Kind8);
-        Events.Attach(EventKind.Kind21);
-        Events.Attach(EventKind.Kind19);
-        Events.Attach(EventKind.Kind20);
-        Events.Attach(EventKind.Kind23);
-        Events.Attach(EventKind.Kind18);
-        Events.Attach(EventKind.Kind22);
-        Events.Attach(EventKind.Kind24);
-        Events.Attach(EventKind.Kind17);
-        Events.Attach(EventKind.Kind25);
-        Events.Attach(EventKind.Kind26);
+        Events.Attach(EventKind.MediaPlayerPlaying);
+        Events.Attach(EventKind.MediaPlayerPaused);
+        Events.Attach(EventKind.MediaPlayerOpening);
+        Events.Attach(EventKind.MediaPlayerBuffering);
+        Events.Attach(EventKind.MediaPlayerStopped);
+        Events.Attach(EventKind.MediaPlayerForward);
+        Events.Attach(EventKind.MediaPlayerBackward);
+        Events.Attach(EventKind.MediaPlayerEndReached);
+        Events.Attach(EventKind.MediaPlayerMediaChanged);
+        Events.Attach(EventKind.MediaPlayerNothingSpecial);
+        Events.Attach(EventKind.MediaPlayerPausableChanged);
+        Events.Attach(EventKind.MediaPlayerPositionChanged);
+        Events.Attach(EventKind.MediaPlayerSeekableChanged);
+        Events.Attach(EventKind.MediaPlayerSnapshotTaken);
+        Events.Attach(EventKind.MediaPlayerTimeChanged);
+        Events.Attach(EventKind.MediaPlayerTitleChanged);
+        Events.Attach(EventKind.MediaPlayerLengthChanged);
+        Events.Attach(EventKind.MediaPlayerEncounteredError);
+        Events.Attach(EventKind.MediaPlayerVout);
+        Events.Attach(EventKind.MediaPlayerScrambledChanged);
         Events.Attach(EventKind.Kind27);
         Events.Attach(EventKind.Kind28);
         Events.Attach(EventKind.Kind29);
-        Events.Attach(EventKind.Kind30);
-        Events.Attach(EventKind.Kind31);
-        Events.Attach(EventKind.Kind32);
-        Events.Attach(EventKind.Kind33);
-        Events.Attach(EventKind.Kind34);
-        Events.Attach(EventKind.Kind35);
-        Events.Attach(EventKind.Kind36);
+        Events.Attach(EventKind.MediaPlayerCorked);
+        Events.Attach(EventKind.MediaPlayerUncorked);
+        Events.Attach(EventKind.MediaPlayerMuted);
+        Events.Attach(EventKind.MediaPlayerUnmuted);
+        Events.Attach(EventKind.MediaPlayerAudioVolume);
+        Events.Attach(EventKind.MediaPlayerAudioDevice);
+        Events.Attach(EventKind.MediaPlayerChapterChanged);
         // The managed handler is attached only after every kind is listed. DisposeCore detaches it
         // before disposing Events.
         Events.Raised += new EventHandler<NativeEventData>(HandleNativeEvent);
@@ -478,79 +478,80 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
     {
         switch (data.Kind)
         {
-            case EventKind.Kind11:
+            case EventKind.MediaPlayerPlaying:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Playing));
                 Playing?.Invoke(this, EventArgs.Empty);
                 break;
-            case EventKind.Kind12:
+            case EventKind.MediaPlayerPaused:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Paused));
                 break;
-            case EventKind.Kind9:
+            case EventKind.MediaPlayerOpening:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Opening));
                 break;
             // This kind raises two events: a state change to Phase.Buffering first, then Buffering
             // with the percentage from the payload.
-            case EventKind.Kind10:
+            case EventKind.MediaPlayerBuffering:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Buffering));
                 MediaPlayerBuffering?.Invoke(this, new ProgressEventArgs(data.Event->Payload.AsScale.Scale));
                 break;
-            case EventKind.Kind13:
+            case EventKind.MediaPlayerStopped:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Stopped));
                 break;
-            case EventKind.Kind14:
+            case EventKind.MediaPlayerForward:
                 Forward?.Invoke(this, EventArgs.Empty);
                 break;
-            case EventKind.Kind15:
+            case EventKind.MediaPlayerBackward:
                 Backward?.Invoke(this, EventArgs.Empty);
                 break;
-            case EventKind.Kind16:
+            case EventKind.MediaPlayerEndReached:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Ended));
                 break;
-            case EventKind.Kind7:
+            case EventKind.MediaPlayerMediaChanged:
                 // The media pointer is passed on as a raw nint. Subscribers can resolve it through
                 // ObjectRegistry.FindByPointer.
                 MediaChanged?.Invoke(this, new ValueEventArgs<nint>((nint)data.Event->Payload.AsContext.Context));
                 break;
-            case EventKind.Kind8:
+            case EventKind.MediaPlayerNothingSpecial:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.NothingSpecial));
                 break;
-            case EventKind.Kind21:
+            case EventKind.MediaPlayerPausableChanged:
                 // Payload integers map to bool as "greater than zero", so zero and negative values
-                // both become false. The Kind20 and Kind26 cases follow the same rule.
+                // both become false. The MediaPlayerSeekableChanged and MediaPlayerScrambledChanged
+                // cases follow the same rule.
                 PausableChanged?.Invoke(this, new ValueEventArgs<bool>(data.Event->Payload.AsTime.Time > 0));
                 break;
-            case EventKind.Kind19:
+            case EventKind.MediaPlayerPositionChanged:
                 PositionChanged?.Invoke(this, new ValueEventArgs<float>(data.Event->Payload.AsRatio.Ratio));
                 // Position is raised before statistics. A StatisticsChanged handler therefore runs
                 // after PositionUpdated handlers for the same event.
                 StatsChanged?.Invoke(this, EventArgs.Empty);
                 break;
-            case EventKind.Kind20:
+            case EventKind.MediaPlayerSeekableChanged:
                 SeekableChanged?.Invoke(this, new ValueEventArgs<bool>(data.Event->Payload.AsFlag.Flag > 0));
                 break;
-            case EventKind.Kind23:
+            case EventKind.MediaPlayerSnapshotTaken:
                 // A null native string pointer becomes an empty string, so subscribers never get
                 // null. The same applies to the audio device name below.
                 SnapshotTaken?.Invoke(this, new ResultEventArgs<string>(Marshal.PtrToStringUTF8((nint)data.Event->Payload.AsPath.Path) ?? string.Empty));
                 break;
-            case EventKind.Kind18:
+            case EventKind.MediaPlayerTimeChanged:
                 // Millisecond payloads become TimeSpan through TimeSpanConverter; 2500 gives 2.5
                 // seconds. The length case below converts the same way.
                 TimeChanged?.Invoke(this, new ValueEventArgs<TimeSpan>(TimeSpanConverter.FromMilliseconds(data.Event->Payload.AsOffset.Offset)));
                 break;
-            case EventKind.Kind22:
+            case EventKind.MediaPlayerTitleChanged:
                 TitleChanged?.Invoke(this, new ValueEventArgs<int>(data.Event->Payload.AsLength.Length));
                 break;
-            case EventKind.Kind24:
+            case EventKind.MediaPlayerLengthChanged:
                 LengthChanged?.Invoke(this, new ValueEventArgs<TimeSpan>(TimeSpanConverter.FromMilliseconds(data.Event->Payload.AsDuration.Duration)));
                 break;
-            case EventKind.Kind17:
+            case EventKind.MediaPlayerEncounteredError:
                 MediaStateChanged?.Invoke(this, new StateEventArgs(Phase.Error));
                 break;
-            case EventKind.Kind25:
+            case EventKind.MediaPlayerVout:
                 VideoOutChanged?.Invoke(this, new ValueEventArgs<int>(data.Event->Payload.AsTrack.Track));
                 break;
-            case EventKind.Kind26:
+            case EventKind.MediaPlayerScrambledChanged:
                 ScrambledChanged?.Invoke(this, new ValueEventArgs<bool>(data.Event->Payload.AsDepth.Depth > 0));
                 break;
             // These kinds are accepted and raise nothing. Removing these cases would make them
@@ -559,25 +560,25 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
             case EventKind.Kind28:
             case EventKind.Kind29:
                 break;
-            case EventKind.Kind30:
+            case EventKind.MediaPlayerCorked:
                 Corked?.Invoke(this, EventArgs.Empty);
                 break;
-            case EventKind.Kind31:
+            case EventKind.MediaPlayerUncorked:
                 Uncorked?.Invoke(this, EventArgs.Empty);
                 break;
-            case EventKind.Kind32:
+            case EventKind.MediaPlayerMuted:
                 Muted?.Invoke(this, EventArgs.Empty);
                 break;
-            case EventKind.Kind33:
+            case EventKind.MediaPlayerUnmuted:
                 Unmuted?.Invoke(this, EventArgs.Empty);
                 break;
-            case EventKind.Kind34:
+            case EventKind.MediaPlayerAudioVolume:
                 AudioVolumeChanged?.Invoke(this, new ValueEventArgs<float>(data.Event->Payload.AsValue.Value));
                 break;
-            case EventKind.Kind35:
+            case EventKind.MediaPlayerAudioDevice:
                 AudioDeviceChanged?.Invoke(this, new ValueEventArgs<string>(Marshal.PtrToStringUTF8((nint)data.Event->Payload.AsText.Text) ?? string.Empty));
                 break;
-            case EventKind.Kind36:
+            case EventKind.MediaPlayerChapterChanged:
                 ChapterChanged?.Invoke(this, new ValueEventArgs<int>(data.Event->Payload.AsSize.Size));
                 break;
             default:
