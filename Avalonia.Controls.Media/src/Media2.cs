@@ -126,7 +126,7 @@ internal unsafe class Media2 : INativeInstance, INativeHandle, IDisposable
         switch (data.Kind)
         {
             case EventKind.MediaParsedChanged:
-                ParsedChanged?.Invoke(this, new ParseEventArgs((Priority)data.Event->Payload.AsCount.Count));
+                ParsedChanged?.Invoke(this, new ParseEventArgs((MediaParsedStatus)data.Event->Payload.AsCount.Count));
                 break;
             case EventKind.MediaStateChanged:
                 StateChanged?.Invoke(this, new StateEventArgs((Phase)data.Event->Payload.AsIndex.Index));

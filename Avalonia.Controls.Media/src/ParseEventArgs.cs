@@ -2,14 +2,14 @@ using System;
 
 internal class ParseEventArgs : EventArgs
 {
-    private readonly Priority kind;
+    private readonly MediaParsedStatus kind;
 
     /// <summary>
     /// Fixed at construction. No setter exists.
     /// </summary>
-    public Priority Kind => kind;
+    public MediaParsedStatus Kind => kind;
 
-    public ParseEventArgs(Priority kind)
+    public ParseEventArgs(MediaParsedStatus kind)
     {
         this.kind = kind;
     }

@@ -824,16 +824,16 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     {
         switch (e.Kind)
         {
-            case Priority.Level1:
+            case MediaParsedStatus.Skipped:
                 RaiseError("Media was skipped while parsing.");
                 break;
-            case Priority.Level2:
+            case MediaParsedStatus.Failed:
                 RaiseError("Media failed to parse.");
                 break;
-            case Priority.Level3:
+            case MediaParsedStatus.Timeout:
                 RaiseError("Media timed-out while parsing.");
                 break;
-            case Priority.Level4:
+            case MediaParsedStatus.Done:
                 // The prepare step waits on this task only for file sources; for other sources it
                 // is null and this does nothing.
                 _mediaParseTcs?.SetResult();

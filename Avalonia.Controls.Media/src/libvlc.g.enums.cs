@@ -122,12 +122,12 @@ internal enum SlotIndex
     Index24 = 24,
     Index25 = 25,
 }
-internal enum Priority
+internal enum MediaParsedStatus
 {
-    Level1 = 1,
-    Level2 = 2,
-    Level3 = 3,
-    Level4 = 4,
+    Skipped = 1,
+    Failed = 2,
+    Timeout = 3,
+    Done = 4,
 }
 /// <summary>
 /// The values are single bits so that they can be combined. None means no bit is set.
