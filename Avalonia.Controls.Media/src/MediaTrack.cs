@@ -3,7 +3,7 @@
 /// </summary>
 internal class MediaTrack
 {
-    public MediaTrack(OperationResult trackType)
+    public MediaTrack(MediaTrackType trackType)
     {
         TrackType = trackType;
     }
@@ -11,12 +11,12 @@ internal class MediaTrack
     /// <summary>
     /// The native track type: -1 unknown, 0 audio, 1 video, 2 text.
     /// </summary>
-    public OperationResult TrackType { get; }
+    public MediaTrackType TrackType { get; }
 }
 
 internal class VideoTrack : MediaTrack
 {
-    public VideoTrack(VideoFormatInfo info) : base(OperationResult.Pending)
+    public VideoTrack(VideoFormatInfo info) : base(MediaTrackType.Video)
     {
         // The native video track lists height before width.
         Height = info.Width;
@@ -44,7 +44,7 @@ internal unsafe class MediaTrackCollection : NativeCollection<MediaTrack, MediaT
     {
         return handle->Kind == TrackKind.Primary && (nint)handle->Payload.Info != 0
             ? new VideoTrack(*handle->Payload.Info)
-            : new MediaTrack((OperationResult)handle->Kind);
+            : new MediaTrack((MediaTrackType)handle->Kind);
     }
 
     protected override void ReleaseNative(MediaTrack2** handles)

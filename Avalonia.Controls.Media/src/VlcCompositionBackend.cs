@@ -559,7 +559,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
         var frameHeight = *height;
         foreach (var track in videoTrack ?? Array.Empty<MediaTrack>())
         {
-            if (track.TrackType == OperationResult.Pending)
+            if (track.TrackType == MediaTrackType.Video)
             {
                 var videoTrackInfo = (VideoTrack)track;
                 dispWidth = videoTrackInfo.Width;

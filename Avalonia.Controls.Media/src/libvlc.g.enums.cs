@@ -153,15 +153,14 @@ internal enum Phase
     Error = 7,
 }
 /// <summary>
-/// A negative value is the only failure case. Zero and the positive values are non-failure
-/// outcomes.
+/// The native track type: -1 unknown, 0 audio, 1 video, 2 text.
 /// </summary>
-internal enum OperationResult
+internal enum MediaTrackType
 {
-    Failed = -1,
-    Succeeded = 0,
-    Pending = 1,
-    Completed = 2,
+    Unknown = -1,
+    Audio = 0,
+    Video = 1,
+    Text = 2,
 }
 /// <summary>
 /// This type is passed directly to the attach and detach calls, so every value must equal its
