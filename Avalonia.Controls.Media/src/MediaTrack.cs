@@ -42,7 +42,7 @@ internal unsafe class MediaTrackCollection : NativeCollection<MediaTrack, MediaT
 
     protected override MediaTrack CreateItem(MediaTrack2* handle)
     {
-        return handle->Kind == TrackKind.Primary && (nint)handle->Payload.Info != 0
+        return handle->Kind == TrackKind.Video && (nint)handle->Payload.Info != 0
             ? new VideoTrack(*handle->Payload.Info)
             : new MediaTrack((MediaTrackType)handle->Kind);
     }

@@ -38,9 +38,9 @@ internal unsafe struct FrameBuffer
 internal enum TrackKind
 {
 	Unknown = -1,
-	Auto = 0,
-	Primary = 1,
-	Secondary = 2
+	Audio = 0,
+	Video = 1,
+	Text = 2
 }
 
 internal enum FrameFlags
