@@ -109,7 +109,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
         }
     }
 
-    public unsafe Phase State => (Phase)LibVlc.LibvlcMediaPlayerGetState(NativePointer);
+    public unsafe Phase State => LibVlc.LibvlcMediaPlayerGetState(NativePointer);
 
     public unsafe int Volume
     {
