@@ -18,16 +18,16 @@ internal unsafe delegate int CloseCallback(void* opaque);
 internal unsafe delegate int OpenCallback(void* opaque, void** data, ulong* size);
 
 /// <summary>
-/// Values are single bits, so options combine with bitwise OR, for example Read | Seek gives 5.
+/// Values are single bits, so options combine with bitwise OR, for example ParseNetwork | FetchNetwork gives 5.
 /// </summary>
 [Flags]
 internal enum MediaParseOptions
 {
 	None = 0,
-	Read = 1,
-	Write = 2,
-	Seek = 4,
-	Append = 8
+	ParseNetwork = 1,
+	FetchLocal = 2,
+	FetchNetwork = 4,
+	DoInteract = 8
 }
 
 /// <summary>
