@@ -136,10 +136,10 @@ internal enum MediaParsedStatus
 internal enum AccessFlags
 {
     None = 0,
-    Flag1 = 1,
-    Flag2 = 2,
-    Flag4 = 4,
-    Flag8 = 8,
+    ParseNetwork = 1,
+    FetchLocal = 2,
+    FetchNetwork = 4,
+    DoInteract = 8,
 }
 internal enum Phase
 {
