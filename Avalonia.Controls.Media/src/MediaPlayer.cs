@@ -10,7 +10,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
 {
     private bool disposed;
 
-    private unsafe MediaPlayer2* nativePointer;
+    private unsafe LibVlcMediaPlayer* nativePointer;
 
     private readonly EventManager2 events;
 
@@ -119,7 +119,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
         }
     }
 
-    public unsafe MediaPlayer2* NativePointer
+    public unsafe LibVlcMediaPlayer* NativePointer
     {
         get
         {
@@ -400,7 +400,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
     /// Private. Instances are built through Create, which takes the native player from the owner's
     /// instance pointer.
     /// </summary>
-    private unsafe MediaPlayer(INativeInstance instance, MediaPlayer2* playerPointer)
+    private unsafe MediaPlayer(INativeInstance instance, LibVlcMediaPlayer* playerPointer)
     {
         owner = instance.Owner;
         // The pointer must be set before Register, because the registry key is read from Handle,

@@ -14,7 +14,7 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_new")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial MediaPlayer2* LibvlcMediaPlayerNew(LibVlcInstance* p_libvlc_instance);
+    public static partial LibVlcMediaPlayer* LibvlcMediaPlayerNew(LibVlcInstance* p_libvlc_instance);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_release")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
@@ -22,39 +22,39 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_set_media")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial void LibvlcMediaPlayerSetMedia(MediaPlayer2* p_mi, Media3* p_md);
+    public static partial void LibvlcMediaPlayerSetMedia(LibVlcMediaPlayer* p_mi, Media3* p_md);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_get_media")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial Media3* LibvlcMediaPlayerGetMedia(MediaPlayer2* p_mi);
+    public static partial Media3* LibvlcMediaPlayerGetMedia(LibVlcMediaPlayer* p_mi);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_event_manager")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial EventManager* LibvlcMediaPlayerEventManager(MediaPlayer2* p_mi);
+    public static partial EventManager* LibvlcMediaPlayerEventManager(LibVlcMediaPlayer* p_mi);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_play")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial int LibvlcMediaPlayerPlay(MediaPlayer2* p_mi);
+    public static partial int LibvlcMediaPlayerPlay(LibVlcMediaPlayer* p_mi);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_stop")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial void LibvlcMediaPlayerStop(MediaPlayer2* p_mi);
+    public static partial void LibvlcMediaPlayerStop(LibVlcMediaPlayer* p_mi);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_get_position")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial float LibvlcMediaPlayerGetPosition(MediaPlayer2* p_mi);
+    public static partial float LibvlcMediaPlayerGetPosition(LibVlcMediaPlayer* p_mi);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_set_position")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial void LibvlcMediaPlayerSetPosition(MediaPlayer2* p_mi, float f_pos);
+    public static partial void LibvlcMediaPlayerSetPosition(LibVlcMediaPlayer* p_mi, float f_pos);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_get_state")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial Phase LibvlcMediaPlayerGetState(MediaPlayer2* p_mi);
+    public static partial Phase LibvlcMediaPlayerGetState(LibVlcMediaPlayer* p_mi);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_audio_set_volume")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial int LibvlcAudioSetVolume(MediaPlayer2* p_mi, int i_volume);
+    public static partial int LibvlcAudioSetVolume(LibVlcMediaPlayer* p_mi, int i_volume);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_release")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
@@ -182,13 +182,13 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_video_set_callbacks")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    internal static partial void LibvlcVideoSetCallbacks(MediaPlayer2* __mp_native, nint __lock_native, nint __unlock_native, nint __display_native, void* __opaque_native);
+    internal static partial void LibvlcVideoSetCallbacks(LibVlcMediaPlayer* __mp_native, nint __lock_native, nint __unlock_native, nint __display_native, void* __opaque_native);
 
     /// <summary>
     /// The three pointers are handed to native code together. Each delegate must outlive every
     /// frame the player delivers, not just this call.
     /// </summary>
-    public static void SetVideoCallbacks(MediaPlayer2* mediaPlayer, DisplayCallback lockCallback, DisplayCallback2 unlockCallback, FrameReadyCallback displayCallback, void* opaque)
+    public static void SetVideoCallbacks(LibVlcMediaPlayer* mediaPlayer, DisplayCallback lockCallback, DisplayCallback2 unlockCallback, FrameReadyCallback displayCallback, void* opaque)
     {
         var lockPtr = lockCallback == null ? 0 : Marshal.GetFunctionPointerForDelegate(lockCallback);
         var unlockPtr = unlockCallback == null ? 0 : Marshal.GetFunctionPointerForDelegate(unlockCallback);
@@ -201,13 +201,13 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_video_set_format_callbacks")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    internal static partial void LibvlcVideoSetFormatCallbacks(MediaPlayer2* __mp_native, nint __setup_native, nint __cleanup_native);
+    internal static partial void LibvlcVideoSetFormatCallbacks(LibVlcMediaPlayer* __mp_native, nint __setup_native, nint __cleanup_native);
 
     /// <summary>
     /// A null setup or cleanup is sent as a zero pointer, which leaves that slot unset on the
     /// native side.
     /// </summary>
-    public static void SetVideoFormatCallbacks(MediaPlayer2* mediaPlayer, FormatCallback setup, CleanupCallback cleanup)
+    public static void SetVideoFormatCallbacks(LibVlcMediaPlayer* mediaPlayer, FormatCallback setup, CleanupCallback cleanup)
     {
         var setupPtr = setup == null ? 0 : Marshal.GetFunctionPointerForDelegate(setup);
         var cleanupPtr = cleanup == null ? 0 : Marshal.GetFunctionPointerForDelegate(cleanup);

@@ -4,7 +4,7 @@
 /// </summary>
 internal struct LibVlcInstance;
 
-internal struct MediaPlayer2;
+internal struct LibVlcMediaPlayer;
 
 internal struct Media3;
 
