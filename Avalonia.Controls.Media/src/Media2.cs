@@ -25,7 +25,7 @@ internal unsafe class Media2 : INativeInstance, INativeHandle, IDisposable
 
     private bool disposed;
 
-    public Media3* NativePointer { get; private set; }
+    public LibVlcMedia* NativePointer { get; private set; }
 
     void* INativeHandle.Handle => NativePointer;
 
@@ -37,7 +37,7 @@ internal unsafe class Media2 : INativeInstance, INativeHandle, IDisposable
 
     public string Mrl => LibVlc.GetMrl(NativePointer);
 
-    private Media2(InstanceContainer owner, Media3* pointer, GCHandle streamHandle)
+    private Media2(InstanceContainer owner, LibVlcMedia* pointer, GCHandle streamHandle)
     {
         // A zero pointer means the native side refused the media; its error text is thrown.
         if ((nint)pointer == 0)

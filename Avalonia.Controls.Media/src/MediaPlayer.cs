@@ -93,7 +93,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
                 Media2 val = value;
                 value2 = (nuint)(nint)val.NativePointer;
             }
-            LibVlc.LibvlcMediaPlayerSetMedia(NativePointer, (Media3*)value2);
+            LibVlc.LibvlcMediaPlayerSetMedia(NativePointer, (LibVlcMedia*)value2);
         }
     }
 

@@ -5,9 +5,9 @@ internal class NativeEventArgs : EventArgs
     /// <summary>
     /// Holds only the raw pointer; nothing here keeps the native object alive.
     /// </summary>
-    private readonly unsafe Media3* media;
+    private readonly unsafe LibVlcMedia* media;
 
-    public unsafe NativeEventArgs(Media3* media)
+    public unsafe NativeEventArgs(LibVlcMedia* media)
     {
         this.media = media;
     }

@@ -5,9 +5,9 @@ internal class NativePointerEventArgs : EventArgs
     /// <summary>
     /// Holds only the raw pointer; nothing here keeps the native object alive.
     /// </summary>
-    private readonly unsafe Media3* media;
+    private readonly unsafe LibVlcMedia* media;
 
-    public unsafe NativePointerEventArgs(Media3* media)
+    public unsafe NativePointerEventArgs(LibVlcMedia* media)
     {
         this.media = media;
     }

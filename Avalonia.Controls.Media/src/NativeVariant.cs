@@ -138,7 +138,7 @@ internal unsafe struct NativeVariant
 
 		public unsafe struct HandlePointerHolder
 		{
-			public Media3* Handle;
+			public LibVlcMedia* Handle;
 		}
 
 		public struct LongValueHolder
@@ -153,7 +153,7 @@ internal unsafe struct NativeVariant
 
 		public unsafe struct HandleListHolder
 		{
-			public Media3* Handles;
+			public LibVlcMedia* Handles;
 		}
 
 		public struct IndexHolder
@@ -163,7 +163,7 @@ internal unsafe struct NativeVariant
 
 		public unsafe struct HandleReferenceHolder
 		{
-			public Media3* Reference;
+			public LibVlcMedia* Reference;
 		}
 
 		public struct FloatScaleHolder
@@ -217,31 +217,31 @@ internal unsafe struct NativeVariant
 		/// </summary>
 		public unsafe struct HandleLengthHolder
 		{
-			public Media3* Handle;
+			public LibVlcMedia* Handle;
 			public int Length;
 		}
 
 		public unsafe struct HandleCountHolder
 		{
-			public Media3* Handle;
+			public LibVlcMedia* Handle;
 			public int Count;
 		}
 
 		public unsafe struct HandlePositionHolder
 		{
-			public Media3* Handle;
+			public LibVlcMedia* Handle;
 			public int Position;
 		}
 
 		public unsafe struct HandleCapacityHolder
 		{
-			public Media3* Handle;
+			public LibVlcMedia* Handle;
 			public int Capacity;
 		}
 
 		public unsafe struct SourceHolder
 		{
-			public Media3* Source;
+			public LibVlcMedia* Source;
 		}
 
 		public unsafe struct PathHolder
@@ -262,7 +262,7 @@ internal unsafe struct NativeVariant
 
 		public unsafe struct HandleContextHolder
 		{
-			public Media3* Context;
+			public LibVlcMedia* Context;
 		}
 
 		/// <summary>

@@ -22,11 +22,11 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_set_media")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial void LibvlcMediaPlayerSetMedia(LibVlcMediaPlayer* p_mi, Media3* p_md);
+    public static partial void LibvlcMediaPlayerSetMedia(LibVlcMediaPlayer* p_mi, LibVlcMedia* p_md);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_get_media")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial Media3* LibvlcMediaPlayerGetMedia(LibVlcMediaPlayer* p_mi);
+    public static partial LibVlcMedia* LibvlcMediaPlayerGetMedia(LibVlcMediaPlayer* p_mi);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_player_event_manager")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
@@ -58,19 +58,19 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_release")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial void LibvlcMediaRelease(Media3* p_md);
+    public static partial void LibvlcMediaRelease(LibVlcMedia* p_md);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_event_manager")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial EventManager* LibvlcMediaEventManager(Media3* p_md);
+    public static partial EventManager* LibvlcMediaEventManager(LibVlcMedia* p_md);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_parse_with_options")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial int LibvlcMediaParseWithOptions(Media3* p_md, MediaParseOptions parse_flag, int timeout);
+    public static partial int LibvlcMediaParseWithOptions(LibVlcMedia* p_md, MediaParseOptions parse_flag, int timeout);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_parse_stop")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial void LibvlcMediaParseStop(Media3* p_md);
+    public static partial void LibvlcMediaParseStop(LibVlcMedia* p_md);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_tracks_release")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
@@ -218,17 +218,17 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_new_location")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    internal static partial Media3* LibvlcMediaNewLocation(LibVlcInstance* __p_instance_native, byte* __psz_mrl_native);
+    internal static partial LibVlcMedia* LibvlcMediaNewLocation(LibVlcInstance* __p_instance_native, byte* __psz_mrl_native);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_new_callbacks")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    internal static partial Media3* LibvlcMediaNewCallbacks(LibVlcInstance* __instance_native, nint __open_cb_native, nint __read_cb_native, nint __seek_cb_native, nint __close_cb_native, void* __opaque_native);
+    internal static partial LibVlcMedia* LibvlcMediaNewCallbacks(LibVlcInstance* __instance_native, nint __open_cb_native, nint __read_cb_native, nint __seek_cb_native, nint __close_cb_native, void* __opaque_native);
 
     /// <summary>
     /// The delegates are read from by native code for the whole life of the returned media. The
     /// caller owns them until the media is released, and also owns the returned media.
     /// </summary>
-    public static Media3* NewMediaFromCallbacks(LibVlcInstance* instance, OpenCallback open, ReadCallback read, SeekCallback seek, CloseCallback close, void* opaque)
+    public static LibVlcMedia* NewMediaFromCallbacks(LibVlcInstance* instance, OpenCallback open, ReadCallback read, SeekCallback seek, CloseCallback close, void* opaque)
     {
         var openPtr = open == null ? 0 : Marshal.GetFunctionPointerForDelegate(open);
         var readPtr = read == null ? 0 : Marshal.GetFunctionPointerForDelegate(read);
@@ -244,31 +244,31 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_add_option")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    internal static partial void LibvlcMediaAddOption(Media3* __p_md_native, byte* __psz_options_native);
+    internal static partial void LibvlcMediaAddOption(LibVlcMedia* __p_md_native, byte* __psz_options_native);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_get_mrl")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    internal static partial byte* LibvlcMediaGetMrl(Media3* __p_md_native);
+    internal static partial byte* LibvlcMediaGetMrl(LibVlcMedia* __p_md_native);
 
     /// <summary>
     /// The string is copied out here. Whether the native buffer must then be freed is not handled
     /// in this method.
     /// </summary>
-    public static string GetMrl(Media3* media)
+    public static string GetMrl(LibVlcMedia* media)
     {
         return Utf8Marshaller.ConvertToManaged(LibvlcMediaGetMrl(media));
     }
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_tracks_get")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    internal static partial uint LibvlcMediaTracksGet(Media3* __p_md_native, MediaTrack2*** __tracks_native);
+    internal static partial uint LibvlcMediaTracksGet(LibVlcMedia* __p_md_native, MediaTrack2*** __tracks_native);
 
     /// <summary>
     /// tracks is cleared first so that it holds a defined value even if native code does not write
     /// it. The fixed block pins the out slot only for the duration of the call. Arrays obtained
     /// here go back through LibvlcMediaTracksRelease with the same count.
     /// </summary>
-    public static uint GetTracks(Media3* media, out MediaTrack2** tracks)
+    public static uint GetTracks(LibVlcMedia* media, out MediaTrack2** tracks)
     {
         tracks = default;
         // Pinning is needed because native code writes through the address of the out parameter.

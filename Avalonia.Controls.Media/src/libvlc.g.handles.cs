@@ -6,7 +6,7 @@ internal struct LibVlcInstance;
 
 internal struct LibVlcMediaPlayer;
 
-internal struct Media3;
+internal struct LibVlcMedia;
 
 internal struct EventManager;
 
