@@ -34,20 +34,20 @@ internal class VideoTrack : MediaTrack
     public uint SarDen { get; }
 }
 
-internal unsafe class MediaTrackCollection : NativeCollection<MediaTrack, MediaTrack2>
+internal unsafe class MediaTrackCollection : NativeCollection<MediaTrack, LibVlcMediaTrack>
 {
-    public MediaTrackCollection(MediaTrack2** handles, uint count) : base(handles, count)
+    public MediaTrackCollection(LibVlcMediaTrack** handles, uint count) : base(handles, count)
     {
     }
 
-    protected override MediaTrack CreateItem(MediaTrack2* handle)
+    protected override MediaTrack CreateItem(LibVlcMediaTrack* handle)
     {
         return handle->Kind == TrackKind.Video && (nint)handle->Payload.Info != 0
             ? new VideoTrack(*handle->Payload.Info)
             : new MediaTrack((MediaTrackType)handle->Kind);
     }
 
-    protected override void ReleaseNative(MediaTrack2** handles)
+    protected override void ReleaseNative(LibVlcMediaTrack** handles)
     {
         LibVlc.LibvlcMediaTracksRelease(handles, (uint)Count);
     }

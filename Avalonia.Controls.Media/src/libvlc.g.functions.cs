@@ -74,7 +74,7 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_tracks_release")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    public static partial void LibvlcMediaTracksRelease(MediaTrack2** p_tracks, uint i_count);
+    public static partial void LibvlcMediaTracksRelease(LibVlcMediaTrack** p_tracks, uint i_count);
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_errmsg")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
@@ -261,18 +261,18 @@ internal unsafe static partial class LibVlc
 
     [LibraryImport("libvlc", EntryPoint = "libvlc_media_tracks_get")]
     [UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })]
-    internal static partial uint LibvlcMediaTracksGet(LibVlcMedia* __p_md_native, MediaTrack2*** __tracks_native);
+    internal static partial uint LibvlcMediaTracksGet(LibVlcMedia* __p_md_native, LibVlcMediaTrack*** __tracks_native);
 
     /// <summary>
     /// tracks is cleared first so that it holds a defined value even if native code does not write
     /// it. The fixed block pins the out slot only for the duration of the call. Arrays obtained
     /// here go back through LibvlcMediaTracksRelease with the same count.
     /// </summary>
-    public static uint GetTracks(LibVlcMedia* media, out MediaTrack2** tracks)
+    public static uint GetTracks(LibVlcMedia* media, out LibVlcMediaTrack** tracks)
     {
         tracks = default;
         // Pinning is needed because native code writes through the address of the out parameter.
-        fixed (MediaTrack2*** tracksPtr = &tracks)
+        fixed (LibVlcMediaTrack*** tracksPtr = &tracks)
         {
             return LibvlcMediaTracksGet(media, tracksPtr);
         }

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-internal unsafe struct MediaTrack2
+internal unsafe struct LibVlcMediaTrack
 {
 	public uint Id;
 	public uint Length;
