@@ -19,7 +19,7 @@ internal unsafe class Media2 : INativeInstance, INativeHandle, IDisposable
 
     private static readonly CloseCallback CloseStream = OnClose;
 
-    private readonly EventManager2 events;
+    private readonly NativeEventRelay events;
 
     private GCHandle streamHandle;
 
@@ -52,7 +52,7 @@ internal unsafe class Media2 : INativeInstance, INativeHandle, IDisposable
         NativePointer = pointer;
         this.streamHandle = streamHandle;
         ObjectRegistry.Register(this);
-        events = new EventManager2(this, LibVlc.LibvlcMediaEventManager(pointer));
+        events = new NativeEventRelay(this, LibVlc.LibvlcMediaEventManager(pointer));
         events.Attach(EventKind.MediaParsedChanged);
         events.Attach(EventKind.MediaStateChanged);
         events.Raised += HandleNativeEvent;

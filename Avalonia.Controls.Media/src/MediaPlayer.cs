@@ -12,7 +12,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
 
     private unsafe LibVlcMediaPlayer* nativePointer;
 
-    private readonly EventManager2 events;
+    private readonly NativeEventRelay events;
 
     private readonly InstanceContainer owner;
 
@@ -133,7 +133,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
 
     unsafe void* INativeHandle.Handle => NativePointer;
 
-    public EventManager2 Events => events;
+    public NativeEventRelay Events => events;
 
     public InstanceContainer Owner => owner;
 
@@ -407,7 +407,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
         // which returns NativePointer.
         NativePointer = playerPointer;
         ObjectRegistry.Register(this);
-        events = new EventManager2(this, LibVlc.LibvlcMediaPlayerEventManager(NativePointer));
+        events = new NativeEventRelay(this, LibVlc.LibvlcMediaPlayerEventManager(NativePointer));
         // Keep this list in step with the switch in HandleNativeEvent. The switch throws
         // ArgumentOutOfRangeException for any kind it has no case for.
         Events.Attach(EventKind.MediaPlayerPlaying);

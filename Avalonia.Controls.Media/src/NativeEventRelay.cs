@@ -22,7 +22,7 @@ internal unsafe class NativeEventData : EventArgs
 /// Attaches one callback to a native event manager for each kind asked for and raises Raised, with
 /// the owner as sender, on the native thread that reports the event.
 /// </summary>
-internal unsafe class EventManager2 : IDisposable
+internal unsafe class NativeEventRelay : IDisposable
 {
     private readonly object owner;
 
@@ -37,7 +37,7 @@ internal unsafe class EventManager2 : IDisposable
 
     public event EventHandler<NativeEventData>? Raised;
 
-    public EventManager2(object owner, EventManager* nativeManager)
+    public NativeEventRelay(object owner, EventManager* nativeManager)
     {
         this.owner = owner;
         this.nativeManager = nativeManager;
