@@ -56,4 +56,4 @@ internal unsafe delegate uint FormatCallback(void** opaque, byte* chroma, uint* 
 internal unsafe delegate void* DisplayCallback(void* opaque, void** planes);
 
 [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-internal unsafe delegate void DisplayCallback2(void* opaque, void* picture, void** planes);
+internal unsafe delegate void UnlockCallback(void* opaque, void* picture, void** planes);

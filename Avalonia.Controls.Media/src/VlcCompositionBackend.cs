@@ -33,7 +33,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     private bool _isChangingState;
     private bool _hasVideo;
     private DisplayCallback? _lockCallback;
-    private DisplayCallback2? _unlockCallback;
+    private UnlockCallback? _unlockCallback;
     private FrameReadyCallback? _displayCallback;
     private FormatCallback? _formatCallback;
     private CleanupCallback? _cleanupCallback;
@@ -116,7 +116,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                 _vlcMediaPlayer = _vlcLib.CreatePlayer();
 
                 _lockCallback = new DisplayCallback(OnVideoOutputLock);
-                _unlockCallback = new DisplayCallback2(OnVideoOutputUnlock);
+                _unlockCallback = new UnlockCallback(OnVideoOutputUnlock);
                 _displayCallback = new FrameReadyCallback(OnVideoOutputDisplay);
                 _formatCallback = new FormatCallback(OnVideoOutputFormat);
                 _cleanupCallback = new CleanupCallback(OnVideoOutputCleanup);
