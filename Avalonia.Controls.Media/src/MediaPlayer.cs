@@ -450,7 +450,7 @@ internal class MediaPlayer : INativeInstance, INativeHandle, IDisposable
         LibVlc.LibvlcMediaPlayerPlay(NativePointer);
     }
 
-    public unsafe void SetVideoCallbacks(DisplayCallback lockCallback, UnlockCallback unlockCallback, FrameReadyCallback frameCallback, nint userData)
+    public unsafe void SetVideoCallbacks(LockCallback lockCallback, UnlockCallback unlockCallback, FrameReadyCallback frameCallback, nint userData)
     {
         LibVlc.SetVideoCallbacks(NativePointer, lockCallback, unlockCallback, frameCallback, (void*)userData);
     }

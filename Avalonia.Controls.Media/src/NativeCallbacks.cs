@@ -53,7 +53,7 @@ internal unsafe delegate void FrameReadyCallback(void* opaque, void* picture);
 internal unsafe delegate uint FormatCallback(void** opaque, byte* chroma, uint* width, uint* height, uint* pitches, uint* lines);
 
 [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-internal unsafe delegate void* DisplayCallback(void* opaque, void** planes);
+internal unsafe delegate void* LockCallback(void* opaque, void** planes);
 
 [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
 internal unsafe delegate void UnlockCallback(void* opaque, void* picture, void** planes);

@@ -32,7 +32,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
     private bool _isLooping;
     private bool _isChangingState;
     private bool _hasVideo;
-    private DisplayCallback? _lockCallback;
+    private LockCallback? _lockCallback;
     private UnlockCallback? _unlockCallback;
     private FrameReadyCallback? _displayCallback;
     private FormatCallback? _formatCallback;
@@ -115,7 +115,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
             {
                 _vlcMediaPlayer = _vlcLib.CreatePlayer();
 
-                _lockCallback = new DisplayCallback(OnVideoOutputLock);
+                _lockCallback = new LockCallback(OnVideoOutputLock);
                 _unlockCallback = new UnlockCallback(OnVideoOutputUnlock);
                 _displayCallback = new FrameReadyCallback(OnVideoOutputDisplay);
                 _formatCallback = new FormatCallback(OnVideoOutputFormat);

@@ -188,7 +188,7 @@ internal unsafe static partial class LibVlc
     /// The three pointers are handed to native code together. Each delegate must outlive every
     /// frame the player delivers, not just this call.
     /// </summary>
-    public static void SetVideoCallbacks(LibVlcMediaPlayer* mediaPlayer, DisplayCallback lockCallback, UnlockCallback unlockCallback, FrameReadyCallback displayCallback, void* opaque)
+    public static void SetVideoCallbacks(LibVlcMediaPlayer* mediaPlayer, LockCallback lockCallback, UnlockCallback unlockCallback, FrameReadyCallback displayCallback, void* opaque)
     {
         var lockPtr = lockCallback == null ? 0 : Marshal.GetFunctionPointerForDelegate(lockCallback);
         var unlockPtr = unlockCallback == null ? 0 : Marshal.GetFunctionPointerForDelegate(unlockCallback);
