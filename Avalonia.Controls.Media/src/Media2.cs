@@ -81,7 +81,7 @@ internal unsafe class Media2 : INativeInstance, INativeHandle, IDisposable
         return new Media2(owner, pointer, handle);
     }
 
-    public void Parse(AccessFlags flags, int timeout)
+    public void Parse(MediaParseFlags flags, int timeout)
     {
         LibVlc.LibvlcMediaParseWithOptions(NativePointer, (MediaParseOptions)flags, timeout);
     }

@@ -282,7 +282,7 @@ internal class VlcCompositionBackend : PlayerBackendBase, IMediaBackend, INotify
                         return;
                 }
 
-                newMedia.Parse(AccessFlags.ParseNetwork, 0);
+                newMedia.Parse(MediaParseFlags.ParseNetwork, 0);
                 if (_vlcOptions is { Length: > 0 })
                 {
                     newMedia.AddOptions(_vlcOptions);

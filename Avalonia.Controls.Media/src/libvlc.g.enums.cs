@@ -133,7 +133,7 @@ internal enum MediaParsedStatus
 /// The values are single bits so that they can be combined. None means no bit is set.
 /// </summary>
 [Flags]
-internal enum AccessFlags
+internal enum MediaParseFlags
 {
     None = 0,
     ParseNetwork = 1,
