@@ -184,7 +184,7 @@ public partial class MainWindowViewModel : ConductorOneActive, IRecipient<MainVi
 
     public void Receive(MainViewRequest message)
     {
-        if (message.RequestType is ViewModelRequestType.Add)
+        if (message.RequestType is ViewModelRequestType.Open)
         {
             ActivateItem(message.ViewModel);
             // A null ActiveSection keeps the current section highlighted.
