@@ -36,6 +36,9 @@ public sealed partial class DrillHistoryInsightsViewModel : PageViewModelBase
     private DateOnly _rangeStart;
     private DateOnly _rangeEnd;
     private int _loadedDays;
+    // Bumped each time a range is applied. A load that finds it changed when its answer comes back
+    // belongs to an older range or reload and applies nothing, so it can't overwrite a newer one.
+    private int _loadVersion;
 
     [ObservableProperty] private IReadOnlyList<InsightsRangeOption> _rangeOptions;
     [ObservableProperty] private string _rangeSubtitle = "Last 30 days of drill sessions";
@@ -254,6 +257,7 @@ public sealed partial class DrillHistoryInsightsViewModel : PageViewModelBase
         PerformanceTitle = PerformanceTitleFor(EffectivePreset);
         _rangeStart = start;
         _rangeEnd = end;
+        ++_loadVersion;
         // Back to a single window, so a new range starts with one window of day cards however many
         // times Load More was pressed before.
         _loadedDays = WindowDays;                   // reset the loaded window when the range changes
@@ -265,7 +269,13 @@ public sealed partial class DrillHistoryInsightsViewModel : PageViewModelBase
     {
         // A null summary falls back to a default instance, so every display field is still
         // reassigned and nothing from the previous range lingers.
+        var version = _loadVersion;
         var summary = await _insightsService.GetPerformanceSummaryAsync(start, end, _settings.ResolvePreviousDateRange(IsSubscribed), token) ?? new DrillInsightsPerformanceSummary();
+        if (version != _loadVersion)
+        {
+            return;
+        }
+
         PerformanceProgress = summary.Progress;
         PerformanceScore = summary.ScoreDisplay;
         PerformanceTone = summary.ScoreTone;
@@ -302,7 +312,12 @@ public sealed partial class DrillHistoryInsightsViewModel : PageViewModelBase
     private async Task LoadDays(CancellationToken token = default)
     {
         // _loadedDays caps how many days are returned, counted from the newest end of the range.
+        var version = _loadVersion;
         var result = await _insightsService.GetDailyStatsAsync(_rangeStart, _rangeEnd, _loadedDays, token);
+        if (version != _loadVersion)
+        {
+            return;
+        }
 
         // HasMore from the service alone decides whether Load More is offered.
         CanLoadMore = result.HasMore;
