@@ -136,7 +136,7 @@ public partial class CustomSizeSolveView : UserControl
                                         HorizontalAlignment = HorizontalAlignment.Left,
                                         VerticalAlignment = VerticalAlignment.Center,
                                         Classes = { "s" },
-                                        [!ToggleButton.IsCheckedProperty] = new Binding(nameof(SimResolverStreetSizingViewModel.IsDonk))
+                                        [!ToggleButton.IsCheckedProperty] = new Binding(nameof(SimResolverStreetSizingViewModel.AllIn))
                                     }
                                 }
                             }
