@@ -149,4 +149,31 @@ public class MainViewTests
         await Until(() => view.LoadedTask.IsCompleted && !layer.HasOpenDialog);
         window.Close();
     }
+
+    /// <summary>A single-view lifetime (as on mobile) that keeps the view it is given; Avalonia leaves the interface to its platforms.</summary>
+    public class SingleViewLifetime : System.Reflection.DispatchProxy
+    {
+        public Control? MainView;
+        protected override object? Invoke(System.Reflection.MethodInfo? method, object?[]? args) =>
+            method!.Name == "set_MainView" ? MainView = (Control?)args![0] : MainView;
+    }
+
+    [AvaloniaFact]
+    public async Task The_headless_single_view_start_runs_setup_and_shows_the_main_view()
+    {
+        var (server, provider) = await SignedInWithOwnDatabase();
+        await using var _ = server;
+        await using var __ = provider;
+        // Ioc.Default already holds the tests' provider, which takes no second one.
+        typeof(App).GetField("_isInitialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, true);
+        var single = System.Reflection.DispatchProxy.Create<Avalonia.Controls.ApplicationLifetimes.ISingleViewApplicationLifetime, SingleViewLifetime>();
+
+        var file = Path.Combine(Directory.CreateTempSubdirectory("belrirel-app-").FullName, "local.db");
+        new App(services => services.AddSingleton<IDbContextFactory<LocalDbContext>>(
+            new PooledDbContextFactory<LocalDbContext>(new DbContextOptionsBuilder<LocalDbContext>().UseSqlite($"Data Source={file}").Options)))
+        { ApplicationLifetime = single }.OnFrameworkInitializationCompleted();
+
+        await Until(() => single.MainView is MainView || App.HeadlessInitializationError is not null);
+        Assert.Null(App.HeadlessInitializationError);
+    }
 }

@@ -133,13 +133,12 @@ public class App(
             {
                 // A HeadlessUnitTestSession supplies its own synchronization
                 // context, so `await` would attempt to marshall the results back onto that thread.
-                // GetAwaiter/GetResult avoids the async state machine for this headless test path.
+                // GetAwaiter/GetResult avoids the async state machine for this fetch.
                 var bootstrapContext = FetchHeadlessBootstrapContext(bootstrapProvider);
 
-                // Task.Run keeps setup off the test session's synchronization context, and
-                // GetResult blocks until the view is built.
-                var view = Task.Run(() => RunSetupPhase(splashView, bootstrapContext))
-                    .GetAwaiter().GetResult();
+                // Setup builds views and updates the splash, so it runs on the UI thread as on the
+                // other paths; blocking that thread for it would deadlock.
+                var view = await RunSetupPhase(splashView, bootstrapContext);
                 single.MainView = view;
                 ActivateMainWindow();
             }
