@@ -208,9 +208,9 @@ namespace Belrirel.Ui.Features.Reports
                                                     },
                                                     new global::Avalonia.Controls.ItemsControl()
                                                     {
-                                                        [!global::Avalonia.Visual.IsVisibleProperty] = new global::Avalonia.Data.Binding("SummaryCardIdentity.IdentityText"),
+                                                        [!global::Avalonia.Visual.IsVisibleProperty] = new global::Avalonia.Data.Binding("SummaryCardIdentity.HasActions"),
                                                         ItemTemplate = (global::Avalonia.Controls.Templates.IDataTemplate)new global::Avalonia.Markup.Xaml.MarkupExtensions.StaticResourceExtension("HandCardActionTemplate").ProvideValue(serviceProvider),
-                                                        [!global::Avalonia.Controls.ItemsControl.ItemsSourceProperty] = new global::Avalonia.Data.Binding("SummaryCardIdentity.IdentityText"),
+                                                        [!global::Avalonia.Controls.ItemsControl.ItemsSourceProperty] = new global::Avalonia.Data.Binding("SummaryCardIdentity.Actions"),
                                                         ItemsPanel = new global::Avalonia.Controls.Templates.FuncTemplate<global::Avalonia.Controls.Panel>(() => (global::Avalonia.Controls.Panel)Build_24(serviceProvider))
                                                     },
                                                     new global::Avalonia.Controls.StackPanel()
