@@ -113,7 +113,9 @@ public partial class OnboardingQuestionnaireView : UserControl
             return;
         }
 
-        if (DataContext is not OnboardingQuestionnaireViewModel viewModel)
+        // A handler still reached after detach finds no dispatcher, and the detached view no
+        // longer continues.
+        if (DataContext is not OnboardingQuestionnaireViewModel viewModel || _uiDispatcher is null)
         {
             return;
         }
@@ -123,7 +125,7 @@ public partial class OnboardingQuestionnaireView : UserControl
         var modifiers = e.KeyModifiers;
         var questionKey = viewModel.CurrentQuestion?.QuestionKey;
 
-        await _uiDispatcher!.InvokeAsync(async () =>
+        await _uiDispatcher.InvokeAsync(async () =>
         {
             if (!viewModel.CanContinue)
             {
