@@ -158,11 +158,10 @@ public class HrcCloudSolver
                 var freq = Math.Max(0, 1 - sumFreq);
                 defaultFrequencies.Add(freq);
             }
+            // Added only when the default was left out, so actionFrequencies matches opponentRanges
+            // and childNodeIds, which the loop below indexes with the same counter.
+            actionFrequencies.Add(defaultFrequencies);
         }
-        // This is added even when the count check fails, so actionFrequencies then has one more
-        // entry than opponentRanges. The loop below walks actionFrequencies and indexes
-        // opponentRanges and childNodeIds with the same counter.
-        actionFrequencies.Add(defaultFrequencies);
         reader.Close();
         zipStream.Close();
         memoryStream.Close();
