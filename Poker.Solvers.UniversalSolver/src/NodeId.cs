@@ -603,7 +603,7 @@ public class NodeId
 			preflopPositions = flopPositions;
 			var postflopNodeChipsOuts = GetPlayersChipsOutPostflop(postflopNodeId, preflopPositions, straddleType);
 
-			var preflopNodeIdAdditional = Regex.Match(nodeId, ".+:" + cardRegex, RegexOptions.IgnoreCase).Value;
+			var preflopNodeIdAdditional = Regex.Match(nodeId, ".+:" + cardRegex + cardRegex + cardRegex, RegexOptions.IgnoreCase).Value;
 
 			var result = new Dictionary<string, Dictionary<AbsolutePosition, List<float>>>();
 

@@ -74,6 +74,15 @@ public class UniversalSolverTests
     }
 
     [Fact]
+    public void NodeIdKeysPostflopChipsOutByTheWholeNodeId()
+    {
+        var chipsOut = NodeId.GetPlayersChipsOut("r:0:b30:c:AsKdQh:c:c:2c:b20", 2, 5, 10, 0, StraddleType.None);
+
+        Assert.Equal(20f, chipsOut["R:0:B30:C:ASKDQH:C:C:2C:B20"][AbsolutePosition.BB][1]);
+        Assert.Contains("R:0:B30:C:ASKDQH:C", chipsOut.Keys);
+    }
+
+    [Fact]
     public void ScriptGeneratorWritesHeaderJamLinesAndSolveBlock()
     {
         var script = ScriptGenerator.GenerateScript(new ScriptConfiguration
