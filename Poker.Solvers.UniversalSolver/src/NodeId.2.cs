@@ -414,12 +414,13 @@ public class NodeId
     private static Dictionary<string, Dictionary<AbsolutePosition, List<float>>> GetPlayersChipsOutPostflop(
         string postflopNodeId, 
         List<AbsolutePosition> positions,
+        int tableSize,
         StraddleType straddleType)
     {
         var allNodes = new Dictionary<string, Dictionary<AbsolutePosition, List<float>>>();
         // Heads-up the acting order after the flop is BB then SB; larger tables sort by enum
         // value.
-        positions = positions.Count != 2 ? positions.OrderBy(x => (int)x).ToList() : new List<AbsolutePosition>(){AbsolutePosition.BB, AbsolutePosition.SB};
+        positions = tableSize != 2 ? positions.OrderBy(x => (int)x).ToList() : new List<AbsolutePosition>(){AbsolutePosition.BB, AbsolutePosition.SB};
         var chipsOut = new Dictionary<AbsolutePosition, List<float>>();
         
         foreach (var position in positions)
@@ -518,8 +519,8 @@ public class NodeId
         {
             var postflopNodeId = parts[1];
             var positions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize, straddleType);
-            positions = positions.Count != 2 ? positions.OrderBy(x => (int)x).ToList() : new List<AbsolutePosition>(){AbsolutePosition.BB, AbsolutePosition.SB};
-            var postflopActions = GetPlayersChipsOutPostflop(postflopNodeId, positions, straddleType);
+            positions = tableSize != 2 ? positions.OrderBy(x => (int)x).ToList() : new List<AbsolutePosition>(){AbsolutePosition.BB, AbsolutePosition.SB};
+            var postflopActions = GetPlayersChipsOutPostflop(postflopNodeId, positions, tableSize, straddleType);
             // The greedy pattern captures everything up to and including the last three-card run,
             // which becomes the prefix of every returned key.
             var preflop = Regex.Match(nodeId, ".+:" + pattern, RegexOptions.IgnoreCase).Value;

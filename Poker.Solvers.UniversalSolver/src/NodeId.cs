@@ -484,12 +484,12 @@ public class NodeId
 	/// Seat amounts are [chips this action added, level the seat has now matched]. A seat with 50
 	/// in that calls 150 stores [100, 150].
 	/// </summary>
-	private static Dictionary<string, Dictionary<AbsolutePosition, List<float>>> GetPlayersChipsOutPostflop(string postflopNodeId, List<AbsolutePosition> positions, StraddleType straddleType)
+	private static Dictionary<string, Dictionary<AbsolutePosition, List<float>>> GetPlayersChipsOutPostflop(string postflopNodeId, List<AbsolutePosition> positions, int tableSize, StraddleType straddleType)
 	{
 		var result = new Dictionary<string, Dictionary<AbsolutePosition, List<float>>>();
-		// A new list is built, so folds here do not change the caller's list. Heads-up order here
-		// depends on how many seats remain.
-		var flopPositions = positions.Count != 2 ? [.. positions.OrderBy(x => x)] : new List<AbsolutePosition>
+		// A new list is built, so folds here do not change the caller's list. A heads-up table acts
+		// BB then SB after the flop.
+		var flopPositions = tableSize != 2 ? [.. positions.OrderBy(x => x)] : new List<AbsolutePosition>
 		{
 			AbsolutePosition.BB, AbsolutePosition.SB
 		};
@@ -595,13 +595,13 @@ public class NodeId
 		{
 			var postflopNodeId = nodeIdSplit[1];
 			var preflopPositions = RemovePrefopFoldedPlayers(preflopNodeId, tableSize, straddleType);
-			var flopPositions = preflopPositions.Count != 2 ? [.. preflopPositions.OrderBy(x => x)] : new List<AbsolutePosition>
+			var flopPositions = tableSize != 2 ? [.. preflopPositions.OrderBy(x => x)] : new List<AbsolutePosition>
 			{
 				AbsolutePosition.BB, AbsolutePosition.SB
 			};
 
 			preflopPositions = flopPositions;
-			var postflopNodeChipsOuts = GetPlayersChipsOutPostflop(postflopNodeId, preflopPositions, straddleType);
+			var postflopNodeChipsOuts = GetPlayersChipsOutPostflop(postflopNodeId, preflopPositions, tableSize, straddleType);
 
 			var preflopNodeIdAdditional = Regex.Match(nodeId, ".+:" + cardRegex + cardRegex + cardRegex, RegexOptions.IgnoreCase).Value;
 

@@ -83,6 +83,17 @@ public class UniversalSolverTests
     }
 
     [Fact]
+    public void NodeIdKeepsTheSeatsThatReachTheFlopOnASixSeatTable()
+    {
+        // LJ and HJ fold, CO raises, BTN calls, the blinds fold; CO checks and BTN bets 10.
+        var chipsOut = NodeId.GetPlayersChipsOut("r:0:f:f:b25:c:f:f:AsKdQh:c:b10", 6, 5, 10, 0, StraddleType.None);
+        var atBet = chipsOut["R:0:F:F:B25:C:F:F:ASKDQH:C:B10"];
+
+        Assert.Equal([AbsolutePosition.CO, AbsolutePosition.BTN], atBet.Keys.Order());
+        Assert.Equal(10f, atBet[AbsolutePosition.BTN][1]);
+    }
+
+    [Fact]
     public void ScriptGeneratorWritesHeaderJamLinesAndSolveBlock()
     {
         var script = ScriptGenerator.GenerateScript(new ScriptConfiguration
