@@ -508,7 +508,7 @@ public partial class RangeDisplay : ObservableObject
         if ((SelectedMadeHands.Count == 0 && SelectedDrawHands.Count == 0) ||
             (MadeHands.Count == 0 && DrawHands.Count == 0)) return;
 
-        if (CurrentFilterMode == HandFilterMode.Or)
+        if (CurrentFilterMode == HandFilterMode.And)
         {
             foreach (var (combo, freq) in comboRange)
             {
