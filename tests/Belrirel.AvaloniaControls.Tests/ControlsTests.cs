@@ -18,6 +18,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
 using Poker;
 using Poker.Enums;
+using Poker.Solvers.UniversalSolver;
 
 namespace Belrirel.AvaloniaControls.Tests;
 
@@ -244,6 +245,26 @@ public class ControlsTests
         window.MouseUp(corner, MouseButton.Left);
 
         Assert.Equal(ActionType.Fold, clicked?.ActionType);
+    }
+
+    [Fact]
+    public void Hand_filter_on_a_new_street_uses_the_new_board_categories()
+    {
+        UserConfig.Settings ??= new UserSettings();
+        var range = new RangeDisplay();
+        var combos = PokerHelper.HandOrder.ToDictionary(c => c, _ => 1f);
+        var groups = PokerHelper.ComboGroupOrder.ToDictionary(g => g, _ => 1f);
+        GameState Spot(params string[] board) => new("n", [new GamePlayer("hero", AbsolutePosition.BB, combos, groups, [], 100, 0, false, true, [])],
+            [.. board], 1, 1, AbsolutePosition.BB, NodeType.Decision, null, new PlayerAction(ActionType.Check, 0, 1, 0), 1);
+
+        range.UpdateFromGameState(Spot("Kh", "7d", "2c"));
+        range.UpdateHandFilters([MadeHandValue.Set], [], HandFilterMode.And);
+        range.UpdateFromGameState(Spot("Kh", "7d", "2c", "9s"));
+
+        // Pocket nines make a set only on the turn; the filter must keep them.
+        var nines = range.MadeHands[MadeHandValue.Set].Where(c => c[0] == '9' && c[2] == '9').ToList();
+        Assert.Equal(3, nines.Count);
+        Assert.All(nines, c => Assert.Equal(1f, range.FilteredRangeModel.ComboRangeWeights[c]));
     }
 
     private static NodeNavigationNode Node(string id, ActionType? action, params NodeNavigationNode[] children) =>

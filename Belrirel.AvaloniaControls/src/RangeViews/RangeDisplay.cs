@@ -154,12 +154,12 @@ public partial class RangeDisplay : ObservableObject
         // Create new range model base
         BaseRangeModel = new(DisplayMode, BetSizeDisplayMode, BbInChips, BaseComboGroupRange, BaseComboRange, BaseStrategy, StrategyColors, MatrixTextBrush);
 
-        // Update to filters based on BASE
-        Applyfilters();
-
         // Sets hand catergories based on board
         if (isShowingHandCats)
             SetHandCategories(gameState.Board);
+
+        // Update to filters based on BASE
+        Applyfilters();
     }
 
     /// <summary>
