@@ -10,6 +10,7 @@ using Avalonia.VisualTree;
 using Belrirel.AvaloniaControls.Dialogs;
 using Belrirel.AvaloniaControls.RangeViews;
 using Belrirel.AvaloniaControls.SoundPlayer;
+using Belrirel.AvaloniaControls.Utilities;
 using Belrirel.Ui.Shared.Dialogs;
 using Belrirel.Ui.Shared.Configs;
 using Belrirel.Ui.Shared.UserConfiguration;
@@ -265,6 +266,17 @@ public class ControlsTests
         var nines = range.MadeHands[MadeHandValue.Set].Where(c => c[0] == '9' && c[2] == '9').ToList();
         Assert.Equal(3, nines.Count);
         Assert.All(nines, c => Assert.Equal(1f, range.FilteredRangeModel.ComboRangeWeights[c]));
+    }
+
+    [Fact]
+    public void An_all_in_option_takes_the_all_in_colour()
+    {
+        UserConfig.Settings ??= new UserSettings();
+        var colors = UserConfig.Settings.Colors;
+
+        Assert.Equal(colors.MatrixColorAllin, PokerActionStyler.GetActionColor(ActionType.Bet, 0, true));
+        Assert.Equal(colors.MatrixColorAllin, PokerActionStyler.GetActionColor(ActionType.Call, -1, true));
+        Assert.Equal(colors.MatrixColorBets1, PokerActionStyler.GetActionColor(ActionType.Bet, 0, false));
     }
 
     private static NodeNavigationNode Node(string id, ActionType? action, params NodeNavigationNode[] children) =>

@@ -11,8 +11,8 @@ namespace Belrirel.AvaloniaControls.Utilities;
 public static class PokerActionStyler
 {
     /// <summary>
-    /// Only Bet and Raise depend on betIndex. Any other action type falls back to white, whatever
-    /// betIndex and isAllin are.
+    /// An all-in option takes the all-in colour whatever its type. Otherwise only Bet and Raise
+    /// depend on betIndex, and any other action type falls back to white.
     /// </summary>
     public static string GetActionColor(ActionType actionType, int betIndex, bool isAllin)
     {
@@ -20,6 +20,7 @@ public static class PokerActionStyler
 
         return actionType switch
         {
+            _ when isAllin => colors.MatrixColorAllin,
             ActionType.Fold => colors.MatrixColorFold,
             ActionType.Check or ActionType.Call => colors.MatrixColorCheckCall,
             ActionType.Bet or ActionType.Raise => GetBetColor(betIndex),
