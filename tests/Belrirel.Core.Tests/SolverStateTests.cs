@@ -1,3 +1,4 @@
+using System.Reflection;
 using Belrirel.Core.Shared;
 using Belrirel.Core.Sims.Interfaces;
 using Belrirel.Core.Sims.Models;
@@ -57,6 +58,13 @@ public class SolverStateTests
             return Task.FromResult<Result<SolverLoadInput, ApiError>>(new ApiError(ApiErrorKind.NotFound, "Server returned 404 (NotFound)", System.Net.HttpStatusCode.NotFound));
         }
         public Task<Result<SolverLoadInput, ApiError>> OpenRiverCloudRecalc(PostflopSimInfo simInfo, RiverSolveInfo riverSolveInfo, CancellationToken token = default) => throw new NotSupportedException();
+    }
+
+    /// <summary>A Luc postflop solver that counts its disposals.</summary>
+    private sealed class CountedLucPostflopSolver : LucPostflopSolver, IUniversalSolver
+    {
+        public int Disposals { get; private set; }
+        void IDisposable.Dispose() => Disposals++;
     }
 
     private static PokerSim HeadsUpSrp() => new()
@@ -127,5 +135,20 @@ public class SolverStateTests
         var children = await solver.GetNodeChildren("r:0", CancellationToken.None);
         Assert.Equal(["r:0:c", "r:0:b6"], children.Select(n => n.Id));
         Assert.Equal(AbsolutePosition.BB, children[0].ActingPlayerPosition);
+    }
+
+    [Fact]
+    public async Task AFlopTreeIsDisposedWhenTheTreeOfAnotherFlopReplacesIt()
+    {
+        using var state = new SolverState(HeadsUpSrp(), new StoredFlop(), new BelrirelSolverOptions(), Serilog.Log.Logger);
+        var loaded = new List<CountedLucPostflopSolver>();
+        typeof(SolverState).GetProperty("LucPostflopSolverFactory", BindingFlags.NonPublic | BindingFlags.Instance)!
+            .SetValue(state, (Func<IUniversalSolver>)(() => { var solver = new CountedLucPostflopSolver(); loaded.Add(solver); return solver; }));
+
+        // Ks7h2d is served from the same stored flop, but under another public flop.
+        await state.GetSolver("r:0:b25:c:Kh7d2c", CancellationToken.None);
+        await state.GetSolver("r:0:b25:c:Ks7h2d", CancellationToken.None);
+
+        Assert.Equal([1, 0], loaded.Select(solver => solver.Disposals));
     }
 }

@@ -463,6 +463,7 @@ public class SolverState : IDisposable
         _postflopPublicBaseNodeId = publicNodeId.Substring(0, boardFlopStartInd + boardFlop.Length);
         _currentPostflopSimInfo = simInfo;
         _postflopSimFile = simFile.Value;
+        _postflopSolver?.Dispose();
         _postflopSolver = postflopSolver;
         PostflopBbInChips = simInfo.BigBlind;
         return _postflopSolver;
@@ -574,6 +575,7 @@ public class SolverState : IDisposable
             await upiSolver.LoadSim(turnSimFile, token).ConfigureAwait(false);
         }
 
+        _turnSolver?.Dispose();
         _turnSolver = upiSolver;
         _turnPublicBaseNodeId = publicBaseNodeId;
         // Clears the on-demand markers so a later river does not take the on-demand default meant
@@ -658,6 +660,7 @@ public class SolverState : IDisposable
             IsRecalculating = false;
         }
 
+        _riverSolver?.Dispose();
         _riverSolver = upiSolver;
         _riverPublicBaseNodeId = publicBaseNodeId;
 
@@ -852,6 +855,7 @@ public class SolverState : IDisposable
         await upiSolver.LoadSim(simFile, token).ConfigureAwait(false);
         if (street == Street.Turn)
         {
+            _turnSolver?.Dispose();
             _turnSolver = upiSolver;
             _turnPublicBaseNodeId = publicBaseNodeId;
             _turnWasOnDemand = true;
@@ -862,6 +866,7 @@ public class SolverState : IDisposable
         }
         else
         {
+            _riverSolver?.Dispose();
             _riverSolver = upiSolver;
             _riverPublicBaseNodeId = publicBaseNodeId;
             // Records the mode this river was loaded under, which the cache check above compares

@@ -668,6 +668,7 @@ public class SolverState : IDisposable
 
         _currentPostflopSimInfo = simInfo;
         _postflopRootLoadInput = loadInput as LucPostflopLoadInput;
+        _postflopSolver?.Dispose();
         _postflopSolver = solver;
         PostflopBbInChips = simInfo.BigBlind;
         return new Result<IUniversalSolver, ApiError>(_postflopSolver);
@@ -775,6 +776,7 @@ public class SolverState : IDisposable
 
         // A turn built here clears the on-demand markers, so a later default river is not sent to
         // the cloud on its account.
+        _turnSolver?.Dispose();
         _turnSolver = turnSolver;
         _turnPublicBaseNodeId = baseNodeId;
         _turnWasOnDemand = false;
@@ -869,6 +871,7 @@ public class SolverState : IDisposable
             }
         }
 
+        _riverSolver?.Dispose();
         _riverSolver = solver;
         _riverPublicBaseNodeId = publicBaseNodeId;
         return new Result<IUniversalSolver, ApiError>(solver);
@@ -1078,6 +1081,7 @@ public class SolverState : IDisposable
         // through BuildOnDemandBettingConfig.
         if (street == Street.Turn)
         {
+            _turnSolver?.Dispose();
             _turnSolver = recalcSolver;
             _turnPublicBaseNodeId = baseNodeId;
             _turnWasOnDemand = true;
@@ -1086,6 +1090,7 @@ public class SolverState : IDisposable
         }
         else
         {
+            _riverSolver?.Dispose();
             _riverSolver = recalcSolver;
             _riverPublicBaseNodeId = baseNodeId;
             _riverWasExplicitOnDemand = SolverOptions.UseOnDemandRecalc;
