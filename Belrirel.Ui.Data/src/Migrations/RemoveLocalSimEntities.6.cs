@@ -8,9 +8,9 @@ namespace Belrirel.Ui.Data.Migrations
     public partial class RemoveLocalSimEntities : Migration
     {
         /// <inheritdoc />
-        protected override void Up(MigrationBuilder migrationBuilder)
+        protected override void Down(MigrationBuilder migrationBuilder)
         {
-            // Creates the table only; Up drops nothing despite the class name. Decimal columns are
+            // Rolling back recreates the table that Up drops. Decimal columns are
             // stored as TEXT because SQLite has no exact decimal type, so sorting or comparing
             // them in SQL is textual rather than numeric.
             migrationBuilder.CreateTable(
