@@ -8,7 +8,7 @@ namespace Belrirel.Api.Contracts.Onboarding;
 /// <summary>
 /// Represents a request to save an onboarding questionnaire answer for a specific unit question.
 /// </summary>
-public sealed class SaveOnboardingQuestionnaireAnswerRequest(
+public sealed record SaveOnboardingQuestionnaireAnswerRequest(
     [property: Required]
     Guid UnitQuestionId,
     [property: Required]
