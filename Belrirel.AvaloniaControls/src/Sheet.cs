@@ -453,11 +453,12 @@ public partial class Sheet : ContentControl {
 				var currentIndex = closestIndex ?? 0;
 				
 				// A negative velocity means the pointer moved up. A flick steps one index along
-				// the Detents list and stops at either end. It uses list order, not size.
+				// the Detents list and stops at either end. It uses list order, not size, taking
+				// the list to run largest first, as the default [90%, 50%, 45 px] does.
 				if (velocity.Value < 0) // Upward flick = go to larger detent
-					targetDetentIndex = Math.Min(currentIndex + 1, Detents.Count - 1);
-				else // Downward flick = go to smaller detent  
 					targetDetentIndex = Math.Max(currentIndex - 1, 0);
+				else // Downward flick = go to smaller detent  
+					targetDetentIndex = Math.Min(currentIndex + 1, Detents.Count - 1);
 			}
 			else {
 				// No significant velocity - snap to closest detent

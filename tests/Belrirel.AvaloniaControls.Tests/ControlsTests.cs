@@ -248,6 +248,38 @@ public class ControlsTests
         Assert.Equal(ActionType.Fold, clicked?.ActionType);
     }
 
+    [AvaloniaFact]
+    public void Quick_upward_flick_from_the_middle_detent_raises_the_sheet_to_its_largest()
+    {
+        // Square corners: the headless drawing stub cannot hit-test the rounded-top geometry.
+        var sheet = new Sheet { CornerRadius = new CornerRadius(0) };
+        var window = new Window { Width = 400, Height = 800, Content = sheet };
+        window.Show();
+        void Settle() // A snap animates for 300 ms of real time; each frame must be asked for.
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.ElapsedMilliseconds < 450)
+            {
+                sheet.InvalidateVisual();
+                AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+                Dispatcher.UIThread.RunJobs();
+                Thread.Sleep(5);
+            }
+        }
+        _ = sheet.SnapToDetent(1);
+        Settle();
+
+        // From the 50% detent (a 400 px sheet), a quick 100 px drag up, released at once.
+        window.MouseDown(new Point(200, 500), MouseButton.Left);
+        window.MouseMove(new Point(200, 450));
+        window.MouseMove(new Point(200, 400));
+        window.MouseUp(new Point(200, 400), MouseButton.Left);
+        Settle();
+
+        Assert.Equal(720, sheet.GetVisualDescendants().OfType<Border>().Single(b => b.Name == "PART_Sheet").Height);
+        Assert.True(sheet.IsSnappedToLongestDetent);
+    }
+
     [Fact]
     public void Hand_filter_on_a_new_street_uses_the_new_board_categories()
     {
