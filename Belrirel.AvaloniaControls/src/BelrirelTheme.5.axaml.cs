@@ -116,7 +116,7 @@ public partial class BelrirelTheme : Styles
         theme.Setters.Add(new Setter(ScrollViewer.IsScrollChainingEnabledProperty, true));
         theme.Setters.Add(new Setter(ScrollViewer.IsScrollInertiaEnabledProperty, true));
         theme.Setters.Add(new Setter(TemplatedControl.TemplateProperty,
-            new FuncControlTemplate((_, scope) => BuildItemPickerTemplate(scope))));
+            new FuncControlTemplate<ItemPicker>((picker, scope) => BuildItemPickerTemplate(picker, scope))));
         return theme;
     }
 }
