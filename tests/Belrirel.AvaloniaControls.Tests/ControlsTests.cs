@@ -281,6 +281,18 @@ public class ControlsTests
     }
 
     [Fact]
+    public async Task A_cancelled_exclusive_operation_is_no_longer_running()
+    {
+        var operation = new ExclusiveOperation<double>((_, token) => Task.Delay(Timeout.Infinite, token));
+
+        var run = operation.ExecuteAsync(1);
+        operation.Cancel();
+
+        Assert.False(await run);
+        Assert.False(operation.IsRunning);
+    }
+
+    [Fact]
     public void Hand_filter_on_a_new_street_uses_the_new_board_categories()
     {
         UserConfig.Settings ??= new UserSettings();

@@ -43,6 +43,7 @@ public sealed class ExclusiveOperation(Func<CancellationToken, Task> operation) 
             }
             finally
             {
+                _runningTask = null;
                 using (_ctsLock.EnterScope())
                 {
                     // The field is cleared only while it still holds this call's source, so a
@@ -99,6 +100,7 @@ public sealed class ExclusiveOperation<TParam>(Func<TParam, CancellationToken, T
             }
             finally
             {
+                _runningTask = null;
                 using (_ctsLock.EnterScope())
                 {
                     if (ReferenceEquals(_currentCts, localCts))
@@ -119,7 +121,7 @@ public sealed class ExclusiveOperation<TParam>(Func<TParam, CancellationToken, T
 }
 
 /// <summary>
-/// IsRunning tracks _runningTask, which is left set if the body throws or is cancelled.
+/// IsRunning tracks _runningTask, which is cleared when the body ends, however it ends.
 /// </summary>
 public abstract class ExclusiveOperationBase
 {
